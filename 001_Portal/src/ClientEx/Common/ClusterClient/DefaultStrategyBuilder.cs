@@ -1,0 +1,9 @@
+namespace Portal.ClientEx.Common.ClusterClient
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class DefaultStrategyBuilder
+    {
+    }
+}

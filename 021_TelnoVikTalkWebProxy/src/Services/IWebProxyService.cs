@@ -1,0 +1,13 @@
+using System.Net;
+using System.Threading.Tasks;
+
+namespace TelnoVik.Talk.WebProxy.Services;
+
+public interface IWebProxyService
+{
+    /// <summary>
+    /// The host is checked against the cached bypass set before a proxy is returned.
+    /// </summary>
+    Task<WebProxy?> Get(string host);
+    WebProxy? Get();
+}

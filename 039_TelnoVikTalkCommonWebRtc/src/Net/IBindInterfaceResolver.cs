@@ -1,0 +1,11 @@
+using System.Net;
+
+namespace TelnoVik.Talk.Common.WebRtc.Net;
+
+/// <summary>
+/// From the local SIP address, picks the signaling interface and the RTP bind interface.
+/// </summary>
+public interface IBindInterfaceResolver
+{
+    (IPAddress SignalingInterface, IPAddress BindRtpInterface) GetBindRtpInterface(IPAddress localSipIpInterface);
+}

@@ -1,0 +1,37 @@
+using SIPSorcery.Net;
+using SIPSorcery.Sys;
+
+using TelnoVik.Talk.Common.WebRtc.Extensions;
+
+namespace TelnoVik.Talk.Common.WebRtc.Rtcp;
+
+/// <summary>
+/// NACK feedback carried as a reception report inside TalkRTCPReceiverReport. Its 8-byte payload
+/// gives 12 bytes on the wire and a length field of 2.
+/// </summary>
+public class NackReceiverReport : ReceiverReportBase
+{
+    public NackReceiverReport(uint senderSrc, uint mediaSsrc, ushort seqNumber, int countPackets)
+    {
+        var blp = countPackets.CreateBLPMask();
+        var tmp = new byte[8];
+        // On little-endian hosts each field is reversed to network byte order before copying.
+        if (BitConverter.IsLittleEndian)
+        {
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(senderSrc)), 0, tmp, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(mediaSsrc)), 0, tmp, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(seqNumber)), 0, tmp, 4, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(blp)), 0, tmp, 6, 2);
+        }
+        else
+        {
+            Buffer.BlockCopy(BitConverter.GetBytes(senderSrc), 0, tmp, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(mediaSsrc), 0, tmp, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(seqNumber), 0, tmp, 4, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(blp), 0, tmp, 6, 2);
+        }
+
+        Payload = tmp;
+        Header = new RTCPHeader(RTCPFeedbackTypesEnum.NACK);
+    }
+}

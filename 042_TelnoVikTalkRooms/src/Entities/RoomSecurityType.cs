@@ -1,0 +1,15 @@
+using Backyard.Data.Attributes;
+
+using TelnoVik.Talk.Users.Entities;
+
+namespace TelnoVik.Talk.Rooms.Entities
+{
+    /// <summary>
+    /// Numeric values are stored, so keep existing ones unchanged.
+    /// </summary>
+    public enum RoomSecurityType
+    {
+        None = 0,
+        PinCode = 1
+    }
+}

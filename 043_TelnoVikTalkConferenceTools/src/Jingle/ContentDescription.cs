@@ -1,0 +1,82 @@
+using System.Xml.Linq;
+
+namespace TelnoVik.Talk.ConferenceTools.Jingle
+{
+    /// <summary>
+    /// Media kind and payload types read from a Jingle description element.
+    /// </summary>
+    public class ContentDescription
+    {
+        public string Media { get; set; }
+
+        public DescriptionPayload[] Payloads { get; set; }
+    }
+
+    /// <summary>
+    /// One payload type; Channels stays null when the element has no channels attribute.
+    /// </summary>
+    public class DescriptionPayload
+    {
+        public int Id { get; set; }
+        
+        public string Name { get; set; }
+        
+        public int Clockrate { get; set; }
+        
+        public int? Channels { get; set; }
+
+        /// <summary>
+        /// Holds rtcp-fb entries despite the name.
+        /// </summary>
+        public RtcpFb[] RtspItems { get; set; }
+
+        public PayloadParameter[] Parameters { get; set; }
+    }
+    
+    public class RtcpFb
+    {
+        public string Type { get; set; }
+        public string SubType { get; set; }
+    }
+
+    public class PayloadParameter
+    {
+        public string Name { get; set; }
+
+        public string Value { get; set; }
+    }
+    /// <summary>
+    /// Qualified element names in Jingle and related namespaces; the parser matches by local name
+    /// only.
+    /// </summary>
+    public static class JingleNames
+    {
+        public static XName Group => (XNamespace)"urn:xmpp:jingle:apps:grouping:0" + "group";
+
+        public static XName Content => (XNamespace)"urn:xmpp:jingle:1" + "content";
+
+        public static XName Description => (XNamespace)"urn:xmpp:jingle:apps:rtp:1" + "description";
+        
+        public static XName Transport => (XNamespace)"urn:xmpp:jingle:transports:ice-udp:1" + "transport";
+        
+        public static XName SctpMap => (XNamespace)"urn:xmpp:jingle:transports:dtls-sctp:1" + "sctpmap";
+
+        public static XName Fingerprint => (XNamespace)"urn:xmpp:jingle:apps:dtls:0" + "fingerprint";
+
+        public static XName PayloadType => (XNamespace)"urn:xmpp:jingle:apps:rtp:1" + "payload-type";
+        
+        public static XName Candidate => (XNamespace)"urn:xmpp:jingle:transports:ice-udp:1" + "candidate";
+
+        public static XName RtcpMux => (XNamespace)"urn:xmpp:jingle:apps:rtp:1" + "rtcp-mux";
+        public static XName RtpHdrext => (XNamespace)"urn:xmpp:jingle:apps:rtp:rtp-hdrext:0" + "rtp-hdrext";
+
+        public static XName SsrcGroup => (XNamespace)"urn:xmpp:jingle:apps:rtp:ssma:0" + "ssrc-group";
+
+        public static XName Source => (XNamespace)"urn:xmpp:jingle:apps:rtp:ssma:0" + "source";
+
+        /// <summary>
+        /// Element that carries the source map as JSON text.
+        /// </summary>
+        public static XName Message => (XNamespace)"http://jitsi.org/jitmeet" + "json-message";
+    }
+}

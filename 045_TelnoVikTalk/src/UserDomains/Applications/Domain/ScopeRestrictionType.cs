@@ -1,0 +1,14 @@
+using System;
+
+namespace TelnoVik.Talk.UserDomains.Applications.Domain
+{
+    /// <summary>
+    /// Flags values; a stored value is compared bitwise in IsScopeAllowed.
+    /// </summary>
+    [Flags]
+    public enum ScopeRestrictionType
+    {
+        Read = 0b0001,
+        ReadWrite = 0b0010
+    }
+}

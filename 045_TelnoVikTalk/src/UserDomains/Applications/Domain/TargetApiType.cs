@@ -1,0 +1,12 @@
+namespace TelnoVik.Talk.UserDomains.Applications.Domain
+{
+    /// <summary>
+    /// API audience of an application; zero, NotSpecified, is the default.
+    /// </summary>
+    public enum TargetApiType
+    {
+        NotSpecified = 0,
+        Public = 1,
+        Internal = 2
+    }
+}

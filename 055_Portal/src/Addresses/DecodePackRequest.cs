@@ -1,0 +1,10 @@
+namespace Portal.Addresses
+{
+    /// <summary>
+    /// Takes string codes, while DecodeByFiasPackRequest takes Guid codes.
+    /// </summary>
+    public class DecodePackRequest : RequestWithVersion
+    {
+        public string[] Codes { get; set; }
+    }
+}

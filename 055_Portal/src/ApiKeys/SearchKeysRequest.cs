@@ -1,0 +1,25 @@
+using Portal.DataModel.RequestBuilding;
+
+namespace Portal.ApiKeys
+{
+    /// <summary>
+    /// Key search filters, all passed in the query; a null filter is left out.
+    /// </summary>
+    public class SearchKeysRequest
+    {
+        [Json.JsonIgnore]
+        [RequestParameterProperties(RequestVariableLocation.Query, "package", isRequired: false)]
+        public string[] Packages { get; set; }
+        
+        [Json.JsonIgnore]
+        [RequestParameterProperties(RequestVariableLocation.Query, "name", isRequired: false)]
+        public string Name { get; set; }
+        
+        /// <summary>
+        /// Statuses are sent as repeated status parameters.
+        /// </summary>
+        [Json.JsonIgnore]
+        [RequestParameterProperties(RequestVariableLocation.Query, "status", isRequired: false)]
+        public ApiKeyStatus[] Statuses { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using l.Json;
+
+namespace Portal.Auth
+{
+    /// <summary>
+    /// Plain settable values with no checks, so an empty Email or Code reaches the receiver as is.
+    /// </summary>
+    public class ApproveUnconfirmedEmailRequest
+    {
+        public string Email { get; set; }
+
+        public string Code { get; set; }
+
+        [cc]
+        public string IpAddress { get; set; }
+    }
+}

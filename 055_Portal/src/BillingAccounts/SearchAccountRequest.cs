@@ -1,0 +1,12 @@
+namespace Portal.BillingAccounts
+{
+    /// <summary>
+    /// Null Skip or Take leaves the offset or page size to the receiving side.
+    /// </summary>
+    public class SearchAccountRequest
+    {
+        public int? Skip { get; set; }
+        public int? Take { get; set; }
+        public string Filter { get; set; }
+    }
+}

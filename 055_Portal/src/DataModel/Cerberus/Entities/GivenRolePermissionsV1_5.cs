@@ -1,0 +1,14 @@
+namespace Portal.DataModel.Cerberus.Entities
+{
+    /// <summary>
+    /// Используйте модуль Portal.DataModel.CerberusV2_2
+    /// </summary>
+    internal class GivenRolePermissionsV1_5
+    {
+        /// <summary>
+        /// This is the 1.5 version of the reply, using the 1.5 permissions shape.
+        /// </summary>
+        public string RoleName { get; set; }
+        public PermissionsV1_5 Permissions { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Text.Json.Serialization;
+
+namespace TelnoVik.Talk.Dlp.Common.Models;
+
+/// <summary>
+/// A participant as recorded in events; all five members are required at construction.
+/// </summary>
+public sealed class DlpUser
+{
+    public required string UserId { get; init; }
+    public required string Login { get; init; }
+    public required string Email { get; init; }
+    public required string Name { get; init; }
+    /// <summary>
+    /// Required, so the enum default of 0 is never set implicitly by an initializer.
+    /// </summary>
+    public required DlpUserType UserType { get; init; }
+}
+
+/// <summary>
+/// Values start at 1; 0 is not a named member.
+/// </summary>
+public enum DlpUserType
+{
+    TalkUser = 1,
+    Anonymous = 2,
+}

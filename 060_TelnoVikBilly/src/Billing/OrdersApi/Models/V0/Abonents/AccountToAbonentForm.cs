@@ -1,0 +1,27 @@
+using System;
+using Newtonsoft.Json;
+using System.ComponentModel.DataAnnotations;
+
+namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Abonents
+{
+    public class AccountToAbonentForm
+    {
+        /// <summary>
+        /// A missing or empty ProductId fails validation with this message.
+        /// </summary>
+        [Required(AllowEmptyStrings = false, ErrorMessage = "Не указан идентификатор продукта (ProductId)")]
+        public string ProductId { get; set; }
+
+        [Required]
+        [JsonRequired]
+        public Guid AccountId { get; set; }
+
+        public void Deconstruct(out string productId, out Guid accountId)
+        {
+            var productId1 = ProductId;
+            var accountId1 = AccountId;
+            productId = productId1;
+            accountId = accountId1;
+        }
+    }
+}

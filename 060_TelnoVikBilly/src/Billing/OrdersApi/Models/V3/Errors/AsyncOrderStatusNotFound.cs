@@ -1,0 +1,12 @@
+using System;
+
+namespace TelnoVik.Billy.Billing.OrdersApi.Models.V3.Errors;
+
+/// <summary>
+/// Type label reads leaf first, then ancestors, for fallback matching.
+/// </summary>
+[Serializable]
+public class AsyncOrderStatusNotFound(string message) : NotFound(message)
+{
+    public override string Type { get; protected init; } = "AsyncOrderStatusNotFound:NotFound:OrdersApiBaseError";
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TelnoVik.Billy.Billing.OrdersApi.Models.V3.Errors;
+
+/// <summary>
+/// Type label ends with its Conflict ancestry.
+/// </summary>
+[Serializable]
+public class CreatingBillTaskAlreadyExists(string message) : Conflict(message)
+{
+    public override string Type { get; protected init; } = "CreatingBillTaskAlreadyExists:Conflict:OrdersApiBaseError";
+}

@@ -1,0 +1,10 @@
+namespace TelnoVik.Billy.Core.UI.ApiClientFoundation
+{
+    /// <summary>
+    /// Returns the current user's identity as a string.
+    /// </summary>
+    public interface IUserInfoProvider
+    {
+        string Get();
+    }
+}

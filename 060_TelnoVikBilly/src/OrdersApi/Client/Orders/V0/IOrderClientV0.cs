@@ -1,0 +1,20 @@
+using System;
+using System.Threading.Tasks;
+
+using TelnoVik.Billy.Billing.OrdersApi.Models.V0.Bills;
+using TelnoVik.Billy.Billing.OrdersApi.Models.V0.Orders;
+
+namespace TelnoVik.Billy.OrdersApi.Client.Orders.V0
+{
+    public interface IOrderClientV0
+    {
+        /// <summary>
+        /// The string in the tuple is a trace id for the call.
+        /// </summary>
+        Task<(OrdersApiResult<Guid>, string)> BillByOrderAsync(Guid orderId, Guid billId);
+        Task<(OrdersApiResult<Guid>, string)> CreateAsync(Guid orderId, OrderCreateForm orderForm);
+        Task<OrdersApiResult<Order>> GetOrderByIdAsync(Guid orderId);
+        Task<OrdersApiResult<Guid>> AddTariffAsync(Guid orderId, OrderPositionForm orderPositionForm);
+        Task<OrdersApiResult<Guid[]>> DeleteTariffsFromOrderAsync(Guid orderId, DeleteOrderTariffsForm deleteForm);
+    }
+}

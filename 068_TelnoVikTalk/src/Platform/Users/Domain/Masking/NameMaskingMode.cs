@@ -1,0 +1,11 @@
+namespace TelnoVik.Talk.Platform.Users.Domain.Masking;
+
+/// <summary>
+/// Starts at 1, so default(0) is not a defined mode.
+/// </summary>
+public enum NameMaskingMode
+{
+    None = 1,
+    NameAndFirstLetterOfSurname,
+    NameOnly
+}

@@ -1,0 +1,74 @@
+using Microsoft.Extensions.Logging;
+
+using Backyard.Data.MongoDb;
+using Backyard.Data.Extensions;
+
+using TelnoVik.Talk.Broadcasting.Tasks.Domain.Enums;
+using TelnoVik.Talk.Broadcasting.Tasks.Recordings.Domain;
+using TelnoVik.Talk.MongoDb.Extensions;
+
+namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
+{
+    public class RecordingTasksRepository : BroadcastingTaskRepository<RecordingTask>, IRecordingTasksRepository
+    {
+        public RecordingTasksRepository(
+            IExtendedRepository<RecordingTask> repository,
+            ILogger<RecordingTasksRepository> logger)
+            : base(repository, logger)
+        {
+        }
+
+        public async Task<RecordingTask> CreateRecordingTask(
+            string recordingId,
+            string domainUrl,
+            IReadOnlyCollection<KeyValuePair<string, string>> labels,
+            RecordingOptions options,
+            CancellationToken token = default)
+        {
+            var task = new RecordingTask(recordingId, labels, options)
+                {
+                    DomainUrl = domainUrl
+                };
+
+            await ExtendedRepository.AddAsync(task, token).ConfigureAwait(false);
+
+            Logger.LogDebug("Создана задача {taskId}", task.Id);
+
+            return task;
+        }
+
+        /// <summary>
+        /// Looks only at the root task of a recording, the one with no ParentTaskId, so retries
+        /// cloned from it do not affect the answer.
+        /// </summary>
+        public async Task<bool> IsTaskRunning(string recordingId)
+        {
+            var task = await ExtendedRepository
+                      .GetAll()
+                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.ParentTaskId == null).ConfigureAwait(false);
+
+            // A missing task yields false, the same as a task in any other state.
+            return task?.State == BroadcastingTaskState.InProgress;
+        }
+
+        public async Task<bool> IsTaskCancelled(string recordingId)
+        {
+            var task = await ExtendedRepository
+                      .GetAll()
+                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.ParentTaskId == null).ConfigureAwait(false);
+
+            return task?.State == BroadcastingTaskState.Canceled;
+        }
+
+        /// <summary>
+        /// Returns null when no task has the given id.
+        /// </summary>
+        public async Task<string?> GetRecordingId(string broadcastingTaskId)
+        {
+            var task = await ExtendedRepository
+                      .GetById(broadcastingTaskId);
+
+            return task?.RecorderId;
+        }
+    }
+}

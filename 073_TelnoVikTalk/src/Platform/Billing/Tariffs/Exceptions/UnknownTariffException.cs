@@ -1,0 +1,11 @@
+using System;
+
+namespace TelnoVik.Talk.Platform.Billing.Tariffs.Exceptions
+{
+    public class UnknownTariffException : Exception
+    {
+        public UnknownTariffException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
+
+public class ConferenceHistoryFeatureLimit : FeatureLimit
+{
+    public ConferenceHistoryFeatureLimit()
+    {
+    }
+
+    public ConferenceHistoryFeatureLimit(bool available) : base(available)
+    {
+    }
+
+    /// <summary>
+    /// Conference history is off unless a plan enables it.
+    /// </summary>
+    public static ConferenceHistoryFeatureLimit CreateDefault()
+    {
+        return new ConferenceHistoryFeatureLimit(false);
+    }
+}

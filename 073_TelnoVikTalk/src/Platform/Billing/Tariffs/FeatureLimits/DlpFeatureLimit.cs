@@ -1,0 +1,20 @@
+namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
+
+public class DlpFeatureLimit : FeatureLimit
+{
+    public DlpFeatureLimit()
+    {
+    }
+
+    public DlpFeatureLimit(bool available) : base(available)
+    {
+    }
+
+    /// <summary>
+    /// DLP is off unless a plan enables it.
+    /// </summary>
+    public static DlpFeatureLimit CreateDefault()
+    {
+        return new DlpFeatureLimit(false);
+    }
+}

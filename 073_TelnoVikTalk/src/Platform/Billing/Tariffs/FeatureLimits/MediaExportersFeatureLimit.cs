@@ -1,0 +1,21 @@
+namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
+
+/// <summary>
+/// Media exporters feature, carrying only the Available flag. It is on by default.
+/// </summary>
+public class MediaExportersFeatureLimit : FeatureLimit
+{
+    public MediaExportersFeatureLimit()
+    {
+    }
+
+    public MediaExportersFeatureLimit(bool available)
+        : base(available)
+    {
+    }
+
+    public static MediaExportersFeatureLimit CreateDefault()
+    {
+        return new MediaExportersFeatureLimit(true);
+    }
+}

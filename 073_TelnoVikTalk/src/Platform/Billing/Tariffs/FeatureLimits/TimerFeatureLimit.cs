@@ -1,0 +1,21 @@
+namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
+
+/// <summary>
+/// Timer feature, carrying only the Available flag. It is on by default.
+/// </summary>
+public class TimerFeatureLimit : FeatureLimit
+{
+    public TimerFeatureLimit()
+    {
+    }
+
+    public TimerFeatureLimit(bool available)
+        : base(available)
+    {
+    }
+
+    public static TimerFeatureLimit CreateDefault()
+    {
+        return new TimerFeatureLimit(true);
+    }
+}

@@ -1,0 +1,6 @@
+namespace TelnoVik.Talk.SipGateway;
+
+internal interface IWebRtcServer : IAsyncDisposable
+{
+    Task<bool> Start();
+}

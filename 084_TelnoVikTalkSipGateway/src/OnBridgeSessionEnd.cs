@@ -1,0 +1,3 @@
+namespace TelnoVik.Talk.SipGateway;
+
+internal delegate Task OnBridgeSessionEnd(SipToWebRtcBridgeSession bridgeSession);

@@ -1,0 +1,17 @@
+using TelnoVik.Talk.Common.Exceptions;
+
+namespace TelnoVik.Talk.Common.ErrorCodes;
+
+public partial class ErrorCodes
+{
+    public static class Domains
+    {
+        /// <summary>
+        /// Domain codes are unprefixed strings; keep their text distinct from other groups.
+        /// </summary>
+        public static readonly ErrorCode DuplicateDomainAddress = "DuplicateDomainAddress";
+        public static readonly ErrorCode DuplicateFriendlyName = "DuplicateFriendlyName";
+        public static readonly ErrorCode DomainNotFound = "DomainNotFound";
+        public static readonly ErrorCode DomainDeleted = "DomainDeleted";
+    }
+}

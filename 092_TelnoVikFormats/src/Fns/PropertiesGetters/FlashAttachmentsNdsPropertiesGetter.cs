@@ -1,0 +1,17 @@
+using System.Collections.Specialized;
+using Kontur.FormsClassification.Tools;
+using TelnoVik.Formats.Fns.FileDocumentReader;
+
+namespace TelnoVik.Formats.Fns.PropertiesGetters 
+{
+    public class FlashAttachmentsNdsPropertiesGetter : FlashF5PropertiesGetter
+    {
+        /// <summary>
+        /// Attachments carry no payer data, so all payer fields are left null.
+        /// </summary>
+        protected override TaxPayer GetTaxPayer(NameValueCollection nvc)
+        {
+            return new TaxPayer(null, null, null, null);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using CYVAVO.API.ExternApiService;
+
+namespace CYVAVO.API.ExternDocflowServiceV2
+{
+    /// <summary>
+    /// Derives from ExternApiException, so handlers catching that base also catch this.
+    /// </summary>
+    public class UrnException : ExternApiException
+    {
+        public UrnException(string message)
+            : base(message)
+        {
+        }
+
+        public UrnException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

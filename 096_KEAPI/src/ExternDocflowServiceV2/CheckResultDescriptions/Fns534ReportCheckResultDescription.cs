@@ -1,0 +1,16 @@
+using System;
+using KE.API.ExternDocflowServiceV2.TransportObjects;
+
+namespace KE.API.ExternDocflowServiceV2.CheckResultDescriptions
+{
+    public class Fns534ReportCheckResultDescription : IFnsCheckResultDescription
+    {
+        public string Gfv { get; set; }
+        public DateTime? PeriodBegin { get; set; }
+        public DateTime? PeriodEnd { get; set; }
+        public string PeriodCode { get; set; }
+        public string FinalRecipient { get; set; }
+        public string Recipient { get; set; }
+        public CheckWarrantOption? NeedWarrantFlag { get; set; }
+    }
+}

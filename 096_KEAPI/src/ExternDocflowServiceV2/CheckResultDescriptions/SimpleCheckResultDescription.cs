@@ -1,0 +1,6 @@
+namespace KE.API.ExternDocflowServiceV2.CheckResultDescriptions
+{
+    public class SimpleCheckResultDescription : ICheckResultDescription
+    {
+    }
+}

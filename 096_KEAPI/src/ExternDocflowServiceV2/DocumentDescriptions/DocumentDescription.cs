@@ -1,0 +1,6 @@
+namespace KE.API.ExternDocflowServiceV2.DocumentDescriptions
+{
+    public class DocumentDescription
+    {
+    }
+}

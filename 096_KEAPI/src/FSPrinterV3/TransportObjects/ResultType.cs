@@ -1,0 +1,13 @@
+namespace KE.API.FSprinterV3.TransportObjects
+{
+    /// <summary>
+    /// Unknown is the default (zero) value.
+    /// </summary>
+    public enum ResultType
+    {
+        Unknown,
+        Pdf,
+        Excel,
+        Html
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+using JetBrains.Annotations;
+
+using TelnoVik.LIT.KELite.Core.Data;
+
+namespace TelnoVik.LIT.ReportsSender.BadDCs
+{
+    public class BadDCInfoPresentationFactory : IBadDCInfoPresentationFactory
+    {
+        public BadDCInfoPresentationFactory([NotNull] IBadDCInfoPresentationDataProvider presentationDataProvider)
+        {
+            this.presentationDataProvider = presentationDataProvider ?? throw new ArgumentNullException(nameof(presentationDataProvider));
+        }
+
+        public BadDCInfoPresentation Create(BadDCInfo badDC)
+        {
+            if (badDC == null)
+                throw new ArgumentNullException(nameof(badDC));
+
+            // The main transaction supplies both timestamps, so the provider must return a
+            // non-null value for any bad docflow.
+            var badTransactionInfo = presentationDataProvider.GetMainTransaction(badDC);
+            return new BadDCInfoPresentation(
+                badDC: badDC,
+                title: presentationDataProvider.GetTitle(badDC, badTransactionInfo),
+                firstTransactionTimestamp: badTransactionInfo.PackageDateTime.ToLocalTime(),
+                lastTransactionTimestamp: badTransactionInfo.AttemptTime.ToLocalTime(),
+                toolTipText: presentationDataProvider.GetToolTipText(badDC, badTransactionInfo));
+        }
+
+        private readonly IBadDCInfoPresentationDataProvider presentationDataProvider;
+    }
+}

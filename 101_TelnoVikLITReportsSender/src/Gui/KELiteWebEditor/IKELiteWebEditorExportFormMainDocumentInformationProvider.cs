@@ -1,0 +1,17 @@
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
+
+namespace TelnoVik.LIT.ReportsSender.Gui.KELiteWebEditor
+{
+    /// <summary>
+    /// One method per circulation type: tax reports and statistics reports.
+    /// </summary>
+    public interface IKELiteWebEditorExportFormMainDocumentInformationProvider
+    {
+        [NotNull]
+        string GetFnsMainDocumentInformation([NotNull] IFns534ReportDC dc);
+
+        [NotNull]
+        string GetStatMainDocumentInformation([NotNull] IStatReportDC dc);
+    }
+}

@@ -1,0 +1,14 @@
+namespace TelnoVik.LIT.ReportsSender.Gui.Questionnaires
+{
+    /// <summary>
+    /// Gives every caller the same questionnaire form.
+    /// </summary>
+    public interface IQuestionnaireFormSingleton
+    {
+        /// <summary>
+        /// Never null.
+        /// </summary>
+        [NotNull]
+        IQuestionnaireForm Instance { get; }
+    }
+}

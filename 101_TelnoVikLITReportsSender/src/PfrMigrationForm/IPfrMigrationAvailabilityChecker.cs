@@ -1,0 +1,10 @@
+namespace TelnoVik.LIT.ReportsSender.PfrMigrationForm
+{
+    /// <summary>
+    /// Tells whether the migration form may be offered.
+    /// </summary>
+    public interface IPfrMigrationAvailabilityChecker
+    {
+        bool IsAvailable();
+    }
+}
