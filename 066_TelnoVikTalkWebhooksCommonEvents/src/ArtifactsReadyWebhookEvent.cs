@@ -1,3 +1,5 @@
+using TelnoVik.Talk.Common.Events;
+
 namespace TelnoVik.Talk.Webhooks.Common.Events
 {
     /// <summary>

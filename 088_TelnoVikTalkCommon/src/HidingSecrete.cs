@@ -6,15 +6,15 @@ namespace TelnoVik.Talk.Common
 {
     public static class HidingSecrete
     {
-        public static string EncryptStringToBytes(string key, string text)
+        public static string EncryptStringToBytes(string key, string text, Func<byte[], string> encode = null)
         {
             var textSource = Encoding.UTF8.GetBytes(text);
-            return Convert.ToBase64String(Get(key).CreateEncryptor().TransformFinalBlock(textSource, 0, textSource.Length));
+            return (encode ?? Convert.ToBase64String)(Get(key).CreateEncryptor().TransformFinalBlock(textSource, 0, textSource.Length));
         }
 
-        public static string DecryptStringFromBytes(string key, string text)
+        public static string DecryptStringFromBytes(string key, string text, Func<string, byte[]> decode = null)
         {
-            var encryptStringToBytes = Convert.FromBase64String(text);
+            var encryptStringToBytes = (decode ?? Convert.FromBase64String)(text);
             var encryptStringInBytes = Get(key).CreateDecryptor().TransformFinalBlock(encryptStringToBytes, 0, encryptStringToBytes.Length);
             return Encoding.UTF8.GetString(encryptStringInBytes);
         }

@@ -15,8 +15,8 @@ namespace Kontur.FormsClassification
             // which the encodings and readers are tried.
             switch (contentType)
             {
-                case ContentType.Format4:
-                    // Format4 content is read as XML, trying windows-1251 first and then UTF-8.
+                case ContentType.Xml:
+                    // XML content is read as XML, trying windows-1251 first and then UTF-8.
                     result.Add(new FormatPropertiesFormFinder(new XmlFileReader(stream, Encoding.GetEncoding(1251), classification), log, externalProperties));
                     result.Add(new FormatPropertiesFormFinder(new XmlFileReader(stream, Encoding.UTF8, classification), log, externalProperties));
                     break;

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using TelnoVik.LIT.DOM.Helpers;
-using TelnoVik.LIT.DOM.Storage.Access;
 using TelnoVik.LIT.DOM.Storage.Schema;
-using TelnoVik.LIT.DOM.Storage.Types;
 
 namespace TelnoVik.LIT.DOM
 {

@@ -47,7 +47,7 @@ namespace TelnoVik.LIT.DOM
 
                 // The head token is consumed only when a filter accepts it; otherwise the loop
                 // looks at the same head token again.
-                if(result == Filter.Result.FilterPassed)
+                if(result == Filter.Result.NextToken)
                     tokenBuffer.RemoveHeadToken();
 
                 if(tokenBuffer.Empty)

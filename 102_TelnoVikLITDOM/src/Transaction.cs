@@ -46,6 +46,15 @@ namespace TelnoVik.LIT.DOM
         #endregion
         #region Реализация интерфейса Operation
         /// <summary>
+        /// Does the operations again in the order they were added.
+        /// </summary>
+        public override void Do()
+        {
+            foreach (Operation operation in operations)
+                operation.Do();
+        }
+
+        /// <summary>
         /// Undoes in reverse order of adding, so each operation is undone while the state it was
         /// applied to is still in place.
         /// </summary>

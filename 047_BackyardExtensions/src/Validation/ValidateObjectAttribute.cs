@@ -8,7 +8,7 @@ namespace Backyard.Extensions.Validation
     /// <summary>
     /// Validates nested instance properties without recursion and joins each of the inner validations in a single result.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public sealed class ValidateObjectAttribute : ValidationAttribute
     {
         /// <summary>

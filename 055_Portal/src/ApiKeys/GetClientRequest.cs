@@ -1,5 +1,5 @@
 using Portal.DataModel.RequestBuilding;
-using Portal.Json;
+using Newtonsoft.Json;
 
 namespace Portal.ApiKeys
 {

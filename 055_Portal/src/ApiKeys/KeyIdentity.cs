@@ -1,5 +1,5 @@
-using Portal.Json;
-using Portal.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace Portal.ApiKeys
 {

@@ -1,6 +1,6 @@
 using System;
 using Portal.DataModel.RequestBuilding;
-using Portal.Json;
+using Newtonsoft.Json;
 
 namespace Portal.ApiKeys
 {

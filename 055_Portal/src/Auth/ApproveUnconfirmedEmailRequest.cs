@@ -1,4 +1,5 @@
-using l.Json;
+using Newtonsoft.Json;
+using Portal.DataModel.RequestBuilding;
 
 namespace Portal.Auth
 {
@@ -11,7 +12,7 @@ namespace Portal.Auth
 
         public string Code { get; set; }
 
-        [cc]
+        [JsonIgnoreIfNull]
         public string IpAddress { get; set; }
     }
 }

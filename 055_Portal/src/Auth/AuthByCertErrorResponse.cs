@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
-using Portal.Json;
+using Newtonsoft.Json;
 
 namespace Portal.Auth
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Portal.Json;
+using Newtonsoft.Json;
 
 namespace Portal.Auth
 {

@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using Portal.DataModel.RequestBuilding;
-using Portal.Json;
+using Newtonsoft.Json;
 
 namespace Portal.Auth
 {

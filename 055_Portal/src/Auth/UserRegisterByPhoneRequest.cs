@@ -1,5 +1,5 @@
 using Portal.Common;
-using Portal.Json;
+using Newtonsoft.Json;
 using Portal.Requisites;
 
 namespace Portal.Auth

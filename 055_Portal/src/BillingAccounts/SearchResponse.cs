@@ -67,10 +67,10 @@ namespace Portal.BillingAccounts
         {
         }
 
-        [l.Json.ci(PropertyName = "id")]
+        [Newtonsoft.Json.JsonProperty(PropertyName = "id")]
         public string Name { get; set; }
 
-        [l.Json.ci(PropertyName = "value")]
+        [Newtonsoft.Json.JsonProperty(PropertyName = "value")]
         public string Value { get; set; }
     }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using l.Json;
+using Newtonsoft.Json;
 
 // ReSharper disable once CheckNamespace
 namespace Portal.Requisites
@@ -27,7 +27,7 @@ namespace Portal.Requisites
         /// <summary>
         /// Unlike the obsolete constructor, this one keeps a null requisites value as null.
         /// </summary>
-        [br]
+        [JsonConstructor]
         public CreateGroupRequest(Guid groupId, Requisites requisites)
         {
             GroupId = groupId;

@@ -54,7 +54,7 @@ public static class ExceptionExtensions
             if (ExceptionToWebErrorMappings.TryGetMappingFor(exception, out var mapping))
             {
                 statusCode = mapping.statusCode;
-                if (mapping.copyMessage)
+                if (mapping.includeMessage)
                     message = exception.Message;
             }
         }

@@ -13,7 +13,7 @@ namespace Kontur.FormsClassification.FormatsProperties
         /// Throws InvalidOperationException when parsing fails; exceptionMessage is a format string
         /// whose {0} receives the code.
         /// </summary>
-        public static T ParseEnumFromBitsString<T>(string code, string exceptionMessage = null, bool checkSingle = false)
+        public static T ParseEnumFromBitsString<T>(this string code, string exceptionMessage = null, bool checkSingle = false)
         {
             T value;
             if (!TryParseEnumFromBitsString(code, out value, checkSingle))

@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
-using l.Json;
+using Newtonsoft.Json;
+using Portal.DataModel.RequestBuilding;
 using System;
 
 namespace Portal.DataModel.Auth

@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using l.Json;
+using Newtonsoft.Json;
 using Portal.Common;
 
 namespace Portal.DataModel.Auth

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Vostok.Json;
-using Vostok.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using Portal.Auth;
 using Portal.DataModel.Cerberus.Utilities;
 

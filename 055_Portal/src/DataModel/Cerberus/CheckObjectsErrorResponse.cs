@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Portal.DataModel.Cerberus.Utilities;
 
-using Vostok.Json;
+using Newtonsoft.Json;
 
 namespace Portal.DataModel.Cerberus
 {

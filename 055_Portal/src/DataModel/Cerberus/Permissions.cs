@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Portal.Common.Cerberus;
 using Portal.DataModel.Cerberus.Entities;
 
-using Vostok.Json;
-using Vostok.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -1,6 +1,6 @@
 using Portal.DataModel.Common.Service;
 
-using Vostok.Json;
+using Newtonsoft.Json;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using Portal.Auth;
 using Portal.DataModel.Common.Service;
 
-using Vostok.Json;
-using Vostok.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -1,4 +1,5 @@
-using l.Json;
+using Newtonsoft.Json;
+using Portal.DataModel.RequestBuilding;
 using Portal.DataModel.Cerberus;
 
 namespace Portal.DataModel.CerberusV2

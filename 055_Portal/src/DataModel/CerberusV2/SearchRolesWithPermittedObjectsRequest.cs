@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using l.Json;
+using Newtonsoft.Json;
+using Portal.DataModel.RequestBuilding;
 using Portal.DataModel.Cerberus;
 
 namespace Portal.DataModel.CerberusV2

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using l.Json;
+using Newtonsoft.Json;
 using Portal.DataModel.Cerberus;
 
 namespace Portal.DataModel.CerberusV2

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using TelnoVik.LIT.DOM.Address.Checkers;
 using TelnoVik.LIT.DOM.FastChecker;
 using TelnoVik.LIT.DOM.Storage.Schema;
 

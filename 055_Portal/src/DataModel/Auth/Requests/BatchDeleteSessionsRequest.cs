@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using l.Json;
+using Newtonsoft.Json;
 
 namespace Portal.DataModel.Auth.Requests
 {

@@ -1,7 +1,7 @@
 using System;
 
-using Vostok.Json;
-using Vostok.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Portal.DataModel.Cerberus.Utilities
 {

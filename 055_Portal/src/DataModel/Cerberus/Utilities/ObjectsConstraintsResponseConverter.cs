@@ -2,8 +2,8 @@ using System;
 
 using Portal.DataModel.Common.Serialization.Json;
 
-using Vostok.Json;
-using Vostok.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Portal.DataModel.Cerberus.Utilities
 {

@@ -3,8 +3,8 @@ using System.Linq;
 
 using Portal.DataModel.Cerberus.Entities;
 
-using Vostok.Json;
-using Vostok.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Portal.DataModel.Cerberus.Utilities
 {

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+
+using Microsoft.Extensions.Logging;
+
+using TelnoVik.Talk.Common.ErrorCodes;
+
+namespace TelnoVik.Talk.Common.Exceptions
+{
+    /// <summary>
+    /// A broken business rule inside the service (HTTP 500). Same constructor shapes and default severities as BadRequestException.
+    /// </summary>
+    public class InternalBusinessLogicErrorException : TalkExceptionBase
+    {
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, Dictionary<string, object?> uiErrorDetails, string uiMessage, LogLevel logLevel, string formatString, params object?[] formatParameters)
+            : base(uiErrorCode, uiErrorDetails, uiMessage, logLevel, formatString, formatParameters)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, string uiMessage, LogLevel logLevel, Exception? innerException, string formatString, params object?[] formatParameters)
+            : base(uiErrorCode, uiMessage, logLevel, innerException, formatString, formatParameters)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, string uiMessage, LogLevel logLevel, string formatString, params object?[] formatParameters)
+            : base(uiErrorCode, uiMessage, logLevel, formatString, formatParameters)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(string uiMessage, LogLevel logLevel, string formatString, params object?[] formatParameters)
+            : base(uiMessage, logLevel, formatString, formatParameters)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, Dictionary<string, object?> uiErrorDetails, string uiMessage, LogLevel logLevel)
+            : base(uiErrorCode, uiErrorDetails, uiMessage, logLevel)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, string uiMessage, LogLevel logLevel)
+            : base(uiErrorCode, uiMessage, logLevel)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(string uiMessage, LogLevel logLevel)
+            : base(uiMessage, logLevel)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, Dictionary<string, object?> uiErrorDetails, string uiMessage)
+            : base(uiErrorCode, uiErrorDetails, uiMessage, LogLevel.Trace)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(ErrorCode uiErrorCode, string uiMessage)
+            : base(uiErrorCode, uiMessage, LogLevel.Trace)
+        {
+        }
+
+        public InternalBusinessLogicErrorException(string uiMessage)
+            : base(uiMessage, LogLevel.Warning)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+
+namespace Kontur.FormsClassification.Core
+{
+    public interface IClassificationSettings
+    {
+
+    }
+}

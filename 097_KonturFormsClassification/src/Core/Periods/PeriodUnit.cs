@@ -1,0 +1,10 @@
+namespace Kontur.FormsClassification.Core.Periods
+{
+    public enum PeriodUnit
+    {
+        Month,
+        Quarter,
+        HalfYear,
+        Year
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelnoVik.LIT.DOM.FastChecker
+{
+    public interface IFormatDescriptionLoader
+    {
+        FormatDescription LoadFormat(string кнд, string версия);
+    }
+}

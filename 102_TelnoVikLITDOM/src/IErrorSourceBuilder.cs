@@ -1,0 +1,7 @@
+namespace TelnoVik.LIT.DOM
+{
+    public interface IErrorSourceBuilder
+    {
+        ErrorSource BuildErrorSource();
+    }
+}

@@ -1,0 +1,50 @@
+using System.ComponentModel.DataAnnotations;
+using Backyard.Extensions;
+using Backyard.Extensions.Validation;
+using Xunit;
+
+namespace Tests.BackyardExtensions;
+
+public class ExtensionsTests
+{
+    private class Address
+    {
+        [Required]
+        public string City { get; set; }
+
+        [Range(1, 999999)]
+        public int Zip { get; set; }
+    }
+
+    private class Order
+    {
+        [ValidateObject]
+        public Address Delivery { get; set; }
+    }
+
+    [Fact]
+    public void ValidateObject_collects_nested_errors_under_the_parent_member()
+    {
+        var order = new Order { Delivery = new Address { City = null, Zip = 0 } };
+        var results = new List<ValidationResult>();
+
+        var valid = Validator.TryValidateObject(order, new ValidationContext(order), results, validateAllProperties: true);
+
+        Assert.False(valid);
+        var composite = Assert.IsType<CompositeValidationResult>(Assert.Single(results));
+        Assert.Equal(["Delivery"], composite.MemberNames);
+        Assert.Equal(["City", "Zip"], composite.Results.SelectMany(r => r.MemberNames).OrderBy(x => x));
+        var validOrder = new Order { Delivery = new Address { City = "Ekb", Zip = 620000 } };
+        Assert.True(Validator.TryValidateObject(validOrder, new ValidationContext(validOrder), [], true));
+    }
+
+    [Theory]
+    [InlineData("schoolchild", "schoolchildren")]
+    [InlineData("manager", "managers")]
+    [InlineData("city", "cities")]
+    [InlineData("box", "boxes")]
+    public void Pluralize_applies_exceptions_and_ending_rules(string singular, string plural)
+    {
+        Assert.Equal(plural, singular.Pluralize());
+    }
+}
