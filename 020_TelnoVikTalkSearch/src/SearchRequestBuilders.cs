@@ -28,9 +28,9 @@ namespace TelnoVik.Talk.Search
                          .Aggregate((acc, filter) => acc | filter);
         }
 
-        public static FindOptions<T, T> ToFindOptions<T>(this OrderableAndSkipableSearchRequest searchRequest)
+        public static FindOptions<T> ToFindOptions<T>(this OrderableAndSkipableSearchRequest searchRequest)
         {
-            var options = new FindOptions<T, T>
+            var options = new FindOptions<T>
                 {
                     Limit = searchRequest.Take,
                     Skip = searchRequest.Skip,

@@ -20,12 +20,12 @@ namespace TelnoVik.Talk.Common.Pagination
         /// Parses a token string for the given sort member. Whether the member is unique decides if
         /// Id tie-breaking is used.
         /// </summary>
-        PageToken<TMember> CreatePageToken<TMember>(string pageTokenStr, Expression<Func<TEntity, TMember>> memberSelector, bool memberIsUnique);
+        PageToken<TMember> CreatePageToken<TMember>(string pageTokenStr, Expression<Func<TEntity, TMember>> memberSelector, bool memberIsUnique = false);
         Task<ProtectedPage<TEntity>> GetPage<TMember>(IQueryable<TEntity> queryable, PageToken<TMember> pageToken, int take, bool ascendingOrder);
 
         ProtectedPageBuilder<TEntity, TMember> CreatePageBuilder<TMember>(IQueryable<TEntity> queryable,
                                                                           PageToken<TMember> pageToken,
                                                                           int take,
-                                                                          bool ascendingOrder);
+                                                                          bool ascendingOrder = true);
     }
 }

@@ -1,6 +1,7 @@
 using Backyard.Modules;
 using Microsoft.Extensions.DependencyInjection;
 using TelnoVik.Talk.Common.Compare;
+using TelnoVik.Talk.Common.Encryption;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
 
 namespace TelnoVik.Talk.Common
@@ -11,6 +12,7 @@ namespace TelnoVik.Talk.Common
         {
             dependencies.TryRegisterMongoMap<Owner, OwnerMap>();
             dependencies.AddSingleton<IObjectComparer, ObjectComparer>();
+            dependencies.AddSingleton<IEncryptionService, EncryptionService>();
         }
     }
 }

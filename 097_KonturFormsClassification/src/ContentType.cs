@@ -16,6 +16,26 @@ namespace Kontur.FormsClassification
 		/// <summary>
 		/// Тип не определён
 		/// </summary>
-		Unknown = 2
+		Unknown = 2,
+		/// <summary>
+		/// Описательный (не формализованный) документ; FnsDocument читает по нему MriCodeProvidedByForm
+		/// </summary>
+		Descriptive = 3,
+		/// <summary>
+		/// Отчёт, код инспекции в котором указан самой формой (read by the legacy collectors of 099)
+		/// </summary>
+		RealReport = 4,
+		/// <summary>
+		/// Внутреннее заполнение
+		/// </summary>
+		Internal = 5,
+		/// <summary>
+		/// Сведения НДФЛ
+		/// </summary>
+		Ndfl = 6,
+		/// <summary>
+		/// Кодовая форма
+		/// </summary>
+		Code = 7
 	}
 }

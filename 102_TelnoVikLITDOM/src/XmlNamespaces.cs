@@ -7,10 +7,10 @@ namespace TelnoVik.LIT.DOM
     /// </summary>
     public class XmlNamespaces
     {
-        public const string DataSchema = "http://www.vendor.example/schema/dom/data";
-        public const string FormatSchema = "http://www.vendor.example/schema/dom/format";
-        public const string TypesSysSchema = "http://www.vendor.example/schema/dom/types/system";
-        public const string StatisticsSchema = "http://www.vendor.example/schema/dom/statistics";
+        public const string DataSchema = "http://www.kontur-extern.ru/schema/dom/data";
+        public const string FormatSchema = "http://www.kontur-extern.ru/schema/dom/format";
+        public const string TypesSysSchema = "http://www.kontur-extern.ru/schema/dom/types/system";
+        public const string StatisticsSchema = "http://www.kontur-extern.ru/schema/dom/statistics";
         public const string Xsd = "http://www.w3.org/2001/XMLSchema";
 
         private static XmlNamespaceManager namespaceManager;

@@ -24,11 +24,8 @@ public interface IClusterClient
 public static class IClusterClientExtensions
 {
     public static Task<ClusterResult> SendAsync(this IClusterClient client, Request request, TimeSpan? timeout = null, IRequestStrategy strategy = null,
-        CancellationToken cancellationToken = default, RequestPriority? priority = null) =>
-        client.SendAsync(request, new RequestParameters(strategy, priority), timeout, cancellationToken);
-
-    public static ClusterResult Send(this IClusterClient client, Request request, TimeSpan? timeout = null, IRequestStrategy strategy = null) =>
-        client.SendAsync(request, timeout, strategy).GetAwaiter().GetResult();
+        CancellationToken cancellationToken = default) =>
+        client.SendAsync(request, new RequestParameters(strategy), timeout, cancellationToken);
 }
 
 public class ClusterClient : IClusterClient
@@ -60,13 +57,9 @@ public class ClusterClient : IClusterClient
         parameters ??= RequestParameters.Empty;
         if (parameters.Strategy == null)
             parameters = parameters.WithStrategy(config.DefaultRequestStrategy);
-        if (parameters.Priority == null && config.DefaultPriority != null)
-            parameters = parameters.WithPriority(config.DefaultPriority);
-        if (parameters.ConnectionTimeout == null && config.DefaultConnectionTimeout != null)
-            parameters = parameters.WithConnectionTimeout(config.DefaultConnectionTimeout);
 
         var context = new RequestContext(request, parameters, new RequestTimeBudget(timeout ?? config.DefaultTimeout), log, config.Transport,
-            config.MaxReplicasUsedPerRequest, config.ClientApplicationName, cancellationToken);
+            config.MaxReplicasUsedPerRequest, cancellationToken);
         return pipeline(context);
     }
 
@@ -234,7 +227,7 @@ public class ClusterClient : IClusterClient
         if (context.CancellationToken.IsCancellationRequested)
             return new ClusterResult(ClusterResultStatus.Canceled, results, null, request);
         if (context.Budget.HasExpired)
-            return new ClusterResult(ClusterResultStatus.TimeExpired, results, null, request);
+            return new ClusterResult(ClusterResultStatus.TimeExpired, results, Response.Timeout, request);
         return new ClusterResult(ClusterResultStatus.ReplicasExhausted, results, SelectBest(results), request);
     }
 
@@ -329,7 +322,7 @@ public class ClusterClient : IClusterClient
     private class RequestContext : IRequestContext
     {
         public RequestContext(Request request, RequestParameters parameters, IRequestTimeBudget budget, ILog log, ITransport transport,
-            int maximumReplicasToUse, string clientApplicationName, CancellationToken cancellationToken)
+            int maximumReplicasToUse, CancellationToken cancellationToken)
         {
             Request = request;
             Parameters = parameters;
@@ -337,7 +330,6 @@ public class ClusterClient : IClusterClient
             Log = log;
             Transport = transport;
             MaximumReplicasToUse = maximumReplicasToUse;
-            ClientApplicationName = clientApplicationName;
             CancellationToken = cancellationToken;
         }
 
@@ -348,6 +340,5 @@ public class ClusterClient : IClusterClient
         public ITransport Transport { get; set; }
         public CancellationToken CancellationToken { get; }
         public int MaximumReplicasToUse { get; set; }
-        public string ClientApplicationName { get; }
     }
 }

@@ -26,13 +26,10 @@ public interface IClusterClientConfiguration
     ReplicaStorageScope ReplicaStorageScope { get; set; }
     IRequestStrategy DefaultRequestStrategy { get; set; }
     TimeSpan DefaultTimeout { get; set; }
-    TimeSpan? DefaultConnectionTimeout { get; set; }
-    RequestPriority? DefaultPriority { get; set; }
     int MaxReplicasUsedPerRequest { get; set; }
     bool DeduplicateRequestUrl { get; set; }
     string TargetServiceName { get; set; }
     string TargetEnvironment { get; set; }
-    string ClientApplicationName { get; set; }
     LoggingOptions Logging { get; set; }
     List<IRequestTransform> RequestTransforms { get; set; }
     List<IResponseTransform> ResponseTransforms { get; set; }
@@ -54,13 +51,10 @@ public class ClusterClientConfiguration : IClusterClientConfiguration
     public ReplicaStorageScope ReplicaStorageScope { get; set; } = ReplicaStorageScope.Process;
     public IRequestStrategy DefaultRequestStrategy { get; set; } = Strategy.Forking2;
     public TimeSpan DefaultTimeout { get; set; } = TimeSpan.FromSeconds(30);
-    public TimeSpan? DefaultConnectionTimeout { get; set; }
-    public RequestPriority? DefaultPriority { get; set; }
     public int MaxReplicasUsedPerRequest { get; set; } = 3;
     public bool DeduplicateRequestUrl { get; set; }
     public string TargetServiceName { get; set; }
     public string TargetEnvironment { get; set; }
-    public string ClientApplicationName { get; set; } = AppDomain.CurrentDomain.FriendlyName;
     public LoggingOptions Logging { get; set; } = new();
     public List<IRequestTransform> RequestTransforms { get; set; } = new();
     public List<IResponseTransform> ResponseTransforms { get; set; } = new();
@@ -93,14 +87,9 @@ public static class IClusterClientConfigurationExtensions
     public static void AddRequestTransform(this IClusterClientConfiguration configuration, IRequestTransform transform) =>
         configuration.RequestTransforms.Add(transform);
 
-    public static void AddRequestTransform(this IClusterClientConfiguration configuration, Func<Request, Request> transform) =>
-        configuration.RequestTransforms.Add(new AdHocRequestTransform(transform));
-
     public static void AddResponseTransform(this IClusterClientConfiguration configuration, IResponseTransform transform) =>
         configuration.ResponseTransforms.Add(transform);
 
-    public static void AddResponseTransform(this IClusterClientConfiguration configuration, Func<Response, Response> transform) =>
-        configuration.ResponseTransforms.Add(new AdHocResponseTransform(transform));
 
     public static void SetupExternalUrl(this IClusterClientConfiguration configuration, Uri url)
     {

@@ -73,7 +73,8 @@ public class ClusterConfigClient : IClusterConfigClient
             if (line.Length == 0 || line.StartsWith("#"))
                 continue;
             var separator = line.IndexOf('=');
-            if (separator > 0 && !line.Contains("://") || separator > 0 && line.IndexOf("://", StringComparison.Ordinal) > separator)
+            var scheme = line.IndexOf("://", StringComparison.Ordinal);
+            if (separator > 0 && (scheme < 0 || scheme > separator))
             {
                 var key = line.Substring(0, separator).Trim();
                 if (!keyed.TryGetValue(key, out var values))

@@ -28,7 +28,7 @@ public class ConfigurationProvider : IConfigurationProvider
     private static object Bind(Type type, ISettingsNode node)
     {
         if (IsScalar(type))
-            return node?.Value == null ? Default(type) : Parse(type, node.Value);
+            return node?.Value == null ? DefaultOf(type) : Parse(type, node.Value);
 
         if (type.IsArray || type.IsGenericType && typeof(IEnumerable).IsAssignableFrom(type) && type.GetGenericArguments().Length == 1)
         {
@@ -60,7 +60,7 @@ public class ConfigurationProvider : IConfigurationProvider
                type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(Guid) || type == typeof(Uri);
     }
 
-    private static object Default(Type type) => type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
+    private static object DefaultOf(Type type) => type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
 
     private static object Parse(Type type, string value)
     {

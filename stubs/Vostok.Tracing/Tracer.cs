@@ -20,7 +20,8 @@ namespace Vostok.Tracing
     public class Tracer : ITracer
     {
         private readonly TracerSettings settings;
-        private readonly AsyncLocal<TraceContext> current = new AsyncLocal<TraceContext>();
+        // The trace context is ambient: every tracer of the process sees the same context of the current async flow.
+        private static readonly AsyncLocal<TraceContext> current = new AsyncLocal<TraceContext>();
 
         public Tracer(TracerSettings settings)
         {

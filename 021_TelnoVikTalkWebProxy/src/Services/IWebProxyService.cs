@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 
 namespace TelnoVik.Talk.WebProxy.Services;
 
+using WebProxy = System.Net.WebProxy;
+
 public interface IWebProxyService
 {
     /// <summary>

@@ -11,6 +11,8 @@ using TelnoVik.Talk.WebProxy.Entities;
 
 namespace TelnoVik.Talk.WebProxy.Services;
 
+using WebProxy = System.Net.WebProxy;
+
 public class WebProxyService : IWebProxyService
 {
     public WebProxyService(IRepository<WebProxyBypassHost> repository, WebProxyConfiguration configuration, ITalkInMemoryCache cache, ILogger<WebProxyService> logger)

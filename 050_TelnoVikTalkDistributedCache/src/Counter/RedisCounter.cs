@@ -49,13 +49,13 @@ internal class RedisCounter : ITalkDistributedCounter, IAsyncDisposable
                              ? new
                                  {
                                      key = key,
-                                     value = count,
+                                     value = (long)count,
                                      expire = (int)expirationTime.Value.TotalSeconds,
                                  }
                              : new
                                  {
                                      key = (RedisKey)key,
-                                     value = count,
+                                     value = (long)count,
                                  };
         return await ScriptEvaluate(_incrementByScripts[expirationMode], values);
     }
@@ -87,13 +87,13 @@ internal class RedisCounter : ITalkDistributedCounter, IAsyncDisposable
                              ? new
                                  {
                                      key = key,
-                                     value = count,
+                                     value = (long)count,
                                      expire = (int)expirationTime.Value.TotalSeconds,
                                  }
                              : new
                                  {
                                      key = (RedisKey)key,
-                                     value = count,
+                                     value = (long)count,
                                  };
         return await ScriptEvaluate(_decrementByScripts[expirationMode], values);
     }
@@ -124,7 +124,7 @@ internal class RedisCounter : ITalkDistributedCounter, IAsyncDisposable
     /// </summary>
     private async Task<int> ScriptEvaluate(LuaScript script, object? values)
     {
-        var db = (await _connectionFactory.Open()).GetDatabase();
+        var db = (await _connectionFactory.EnsureConnection()).GetDatabase();
         RedisResult result = await db.ScriptEvaluateAsync(script, values);
         return (int)result;
     }

@@ -109,7 +109,6 @@ public static class AddCacheConfigurationExtensions
                     .WithDefaultEntryOptions(
                          new FusionCacheEntryOptions
                              {
-                                 DistributedCacheDuration = distributedCacheConfiguration.AbsoluteExpirationRelativeToNow,
                                  Duration                 = distributedCacheConfiguration.AbsoluteExpirationRelativeToNow,
                                  Size                     = 1,
                                  IsFailSafeEnabled        = false,

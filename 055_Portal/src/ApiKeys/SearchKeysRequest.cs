@@ -7,18 +7,18 @@ namespace Portal.ApiKeys
     /// </summary>
     public class SearchKeysRequest
     {
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         [RequestParameterProperties(RequestVariableLocation.Query, "package", isRequired: false)]
         public string[] Packages { get; set; }
         
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         [RequestParameterProperties(RequestVariableLocation.Query, "name", isRequired: false)]
         public string Name { get; set; }
         
         /// <summary>
         /// Statuses are sent as repeated status parameters.
         /// </summary>
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         [RequestParameterProperties(RequestVariableLocation.Query, "status", isRequired: false)]
         public ApiKeyStatus[] Statuses { get; set; }
     }

@@ -1,5 +1,4 @@
 using System.IO;
-using Kontur.Rest;
 
 namespace Portal.Common
 {

@@ -12,7 +12,7 @@ namespace Portal.Common
 	/// </summary>
 	public class IpAddressConverter : JsonConverter
 	{
-		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+		public override void WriteJson(JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
 		{
 			switch(value)
 			{
@@ -35,7 +35,7 @@ namespace Portal.Common
 			}
 		}
 
-		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
 		{
 			// Types must match exactly; CanConvert accepts the same three types.
 			if (objectType == typeof(IPAddress))

@@ -9,7 +9,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Extensions;
 
 public static class MassTransitExtensions
 {
-    public static readonly IEndpointNameFormatter EndpointNameFormatter = new DefaultEndpointNameFormatter(camelCase: false);
+    public static readonly IEndpointNameFormatter EndpointNameFormatter = new DefaultEndpointNameFormatter(includeNamespace: false);
 
     public static IServiceCollection AddMessaging(this IServiceCollection registrar, MessagingConfiguration messagingConfiguration)
     {

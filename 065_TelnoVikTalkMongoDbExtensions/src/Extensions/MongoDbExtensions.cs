@@ -169,7 +169,7 @@ public static class MongoDbExtensions
     /// </summary>
     public static async Task CreateTimeSeriesCollection<T>(this MongoContext context, string timestampField, string metaField, TimeSeriesGranularity granularity, TimeSpan? ttl = default, CancellationToken cancellationToken = default)
     {
-        var collectionName = MongoUtils.GetCollectionName<T>();
+        var collectionName = Backyard.Data.MongoDb.Utilities.MongoUtils.GetCollectionName<T>();
         var collections    = await (await context.Database.ListCollectionNamesAsync(cancellationToken: cancellationToken)).ToListAsync(cancellationToken);
         if (!collections.Contains(collectionName))
         {

@@ -1,3 +1,4 @@
+using Periodicity = Kontur.FormsClassification.FormatsProperties.PeriodsEnum;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -99,8 +99,8 @@ namespace TelnoVik.Formats.Serialization
         }
 
         /// <summary>
-        /// A null value writes no element. Bunch is written as "bunch", which the reader does not
-        /// map, so a Bunch document comes back as Unknown.
+        /// A null value writes no element. Bunch is written as "otchets", the name the reader maps
+        /// back to Bunch.
         /// </summary>
         private void StatReportTypeSerialize(XmlElement targetDocument, string fieldName, object fieldValue)
         {
@@ -122,7 +122,7 @@ namespace TelnoVik.Formats.Serialization
                     rootsFormType = "draft";
                     break;
                 case StatDocumentType.Bunch:
-                    rootsFormType = "bunch";
+                    rootsFormType = "otchets";
                     break;
                 case StatDocumentType.Unknown:
                     rootsFormType = "unknown";

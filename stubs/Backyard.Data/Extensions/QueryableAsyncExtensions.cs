@@ -2,7 +2,6 @@
 // IQueryable that IRepository<T>.GetAll() returns. A MongoDB query runs through the driver's async cursor;
 // any other queryable (in-memory) is evaluated at once.
 using System.Linq.Expressions;
-using MongoDB.Driver;
 using MongoDB.Driver.Linq;
 
 namespace Backyard.Data.Extensions;
@@ -11,8 +10,8 @@ public static class QueryableAsyncExtensions
 {
     public static async Task<List<T>> ToListAsync<T>(this IQueryable<T> source, CancellationToken cancellationToken = default)
     {
-        if (source is IMongoQueryable<T> mongoQueryable)
-            return await IAsyncCursorSourceExtensions.ToListAsync(mongoQueryable, cancellationToken);
+        if (source.Provider is IMongoQueryProvider)
+            return await MongoQueryable.ToListAsync(source, cancellationToken);
         return source.ToList();
     }
 
@@ -28,8 +27,8 @@ public static class QueryableAsyncExtensions
 
     public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> source, CancellationToken cancellationToken = default)
     {
-        if (source is IMongoQueryable<T> mongoQueryable)
-            return MongoQueryable.FirstOrDefaultAsync(mongoQueryable, cancellationToken);
+        if (source.Provider is IMongoQueryProvider)
+            return MongoQueryable.FirstOrDefaultAsync(source, cancellationToken);
         return Task.FromResult(source.FirstOrDefault());
     }
 
@@ -40,8 +39,8 @@ public static class QueryableAsyncExtensions
 
     public static Task<int> CountAsync<T>(this IQueryable<T> source, CancellationToken cancellationToken = default)
     {
-        if (source is IMongoQueryable<T> mongoQueryable)
-            return MongoQueryable.CountAsync(mongoQueryable, cancellationToken);
+        if (source.Provider is IMongoQueryProvider)
+            return MongoQueryable.CountAsync(source, cancellationToken);
         return Task.FromResult(source.Count());
     }
 
@@ -52,8 +51,8 @@ public static class QueryableAsyncExtensions
 
     public static Task<bool> AnyAsync<T>(this IQueryable<T> source, CancellationToken cancellationToken = default)
     {
-        if (source is IMongoQueryable<T> mongoQueryable)
-            return MongoQueryable.AnyAsync(mongoQueryable, cancellationToken);
+        if (source.Provider is IMongoQueryProvider)
+            return MongoQueryable.AnyAsync(source, cancellationToken);
         return Task.FromResult(source.Any());
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Kontur.Rest (not served by any registry): search filters (comparisons joined by and/or) and their
 // text form for the "Filter" query parameter of the Portal search APIs.
-// Text form: a comparison is  field op "value"  (op: eq, ne, contains, gt, ge, lt, le; quotes and backslashes in the
+// Text form: a comparison is  field op "value"  (op: eq or contains; quotes and backslashes in the
 // value are escaped with a backslash); a logical filter is  (a and b)  or  (a or b).
 using System;
 using System.Collections.Generic;
@@ -19,12 +19,7 @@ namespace Kontur.Rest.Filter
     public enum ComparisonOperator
     {
         Equals,
-        NotEquals,
-        Contains,
-        Greater,
-        GreaterOrEquals,
-        Less,
-        LessOrEquals
+        Contains
     }
 
     public enum LogicalOperator
@@ -102,10 +97,6 @@ namespace Kontur.Rest.Filter
             {
                 case null:
                     return "";
-                case DateTime dateTime:
-                    return dateTime.ToString("O", CultureInfo.InvariantCulture);
-                case bool flag:
-                    return flag ? "true" : "false";
                 case IFormattable formattable:
                     return formattable.ToString(null, CultureInfo.InvariantCulture);
                 default:
@@ -120,12 +111,7 @@ namespace Kontur.Rest.Filter
             switch (@operator)
             {
                 case ComparisonOperator.Equals: return "eq";
-                case ComparisonOperator.NotEquals: return "ne";
                 case ComparisonOperator.Contains: return "contains";
-                case ComparisonOperator.Greater: return "gt";
-                case ComparisonOperator.GreaterOrEquals: return "ge";
-                case ComparisonOperator.Less: return "lt";
-                case ComparisonOperator.LessOrEquals: return "le";
                 default: throw new ArgumentOutOfRangeException(nameof(@operator));
             }
         }

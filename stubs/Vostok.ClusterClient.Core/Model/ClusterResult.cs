@@ -51,9 +51,8 @@ public class ClusterResult
     public IList<ReplicaResult> ReplicaResults { get; }
     public Response Response { get; }
     public Request Request { get; }
-    public Uri Replica => ReplicaResults.FirstOrDefault(r => ReferenceEquals(r.Response, Response))?.Replica;
 
-    public static ClusterResult TimeExpired(Request request) => new(ClusterResultStatus.TimeExpired, null, null, request);
+    public static ClusterResult TimeExpired(Request request) => new(ClusterResultStatus.TimeExpired, null, Response.Timeout, request);
     public static ClusterResult ReplicasNotFound(Request request) => new(ClusterResultStatus.ReplicasNotFound, null, null, request);
     public static ClusterResult IncorrectArguments(Request request) => new(ClusterResultStatus.IncorrectArguments, null, null, request);
     public static ClusterResult UnexpectedException(Request request) => new(ClusterResultStatus.UnexpectedException, null, null, request);

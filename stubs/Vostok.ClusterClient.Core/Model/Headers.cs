@@ -10,25 +10,14 @@ public class Headers : IEnumerable<Header>
 
     private readonly Header[] headers;
 
-    public Headers(int capacity) : this(Array.Empty<Header>())
-    {
-    }
-
     private Headers(Header[] headers) => this.headers = headers;
 
     public int Count => headers.Length;
 
-    public IEnumerable<string> Names => headers.Select(h => h.Name);
-
     public string this[string name] => headers.FirstOrDefault(h => string.Equals(h.Name, name, StringComparison.OrdinalIgnoreCase))?.Value;
 
-    public string Accept => this[HeaderNames.Accept];
-    public string Authorization => this[HeaderNames.Authorization];
     public string ContentType => this[HeaderNames.ContentType];
-    public string ContentLength => this[HeaderNames.ContentLength];
     public string ContentRange => this[HeaderNames.ContentRange];
-    public string ContentEncoding => this[HeaderNames.ContentEncoding];
-    public string Location => this[HeaderNames.Location];
 
     public Headers Set(string name, string value)
     {
@@ -39,11 +28,6 @@ public class Headers : IEnumerable<Header>
         copy[index < 0 ? copy.Length - 1 : index] = new Header(name, value);
         return new Headers(copy);
     }
-
-    public Headers Set<T>(string name, T value) => Set(name, value?.ToString());
-
-    public Headers Remove(string name) =>
-        new(headers.Where(h => !string.Equals(h.Name, name, StringComparison.OrdinalIgnoreCase)).ToArray());
 
     public IEnumerator<Header> GetEnumerator() => ((IEnumerable<Header>)headers).GetEnumerator();
 

@@ -14,6 +14,12 @@ public class Request
         Headers = headers;
     }
 
+    public Request(string method, Uri url, IStreamContent streamContent, Headers headers = null)
+        : this(method, url, (Content)null, headers)
+    {
+        StreamContent = streamContent;
+    }
+
     public Request(string method, string url, Content content = null, Headers headers = null)
         : this(method, new Uri(url, UriKind.RelativeOrAbsolute), content, headers)
     {
@@ -24,31 +30,29 @@ public class Request
     public Content Content { get; }
     public Headers Headers { get; }
 
-    public bool HasBody => Content != null;
+    /// <summary>A body sent from a stream (instead of <see cref="Content"/>).</summary>
+    public IStreamContent StreamContent { get; }
+
+    public bool HasBody => Content != null || StreamContent != null;
 
     public static Request Get(Uri url) => new(RequestMethods.Get, url);
     public static Request Get(string url) => new(RequestMethods.Get, url);
     public static Request Post(Uri url) => new(RequestMethods.Post, url);
     public static Request Post(string url) => new(RequestMethods.Post, url);
-    public static Request Put(Uri url) => new(RequestMethods.Put, url);
-    public static Request Put(string url) => new(RequestMethods.Put, url);
-    public static Request Patch(Uri url) => new(RequestMethods.Patch, url);
-    public static Request Patch(string url) => new(RequestMethods.Patch, url);
-    public static Request Delete(Uri url) => new(RequestMethods.Delete, url);
-    public static Request Delete(string url) => new(RequestMethods.Delete, url);
-    public static Request Head(Uri url) => new(RequestMethods.Head, url);
-    public static Request Head(string url) => new(RequestMethods.Head, url);
 
-    public Request WithUrl(Uri url) => new(Method, url, Content, Headers);
+    public Request WithUrl(Uri url) => Copy(url, Content, StreamContent, Headers);
     public Request WithUrl(string url) => WithUrl(new Uri(url, UriKind.RelativeOrAbsolute));
 
-    public Request WithContent(Content content) => new(Method, Url, content, Headers);
+    public Request WithContent(Content content) => Copy(Url, content, null, Headers);
 
-    public Request WithHeaders(Headers headers) => new(Method, Url, Content, headers);
+    public Request WithContent(IStreamContent content) => Copy(Url, null, content, Headers);
 
-    public Request WithHeader(string name, string value) => new(Method, Url, Content, (Headers ?? Headers.Empty).Set(name, value));
+    public Request WithHeaders(Headers headers) => Copy(Url, Content, StreamContent, headers);
 
-    public Request WithHeader<T>(string name, T value) => WithHeader(name, value?.ToString());
+    public Request WithHeader(string name, string value) => WithHeaders((Headers ?? Headers.Empty).Set(name, value));
+
+    private Request Copy(Uri url, Content content, IStreamContent streamContent, Headers headers) =>
+        streamContent != null ? new Request(Method, url, streamContent, headers) : new Request(Method, url, content, headers);
 
     public override string ToString() => Method + " " + Url;
 }
@@ -65,16 +69,29 @@ public static class RequestExtensions
 
     public static Request WithContent(this Request request, string content, Encoding encoding) => request.WithContent(new Content(encoding.GetBytes(content)));
 
+    public static Request WithContent(this Request request, Stream stream, long? length = null) => request.WithContent(new RequestStreamContent(stream, length));
+
     public static Request WithAcceptHeader(this Request request, string value) => request.WithHeader(HeaderNames.Accept, value);
 
     public static Request WithContentTypeHeader(this Request request, string value) => request.WithHeader(HeaderNames.ContentType, value);
+}
 
-    public static Request WithAuthorizationHeader(this Request request, string value) => request.WithHeader(HeaderNames.Authorization, value);
+public interface IStreamContent
+{
+    Stream Stream { get; }
 
-    public static Request WithAdditionalQueryParameter<T>(this Request request, string key, T value)
+    /// <summary>Length of the body if known.</summary>
+    long? Length { get; }
+}
+
+public class RequestStreamContent : IStreamContent
+{
+    public RequestStreamContent(Stream stream, long? length = null)
     {
-        var url = request.Url.OriginalString;
-        var separator = url.Contains('?') ? "&" : "?";
-        return request.WithUrl(url + separator + Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(value?.ToString() ?? string.Empty));
+        Stream = stream ?? throw new ArgumentNullException(nameof(stream));
+        Length = length;
     }
+
+    public Stream Stream { get; }
+    public long? Length { get; }
 }

@@ -12,9 +12,7 @@ public class Response : IDisposable
         Stream = stream;
     }
 
-    public static Response Unknown => new(ResponseCode.Unknown);
     public static Response Timeout => new(ResponseCode.RequestTimeout);
-    public static Response Canceled => new(ResponseCode.Canceled);
 
     public ResponseCode Code { get; }
     public Content Content { get; }
@@ -25,17 +23,6 @@ public class Response : IDisposable
     public bool HasContent => Content.Length > 0;
     public bool HasHeaders => Headers.Count > 0;
     public bool HasStream => Stream != null;
-
-    public Response EnsureSuccessStatusCode()
-    {
-        if (!IsSuccessful)
-            throw new ClusterClientException($"Response code = {(int)Code} ('{Code}') is not successful.");
-        return this;
-    }
-
-    public Response WithHeader(string name, string value) => new(Code, Content, Headers.Set(name, value), Stream);
-
-    public Response WithContent(Content content) => new(Code, content, Headers, Stream);
 
     public void Dispose() => Stream?.Dispose();
 

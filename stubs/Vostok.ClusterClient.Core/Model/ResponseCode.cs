@@ -60,9 +60,7 @@ public enum ResponseCode
 
 public static class ResponseCodeExtensions
 {
-    public static bool IsInformational(this ResponseCode code) => (int)code >= 100 && (int)code < 200;
     public static bool IsSuccessful(this ResponseCode code) => (int)code >= 200 && (int)code < 300;
-    public static bool IsRedirection(this ResponseCode code) => (int)code >= 300 && (int)code < 400;
     public static bool IsClientError(this ResponseCode code) => (int)code >= 400 && (int)code < 500;
     public static bool IsServerError(this ResponseCode code) => (int)code >= 500 && (int)code < 600;
     public static bool IsNetworkError(this ResponseCode code) => (int)code >= 590 && (int)code < 600;

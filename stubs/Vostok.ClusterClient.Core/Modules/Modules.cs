@@ -15,7 +15,6 @@ public interface IRequestContext
     ITransport Transport { get; set; }
     CancellationToken CancellationToken { get; }
     int MaximumReplicasToUse { get; set; }
-    string ClientApplicationName { get; }
 }
 
 public interface IRequestModule

@@ -21,13 +21,6 @@ public class NeverRetryPolicy : IRetryPolicy
     public bool NeedToRetry(Request request, RequestParameters parameters, IList<ReplicaResult> results) => false;
 }
 
-/// <summary>Retries when every replica answered with a network error or no replica answered at all.</summary>
-public class RetryOnNetworkErrorsPolicy : IRetryPolicy
-{
-    public bool NeedToRetry(Request request, RequestParameters parameters, IList<ReplicaResult> results) =>
-        results.Count == 0 || results.All(r => r.Response.Code.IsNetworkError());
-}
-
 public class ImmediateRetryStrategy : IRetryStrategy
 {
     public ImmediateRetryStrategy(int attemptsCount) => AttemptsCount = attemptsCount;
@@ -37,17 +30,3 @@ public class ImmediateRetryStrategy : IRetryStrategy
     public TimeSpan GetRetryDelay(int attemptsUsed) => TimeSpan.Zero;
 }
 
-public class ConstantDelayRetryStrategy : IRetryStrategy
-{
-    private readonly TimeSpan delay;
-
-    public ConstantDelayRetryStrategy(int attemptsCount, TimeSpan delay)
-    {
-        AttemptsCount = attemptsCount;
-        this.delay = delay;
-    }
-
-    public int AttemptsCount { get; }
-
-    public TimeSpan GetRetryDelay(int attemptsUsed) => delay;
-}

@@ -102,30 +102,11 @@ namespace Vostok.Clusterclient.Core.Strategies
             }
 
             linked.Cancel();
+            await Task.WhenAll(running).ConfigureAwait(false);
             return null;
         }
 
         public override string ToString() => $"Forking({maximumParallelism}, {delaysProvider})";
-    }
-
-    /// <summary>Sends to up to parallelismLevel replicas at once; the first accepted answer wins.</summary>
-    public class ParallelRequestStrategy : IRequestStrategy
-    {
-        private readonly int parallelismLevel;
-
-        public ParallelRequestStrategy(int parallelismLevel) => this.parallelismLevel = parallelismLevel;
-
-        public Task<ReplicaResult> SendAsync(Request request, RequestParameters parameters, IRequestSender sender, IRequestTimeBudget budget,
-            IEnumerable<Uri> replicas, int replicasCount, CancellationToken cancellationToken) =>
-            new ForkingRequestStrategy(new NoDelays(), parallelismLevel)
-                .SendAsync(request, parameters, sender, budget, replicas, replicasCount, cancellationToken);
-
-        private class NoDelays : IForkingDelaysProvider
-        {
-            public TimeSpan? GetForkingDelay(Request request, IRequestTimeBudget budget, int currentReplicaIndex, int totalReplicas) => TimeSpan.Zero;
-        }
-
-        public override string ToString() => $"Parallel({parallelismLevel})";
     }
 
     /// <summary>Only the first replica, with the whole budget.</summary>
@@ -152,8 +133,6 @@ namespace Vostok.Clusterclient.Core.Strategies
         public static readonly IRequestStrategy Sequential3 = new SequentialRequestStrategy(new EqualTimeoutsProvider(3));
         public static readonly IRequestStrategy Forking2 = new ForkingRequestStrategy(new EqualDelaysProvider(2), 2);
         public static readonly IRequestStrategy Forking3 = new ForkingRequestStrategy(new EqualDelaysProvider(3), 3);
-        public static readonly IRequestStrategy Parallel2 = new ParallelRequestStrategy(2);
-        public static readonly IRequestStrategy Parallel3 = new ParallelRequestStrategy(3);
     }
 }
 

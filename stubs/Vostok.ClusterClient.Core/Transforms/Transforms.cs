@@ -14,20 +14,3 @@ public interface IResponseTransform
     Response Transform(Response response);
 }
 
-public class AdHocRequestTransform : IRequestTransform
-{
-    private readonly Func<Request, Request> transform;
-
-    public AdHocRequestTransform(Func<Request, Request> transform) => this.transform = transform;
-
-    public Request Transform(Request request) => transform(request);
-}
-
-public class AdHocResponseTransform : IResponseTransform
-{
-    private readonly Func<Response, Response> transform;
-
-    public AdHocResponseTransform(Func<Response, Response> transform) => this.transform = transform;
-
-    public Response Transform(Response response) => transform(response);
-}

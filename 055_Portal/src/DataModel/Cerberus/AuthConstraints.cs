@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
+using Vostok.Json.Converters;
 using Portal.Auth;
 using Portal.DataModel.Cerberus.Utilities;
 

@@ -5,7 +5,7 @@ using Portal.Common.Cerberus;
 using Portal.DataModel.Cerberus.Entities;
 
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
+using Vostok.Json.Converters;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -1,4 +1,3 @@
-using Portal.DataModel.Common.Service;
 
 using Newtonsoft.Json;
 

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 
 using Portal.Auth;
-using Portal.DataModel.Common.Service;
 
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
+using Vostok.Json.Converters;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Portal.DataModel.Common.Service;
 
 namespace Portal.DataModel.Cerberus
 {

@@ -121,11 +121,12 @@ namespace Portal.DataModel.Permissions
         private static ErrorResponse DeserializeErrorResponse(Stream stream)
         {
             var errorMessages = new List<string>();
+            ErrorStatus status;
             using (var reader = new StreamReader(stream))
             {
                 // The first line must be an ErrorStatus name; otherwise the whole response is
                 // null.
-                if (!Enum.TryParse(reader.ReadLine(), out ErrorStatus status))
+                if (!Enum.TryParse(reader.ReadLine(), out status))
                 {
                     return null;
                 }

@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
 using Kontur.FormsClassification.Tools;
-using TelnoVik.Formats.Fns.FileDocumentReader;
 
 namespace TelnoVik.Formats.Fns.PropertiesGetters 
 {

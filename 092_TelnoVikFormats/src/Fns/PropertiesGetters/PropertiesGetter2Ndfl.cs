@@ -4,13 +4,11 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 
-using Forms.Formats.Fns.Infrastructure;
 
 using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.Tools;
 
 using TelnoVik.Formats.Fns.ReportingPeriodReaders;
-using TelnoVik.Mnsv.KndAttributes.FormatSupport;
 
 namespace TelnoVik.Formats.Fns.PropertiesGetters
 {

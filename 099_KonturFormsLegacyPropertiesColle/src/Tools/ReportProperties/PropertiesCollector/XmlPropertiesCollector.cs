@@ -46,7 +46,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
 		/// Writes period, year, description, liquidation flag and period bounds; when
 		/// isCorrectiveWithoutNumber is null the correction state is taken from vidDoc instead.
 		/// </summary>
-		protected void AddReportProperties2(string vidDoc, string year, string period, string date, bool? isCorrectiveWithoutNumber, string customPeriodBegin, string customPeriodEnd)
+		protected void AddReportProperties2(string vidDoc, string year, string period, string date, bool? isCorrectiveWithoutNumber, string customPeriodBegin = null, string customPeriodEnd = null)
 		{
 			AddCorrProperties(vidDoc, isCorrectiveWithoutNumber);
 
@@ -141,7 +141,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
 			{
 				periodDescription = descriptionHelper.GetPeriodDescription(gfv, dateParsed);
 			}
-			else if ((titleDescription.Period & PeriodEnum.IsCustom) == PeriodEnum.IsCustom)
+			else if ((titleDescription.Period & PeriodsEnum.OtherPeriods) == PeriodsEnum.OtherPeriods)
 			{
 				periodDescription = descriptionHelper.GetPeriodDescription(gfv, customPeriodBegin, customPeriodEnd);
 			}

@@ -1,0 +1,9 @@
+namespace Portal.Addresses.Entities
+{
+    /// <summary>
+    /// Which house numbers a range holds; no caller names a value.
+    /// </summary>
+    public enum HouseRangeType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Portal.Common
+{
+    /// <summary>
+    /// Answer to a service's ping; the permissions serializer writes it as JSON.
+    /// </summary>
+    public class PingResponse
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Kontur.Forms.PropertiesCollector.Common
+{
+    /// <summary>
+    /// Values shared by all compiled rules of one collecting run; Gfv is the form version the
+    /// document is collected for.
+    /// </summary>
+    public class GlobalContainer
+    {
+        public GlobalContainer(int gfv)
+        {
+            Gfv = gfv;
+        }
+
+        public int Gfv { get; }
+    }
+}

@@ -1,0 +1,52 @@
+// TelnoVik.LIT.KELite.Tools.EnumDescription: human-readable names of enum values, read from [EnumDescription] on the value.
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+
+namespace TelnoVik.LIT.KELite.Tools.EnumDescription
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class EnumDescriptionAttribute : Attribute
+    {
+        public EnumDescriptionAttribute(string description)
+        {
+            Description = description;
+        }
+
+        public string Description { get; }
+    }
+
+    public static class EnumDescriptor
+    {
+        private static readonly ConcurrentDictionary<Enum, string> cache = new ConcurrentDictionary<Enum, string>();
+
+        /// <summary>The value's [EnumDescription] text; the value's name when it has none.</summary>
+        public static string GetEnumDescription(Enum value)
+        {
+            if (value == null) throw new ArgumentNullException(nameof(value));
+            return cache.GetOrAdd(value, v =>
+            {
+                var field = v.GetType().GetField(v.ToString(), BindingFlags.Public | BindingFlags.Static);
+                var attribute = field?.GetCustomAttribute<EnumDescriptionAttribute>();
+                return attribute != null ? attribute.Description : v.ToString();
+            });
+        }
+
+        /// <summary>The value whose description is the given text.</summary>
+        public static T GetEnumValue<T>(string description) where T : struct
+        {
+            foreach (T value in Enum.GetValues(typeof(T)))
+                if (GetEnumDescription((Enum)(object)value) == description) return value;
+            throw new ArgumentException($"No {typeof(T).Name} value is described as '{description}'");
+        }
+
+        public static string[] GetEnumDescriptions(Type enumType) =>
+            Enum.GetValues(enumType).Cast<Enum>().Select(GetEnumDescription).ToArray();
+    }
+
+    public static class EnumDescriptionExtensions
+    {
+        public static string GetEnumDescription(this Enum value) => EnumDescriptor.GetEnumDescription(value);
+    }
+}
