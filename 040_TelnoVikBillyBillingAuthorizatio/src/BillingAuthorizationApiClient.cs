@@ -132,26 +132,26 @@ public class BillingAuthorizationApiClient : IBillingAuthorizationApiClient
     /// The serializer sets the Accept header, and that header decides the format the server replies
     /// in.
     /// </summary>
-    private RequestCommand CreateGet(string path, int requestTimeout) => networkCommandFactory.CreateGet(urlPrefix + "/" + path, serializer.Accept)
+    private IRequestBuilder CreateGet(string path, int requestTimeout) => networkCommandFactory.CreateGet(urlPrefix + "/" + path, serializer.Accept)
                                                                                               .SetTimeout(requestTimeout);
 
-    private RequestCommand CreateGet(string path) => CreateGet(path, defaultRequestTimeout);
+    private IRequestBuilder CreateGet(string path) => CreateGet(path, defaultRequestTimeout);
 
-    private RequestCommand CreatePost<T>(string path, T body, int requestTimeout)
+    private IRequestBuilder CreatePost<T>(string path, T body, int requestTimeout)
         => networkCommandFactory.CreatePost(urlPrefix + "/" + path, serializer.Accept)
                                 .SetTimeout(requestTimeout)
                                 .SetBody(serializer.Serialize(body), serializer.ContentType);
 
-    private RequestCommand CreatePost<T>(string path, T body) => CreatePost(path, body, defaultRequestTimeout);
+    private IRequestBuilder CreatePost<T>(string path, T body) => CreatePost(path, body, defaultRequestTimeout);
 
-    private RequestCommand CreatePut<T>(string path, T body, int requestTimeout)
+    private IRequestBuilder CreatePut<T>(string path, T body, int requestTimeout)
         => networkCommandFactory.CreatePut(urlPrefix + "/" + path, serializer.Accept)
                                 .SetTimeout(requestTimeout)
                                 .SetBody(serializer.Serialize(body), serializer.ContentType);
 
-    private RequestCommand CreatePut<T>(string path, T body) => CreatePut(path, body, defaultRequestTimeout);
+    private IRequestBuilder CreatePut<T>(string path, T body) => CreatePut(path, body, defaultRequestTimeout);
 
-    private async Task<AuthorizationApiResult<TResult>> ExecuteAsync<TResult>(RequestCommand command)
+    private async Task<AuthorizationApiResult<TResult>> ExecuteAsync<TResult>(IRequestBuilder command)
     {
         // The network layer is assumed to report HTTP errors in ApiResponse rather than throw, so
         // most failures come back as a result, not an exception.
@@ -159,7 +159,7 @@ public class BillingAuthorizationApiClient : IBillingAuthorizationApiClient
         return ParseResult<TResult>(data);
     }
 
-    private async Task<AuthorizationApiResult> ExecuteAsync(RequestCommand command)
+    private async Task<AuthorizationApiResult> ExecuteAsync(IRequestBuilder command)
     {
         var data = await command.Build().SendAsync().ConfigureAwait(false);
         return ParseResult(data);
@@ -169,11 +169,11 @@ public class BillingAuthorizationApiClient : IBillingAuthorizationApiClient
     /// Only successful responses are deserialized; on failure Value stays default and the error
     /// message is kept untrimmed.
     /// </summary>
-    private AuthorizationApiResult<T> ParseResult<T>(ApiResponse<byte[]> result) => result.Success
+    private AuthorizationApiResult<T> ParseResult<T>(OperationResult<byte[]> result) => result.Success
                                                                                          ? AuthorizationApiResult<T>.Ok(serializer.Deserialize<T>(result.Value), result.HttpStatusCode)
                                                                                          : AuthorizationApiResult<T>.Failure(result.HttpStatusCode, result.ErrorMessage);
 
-    private AuthorizationApiResult ParseResult(ApiResponse<byte[]> result) => result.Success
+    private AuthorizationApiResult ParseResult(OperationResult<byte[]> result) => result.Success
                                                                                   ? AuthorizationApiResult.Ok(result.HttpStatusCode)
                                                                                   : AuthorizationApiResult.Failure(result.HttpStatusCode, result.ErrorMessage.Trim('\"'));
 

@@ -18,7 +18,7 @@ namespace TelnoVik.Billy.Billing.AuthorizationApi.Client;
 public class BillingAuthorizationApiClientFactory : ApiClientFactoryBase<IBillingAuthorizationApiClient>, IBillingAuthorizationApiClientFactory
 {
     public static readonly IBillingAuthorizationApiClientFactory Instance
-        = new BillingAuthorizationApiClientFactory(new DefaultSerializer());
+        = new BillingAuthorizationApiClientFactory(new JsonBodySerializer());
 
     private BillingAuthorizationApiClientFactory(ISerializer serializer)
         : base(serializer,

@@ -65,7 +65,7 @@ namespace Kontur.Metrika.Api.Producer
             
             pipesSettings = new Dictionary<Topic, TopicSettings>();
             // Until SetContext is called, events carry a context with no application context.
-            eventContext = new EventContext(null);
+            eventContext = new EventContext(null, null);
             isDisposed = new AtomicBoolean(false);
         }
 

@@ -199,6 +199,8 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Tools
     {
         X509Certificate2 Find(string serialNumberOrThumbprint);
         X509Certificate2[] GetAll();
+        /// <summary>The first certificate of the user's stores with one of the serial numbers; null when none.</summary>
+        X509Certificate2 FindCertificateInStoreBySerialNumber(string[] serialNumbers);
     }
 
     public class X509CertificateRetriever : IX509CertificateRetriever
@@ -210,6 +212,17 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Tools
                 store.Open(OpenFlags.ReadOnly);
                 return store.Certificates.Cast<X509Certificate2>().ToArray();
             }
+        }
+
+        public X509Certificate2 FindCertificateInStoreBySerialNumber(string[] serialNumbers)
+        {
+            var all = GetAll();
+            foreach (var serial in serialNumbers)
+            {
+                var found = all.FirstOrDefault(c => string.Equals(c.SerialNumber, serial, StringComparison.OrdinalIgnoreCase));
+                if (found != null) return found;
+            }
+            return null;
         }
 
         public X509Certificate2 Find(string serialNumberOrThumbprint) =>

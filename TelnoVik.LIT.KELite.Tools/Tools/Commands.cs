@@ -15,13 +15,15 @@ namespace TelnoVik.LIT.KELite.Tools.Commands
         string Description { get; }
         /// <summary>Set by the command (or its runner) to stop the queue it runs in.</summary>
         bool OnStopping { get; set; }
-        event Action<string> TextChanged;
-        event Action<string> CancelLinkText;
         void Execute();
     }
 
     public interface ICommandWithResult<TResult> : ICommand
     {
+        /// <summary>What the command is doing now.</summary>
+        event Action<string> TextChanged;
+        /// <summary>The text of the link that cancels the command.</summary>
+        event Action<string> CancelLinkText;
         TResult Result { get; }
         new TResult Execute();
     }

@@ -77,6 +77,16 @@ namespace TelnoVik.LIT.KELite.Tools.Data
 
     public static class DataExtensions
     {
+        /// <summary>The rest of the stream as bytes.</summary>
+        public static byte[] ReadFully(this Stream stream)
+        {
+            using (var buffer = new MemoryStream())
+            {
+                stream.CopyTo(buffer);
+                return buffer.ToArray();
+            }
+        }
+
         public static IDataWithSize ToDataWithSize(this byte[] bytes) => new ByteArrayData(bytes);
     }
 }

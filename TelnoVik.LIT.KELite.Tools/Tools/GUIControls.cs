@@ -159,6 +159,42 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls
 
 namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
 {
+    /// <summary>
+    /// Help topics: paths under the help site whose address LocalInformation.xml gives (HelpUrl); a full address is
+    /// opened as it is.
+    /// </summary>
+    public static class HelpTopics
+    {
+        public const string CreateAccount = "create-account";
+        public const string ErrorInformation = "error-information";
+        public const string FAQ_WhatCertToChoose = "faq/what-certificate-to-choose";
+        public const string FAQ_WhatIsMRI = "faq/what-is-mri";
+        public const string FAQ_WhatIsServerName = "faq/what-is-server-name";
+        public const string FAQ_WhySecondRegNumber = "faq/why-second-reg-number";
+        public const string WWW_InstallCertificateToRegistry = "install-certificate-to-registry";
+        public const string WWW_InstallPersonalCertificate = "install-personal-certificate";
+
+        /// <summary>The address of the topic (the help site's start page for none); null when no help site is set.</summary>
+        public static string GetUrl(string topic)
+        {
+            if (!string.IsNullOrEmpty(topic) && Uri.TryCreate(topic, UriKind.Absolute, out var absolute)) return absolute.ToString();
+            var baseUrl = new LocalInformation.LocalInformationProvider().Settings.HelpUrl;
+            if (string.IsNullOrEmpty(baseUrl)) return null;
+            return string.IsNullOrEmpty(topic) ? baseUrl : baseUrl.TrimEnd('/') + "/" + topic.TrimStart('/');
+        }
+    }
+
+    public static class HelpExtensions
+    {
+        /// <summary>Opens the help topic in the browser; tells the user when there is no help address.</summary>
+        public static void ShowHelpTopic(this Control owner, string topic, IBrowser browser)
+        {
+            var url = HelpTopics.GetUrl(topic);
+            if (url == null || !browser.TryOpen(url))
+                MessageBox.Show(owner, "Не удалось открыть справку" + (url == null ? "" : ": " + url), "Справка", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+    }
+
     /// <summary>A "?" link that opens its help page in the browser.</summary>
     public class HelpRunner : LinkLabel
     {
@@ -181,7 +217,8 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
 
         public void ShowHelp()
         {
-            if (!string.IsNullOrEmpty(HelpLink)) browser.TryOpen(HelpLink);
+            var url = HelpTopics.GetUrl(HelpLink);
+            if (!string.IsNullOrEmpty(HelpLink) && url != null) browser.TryOpen(url);
         }
     }
 

@@ -276,6 +276,105 @@ namespace TelnoVik.LIT.KELite.Tools
         public override bool Equals(object obj) => Equals(obj as InnKpp);
         public override int GetHashCode() => unchecked(Inn.GetHashCode() * 397 ^ Kpp.GetHashCode());
         public override string ToString() => string.IsNullOrEmpty(Kpp) ? Inn : Inn + "-" + Kpp;
+
+        /// <summary>"INN/KPP" for narrow columns (the INN alone when there is no KPP).</summary>
+        public string ToShortString() => string.IsNullOrEmpty(Kpp) ? Inn : Inn + "/" + Kpp;
+    }
+
+    /// <summary>Checks INN check digits (the tax service's weights).</summary>
+    public static class InnChecker
+    {
+        private static readonly int[] weights10 = {2, 4, 10, 3, 5, 9, 4, 6, 8};
+        private static readonly int[] weights11 = {7, 2, 4, 10, 3, 5, 9, 4, 6, 8};
+        private static readonly int[] weights12 = {3, 7, 2, 4, 10, 3, 5, 9, 4, 6, 8};
+
+        /// <summary>An organization's INN: 10 digits, the last a check digit.</summary>
+        public static bool IsValidOrgInn(string inn) =>
+            IsDigits(inn, 10) && CheckDigit(inn, weights10) == inn[9] - '0';
+
+        /// <summary>A person's (or sole trader's) INN: 12 digits, the last two check digits.</summary>
+        public static bool IsValidEntInn(string inn) =>
+            IsDigits(inn, 12) && CheckDigit(inn, weights11) == inn[10] - '0' && CheckDigit(inn, weights12) == inn[11] - '0';
+
+        private static bool IsDigits(string value, int length) => value != null && value.Length == length && value.All(char.IsDigit);
+
+        private static int CheckDigit(string inn, int[] weights)
+        {
+            var sum = 0;
+            for (var i = 0; i < weights.Length; i++) sum += weights[i] * (inn[i] - '0');
+            return sum % 11 % 10;
+        }
+    }
+
+    public static class FileSizeTransformer
+    {
+        /// <summary>"512 байт", "1,5 КБ", "12 МБ"...</summary>
+        public static string FileSizeToString(long size)
+        {
+            if (size < 1024) return size + " байт";
+            string[] units = {"КБ", "МБ", "ГБ", "ТБ"};
+            double value = size;
+            var unit = -1;
+            do
+            {
+                value /= 1024;
+                unit++;
+            } while (value >= 1024 && unit < units.Length - 1);
+            return value.ToString("0.#", RussianEncodings.CultureInfo) + " " + units[unit];
+        }
+    }
+
+    public static class TextNormalizer
+    {
+        /// <summary>Line ends as Windows writes them (\r\n), whatever they were.</summary>
+        public static string DeNormalizeLineEndings(string text) =>
+            text?.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
+
+        /// <summary>Line ends as \n.</summary>
+        public static string NormalizeLineEndings(string text) => text?.Replace("\r\n", "\n").Replace("\r", "\n");
+    }
+
+    public static class FileNameCutter
+    {
+        public const int MaxPathLength = 259;
+
+        /// <summary>
+        /// A file name for the folder that keeps the whole path under MaxPathLength (cutting the name, not the
+        /// extension) and differs from the reserved names (adding " (2)", " (3)"...); the name is reserved then.
+        /// </summary>
+        public static string GetCuttedFilename(string fileName, TelnoVik.LIT.Core.Directory directory, IList<string> reservedFilenames)
+        {
+            var extension = System.IO.Path.GetExtension(fileName);
+            var name = System.IO.Path.GetFileNameWithoutExtension(fileName);
+            var candidate = fileName;
+            for (var i = 1; ; i++)
+            {
+                var suffix = i == 1 ? "" : $" ({i})";
+                var room = MaxPathLength - directory.FullPath.Length - 1 - extension.Length - suffix.Length;
+                if (room < 1) throw new System.IO.PathTooLongException("No room for a file name in " + directory.FullPath);
+                candidate = (name.Length > room ? name.Substring(0, room) : name) + suffix + extension;
+                if (!reservedFilenames.Any(r => string.Equals(r, candidate, StringComparison.OrdinalIgnoreCase))) break;
+            }
+            reservedFilenames.Add(candidate);
+            return candidate;
+        }
+    }
+
+    public static class TextExtensions
+    {
+        public static string ToLowerFirstChar(this string text) =>
+            string.IsNullOrEmpty(text) ? text : char.ToLower(text[0], RussianEncodings.CultureInfo) + text.Substring(1);
+
+        /// <summary>The text of bytes in the given encoding.</summary>
+        public static string DecodeString(this byte[] bytes, Encoding encoding) => bytes == null ? null : encoding.GetString(bytes);
+
+        /// <summary>The size of the widest and the tallest character of the font.</summary>
+        public static System.Drawing.Size MeasureBiggestChar(this System.Drawing.Graphics graphics, System.Drawing.Font font)
+        {
+            var size = TextRenderer.MeasureText(graphics, "Щ", font, System.Drawing.Size.Empty, TextFormatFlags.NoPadding);
+            var tall = TextRenderer.MeasureText(graphics, "Йy", font, System.Drawing.Size.Empty, TextFormatFlags.NoPadding);
+            return new System.Drawing.Size(size.Width, Math.Max(size.Height, tall.Height));
+        }
     }
 
     public static class RussianEncodings

@@ -113,6 +113,21 @@ namespace TelnoVik.LIT.KELite.Tools.Assertions
     }
 }
 
+namespace TelnoVik.LIT.KELite.Tools.Exceptions
+{
+    public static class ExceptionExtensions
+    {
+        /// <summary>The messages of the types that could not be loaded, one a line.</summary>
+        public static string ConvertLoaderExceptionsToString(this System.Reflection.ReflectionTypeLoadException exception)
+        {
+            var builder = new StringBuilder();
+            foreach (var loaderException in exception.LoaderExceptions)
+                if (loaderException != null) builder.AppendLine(loaderException.GetType().Name + ": " + loaderException.Message);
+            return builder.ToString().TrimEnd();
+        }
+    }
+}
+
 namespace TelnoVik.LIT.KELite.Tools.Diagnosers
 {
     public static class ExceptionDescriber
@@ -134,5 +149,76 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
     {
         public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
         public static bool IsNullOrWhiteSpace(this string value) => string.IsNullOrWhiteSpace(value);
+
+        public static bool StartsWithIgnoreCase(this string value, string prefix) =>
+            value != null && prefix != null && value.StartsWith(prefix, StringComparison.CurrentCultureIgnoreCase);
+
+        public static bool ContainsIgnoreCase(this string value, string part) =>
+            value != null && part != null && value.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
+
+        public static bool EndsWithIgnoreCase(this string value, string suffix) =>
+            value != null && suffix != null && value.EndsWith(suffix, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>The text ending with a full stop (one is added unless it ends with . ! or ?).</summary>
+        public static string AddFinalDot(this string value)
+        {
+            if (string.IsNullOrEmpty(value)) return value;
+            var trimmed = value.TrimEnd();
+            return trimmed.EndsWith(".") || trimmed.EndsWith("!") || trimmed.EndsWith("?") ? trimmed : trimmed + ".";
+        }
+
+        public static string JoinStrings(this System.Collections.Generic.IEnumerable<string> values, string separator) =>
+            string.Join(separator, values);
+    }
+
+    public static class EnumerableExtensions
+    {
+        /// <summary>The items that are not null.</summary>
+        public static System.Collections.Generic.IEnumerable<T> NotNulls<T>(this System.Collections.Generic.IEnumerable<T> items) where T : class
+        {
+            foreach (var item in items)
+                if (item != null) yield return item;
+        }
+    }
+
+    public static class GuidExtensions
+    {
+        /// <summary>The Guid as 32 hex digits, no dashes or braces.</summary>
+        public static string ToNumericString(this Guid value) => value.ToString("N");
+    }
+
+    public static class StreamExtensions
+    {
+        /// <summary>Copies the rest of the stream into the other one.</summary>
+        public static void CopyStreamTo(this Stream source, Stream target) => source.CopyTo(target);
+    }
+
+    public static class WebRequestExtensions
+    {
+        /// <summary>Sets "Range: bytes=from-to" as given (HttpWebRequest.AddRange checks the values against int ranges on old frameworks).</summary>
+        public static void AddRangeWithoutValidation(this System.Net.HttpWebRequest request, long from, long to)
+        {
+            var method = typeof(System.Net.WebHeaderCollection).GetMethod("AddWithoutValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var value = "bytes=" + from + "-" + to;
+            if (method != null) method.Invoke(request.Headers, new object[] {"Range", value});
+            else request.AddRange(from, to);
+        }
+    }
+
+    public static class SizeExtensions
+    {
+        public static long Kilobyte(this int count) => count * 1024L;
+        public static long Megabyte(this int count) => count * 1024L * 1024L;
+        public static long Gigabyte(this int count) => count * 1024L * 1024L * 1024L;
+    }
+
+    public static class ControlExtensions
+    {
+        /// <summary>Places the control in the middle of the other one (both in the same parent's coordinates).</summary>
+        public static void PlaceCenteredOn(this System.Windows.Forms.Control control, System.Windows.Forms.Control other)
+        {
+            control.Left = other.Left + (other.Width - control.Width) / 2;
+            control.Top = other.Top + (other.Height - control.Height) / 2;
+        }
     }
 }

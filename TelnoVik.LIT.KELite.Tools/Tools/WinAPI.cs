@@ -21,6 +21,11 @@ namespace TelnoVik.LIT.KELite.Tools.WinAPI
         internal static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
     }
 
+    public static class CommonWinMessages
+    {
+        public const int WM_MOUSEWHEEL = 0x020A;
+    }
+
     public static class Constants
     {
         public const int HDI_FORMAT = 0x0004;

@@ -42,7 +42,15 @@ namespace GrEmit
         public Local DeclareLocal(Type type, string name, bool pinned = false)
             => new Local(il.DeclareLocal(type, pinned), name);
 
+        /// <summary>
+        /// appendUniquePrefix only shapes the name shown in listings; the local is the same.
+        /// </summary>
+        public Local DeclareLocal(Type type, string name, bool pinned, bool appendUniquePrefix)
+            => DeclareLocal(type, name, pinned);
+
         public Label DefineLabel(string name) => new Label(il.DefineLabel(), name);
+
+        public Label DefineLabel(string name, bool appendUniquePrefix) => DefineLabel(name);
 
         public void MarkLabel(Label label) => il.MarkLabel(label.Inner);
 
@@ -130,7 +138,31 @@ namespace GrEmit
             il.Emit(OpCodes.Call, method);
         }
 
+        /// <summary>
+        /// With a constrained type the call is a constrained callvirt, so a method can be called on
+        /// a value type through the address of the value.
+        /// </summary>
+        public void Call(MethodInfo method, Type constrained)
+        {
+            if (constrained == null)
+            {
+                Call(method);
+                return;
+            }
+            il.Emit(OpCodes.Constrained, constrained);
+            il.Emit(OpCodes.Callvirt, method);
+        }
+
+        /// <summary>
+        /// A direct call of a constructor, e.g. of the base type from a constructor being built.
+        /// </summary>
+        public void Call(ConstructorInfo constructor) => il.Emit(OpCodes.Call, constructor);
+
         public void Newobj(ConstructorInfo constructor) => il.Emit(OpCodes.Newobj, constructor);
+
+        public void Ldflda(FieldInfo field) => il.Emit(field.IsStatic ? OpCodes.Ldsflda : OpCodes.Ldflda, field);
+
+        public void Sub() => il.Emit(OpCodes.Sub);
 
         public void Initobj(Type type) => il.Emit(OpCodes.Initobj, type);
 

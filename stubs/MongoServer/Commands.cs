@@ -27,9 +27,10 @@ internal class Commands
         {
             return Error(e.Code, e.CodeName, e.Message);
         }
-        catch (Exception e) when (e is InvalidCastException or KeyNotFoundException or ArgumentException or FormatException or InvalidOperationException)
+        catch (Exception e)
         {
-            return Error(2, "BadValue", $"{name}: {e.Message}");
+            // A malformed command (a missing field, a value of another type) fails the command, not the connection.
+            return Error(2, "BadValue", $"{name}: {e.GetType().Name}: {e.Message}");
         }
     }
 

@@ -34,23 +34,26 @@ internal class Store
 
     public void DropDatabase(string db) => _databases.Remove(db);
 
-    /// <summary>The first batch of a result and, when more is left, the id of a cursor holding the rest.</summary>
+    /// <summary>
+    /// The first batch of a result and, when more is left, the id of a cursor holding the rest. A batch holds
+    /// batchSize documents (all when 0) but stays under MaxBatchBytes, as the server's reply must fit a message.
+    /// </summary>
     public (BsonArray batch, long cursorId) OpenCursor(string ns, List<BsonDocument> docs, int batchSize)
     {
-        if (batchSize <= 0 || docs.Count <= batchSize)
-            return (new BsonArray(docs), 0);
+        var remaining = new Queue<BsonDocument>(docs);
+        var batch = TakeBatch(remaining, batchSize);
+        if (remaining.Count == 0)
+            return (batch, 0);
         var id = _nextCursorId++;
-        _cursors[id] = new Cursor(ns, new Queue<BsonDocument>(docs.Skip(batchSize)));
-        return (new BsonArray(docs.Take(batchSize)), id);
+        _cursors[id] = new Cursor(ns, remaining);
+        return (batch, id);
     }
 
     public (BsonArray batch, long cursorId, string ns) GetMore(long id, int batchSize)
     {
         if (!_cursors.TryGetValue(id, out var cursor))
             throw new MongoServerException(43, "CursorNotFound", $"cursor id {id} not found");
-        var batch = new BsonArray();
-        while (cursor.Remaining.Count > 0 && (batchSize <= 0 || batch.Count < batchSize))
-            batch.Add(cursor.Remaining.Dequeue());
+        var batch = TakeBatch(cursor.Remaining, batchSize);
         if (cursor.Remaining.Count == 0)
         {
             _cursors.Remove(id);
@@ -58,6 +61,24 @@ internal class Store
         }
 
         return (batch, id, cursor.Ns);
+    }
+
+    private const int MaxBatchBytes = 8 * 1024 * 1024;
+
+    private static BsonArray TakeBatch(Queue<BsonDocument> remaining, int batchSize)
+    {
+        var batch = new BsonArray();
+        var bytes = 0;
+        while (remaining.Count > 0 && (batchSize <= 0 || batch.Count < batchSize))
+        {
+            var size = remaining.Peek().ToBson().Length;
+            if (batch.Count > 0 && bytes + size > MaxBatchBytes)
+                break;
+            bytes += size;
+            batch.Add(remaining.Dequeue());
+        }
+
+        return batch;
     }
 
     public bool KillCursor(long id) => _cursors.Remove(id);

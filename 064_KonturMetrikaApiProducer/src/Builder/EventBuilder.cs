@@ -1,9 +1,4 @@
-using Kontur.Metrika.Api.Producer.Builder.WithCountableValue;
-using Kontur.Metrika.Api.Producer.Builder.WithPath;
-using Kontur.Metrika.Api.Producer.Builder.WithUserId;
-using Kontur.Metrika.Api.Producer.Builder.WithValue;
 using Kontur.Metrika.Api.Producer.ApiClient.Dto.Events;
-using Kontur.Metrika.Api.Producer.Builder.WithSocial;
 
 namespace Kontur.Metrika.Api.Producer.Builder;
 

@@ -21,7 +21,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Выводит на консоль строку
         /// </summary>
         /// <param name="il"></param>
-        public static void EmitCWL(GroboIL il, string s)
+        public static void EmitCWL(this GroboIL il, string s)
         {
             il.Ldstr(s);
             il.Callnonvirt(typeof(string).GetMethod(nameof(ToString), Type.EmptyTypes), false);
@@ -32,7 +32,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Выводит на консоль значение со стека
         /// </summary>
         /// <param name="il"></param>
-        public static void EmitCWL(GroboIL il, Type inputType)
+        public static void EmitCWL(this GroboIL il, Type inputType)
         {
             LoadRefIfValueType(il, inputType);
             il.Callnonvirt(inputType.GetMethod(nameof(ToString), Type.EmptyTypes), false);
@@ -44,7 +44,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="value"></param>
-        public static void LoadNullableDate(GroboIL il, DateTime value)
+        public static void LoadNullableDate(this GroboIL il, DateTime value)
         {
             // The value is rebuilt from ticks and Kind, so the Kind of the constant survives into
             // the generated code.
@@ -59,7 +59,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="value"></param>
-        public static void LoadDecimal(GroboIL il, decimal value)
+        public static void LoadDecimal(this GroboIL il, decimal value)
         {
             // decimal.GetBits returns four ints: low, mid and high 96-bit magnitude words, then a
             // flags word with the sign in bit 31 and the scale in bits 16 to 23.
@@ -88,7 +88,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="value"></param>
-        public static void LoadBool(GroboIL il, bool value)
+        public static void LoadBool(this GroboIL il, bool value)
         {
             il.Ldc_I4(value ? 1 : 0);
         }
@@ -98,7 +98,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="value"></param>
-        public static void LoadNullableDecimal(GroboIL il, decimal value)
+        public static void LoadNullableDecimal(this GroboIL il, decimal value)
         {
             LoadDecimal(il, value);
             ConvertCompilerHelper.ConvertType(il, typeof(decimal), typeof(decimal?));
@@ -109,7 +109,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="value"></param>
-        public static void LoadNullableBool(GroboIL il, bool value)
+        public static void LoadNullableBool(this GroboIL il, bool value)
         {
             LoadBool(il, value);
             ConvertCompilerHelper.ConvertType(il, typeof(bool), typeof(bool?));
@@ -120,7 +120,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="nullableType">Тип Nullable</param>
-        public static void LoadNull(GroboIL il, Type nullableType)
+        public static void LoadNull(this GroboIL il, Type nullableType)
         {
             // Reference types get a plain null; value types, nullable or not, get a
             // zero-initialized local, which for Nullable<T> means HasValue is false.
@@ -174,7 +174,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static void LoadRefValueOrDefault(GroboIL il, Type type)
+        public static void LoadRefValueOrDefault(this GroboIL il, Type type)
         {
             // Non-nullable values go through LoadRefIfValueType, which leaves a reference type
             // unchanged and a value type as an address.
@@ -198,7 +198,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Извлекает из типа объект со значением (если не null)
         /// </summary>
         /// <example>Type int? -> Nullable.GetValueOrDefault(int?) -> int</example>
-        public static Type LoadValueOrDefault(GroboIL il, Type type)
+        public static Type LoadValueOrDefault(this GroboIL il, Type type)
         {
             var elementType = Nullable.GetUnderlyingType(type);
 
@@ -228,7 +228,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="localValue"></param>
-        public static void IsNotNull(GroboIL il, GroboIL.Local localValue)
+        public static void IsNotNull(this GroboIL il, GroboIL.Local localValue)
         {
             IsNotNull(il, localValue.Type, localValue);
         }
@@ -239,7 +239,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="type"></param>
         /// <param name="localValue"></param>
-        public static void IsNotNull(GroboIL il, Type type, GroboIL.Local localValue)
+        public static void IsNotNull(this GroboIL il, Type type, GroboIL.Local localValue)
         {
             il.Ldloc(localValue);
             IsNotNull(il, type);
@@ -251,7 +251,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="type"></param>
         /// <param name="localValue"></param>
-        public static void IsRealNull(GroboIL il, Type type, GroboIL.Local localValue)
+        public static void IsRealNull(this GroboIL il, Type type, GroboIL.Local localValue)
         {
             // A value-type local is never null, so the constant false is pushed without reading
             // the local.
@@ -283,7 +283,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="type"></param>
-        public static void IsNotNull(GroboIL il, Type type)
+        public static void IsNotNull(this GroboIL il, Type type)
         {
             // Nullable<T> is tested through HasValue; a boxed reference test would not be valid on
             // the struct itself.
@@ -321,7 +321,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="type"></param>
-        public static void IsNull(GroboIL il, Type type)
+        public static void IsNull(this GroboIL il, Type type)
         {
             // Relies on IsNotNull leaving exactly 0 or 1, since EmitNot only inverts those two
             // values.
@@ -340,7 +340,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="fractionDigits"></param>
-        public static void EmitRound(GroboIL il, int fractionDigits)
+        public static void EmitRound(this GroboIL il, int fractionDigits)
         {
             // Expects a decimal already on the stack; the digit count and mode are pushed after it
             // to match Round(decimal, int, MidpointRounding).
@@ -353,7 +353,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Добавляет на стек not, то есть если на стеке было true, то после этого метода там будет false, или наоборот
         /// </summary>
         /// <param name="il"></param>
-        public static void EmitNot(GroboIL il)
+        public static void EmitNot(this GroboIL il)
         {
             // Comparing with 0 gives 1 only for 0, so this inverts 0 and 1 but maps any other
             // nonzero value to 0 as well.
@@ -365,7 +365,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Выполняет операцию инкремента
         /// </summary>
         /// <param name="il"></param>
-        public static void EmitIncrement(GroboIL il)
+        public static void EmitIncrement(this GroboIL il)
         {
             // Adds 1 to the int32 on the stack; overflow wraps because plain Add is unchecked.
             il.Ldc_I4(1);
@@ -377,7 +377,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il"></param>
         /// <param name="local"></param>
-        public static void EmitIncrement(GroboIL il, GroboIL.Local local)
+        public static void EmitIncrement(this GroboIL il, GroboIL.Local local)
         {
             il.Ldloc(local);
             il.Ldc_I4(1);
@@ -385,7 +385,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             il.Stloc(local);
         }
 
-        public static GroboIL.Local LoadDefaultValue(GroboIL il, Type type)
+        public static GroboIL.Local LoadDefaultValue(this GroboIL il, Type type)
         {
             // The default value stays in the local; only its address is used for Initobj, and the
             // caller must load it itself.
@@ -395,9 +395,9 @@ namespace Kontur.Forms.Flash.Utils.Emit
             return defaultValue;
         }
 
-        public static Type LoadValueForDecimal(GroboIL il, Type type) => type != typeof(decimal?) ? type : LoadValueOrDefault(il, type);
+        public static Type LoadValueForDecimal(this GroboIL il, Type type) => type != typeof(decimal?) ? type : LoadValueOrDefault(il, type);
 
-        public static void LoadDefault(GroboIL il, Type type)
+        public static void LoadDefault(this GroboIL il, Type type)
         {
             // bool and int are both int32 on the IL stack, so a constant 0 replaces a temporary
             // local.
@@ -421,7 +421,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// Reads field 0 of argument 0, so it is meant for instance methods of the type declaring
         /// the field; nothing is printed when the field is null.
         /// </summary>
-        public static void EmitCWL(GroboIL il, FieldInfo field)
+        public static void EmitCWL(this GroboIL il, FieldInfo field)
         {
             EmitIfThen(il, () =>
             {
@@ -444,7 +444,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="if">Выполняет ILGenerator установка проверки условия</param>
         /// <param name="then">Выполяется ILGenerator, если проверка проходит</param>
-        public static void EmitIfThen(GroboIL il, Action @if, Action then)
+        public static void EmitIfThen(this GroboIL il, Action @if, Action then)
         {
             // The condition must leave one value that Brfalse can test; zero or null skips the
             // then part.
@@ -461,7 +461,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="if">Выполняет ILGenerator установка проверки условия</param>
         /// <param name="then">Выполяется ILGenerator, если проверка проходит</param>
-        public static void EmitIfThen(GroboIL il, Action<GroboIL> @if, Action<GroboIL> then)
+        public static void EmitIfThen(this GroboIL il, Action<GroboIL> @if, Action<GroboIL> then)
         {
             @if(il);
             var endLabel = il.DefineLabel("endLabel");
@@ -475,7 +475,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il">Иструментарий для работы с IL</param>
         /// <param name="methods">Методы, которые нужно объединить через AND</param>
-        public static void EmitMethodAnds(GroboIL il, List<MethodInfo> methods)
+        public static void EmitMethodAnds(this GroboIL il, List<MethodInfo> methods)
         {
             // Starts from true so an empty list gives true; And is bitwise, so every method must
             // return 0 or 1 and all of them are called, with no short-circuit.
@@ -496,7 +496,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="if">Выполняет ILGenerator установка проверки условия</param>
         /// <param name="then">Выполяется ILGenerator, если проверка проходит</param>
         /// <param name="else">Выполяется ILGenerator, если проверка не проходит</param>
-        public static void EmitIfThenElse(GroboIL il, Action @if, Action then, Action @else)
+        public static void EmitIfThenElse(this GroboIL il, Action @if, Action then, Action @else)
         {
             // Both branches must leave the same stack shape, because they meet at endLabel.
             var elseLabel = il.DefineLabel("elseLabel");
@@ -519,7 +519,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="if">Выполняет ILGenerator установка проверки условия</param>
         /// <param name="then">Выполяется ILGenerator, если проверка проходит</param>
         /// <param name="else">Выполяется ILGenerator, если проверка не проходит</param>
-        public static void EmitIfThenElse(GroboIL il, Action<GroboIL> @if, Action<GroboIL> then, Action<GroboIL> @else)
+        public static void EmitIfThenElse(this GroboIL il, Action<GroboIL> @if, Action<GroboIL> then, Action<GroboIL> @else)
         {
             var elseLabel = il.DefineLabel("elseLabel");
             var endLabel = il.DefineLabel("endLabel");
@@ -599,7 +599,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             return GetResultType(parameterDescriptions, moduleBuilder, namespacePrefix, methodWithSignature, methodToCall);
         }
 
-        public static void AddElementToArray(GroboIL il, Type elementType, Action loadIndex)
+        public static void AddElementToArray(this GroboIL il, Type elementType, Action loadIndex)
         {
             // The element is stored in a local because it sits above the array on the stack while
             // the index must go between them.
@@ -623,7 +623,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             }
         }
 
-        public static void AddElementToArray(GroboIL il, Type elementType, int index)
+        public static void AddElementToArray(this GroboIL il, Type elementType, int index)
         {
             AddElementToArray(il, elementType, () => il.Ldc_I4(index));
         }
@@ -733,7 +733,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             ?? sourceType.GetProperty(memberName)?.PropertyType
             ?? throw new InvalidOperationException($"Не удалось найти поле или свойство '{memberName}' у типа {sourceType}");
 
-        public static Type EmitGetFieldOrProperty(GroboIL il, Type sourceType, string memberName)
+        public static Type EmitGetFieldOrProperty(this GroboIL il, Type sourceType, string memberName)
         {
             var fieldInfo = sourceType.GetField(memberName);
             if (fieldInfo != null)
@@ -786,7 +786,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             return memberType;
         }
 
-        public static void LoadRefIfValueType(GroboIL il, Type type)
+        public static void LoadRefIfValueType(this GroboIL il, Type type)
         {
             if (!type.IsValueType)
                 return;
@@ -802,7 +802,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// </summary>
         /// <param name="il">Иструментарий для работы с IL</param>
         /// <param name="arrayLocal">Локал указывающий на сам массив</param>
-        public static void LoadCount(GroboIL il, GroboIL.Local arrayLocal)
+        public static void LoadCount(this GroboIL il, GroboIL.Local arrayLocal)
         {
             var arrayType = arrayLocal.Type;
             il.Ldloc(arrayLocal);
@@ -818,7 +818,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
             }
         }
 
-        public static void LoadElement(GroboIL il, GroboIL.Local arrayLocal, GroboIL.Local indexLocal)
+        public static void LoadElement(this GroboIL il, GroboIL.Local arrayLocal, GroboIL.Local indexLocal)
         {
             var arrayType = arrayLocal.Type;
             il.Ldloc(arrayLocal); // массив
@@ -840,7 +840,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il">Иструментарий для работы с IL</param>
         /// <param name="arrayLocal">Локал к самому массиву</param>
         /// <param name="action">То, что нужно сделать с элементом массива и его индексом</param>
-        public static void EmitLoop(GroboIL il, GroboIL.Local arrayLocal, Action<GroboIL.Local, GroboIL.Local> action)
+        public static void EmitLoop(this GroboIL il, GroboIL.Local arrayLocal, Action<GroboIL.Local, GroboIL.Local> action)
         {
             // The length is read once before the loop, so the action must not replace the array in
             // arrayLocal.
@@ -894,7 +894,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="elementType">Тип элементов нового массива</param>
         /// <param name="loadCount">Действие, которое выполняется для загрузки количества элементов массива</param>
         /// <returns>Локал, куда сохранена ссылка на новый массив</returns>
-        public static GroboIL.Local CreateNewArray(GroboIL il, Type elementType, Action loadCount)
+        public static GroboIL.Local CreateNewArray(this GroboIL il, Type elementType, Action loadCount)
         {
             var local = il.DeclareLocal(elementType.MakeArrayType()); // объявление локала под сам массив
             LoadNewArray(il, elementType, loadCount); // stack Load Array
@@ -910,7 +910,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="elementType">Тип элементов нового массива</param>
         /// <param name="count">Количество элементов нового массива</param>
         /// <returns>Локал, куда сохранена ссылка на новый массив</returns>
-        public static GroboIL.Local CreateNewArray(GroboIL il, Type elementType, int count)
+        public static GroboIL.Local CreateNewArray(this GroboIL il, Type elementType, int count)
         {
             return CreateNewArray(il, elementType, () => il.Ldc_I4(count));
         }
@@ -921,12 +921,12 @@ namespace Kontur.Forms.Flash.Utils.Emit
         /// <param name="il"></param>
         /// <param name="elementType">Тип элемента массива</param>
         /// <param name="count">Количество элементов массива</param>
-        public static void LoadNewArray(GroboIL il, Type elementType, int count)
+        public static void LoadNewArray(this GroboIL il, Type elementType, int count)
         {
             LoadNewArray(il, elementType, () => il.Ldc_I4(count));
         }
 
-        public static void LoadNewArray(GroboIL il, Type elementType, Action loadCount)
+        public static void LoadNewArray(this GroboIL il, Type elementType, Action loadCount)
         {
             // The count must be an int32 on the stack; a negative one makes Newarr throw
             // OverflowException at run time.

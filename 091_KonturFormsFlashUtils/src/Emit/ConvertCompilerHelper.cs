@@ -9,7 +9,7 @@ namespace Kontur.Forms.Flash.Utils.Emit
     /// </summary>
     public static class ConvertCompilerHelper
     {
-        public static void ConvertType(GroboIL il, Type from, Type to)
+        public static void ConvertType(this GroboIL il, Type from, Type to)
         {
             if (from == to)
                 return;
@@ -56,6 +56,40 @@ namespace Kontur.Forms.Flash.Utils.Emit
             }
 
             throw new NotSupportedException($"Conversion from {from} to {to} is not supported");
+        }
+
+        /// <summary>
+        /// Wraps a value of a non-nullable value type on the stack into its nullable form, so a
+        /// missing value can be told apart; returns the type now on the stack.
+        /// </summary>
+        public static Type ConvertToNullable(this GroboIL il, Type type)
+        {
+            if (!type.IsValueType || Nullable.GetUnderlyingType(type) != null || type == typeof(void))
+                return type;
+            var nullable = typeof(Nullable<>).MakeGenericType(type);
+            il.Newobj(nullable.GetConstructor(new[] { type }));
+            return nullable;
+        }
+
+        /// <summary>
+        /// Brings a value of an outside method or member to the types the rules compute with:
+        /// numbers become decimal?, dates DateTime?; strings, bools and other types stay. Returns the
+        /// type now on the stack.
+        /// </summary>
+        public static Type ConvertToSystemType(this GroboIL il, Type type)
+        {
+            var underlying = Nullable.GetUnderlyingType(type) ?? type;
+            if (underlying == typeof(int) || underlying == typeof(long) || underlying == typeof(double) || underlying == typeof(decimal))
+            {
+                ConvertType(il, type, typeof(decimal?));
+                return typeof(decimal?);
+            }
+            if (underlying == typeof(DateTime))
+            {
+                ConvertType(il, type, typeof(DateTime?));
+                return typeof(DateTime?);
+            }
+            return type;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto
         /// "default" is always appended and Distinct keeps it once if the scope already uses it.
         /// ToList runs the filtering now, so every scenario is split once.
         /// </summary>
-        public static IEnumerable<(string, IPropertySet)> SplitByScenarios(this IPropertySet propertiesSet) =>
+        public static IEnumerable<(string scenario, IPropertySet propertySet)> SplitByScenarios(this IPropertySet propertiesSet) =>
             propertiesSet.PropertiesScope.GetUsedScenarios()
                          .Concat(new[] {"default"})
                          .Distinct()

@@ -13,6 +13,19 @@ namespace GrEmit.Utils
         public static MethodInfo GetMethodDefinition<T>(Expression<Action<T>> expression) => GetMethod(expression.Body);
 
         /// <summary>
+        /// The property the lambda reads, e.g. GetProp&lt;List&lt;string&gt;&gt;(l =&gt; l.Count).
+        /// </summary>
+        public static PropertyInfo GetProp<T>(Expression<Func<T, object>> expression)
+        {
+            var body = expression.Body;
+            while (body is UnaryExpression unary && (unary.NodeType == ExpressionType.Convert || unary.NodeType == ExpressionType.ConvertChecked))
+                body = unary.Operand;
+            if (body is MemberExpression member && member.Member is PropertyInfo property)
+                return property;
+            throw new ArgumentException("Expression does not read a property: " + body);
+        }
+
+        /// <summary>
         /// Looks through conversions (the boxing to object) to the call or operator the lambda makes; a
         /// generic method comes back as its definition.
         /// </summary>

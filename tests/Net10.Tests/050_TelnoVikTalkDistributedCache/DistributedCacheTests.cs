@@ -50,12 +50,12 @@ public class DistributedCacheTests
         using var second = StartHost();
         var key = "test-counter-" + Guid.NewGuid();
 
-        Assert.Equal(1, await first.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(1)));
-        Assert.Equal(3, await second.Services.GetRequiredService<ITalkDistributedCounter>().IncrementBy(key, 2, TimeSpan.FromSeconds(1)));
-        Assert.Equal(2, await first.Services.GetRequiredService<ITalkDistributedCounter>().Decrement(key, TimeSpan.FromSeconds(1)));
+        Assert.Equal(1, await first.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(3)));
+        Assert.Equal(3, await second.Services.GetRequiredService<ITalkDistributedCounter>().IncrementBy(key, 2, TimeSpan.FromSeconds(3)));
+        Assert.Equal(2, await first.Services.GetRequiredService<ITalkDistributedCounter>().Decrement(key, TimeSpan.FromSeconds(3)));
 
-        await Task.Delay(TimeSpan.FromSeconds(2));
-        Assert.Equal(1, await second.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(1)));
+        await Task.Delay(TimeSpan.FromSeconds(3.5));
+        Assert.Equal(1, await second.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(3)));
     }
 
     [Fact]

@@ -18,11 +18,11 @@ namespace TelnoVik.Billy.OrdersApi.Client
         /// <summary>
         /// Reads the address from the "topology/orders.api" setting.
         /// </summary>
-        public static readonly IBillingOrdersApiClientFactory NginxInstance = new BillingOrdersApiClientFactory(new XmlSerializer(), viaInternalBalancer: false);
+        public static readonly IBillingOrdersApiClientFactory NginxInstance = new BillingOrdersApiClientFactory(new JsonBodySerializer(), viaInternalBalancer: false);
         /// <summary>
         /// Returns no base address from this class, leaving the choice to the base factory.
         /// </summary>
-        public static readonly IBillingOrdersApiClientFactory SingularInstance = new BillingOrdersApiClientFactory(new XmlSerializer(), viaInternalBalancer: true);
+        public static readonly IBillingOrdersApiClientFactory SingularInstance = new BillingOrdersApiClientFactory(new JsonBodySerializer(), viaInternalBalancer: true);
         private readonly bool viaInternalBalancer;
 
         private BillingOrdersApiClientFactory(ISerializer serializer, bool viaInternalBalancer)

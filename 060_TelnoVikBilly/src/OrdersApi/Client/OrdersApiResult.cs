@@ -12,7 +12,7 @@ namespace TelnoVik.Billy.OrdersApi.Client
     /// </summary>
     public class OrdersApiResult
     {
-        public bool Success => HttpStatusCodeService.IsSuccess(HttpStatusCode);
+        public bool Success => HttpStatusCodeExtensions.IsSuccess(HttpStatusCode);
         public HttpStatusCode HttpStatusCode { get; set; }
         public string ErrorMessage { get; set; } = "";
 
@@ -26,7 +26,7 @@ namespace TelnoVik.Billy.OrdersApi.Client
     /// </summary>
     public class OrdersApiResult<TResult>
     {
-        public bool Success => HttpStatusCodeService.IsSuccess(HttpStatusCode);
+        public bool Success => HttpStatusCodeExtensions.IsSuccess(HttpStatusCode);
         public HttpStatusCode HttpStatusCode { get; set; }
         public TResult Value { get; set; }
         public string ErrorMessage { get; set; } = "";

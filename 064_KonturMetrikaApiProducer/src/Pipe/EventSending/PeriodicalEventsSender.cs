@@ -18,6 +18,17 @@ internal class PeriodicalEventsSender : IPeriodicalEventsSender
     private readonly ILog log;
     private readonly AtomicBoolean isDisposed;
 
+    public PeriodicalEventsSender(Topic topic, int bufferCapacity, TimeSpan sendPeriod, IQueuedEventBuffersSender buffersSender, ILog log)
+    {
+        this.topic = topic;
+        this.buffersSender = buffersSender;
+        this.log = log;
+        eventsBuffer = new BoundedBuffer<Event>(bufferCapacity);
+        isDisposed = new AtomicBoolean(false);
+        sendAction = new PeriodicalAction(PushToQueue, e => log.Error(e, "Can't push events buffer to send queue"), () => sendPeriod);
+        sendAction.Start();
+    }
+
     public bool TryAddToBuffer(Event @event)
         => eventsBuffer.TryAdd(@event);
 

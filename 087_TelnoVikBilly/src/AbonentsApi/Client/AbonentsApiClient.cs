@@ -20,7 +20,7 @@ public class AbonentsApiClient : IAbonentsApiClient
     /// <summary>
     /// The timeout is sent in whole milliseconds; fractions are truncated.
     /// </summary>
-    public AbonentsApiClient(NetworkCommandFactory networkCommandFactory, ApiSerializer serializer, TimeSpan requestTimeout)
+    public AbonentsApiClient(NetworkCommandFactory networkCommandFactory, ISerializer serializer, TimeSpan requestTimeout)
     {
         this.networkCommandFactory = networkCommandFactory;
         this.serializer = serializer;
@@ -144,7 +144,7 @@ public class AbonentsApiClient : IAbonentsApiClient
                 return searchResult.Value.First();
 
             case > 1:
-                throw new AbonentsApiClientException("Нашли несколько абонентов по запросу: " + JsonSerialization.SerializeObject(searchForm));
+                throw new AbonentsApiClientException("Нашли несколько абонентов по запросу: " + JsonConvert.SerializeObject(searchForm));
             }
         }
 
@@ -187,5 +187,5 @@ public class AbonentsApiClient : IAbonentsApiClient
     private const string baseUrlPart = "abonents/v1";
     private readonly NetworkCommandFactory networkCommandFactory;
     private readonly TimeSpan requestTimeout;
-    private readonly ApiSerializer serializer;
+    private readonly ISerializer serializer;
 }

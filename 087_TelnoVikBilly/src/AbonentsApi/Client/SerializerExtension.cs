@@ -12,7 +12,7 @@ namespace TelnoVik.Billy.AbonentsApi.Client
         /// <summary>
         /// Success ignores the body entirely.
         /// </summary>
-        public static ApiResult SafeParseResponse(this ApiSerializer serializer, OperationResult<byte[]> response)
+        public static ApiResult SafeParseResponse(this ISerializer serializer, OperationResult<byte[]> response)
         {
             return response.Success
                 ? ApiResult.Ok(response.HttpStatusCode)
@@ -23,7 +23,7 @@ namespace TelnoVik.Billy.AbonentsApi.Client
         /// The body is deserialized only on success. Failures keep the message from the
         /// OperationResult and carry no Errors.
         /// </summary>
-        public static ApiResult<T> SafeParseResponse<T>(this ApiSerializer serializer, OperationResult<HttpResponse> response)
+        public static ApiResult<T> SafeParseResponse<T>(this ISerializer serializer, OperationResult<HttpResponse> response)
         {
             return response.Success
                        ? ApiResult<T>.Ok(
@@ -37,7 +37,7 @@ namespace TelnoVik.Billy.AbonentsApi.Client
         /// any other non-empty body as UTF-8 text, and finally a fixed message. Exceptions from
         /// deserialization propagate to the caller.
         /// </summary>
-        public static ApiResult<T> SafeParseResponse<T>(this ApiSerializer serializer, HttpResponse response)
+        public static ApiResult<T> SafeParseResponse<T>(this ISerializer serializer, HttpResponse response)
         {
             return response switch
             {
@@ -61,7 +61,7 @@ namespace TelnoVik.Billy.AbonentsApi.Client
         /// <summary>
         /// Same order of cases as the typed overload, without a value.
         /// </summary>
-        public static ApiResult SafeParseResponse(this ApiSerializer serializer, HttpResponse response)
+        public static ApiResult SafeParseResponse(this ISerializer serializer, HttpResponse response)
         {
             return response switch
             {

@@ -28,16 +28,16 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary
         string FilterPrefix { get; }
         Dictionary<string, FilterInfo> PathPrefixToFilterInfo { get; }
         bool FromFilter { get; }
-        List<(string funcName, string propertyName)> AggrFuncs { get; }
+        List<(string AggrFunc, string Prefix)> AggrFuncs { get; }
         List<IFunctionInfo> FunctionCallInfos { get; }
     }
 
     /// <summary>
     /// A variable read from a path and then computed by an operation on each repeated element.
     /// </summary>
-    internal interface IMixVariableInfo : IRawVariableInfo
+    internal interface IMixVariableInfo : IRawVariableInfo, ICalculatedVariableInfo
     {
-        IOperation RootOperation { get; }
+        new string Name { get; }
         ValueType Type { get; }
     }
 

@@ -8,7 +8,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary
     /// Describes the result type of a compiled operation. The shared static instances cover the
     /// built-in kinds, while Custom instances carry their own CLR type.
     /// </summary>
-    internal class OperationResult
+    internal partial class OperationResult
     {
         public static readonly OperationResult Bool = new OperationResult(OperationResultType.Bool, typeof(bool));
         

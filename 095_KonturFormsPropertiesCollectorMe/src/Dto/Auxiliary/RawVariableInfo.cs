@@ -33,7 +33,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary
         public string FilterPrefix { get; }
         public Dictionary<string, FilterInfo> PathPrefixToFilterInfo { get; }
         public bool FromFilter { get; }
-        public List<(string funcName, string propertyName)> AggrFuncs { get; }
+        public List<(string AggrFunc, string Prefix)> AggrFuncs { get; }
 
         public List<IFunctionInfo> FunctionCallInfos { get; }
     }

@@ -39,7 +39,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Parse.AuxiliaryParsers
 
     internal interface IMixVariableInfoParser
     {
-        (List<IRawVariableInfo> rawVariableInfos, IMixVariableInfo mixVariableInfo) Parse(XElement element, List<(string aggrFunc, string match)> aggrFuncs);
+        (List<IRawVariableInfo> ComputingInfos, IMixVariableInfo MixVariableInfo) Parse(XElement element, List<(string aggrFunc, string match)> aggrFuncs);
         bool IsSuitable(XElement element);
     }
 

@@ -25,7 +25,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Parse.AuxiliaryParsers
         /// A mixed variable reads raw data through "match" and computes its value with its single
         /// child operation.
         /// </summary>
-        public (List<IRawVariableInfo> rawVariableInfos, IMixVariableInfo mixVariableInfo)
+        public (List<IRawVariableInfo> ComputingInfos, IMixVariableInfo MixVariableInfo)
             Parse(XElement element, List<(string aggrFunc, string match)> aggrFuncs)
         {
             if (!IsSuitable(element))

@@ -16,7 +16,7 @@ public class AbonentsApiClient : IAbonentsApiClient
     public IMarksClient Marks { get; }
     public IGlobalsClient Globals { get; }
 
-    public AbonentsApiClient(NetworkCommandFactory networkCommandFactory, IBodySerializer serializer, TimeSpan requestTimeout)
+    public AbonentsApiClient(NetworkCommandFactory networkCommandFactory, ISerializer serializer, TimeSpan requestTimeout)
     {
         Abonents = new AbonentsClient(networkCommandFactory, serializer, requestTimeout);
         Requisites = new RequisitesClient(networkCommandFactory, serializer, requestTimeout);

@@ -18,7 +18,7 @@ public class AbonentsApiClientFactory : ApiClientFactoryBase<IAbonentsApiClient>
     /// </summary>
     public static readonly IAbonentsApiClientFactory Instance = new AbonentsApiClientFactory();
 
-    private AbonentsApiClientFactory() : base(new HeadersMarkupServerDiscoveryStrategy(),
+    private AbonentsApiClientFactory() : base(new JsonBodySerializer(),
         (commandFactory, serializer) => new AbonentsApiClient(commandFactory, serializer, requestTimeout))
     {
     }

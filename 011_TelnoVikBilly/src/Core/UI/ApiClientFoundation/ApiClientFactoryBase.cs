@@ -13,14 +13,14 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation
     public abstract class ApiClientFactoryBase<TClient> : IApiClientFactory<TClient>
     {
         protected abstract string GetBaseUrl();
-        protected readonly IBodySerializer Serializer;
+        protected readonly ISerializer Serializer;
         protected readonly string ClientVersion;
 
-        private readonly Func<NetworkCommandFactory, IBodySerializer, TClient> factory;
+        private readonly Func<NetworkCommandFactory, ISerializer, TClient> factory;
 
         protected ApiClientFactoryBase(
-            IBodySerializer serializer,
-            Func<NetworkCommandFactory, IBodySerializer, TClient> factory
+            ISerializer serializer,
+            Func<NetworkCommandFactory, ISerializer, TClient> factory
         )
         {
             Serializer = serializer;

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 using TelnoVik.Billy.Core.Serialization.CustomSerialization;
 using TelnoVik.Billy.Core.Serialization.CustomSerialization.PolymorphicSerialization;
-using static TelnoVik.Billy.Core.Serialization.CustomSerialization.Extensions;
+using TelnoVik.Billy.Core.Serialization.Extensions;
 
 namespace TelnoVik.Billy.Billing.OrdersApi.Models;
 

@@ -17,7 +17,7 @@ public class AbonentClient : IAbonentClient
 {
     public AbonentClient(
         INetworkCommandFactory networkCommandFactory,
-        SafeNetworkSerializer serializer,
+        ISerializer serializer,
         int requestTimeoutMills)
     {
         this.networkCommandFactory = networkCommandFactory;
@@ -126,5 +126,5 @@ public class AbonentClient : IAbonentClient
     private const string baseUrlPart = "abonents/v0/abonents";
     private readonly INetworkCommandFactory networkCommandFactory;
     private readonly int requestTimeoutMills;
-    private readonly SafeNetworkSerializer serializer;
+    private readonly ISerializer serializer;
 }

@@ -17,7 +17,7 @@ public class BillClient : IBillClient
 {
     public BillClient(
         INetworkCommandFactory networkCommandFactory,
-        SafeNetworkSerializer serializer,
+        ISerializer serializer,
         int requestTimeoutMills)
     {
         this.networkCommandFactory = networkCommandFactory;
@@ -111,5 +111,5 @@ public class BillClient : IBillClient
     private const string baseUrlPart = "orders/v0/bills";
     private readonly INetworkCommandFactory networkCommandFactory;
     private readonly int requestTimeoutMills;
-    private readonly SafeNetworkSerializer serializer;
+    private readonly ISerializer serializer;
 }

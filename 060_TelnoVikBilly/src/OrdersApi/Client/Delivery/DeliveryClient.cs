@@ -13,7 +13,7 @@ public class DeliveryClient : IDeliveryClient
 {
     public DeliveryClient(
         INetworkCommandFactory networkCommandFactory,
-        SafeNetworkSerializer serializer,
+        ISerializer serializer,
         int requestTimeoutMills)
     {
         this.networkCommandFactory = networkCommandFactory;
@@ -43,5 +43,5 @@ public class DeliveryClient : IDeliveryClient
     private const string baseUrlPart = "orders/v0/delivery";
     private readonly INetworkCommandFactory networkCommandFactory;
     private readonly int requestTimeoutMills;
-    private readonly SafeNetworkSerializer serializer;
+    private readonly ISerializer serializer;
 }

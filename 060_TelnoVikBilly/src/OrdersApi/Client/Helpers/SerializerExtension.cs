@@ -17,7 +17,7 @@ public static class SerializerExtension
     /// Body bytes are ignored; only the success flag, status code and error message are carried
     /// over.
     /// </summary>
-    public static OrdersApiResult SafeParseResponse(this SafeNetworkSerializer serializer, OperationResult<byte[]> response)
+    public static OrdersApiResult SafeParseResponse(this ISerializer serializer, OperationResult<byte[]> response)
     {
         if (!response.Success)
             return OrdersApiResult.Failure(response.HttpStatusCode, response.ErrorMessage);
@@ -25,7 +25,7 @@ public static class SerializerExtension
         return OrdersApiResult.Ok(response.HttpStatusCode);
     }
 
-    public static OrdersApiResult SafeParseResponse(this SafeNetworkSerializer serializer, OperationResult<NetworkResponse> response)
+    public static OrdersApiResult SafeParseResponse(this ISerializer serializer, OperationResult<HttpResponse> response)
     {
         if (!response.Success)
             return OrdersApiResult.Failure(response.HttpStatusCode, response.ErrorMessage);
@@ -33,7 +33,7 @@ public static class SerializerExtension
         return OrdersApiResult.Ok(response.HttpStatusCode);
     }
 
-    public static OrdersApiResult<T> SafeParseResponse<T>(this SafeNetworkSerializer serializer, OperationResult<byte[]> response)
+    public static OrdersApiResult<T> SafeParseResponse<T>(this ISerializer serializer, OperationResult<byte[]> response)
     {
         if (!response.Success)
             return OrdersApiResult<T>.Failure(response.HttpStatusCode, response.ErrorMessage);
@@ -42,7 +42,7 @@ public static class SerializerExtension
         return OrdersApiResult<T>.Ok(response.HttpStatusCode, serializer.Deserialize<T>(response.Value));
     }
 
-    public static OrdersApiResult<T> SafeParseResponse<T>(this SafeNetworkSerializer serializer, OperationResult<NetworkResponse> response)
+    public static OrdersApiResult<T> SafeParseResponse<T>(this ISerializer serializer, OperationResult<HttpResponse> response)
     {
         if (!response.Success)
             return OrdersApiResult<T>.Failure(response.HttpStatusCode, response.ErrorMessage);
@@ -53,7 +53,7 @@ public static class SerializerExtension
     /// Error bodies are tried as the typed error model first, then as an empty-body message, then
     /// as raw UTF-8 text.
     /// </summary>
-    public static OrdersApiResult<TValue, OrdersApiBaseError> SafeParseResponseWithErrorModels<TValue>(this SafeNetworkSerializer serializer, NetworkResponse response)
+    public static OrdersApiResult<TValue, OrdersApiBaseError> SafeParseResponseWithErrorModels<TValue>(this ISerializer serializer, HttpResponse response)
         where TValue : class
     {
         if (response.StatusCode.IsSuccess())
@@ -85,7 +85,7 @@ public static class SerializerExtension
     /// Same as the typed overload, but a success carries the shared Success instance and the body
     /// is never read.
     /// </summary>
-    public static OrdersApiResult<Success, OrdersApiBaseError> SafeParseResponseWithErrorModels(this SafeNetworkSerializer serializer, NetworkResponse response)
+    public static OrdersApiResult<Success, OrdersApiBaseError> SafeParseResponseWithErrorModels(this ISerializer serializer, HttpResponse response)
     {
         if (response.StatusCode.IsSuccess())
             return OrdersApiResult<Success, OrdersApiBaseError>.Ok(response.StatusCode, Success.Value);

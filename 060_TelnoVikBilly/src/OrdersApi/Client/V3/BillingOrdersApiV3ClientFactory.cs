@@ -20,8 +20,8 @@ namespace TelnoVik.Billy.OrdersApi.Client.V3
         /// Both shared instances create their own cluster configuration client, which is passed to
         /// the clients they build.
         /// </summary>
-        public static readonly IBillingOrdersApiV3ClientFactory NginxInstance = new BillingOrdersApiV3ClientFactory(new XmlSerializer(), new ClusterConfigClient(), viaInternalBalancer: false);
-        public static readonly IBillingOrdersApiV3ClientFactory SingularInstance = new BillingOrdersApiV3ClientFactory(new XmlSerializer(), new ClusterConfigClient(), viaInternalBalancer: true);
+        public static readonly IBillingOrdersApiV3ClientFactory NginxInstance = new BillingOrdersApiV3ClientFactory(new JsonBodySerializer(), new ClusterConfigClient(), viaInternalBalancer: false);
+        public static readonly IBillingOrdersApiV3ClientFactory SingularInstance = new BillingOrdersApiV3ClientFactory(new JsonBodySerializer(), new ClusterConfigClient(), viaInternalBalancer: true);
         private readonly bool viaInternalBalancer;
 
         public BillingOrdersApiV3ClientFactory(ISerializer serializer, IClusterConfigClient clusterConfigClient, bool viaInternalBalancer)

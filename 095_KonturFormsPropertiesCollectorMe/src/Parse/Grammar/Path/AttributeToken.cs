@@ -11,7 +11,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Parse.Grammar.Path
         /// Keeps only the local name from the split, so a prefixed attribute and an unprefixed one
         /// give the same value.
         /// </summary>
-        public AttributeToken(string value) : base(XmlHelper.SplitName(value).name)
+        public AttributeToken(string value) : base(XmlHelper.SplitName(value).localName)
         {
         }
     }

@@ -12,7 +12,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Parse.Grammar.Path
         /// </summary>
         public readonly bool IsMultiple;
 
-        public ElementToken(string value, bool isMultiple) : base(XmlHelper.SplitName(value).name)
+        public ElementToken(string value, bool isMultiple) : base(XmlHelper.SplitName(value).localName)
         {
             IsMultiple = isMultiple;
         }

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CYVAVO.API.ExternDocflowServiceV2.DocflowDescriptions;
-using CYVAVO.API.ExternDocflowServiceV2.TransportObjects;
-using CYVAVO.API.TransportObjects.TransportPackage;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.ExternDocflowServiceV2.TransportObjects;
+using KE.API.TransportObjects.TransportPackage;
+using AdditionalCertificateInfo = KE.API.TransportObjects.AdditionalCertificateInfo;
 using TelnoVik.LIT.KELite.Tools.Extensions;
 using log4net;
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     /// <summary>
     /// Turns an ExternPackage into a DocflowBuildInfo, uploading every document and signature along

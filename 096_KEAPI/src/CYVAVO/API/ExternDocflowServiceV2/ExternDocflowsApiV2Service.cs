@@ -1,17 +1,17 @@
 using System;
-using CYVAVO.API.ApiKeyProviders;
-using CYVAVO.API.ExternApiService;
-using CYVAVO.API.ExternDocflowServiceV2.CheckResultDescriptions;
-using CYVAVO.API.ExternDocflowServiceV2.DocflowDescriptions;
-using CYVAVO.API.ExternDocflowServiceV2.TransportObjects;
-using CYVAVO.API.Tools.Http;
-using CYVAVO.API.Tools.Http.Json;
+using KE.API.ApiKeyProviders;
+using KE.API.ExternApiService;
+using KE.API.ExternDocflowServiceV2.CheckResultDescriptions;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.ExternDocflowServiceV2.TransportObjects;
+using KE.API.Tools.Http;
+using KE.API.Tools.Http.Json;
 using TelnoVik.LIT.KELite.Tools.Extensions;
 using TelnoVik.LIT.KELite.Tools.Json;
 using log4net;
 
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     /// <summary>
     /// Facade over the v2 docflow API. Every public and private property builds its object on first

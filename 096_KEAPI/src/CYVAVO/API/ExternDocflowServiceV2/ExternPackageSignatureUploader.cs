@@ -1,11 +1,11 @@
 using System;
-using CYVAVO.API.ExternApiService;
-using CYVAVO.API.ExternDocflowServiceV2.TransportObjects;
-using CYVAVO.API.Tools.Http.Json;
-using CYVAVO.API.TransportObjects.TransportPackage;
+using KE.API.ExternApiService;
+using KE.API.ExternDocflowServiceV2.TransportObjects;
+using KE.API.Tools.Http.Json;
+using KE.API.TransportObjects.TransportPackage;
 using TelnoVik.LIT.KELite.Tools.Data;
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     internal class ExternPackageSignatureUploader : IExternPackageSignatureUploader
     {

@@ -1,7 +1,7 @@
 using System;
-using CYVAVO.API.Tools.Http.Json;
+using KE.API.Tools.Http.Json;
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     /// <summary>
     /// Resolves endpoint links from the root JSON document by rel. Each property looks its link up

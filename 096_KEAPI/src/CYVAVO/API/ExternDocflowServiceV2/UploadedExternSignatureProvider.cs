@@ -1,7 +1,7 @@
-using CYVAVO.API.ExternDocflowServiceV2.TransportObjects;
-using CYVAVO.API.TransportObjects.TransportPackage;
+using KE.API.ExternDocflowServiceV2.TransportObjects;
+using KE.API.TransportObjects.TransportPackage;
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     /// <summary>
     /// Each GetSignature call uploads the signature content. Nothing is cached, so asking twice

@@ -1,7 +1,7 @@
 using System;
-using CYVAVO.API.ExternApiService;
+using KE.API.ExternApiService;
 
-namespace CYVAVO.API.ExternDocflowServiceV2
+namespace KE.API.ExternDocflowServiceV2
 {
     /// <summary>
     /// Derives from ExternApiException, so handlers catching that base also catch this.

@@ -7,7 +7,7 @@ namespace TelnoVik.Billy.Core.Serialization
     /// Each implementation handles the one format named by SupportedType, so callers pick a
     /// serializer by that value.
     /// </summary>
-    internal interface ISerializer
+    internal interface ITypedSerializer
     {
         SerializationType SupportedType { get; }
 

@@ -9,7 +9,7 @@ namespace TelnoVik.Billy.Core.Serialization
     /// The format is chosen on each call through SerializationType, not fixed per instance as in
     /// ISerializer.
     /// </summary>
-    internal interface ISerializerWithType
+    internal interface IMultiSerializer
     {
         void Serialize(Stream stream, SerializationType serializationType, object obj, Type objType);
 

@@ -5,22 +5,22 @@ namespace TelnoVik.Billy.Core.Serialization
     /// </summary>
     internal enum SerializationType
     {
-        [ContentType("application/json")]
+        [MimeType("application/json")]
         Json = 0,
 
-        [ContentType("application/x-protobuf")]
+        [MimeType("application/x-protobuf")]
         Protobuf = 1,
 
-        [ContentType("application/x-grobuf")]
+        [MimeType("application/x-grobuf")]
         Grobuf = 2,
 
-        [ContentType("application/xml")]
+        [MimeType("application/xml")]
         Xml = 3,
 
         /// <summary>
         /// Differs from Json's content type, so the two JSON formats stay distinguishable.
         /// </summary>
-        [ContentType("application/json-stj")]
+        [MimeType("application/json-stj")]
         SystemTextJson = 4,
     }
 }

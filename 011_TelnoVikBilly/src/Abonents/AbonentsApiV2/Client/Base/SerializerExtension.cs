@@ -10,7 +10,7 @@ public static class SerializerExtension
     /// Never throws on an HTTP failure; a failed response becomes a Fail result carrying the status
     /// and message.
     /// </summary>
-    public static ApiResult<T> SafeParseResponse<T>(this IBodySerializer serializer, NetworkResponse<byte[]> response)
+    public static ApiResult<T> SafeParseResponse<T>(this ISerializer serializer, OperationResult<byte[]> response)
     {
         if (!response.Success)
             return ApiResult<T>.Fail(response.HttpStatusCode, response.ErrorMessage);
@@ -19,6 +19,6 @@ public static class SerializerExtension
         return ApiResult.Ok(response.HttpStatusCode, serializer.Deserialize<T>(response.Value));
     }
 
-    public static IRequestBuilder SetBody(this IRequestBuilder builder, IBodySerializer serializer, object body)
+    public static IRequestBuilder SetBody(this IRequestBuilder builder, ISerializer serializer, object body)
         => builder.SetBody(serializer.Serialize(body), serializer.ContentType);
 }

@@ -1,6 +1,6 @@
 namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking;
 
-public interface IBodySerializer
+public interface ISerializer
 {
     /// <summary>
     /// Accept and ContentType are both exposed, so request and response media types can differ.

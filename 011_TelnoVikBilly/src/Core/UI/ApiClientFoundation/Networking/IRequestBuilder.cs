@@ -34,7 +34,7 @@ public interface IRequest
     /// <summary>
     /// These send methods return the body bytes, a wrapped network response, or the raw response.
     /// </summary>
-    Task<ApiResponse<byte[]>> SendAsync();
-    Task<ApiResponse<NetworkResponse>> SendAndGetNetworkResponseAsync();
-    Task<NetworkResponse> SendAndGetRawNetworkResponseAsync();
+    Task<OperationResult<byte[]>> SendAsync();
+    Task<OperationResult<HttpResponse>> SendAndGetNetworkResponseAsync();
+    Task<HttpResponse> SendAndGetRawNetworkResponseAsync();
 }

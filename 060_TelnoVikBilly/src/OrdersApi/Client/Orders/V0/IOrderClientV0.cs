@@ -11,8 +11,8 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V0
         /// <summary>
         /// The string in the tuple is a trace id for the call.
         /// </summary>
-        Task<(OrdersApiResult<Guid>, string)> BillByOrderAsync(Guid orderId, Guid billId);
-        Task<(OrdersApiResult<Guid>, string)> CreateAsync(Guid orderId, OrderCreateForm orderForm);
+        Task<(OrdersApiResult<Guid> result, string location)> BillByOrderAsync(Guid orderId, Guid billId);
+        Task<(OrdersApiResult<Guid> result, string location)> CreateAsync(Guid orderId, OrderCreateForm orderForm);
         Task<OrdersApiResult<Order>> GetOrderByIdAsync(Guid orderId);
         Task<OrdersApiResult<Guid>> AddTariffAsync(Guid orderId, OrderPositionForm orderPositionForm);
         Task<OrdersApiResult<Guid[]>> DeleteTariffsFromOrderAsync(Guid orderId, DeleteOrderTariffsForm deleteForm);

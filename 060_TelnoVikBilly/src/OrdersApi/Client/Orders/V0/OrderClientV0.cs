@@ -14,7 +14,7 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V0
     /// </summary>
     public class OrderClientV0 : IOrderClientV0
     {
-        public OrderClientV0(INetworkCommandSender networkCommandFactory, ISerializer serializer, int requestTimeoutMills)
+        public OrderClientV0(INetworkCommandFactory networkCommandFactory, ISerializer serializer, int requestTimeoutMills)
         {
             this.networkCommandFactory = networkCommandFactory;
             this.serializer = serializer;
@@ -23,7 +23,7 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V0
         
         private const string baseUrlPart = "orders/v0/orders";
 
-        private readonly INetworkCommandSender networkCommandFactory;
+        private readonly INetworkCommandFactory networkCommandFactory;
         private readonly int requestTimeoutMills;
         private readonly ISerializer serializer;
 

@@ -14,8 +14,8 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V1
         /// <summary>
         /// Like V0, billing and creation also return a trace id next to the result.
         /// </summary>
-        Task<(OrdersApiResult<Guid>, string)> BillByOrderAsync(Guid orderId, Guid billId);
-        Task<(OrdersApiResult<Guid>, string)> CreateAsync(Guid orderId, OrderCreateForm orderForm);
+        Task<(OrdersApiResult<Guid> result, string location)> BillByOrderAsync(Guid orderId, Guid billId);
+        Task<(OrdersApiResult<Guid> result, string location)> CreateAsync(Guid orderId, OrderCreateForm orderForm);
         Task<OrdersApiResult> UpdateAsync(Guid orderId, OrderCreateForm orderForm);
         Task<OrdersApiResult<Order>> GetOrderByIdAsync(Guid orderId);
         Task<OrdersApiResult> AddTariffsAsync(Guid orderId, OrderPositionForm[] orderPositionForms);

@@ -23,7 +23,7 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V1
         /// requestTimeoutMills is in milliseconds and goes unchanged to every request this instance
         /// sends.
         /// </summary>
-        public OrderClientV1(INetworkCommandSender networkCommandFactory, ISerializer serializer, int requestTimeoutMills)
+        public OrderClientV1(INetworkCommandFactory networkCommandFactory, ISerializer serializer, int requestTimeoutMills)
         {
             this.networkCommandFactory = networkCommandFactory;
             this.serializer = serializer;
@@ -36,7 +36,7 @@ namespace TelnoVik.Billy.OrdersApi.Client.Orders.V1
         /// </summary>
         private const string baseUrlPart = "orders/v1/orders";
 
-        private readonly INetworkCommandSender networkCommandFactory;
+        private readonly INetworkCommandFactory networkCommandFactory;
         private readonly int requestTimeoutMills;
         private readonly ISerializer serializer;
 

@@ -1,7 +1,6 @@
 using System;
 using TelnoVik.Billy.Billing.OrdersApi.Models;
 using TelnoVik.Billy.Billing.OrdersApi.Models.V3.Carts;
-using TelnoVik.Billy.Core.UI.ApiClientFoundation.Common;
 using TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking;
 using TelnoVik.Billy.OrdersApi.Client.Helpers;
 

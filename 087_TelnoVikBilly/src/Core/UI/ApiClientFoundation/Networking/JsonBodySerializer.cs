@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 using Newtonsoft.Json;
 
-using TelnoVik.Billy.Core.Serialization.CustomSerialization.Extensions;
+using TelnoVik.Billy.Core.Serialization.Extensions;
 using TelnoVik.Billy.Core.Serialization.NodaTime;
 
 namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking
@@ -13,7 +13,7 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking
     /// <summary>
     /// JSON body serializer for the API client; Accept and ContentType are both application/json.
     /// </summary>
-    internal class JsonBodySerializer : ApiSerializer
+    internal class JsonBodySerializer : ISerializer
     {
         public JsonBodySerializer()
         {

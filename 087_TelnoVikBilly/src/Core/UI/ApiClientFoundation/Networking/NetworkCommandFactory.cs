@@ -15,7 +15,7 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking
     /// Owns one cluster client and hands out builders that share it, the auth token and the logging
     /// settings.
     /// </summary>
-    public class NetworkCommandFactory : NetworkCommandFactoryBase
+    public class NetworkCommandFactory : INetworkCommandFactory
     {
         /// <summary>
         /// Fixed address: every request goes to baseUri, and the log context is "Billing Client".
@@ -79,6 +79,12 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking
         {
             return
                 new ApiRequestBuilder(HttpMethod.Put, path, authToken, accept, clusterClient, clientVersion, log, enableDebugLog, userInfoProvider);
+        }
+
+        public IRequestBuilder CreatePatch(string path, string accept)
+        {
+            return
+                new ApiRequestBuilder(HttpMethod.Patch, path, authToken, accept, clusterClient, clientVersion, log, enableDebugLog, userInfoProvider);
         }
 
         public IRequestBuilder CreateDelete(string path, string accept)

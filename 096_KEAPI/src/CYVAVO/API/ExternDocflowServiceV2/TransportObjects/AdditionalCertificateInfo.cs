@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
+namespace KE.API.ExternDocflowServiceV2.TransportObjects
 {
     public class AdditionalCertificateInfo
     {

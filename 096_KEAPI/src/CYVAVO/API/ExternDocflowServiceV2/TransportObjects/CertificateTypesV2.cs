@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
+namespace KE.API.ExternDocflowServiceV2.TransportObjects
 {
     /// <summary>
     /// URN strings sent as certificate types. DocflowBuilder attaches Admin and UserGroup to

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
+namespace KE.API.ExternDocflowServiceV2.TransportObjects
 {
     /// <summary>
     /// The lists are created here and the properties have no setters, so they are never null.

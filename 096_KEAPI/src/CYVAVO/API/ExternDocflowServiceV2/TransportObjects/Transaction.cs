@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using CYVAVO.API.Tools.Http.Json;
+using KE.API.Tools.Http.Json;
 
-namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
+namespace KE.API.ExternDocflowServiceV2.TransportObjects
 {
     public class Transaction : IHasAuo, IHasLinks
     {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using CYVAVO.API.Tools.Http;
-using CYVAVO.API.Tools.Http.Json;
-using CYVAVO.API.TransportObjects;
+using KE.API.Tools.Http;
+using KE.API.Tools.Http.Json;
+using KE.API.TransportObjects;
 
-namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
+namespace KE.API.ExternDocflowServiceV2.TransportObjects
 {
     public class TransactionInfo
     {

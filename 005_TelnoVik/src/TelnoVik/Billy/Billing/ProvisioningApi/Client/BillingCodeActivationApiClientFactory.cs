@@ -21,7 +21,7 @@ public class BillingCodeActivationApiClientFactory
     /// </summary>
     protected override string ServiceName => "Billy.Billing.BillingApi";
 
-    public static readonly IBillingCodeActivationApiClientFactory Instance = new BillingCodeActivationApiClientFactory(new DefaultSerializer());
+    public static readonly IBillingCodeActivationApiClientFactory Instance = new BillingCodeActivationApiClientFactory(new JsonBodySerializer());
 
     /// <summary>
     /// Null makes CreateWithUrl fall back to service discovery unless a URL is passed.

@@ -101,7 +101,7 @@ public class BillingProvisioningApiClient : IBillingProvisioningApiClient
     /// text are kept. Note that ProvisioningApiResult.Success accepts only 200, so a 204 here
     /// yields an Ok result whose Success is false.
     /// </summary>
-    private ProvisioningApiResult<T> ParseResult<T>(ApiResult<byte[]> result) 
+    private ProvisioningApiResult<T> ParseResult<T>(OperationResult<byte[]> result) 
 		=> result.Success 
 			? ProvisioningApiResult<T>.Ok(serializer.Deserialize<T>(result.Value), result.HttpStatusCode) 
 			: ProvisioningApiResult<T>.Failure(result.HttpStatusCode, result.ErrorMessage);

@@ -12,7 +12,7 @@ namespace TelnoVik.Billy.Billing.ProvisioningApi.Client;
 /// </summary>
 public class BillingProvisioningApiClientFactory : ApiClientFactoryBase<IBillingProvisioningApiClient>, IBillingProvisioningApiClientFactory
 {
-    public static readonly IBillingProvisioningApiClientFactory Instance = new BillingProvisioningApiClientFactory(new DefaultSerializer());
+    public static readonly IBillingProvisioningApiClientFactory Instance = new BillingProvisioningApiClientFactory(new JsonBodySerializer());
 
     private BillingProvisioningApiClientFactory(ISerializer serializer)
         : base(serializer, (f, s) => new BillingProvisioningApiClient(f, s))

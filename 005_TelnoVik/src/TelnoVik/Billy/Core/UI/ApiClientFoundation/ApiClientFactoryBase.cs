@@ -49,6 +49,14 @@ public abstract class ApiClientFactoryBase<TClient> : IApiClientFactory<TClient>
     public TClient CreateInternal(Guid authToken, ILog log = null, string zone = null) 
         => factory(this.CreateNetworkCommandFactoryInternal(authToken, log, zone), Serializer);
 
+    /// <summary>
+    /// For the factories of 011, 040 and 060: a null or empty baseUrl means discovery.
+    /// </summary>
+    protected TClient Create(string? baseUrl, Guid authToken, ILog log)
+        => string.IsNullOrEmpty(baseUrl)
+               ? factory(CreateNetworkCommandFactoryInternal(authToken, log), Serializer)
+               : factory(CreateNetworkCommandFactoryWithUrl(baseUrl, authToken, log), Serializer);
+
     protected NetworkCommandFactory CreateNetworkCommandFactoryWithUrl(string baseUrl, Guid authToken, ILog log) 
         => new NetworkCommandFactory(baseUrl, authToken, ClientVersion, log, false);
 

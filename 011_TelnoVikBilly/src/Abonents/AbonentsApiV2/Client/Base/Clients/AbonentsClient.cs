@@ -24,7 +24,7 @@ namespace TelnoVik.Billy.Abonents.AbonentsApiV2.Client.Base.Clients
         /// requestTimeout is sent as whole milliseconds through an int cast, so fractions are
         /// dropped: 1.5 ms becomes 1.
         /// </summary>
-        public AbonentsClient(NetworkCommandFactory networkCommandFactory, IBodySerializer serializer, TimeSpan requestTimeout)
+        public AbonentsClient(NetworkCommandFactory networkCommandFactory, ISerializer serializer, TimeSpan requestTimeout)
         {
             this.networkCommandFactory = networkCommandFactory;
             this.serializer = serializer;
@@ -203,6 +203,6 @@ namespace TelnoVik.Billy.Abonents.AbonentsApiV2.Client.Base.Clients
         private const string baseUrlPart = "v2/abonents";
         private readonly NetworkCommandFactory networkCommandFactory;
         private readonly TimeSpan requestTimeout;
-        private readonly IBodySerializer serializer;
+        private readonly ISerializer serializer;
     }
 }

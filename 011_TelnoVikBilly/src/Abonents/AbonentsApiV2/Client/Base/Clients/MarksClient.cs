@@ -21,13 +21,13 @@ namespace TelnoVik.Billy.Abonents.AbonentsApiV2.Client.Base.Clients
 
         private readonly NetworkCommandFactory networkCommandFactory;
         private readonly TimeSpan requestTimeout;
-        private readonly IBodySerializer serializer;
+        private readonly ISerializer serializer;
 
         /// <summary>
         /// requestTimeout is sent as whole milliseconds, with any fraction cut off, so 1.5 ms
         /// becomes 1.
         /// </summary>
-        public MarksClient(NetworkCommandFactory networkCommandFactory, IBodySerializer serializer, TimeSpan requestTimeout)
+        public MarksClient(NetworkCommandFactory networkCommandFactory, ISerializer serializer, TimeSpan requestTimeout)
         {
             this.networkCommandFactory = networkCommandFactory;
             this.serializer = serializer;

@@ -20,9 +20,9 @@ namespace TelnoVik.Billy.Abonents.AbonentsApiV2.Client.Base.Clients
 
         private readonly NetworkCommandFactory networkCommandFactory;
         private readonly TimeSpan requestTimeout;
-        private readonly IBodySerializer serializer;
+        private readonly ISerializer serializer;
 
-        public RequisitesClient(NetworkCommandFactory networkCommandFactory, IBodySerializer serializer, TimeSpan requestTimeout)
+        public RequisitesClient(NetworkCommandFactory networkCommandFactory, ISerializer serializer, TimeSpan requestTimeout)
         {
             this.networkCommandFactory = networkCommandFactory;
             this.serializer = serializer;

@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using TelnoVik.Billy.Billing.OrdersApi.Models.V0.Agency;
 using System.ComponentModel.DataAnnotations;
 
 namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Abonents

@@ -8,7 +8,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.ProductCatalog
     /// <summary>
     /// Numbering starts at 3, so 0 to 2 are not defined goods.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ExternalGoodType
     {
         Certificate = 3, // Только не основной сертификат
@@ -22,7 +22,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.ProductCatalog
     /// <summary>
     /// Same numbers as Tariffs.TariffType, which also defines Unknown = 0.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ExternalTariffType
     {
         Main = 1,
@@ -34,7 +34,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.ProductCatalog
     /// <summary>
     /// Same numbers as ApiBasePriceType.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ExternalBasisCostType
     {
         Fix = 1,
@@ -44,7 +44,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.ProductCatalog
     /// <summary>
     /// Same numbers as ProductInfo's ResourceType, which also defines Unknown = 0.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ExternalResourceType
     {
         Static = 1,

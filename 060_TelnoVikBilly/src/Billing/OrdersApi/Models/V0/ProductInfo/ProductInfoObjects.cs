@@ -8,7 +8,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.ProductInfo
     /// <summary>
     /// Billy is 0, so an unset value reads as Billy.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ProductSystem
     {
         Billy = 0,

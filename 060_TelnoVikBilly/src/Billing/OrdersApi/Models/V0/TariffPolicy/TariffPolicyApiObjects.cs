@@ -8,7 +8,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.TariffPolicy
     /// <summary>
     /// Same numbers as ClientType in Abonents. The types are distinct, so map them by value.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ApiTariffClientType
     {
         [System.ComponentModel.Description("Юридическое лицо")]
@@ -50,7 +50,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.TariffPolicy
     /// <summary>
     /// Int = 1 is the only member, and zero is not defined.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum RangeValueType
     {
         Int = 1

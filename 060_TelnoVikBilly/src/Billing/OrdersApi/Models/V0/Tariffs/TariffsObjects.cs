@@ -28,7 +28,7 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Tariffs
     /// <summary>
     /// Adds Unknown = 0 to the ExternalTariffType numbers.
     /// </summary>
-    [Converter(typeof(EnumStringConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum TariffType
     {
         Unknown = 0,

@@ -1,11 +1,10 @@
 using Newtonsoft.Json;
-using TelnoVik.Catalogue.Objects.Serialization.TreePolymorphicJsonConverter;
 
 namespace TelnoVik.Billy.Billing.OrdersApi.Models.V3.Carts;
 
 using System;
 
-[Converter(typeof(TreePolymorphicJsonConverter))]
+[JsonConverter(typeof(TreePolymorphicJsonConverter))]
 public class CalculatedCartModelBase
 {
     public required Guid Id { get; init; }

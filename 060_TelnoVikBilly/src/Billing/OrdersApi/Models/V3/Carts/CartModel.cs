@@ -1,10 +1,9 @@
 using Newtonsoft.Json;
 using TelnoVik.Billy.Billing.OrdersApi.Models.V3.Orders;
-using TelnoVik.Catalogue.Objects.Serialization.TreePolymorphicJsonConverter;
 
 namespace TelnoVik.Billy.Billing.OrdersApi.Models.V3.Carts;
 
-[Converter(typeof(TreePolymorphicJsonConverter))]
+[JsonConverter(typeof(TreePolymorphicJsonConverter))]
 public class CartModelBase
 {
     /// <summary>

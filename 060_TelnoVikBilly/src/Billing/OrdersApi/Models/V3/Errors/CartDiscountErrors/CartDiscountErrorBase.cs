@@ -1,10 +1,9 @@
 using Newtonsoft.Json;
-using TelnoVik.Catalogue.Objects.Serialization.TreePolymorphicJsonConverter;
 
 namespace TelnoVik.Billy.Billing.OrdersApi.Models.V3.Errors.CartDiscountErrors;
 
 [EnableOneOffForPolymorphism]
-[Converter(typeof(TreePolymorphicJsonConverter))]
+[JsonConverter(typeof(TreePolymorphicJsonConverter))]
 public class CartDiscountErrorBase
 {
     public CartDiscountErrorBase(string message, Guid discountId)

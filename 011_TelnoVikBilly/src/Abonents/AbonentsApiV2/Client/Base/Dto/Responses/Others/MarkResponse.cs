@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using TelnoVik.Catalogue.CommonModels.Interfaces.Marks;
 
 namespace TelnoVik.Billy.Abonents.AbonentsApiV2.Client.Base.Dto.Responses.Others;
 
