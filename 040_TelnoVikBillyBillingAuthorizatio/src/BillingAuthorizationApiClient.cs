@@ -153,7 +153,7 @@ public class BillingAuthorizationApiClient : IBillingAuthorizationApiClient
 
     private async Task<AuthorizationApiResult<TResult>> ExecuteAsync<TResult>(IRequestBuilder command)
     {
-        // The network layer is assumed to report HTTP errors in ApiResponse rather than throw, so
+        // The network layer is assumed to report HTTP errors in OperationResult rather than throw, so
         // most failures come back as a result, not an exception.
         var data = await command.Build().SendAsync().ConfigureAwait(false);
         return ParseResult<TResult>(data);

@@ -12,7 +12,7 @@ namespace TelnoVik.Billy.Billing.AuthorizationApi.Client;
 
 /// <summary>
 /// A singleton shared through Instance. The constructor is private, so all clients use the
-/// DefaultSerializer.
+/// JSON body serializer (JsonBodySerializer).
 /// </summary>
 [PublicAPI]
 public class BillingAuthorizationApiClientFactory : ApiClientFactoryBase<IBillingAuthorizationApiClient>, IBillingAuthorizationApiClientFactory

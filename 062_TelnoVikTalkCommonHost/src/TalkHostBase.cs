@@ -77,7 +77,11 @@ public abstract class TalkHostBase<TProgram, THostModule>
                         .AddGraphiteTelemetrySettings(ctx.Configuration, ctx.HostingEnvironment);
                 })
             .ConfigureLogging(x => { x.ClearProviders(); })
-            .UseSerilog((context, configuration) => { configuration.ReadFrom.Configuration(context.Configuration); }, writeToProviders: true)
+            .UseSerilog((context, configuration) =>
+                        {
+                            configuration.ReadFrom.Configuration(context.Configuration);
+                            ConfigureSerilog(context, configuration);
+                        }, writeToProviders: true)
             .ConfigureServices(ConfigureServices)
             .UseBackyard<THostModule>()
             .ValidateOnBuild(false)

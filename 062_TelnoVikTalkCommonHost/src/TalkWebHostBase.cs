@@ -6,7 +6,6 @@ using Microsoft.Extensions.Hosting;
 
 using Serilog;
 using Serilog.AspNetCore;
-using Serilog.Enrichers.ClientInfo;
 using Serilog.Enrichers.CorrelationId;
 using Serilog.Enrichers.Span;
 

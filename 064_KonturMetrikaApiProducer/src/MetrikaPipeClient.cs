@@ -41,10 +41,10 @@ namespace Kontur.Metrika.Api.Producer
 
         private EventContext eventContext;
 
-        public static MetrikaPipeClientBuilder StartBuilder(ILog log) => new MetrikaPipeClientBuilder(log);
+        public static MetrikaPipeClientBuilder StartBuilder(ILog logger) => new MetrikaPipeClientBuilder(logger);
 
-        public static IMetrikaPipeSyncClient CreateSyncClientByEndPoint(Uri endPoint, TimeSpan timeout, ILog log)
-            => new MetrikaPipeSyncClient(EventsPipeApiClient.CreateByEndPoint(endPoint, timeout, log).EventsChannel);
+        public static IMetrikaPipeSyncClient CreateSyncClientByEndPoint(Uri uri, TimeSpan timeout, ILog logger)
+            => new MetrikaPipeSyncClient(EventsPipeApiClient.CreateByEndPoint(uri, timeout, logger).EventsChannel);
 
         public static IMetrikaPipeSyncClient CreateSyncClientBySingular(TimeSpan timeout, ILog log)
             => new MetrikaPipeSyncClient(EventsPipeApiClient.CreateBySingular(timeout, log).EventsChannel);

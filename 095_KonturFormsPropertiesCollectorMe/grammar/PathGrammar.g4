@@ -1,11 +1,16 @@
 // Grammar of the paths of property sets, e.g. "/Файл/Документ/СвПл[@Код = '1' and Сумма/@Знач > 0]/*/@ИНН".
 // A path is a row of steps "/name" (a repeated step is "/name[filter]{collation}/*"), ending with
-// an attribute "/@name", the inner text "/#text" or the index of the repeated element "/#index".
+// an attribute "/@name", the inner text "/#text" or the index of the repeated element "/#index";
+// "/" alone is the document root.
 // The C# parser and lexer in ../src/AntlrParser are generated from this file:
-//   antlr4 -Dlanguage=CSharp -package AntlrParser -no-listener -no-visitor -o ../src/AntlrParser PathGrammar.g4
+//   antlr4 -Dlanguage=CSharp -package AntlrParser -no-listener -visitor -o /tmp/gen PathGrammar.g4
+// and only PathGrammarParser.cs and PathGrammarLexer.cs are copied (the visitor interface and base
+// class in ../src/AntlrParser are the project's own).
 grammar PathGrammar;
 
-path : token* ('/' endToken)? EOF ;
+path : '/' EOF
+     | token* ('/' endToken)? EOF
+     ;
 
 token : '/' (multipleElement | element) ;
 

@@ -1,6 +1,6 @@
 // TelnoVik.LIT.KELite.Tools.Certificate.Helpers (+ .Tools): reads who a certificate belongs to from its subject, after
 // the Russian qualified-certificate profile (INN 1.2.643.3.131.1.1, INNLE 1.2.643.100.4, OGRN 1.2.643.100.1,
-// OGRNIP 1.2.643.100.5, SNILS 1.2.643.100.3; KPP and the FSS number as "KPP=..."/"РегНомерФСС=..." parts of the
+// OGRNIP 1.2.643.100.5; KPP and the FSS number as "KPP=..."/"РегНомерФСС=..." parts of the
 // unstructured name 1.2.840.113549.1.9.2), and shows certificates.
 using System;
 using System.Collections.Generic;
@@ -48,7 +48,7 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Helpers
         public string FindInn(X509Certificate certificate)
         {
             var subject = Parse(certificate);
-            var inn = Get(subject, innLeOid, "INNLE") ?? Get(subject, innOid, "INN", "ИНН");
+            var inn = Get(subject, innLeOid) ?? Get(subject, innOid);
             if (inn == null) return null;
             return inn.Length == 12 && inn.StartsWith("00") ? inn.Substring(2) : inn;
         }
@@ -64,20 +64,20 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Helpers
         public string FindFIO(X509Certificate certificate)
         {
             var subject = Parse(certificate);
-            var surname = Get(subject, "2.5.4.4", "SN", "S");
-            var given = Get(subject, "2.5.4.42", "G", "GN");
+            var surname = Get(subject, "2.5.4.4");
+            var given = Get(subject, "2.5.4.42");
             if (surname != null || given != null) return string.Join(" ", new[] {surname, given}.Where(s => !string.IsNullOrEmpty(s)));
-            return Get(subject, "2.5.4.3", "CN");
+            return Get(subject, "2.5.4.3");
         }
 
-        public string FindOrgName(X509Certificate certificate) => Get(Parse(certificate), "2.5.4.10", "O") ?? FindCommonName(certificate);
-        public string FindCommonName(X509Certificate certificate) => Get(Parse(certificate), "2.5.4.3", "CN");
+        public string FindOrgName(X509Certificate certificate) => Get(Parse(certificate), "2.5.4.10") ?? FindCommonName(certificate);
+        public string FindCommonName(X509Certificate certificate) => Get(Parse(certificate), "2.5.4.3");
         public string FindFssRegNumber(X509Certificate certificate) => FindUnstructured(Parse(certificate), "РегНомерФСС", "FSS", "RegNumFSS");
 
         public bool IsLegalEntityOrIndividualBusinessman(X509Certificate certificate)
         {
             var subject = Parse(certificate);
-            return Get(subject, ogrnOid, "OGRN", "ОГРН") != null || Get(subject, ogrnipOid, "OGRNIP", "ОГРНИП") != null;
+            return Get(subject, ogrnOid) != null || Get(subject, ogrnipOid) != null;
         }
 
         /// <summary>A qualified certificate names the signing tools of its owner and of its issuer.</summary>
@@ -89,7 +89,7 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Helpers
 
         private static string FindUnstructured(IList<KeyValuePair<string, string>> subject, params string[] keys)
         {
-            var unstructured = Get(subject, unstructuredNameOid, "unstructuredName");
+            var unstructured = Get(subject, unstructuredNameOid);
             if (unstructured == null) return null;
             foreach (var part in unstructured.Split('/', ';', ','))
             {
@@ -100,29 +100,78 @@ namespace TelnoVik.LIT.KELite.Tools.Certificate.Helpers
             return null;
         }
 
-        private static string Get(IList<KeyValuePair<string, string>> subject, string oid, params string[] names)
+        private static string Get(IList<KeyValuePair<string, string>> subject, string oid)
         {
             foreach (var pair in subject)
-                if (pair.Key == oid || pair.Key == "OID." + oid || names.Any(n => string.Equals(n, pair.Key, StringComparison.OrdinalIgnoreCase)))
+                if (pair.Key == oid)
                     return pair.Value;
             return null;
         }
 
-        /// <summary>The subject's relative names, by OID (or short name where the platform names it), in order.</summary>
+        /// <summary>The subject's relative names as (OID, text), in order, read from the subject's DER (Mono's text form of a name loses quotes).</summary>
         internal static IList<KeyValuePair<string, string>> Parse(X509Certificate certificate)
         {
             var x509 = certificate as X509Certificate2 ?? new X509Certificate2(certificate);
-            var text = x509.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines | X500DistinguishedNameFlags.DoNotUsePlusSign);
             var result = new List<KeyValuePair<string, string>>();
-            foreach (var line in text.Split(new[] {'\r', '\n'}, StringSplitOptions.RemoveEmptyEntries))
+            var der = x509.SubjectName.RawData;
+            var position = 0;
+            var nameEnd = ReadHeader(der, ref position, 0x30);
+            while (position < nameEnd)
             {
-                var index = line.IndexOf('=');
-                if (index <= 0) continue;
-                var value = line.Substring(index + 1).Trim();
-                if (value.Length > 1 && value[0] == '"' && value[value.Length - 1] == '"') value = value.Substring(1, value.Length - 2).Replace("\"\"", "\"");
-                result.Add(new KeyValuePair<string, string>(line.Substring(0, index).Trim(), value));
+                var setEnd = ReadHeader(der, ref position, 0x31);
+                while (position < setEnd)
+                {
+                    var pairEnd = ReadHeader(der, ref position, 0x30);
+                    var oidEnd = ReadHeader(der, ref position, 0x06);
+                    var oid = DecodeOid(der, position, oidEnd);
+                    position = oidEnd;
+                    var tag = der[position];
+                    var valueEnd = ReadHeader(der, ref position, tag);
+                    result.Add(new KeyValuePair<string, string>(oid, DecodeString(tag, der, position, valueEnd - position)));
+                    position = pairEnd;
+                }
+                position = setEnd;
             }
             return result;
+        }
+
+        /// <summary>Checks the tag, reads the length; returns the end of the content and leaves position at its start.</summary>
+        private static int ReadHeader(byte[] der, ref int position, byte expectedTag)
+        {
+            if (der[position] != expectedTag) throw new FormatException($"Unexpected tag {der[position]:X2} in the certificate subject");
+            position++;
+            int length = der[position++];
+            if (length > 0x80)
+            {
+                var count = length & 0x7F;
+                length = 0;
+                for (var i = 0; i < count; i++) length = length << 8 | der[position++];
+            }
+            return position + length;
+        }
+
+        private static string DecodeOid(byte[] der, int start, int end)
+        {
+            var parts = new List<string> {(der[start] / 40).ToString(), (der[start] % 40).ToString()};
+            long value = 0;
+            for (var i = start + 1; i < end; i++)
+            {
+                value = value << 7 | (long)(der[i] & 0x7F);
+                if ((der[i] & 0x80) != 0) continue;
+                parts.Add(value.ToString());
+                value = 0;
+            }
+            return string.Join(".", parts);
+        }
+
+        private static string DecodeString(byte tag, byte[] der, int start, int length)
+        {
+            switch (tag)
+            {
+                case 0x1E: return Encoding.BigEndianUnicode.GetString(der, start, length);
+                case 0x0C: return Encoding.UTF8.GetString(der, start, length);
+                default: return Encoding.GetEncoding(28591).GetString(der, start, length);
+            }
         }
     }
 

@@ -31,6 +31,10 @@ namespace TelnoVik.LIT.KELite.Tools.Commands
     /// <summary>What every command has: a description, progress text and the stop flag.</summary>
     public abstract class CommandBase : ICommand
     {
+        protected CommandBase()
+        {
+        }
+
         protected CommandBase(string description)
         {
             Description = description;
@@ -54,6 +58,10 @@ namespace TelnoVik.LIT.KELite.Tools.Commands
 
     public abstract class Command : CommandBase
     {
+        protected Command()
+        {
+        }
+
         protected Command(string description) : base(description)
         {
         }

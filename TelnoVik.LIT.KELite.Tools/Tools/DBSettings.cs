@@ -15,7 +15,9 @@ namespace TelnoVik.LIT.KELite.Tools.DBSettings
         /// <summary>A database server reached over the network.</summary>
         MsSql,
         /// <summary>A database in a local file.</summary>
-        MsSqlce
+        MsSqlce,
+        /// <summary>The name the connection check uses for the network server.</summary>
+        Ms = MsSql
     }
 
     /// <summary>Where the program's database is; stored in the program's XML settings.</summary>

@@ -8,35 +8,10 @@ using TelnoVik.LIT.KELite.Tools.Data;
 
 namespace TelnoVik.LIT.KELite.Tools.Data
 {
-    /// <summary>A document's content.</summary>
+    /// <summary>A document's content (the core's file documents extend it).</summary>
     public interface IDocumentProxy
     {
         IDataWithSize Data { get; }
-    }
-
-    /// <summary>A document kept in a file.</summary>
-    public interface IFileDocumentProxy : IDocumentProxy
-    {
-        string FileName { get; }
-        long Size { get; }
-    }
-
-    public class FileDocumentProxy : IFileDocumentProxy
-    {
-        public FileDocumentProxy(string fileName)
-        {
-            FileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
-        }
-
-        public string FileName { get; }
-        public long Size => new FileInfo(FileName).Length;
-        public IDataWithSize Data => new FileData(FileName);
-    }
-
-    public static class DocumentProxyFactory
-    {
-        public static IFileDocumentProxy Create(TelnoVik.LIT.Core.IFile file) => new FileDocumentProxy(file.FullPath);
-        public static IFileDocumentProxy Create(string fileName) => new FileDocumentProxy(fileName);
     }
 }
 
@@ -93,6 +68,32 @@ namespace TelnoVik.LIT.KELite.Tools.Formats.Data
         public KELiteAdditionalProperties AdditionalProperties { get; set; } = new KELiteAdditionalProperties();
     }
 
+    /// <summary>A pension fund (ПФР) document; the organization's name stands in it as OrgName.</summary>
+    public class KELitePfrDocument : KELiteDocument
+    {
+        public string OrgName { get; set; }
+    }
+
+    /// <summary>A social insurance fund (ФСС) document.</summary>
+    public class KELiteFssDocument : KELiteDocument
+    {
+    }
+
+    /// <summary>A statistics (Росстат) document.</summary>
+    public class KELiteStatDocument : KELiteDocument
+    {
+    }
+
+    /// <summary>A request for information (ИОН) to the tax service.</summary>
+    public class KELiteIonDocument : KELiteDocument
+    {
+    }
+
+    /// <summary>A request for information (ИОН) in the earlier format.</summary>
+    public class KELiteIonDocumentOld : KELiteDocument
+    {
+    }
+
     /// <summary>Recognises a document's format; null when it is none the program knows.</summary>
     public interface IFormatsDocumentGetter
     {
@@ -114,13 +115,15 @@ namespace TelnoVik.LIT.KELite.Tools.Classification.Data
     /// <summary>A form of the classification.</summary>
     public class KELiteForm
     {
-        public KELiteForm(string name, string gfv)
+        public KELiteForm(string name, string shortName, string gfv)
         {
             Name = name;
+            ShortName = shortName;
             Gfv = gfv;
         }
 
         public string Name { get; }
+        public string ShortName { get; }
         public string Gfv { get; }
         public override string ToString() => Name;
     }

@@ -196,15 +196,17 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
     }
 
     /// <summary>A "?" link that opens its help page in the browser.</summary>
-    public class HelpRunner : LinkLabel
+    public class HelpRunner : UserControl
     {
+        private readonly LinkLabel link = new LinkLabel {Text = "?", AutoSize = true, Dock = DockStyle.Fill};
         private IBrowser browser = new Browser();
 
         public HelpRunner()
         {
-            Text = "?";
             AutoSize = true;
-            LinkClicked += (sender, args) => ShowHelp();
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            link.LinkClicked += (sender, args) => ShowHelp();
+            Controls.Add(link);
         }
 
         public string HelpLink { get; set; }

@@ -153,6 +153,8 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
         public static bool StartsWithIgnoreCase(this string value, string prefix) =>
             value != null && prefix != null && value.StartsWith(prefix, StringComparison.CurrentCultureIgnoreCase);
 
+        public static bool EqualsIgnoreCase(this string value, string other) => string.Equals(value, other, StringComparison.OrdinalIgnoreCase);
+
         public static bool ContainsIgnoreCase(this string value, string part) =>
             value != null && part != null && value.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
 

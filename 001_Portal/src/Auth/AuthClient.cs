@@ -8,15 +8,11 @@ using Portal.ClientEx.Common;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Common.PortalClient;
 using Portal.Common;
-using Portal.Common.Logging;
 using Portal.DataModel.Auth;
 using Portal.DataModel.Auth.Requests;
 using Portal.DataModel.Auth.Responses;
 using Portal.Requisites;
-using Portal.SessionKeeper;
 using Portal.Sessions;
-using Portal.Sessions.Model;
-using Portal.Values.Entities;
 using Vostok.Clusterclient.Core.Strategies;
 
 namespace Portal.Auth

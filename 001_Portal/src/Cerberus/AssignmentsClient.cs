@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DataModel = Portal.DataModel.Cerberus;
 using Portal.Common;
 using Portal.Common.Cerberus;
 using Vostok.Logging.Abstractions;
@@ -10,6 +9,7 @@ using Vostok.Clusterclient.Core;
 
 namespace Portal.Cerberus
 {
+    using DataModel = Portal.DataModel.Cerberus;
     /// <summary>
     /// Reads and updates a principal's role assignments.
     /// </summary>

@@ -3,13 +3,13 @@ using System.Threading.Tasks;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Common.PortalClient;
 using Portal.Common;
-using DataModel = Portal.DataModel.Cerberus;
 using Vostok.Logging.Abstractions;
 using Vostok.Clusterclient.Core;
 using System.Collections.Generic;
 
 namespace Portal.Cerberus
 {
+    using DataModel = Portal.DataModel.Cerberus;
     /// <summary>
     /// Entry point for access checks; the management and check sub-clients are made on first use
     /// and then reused.

@@ -3,7 +3,7 @@ using Portal.ClientEx.Common.ClusterClient;
 using Portal.Common;
 using Portal.DataModel.Cerberus;
 using Vostok.Clusterclient.Core.Model;
-using SetAuthConstraintsRequest = Portal.Common.CerberusV2_1.SetAuthConstraintsRequest;
+using SetAuthConstraintsRequest = Portal.DataModel.CerberusV2_1.SetAuthConstraintsRequest;
 
 namespace Portal.Cerberus
 {

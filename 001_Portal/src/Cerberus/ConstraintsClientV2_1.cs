@@ -52,7 +52,7 @@ namespace Portal.Cerberus
         /// Takes the CerberusV2_1 request type, so a V2 set request cannot be passed here.
         /// </summary>
         public Task<OperationResult<Portal.DataModel.CerberusV2_1.AuthModeConstraints>> SetAuthConstraintsAsync(
-            Portal.Common.CerberusV2_1.SetAuthConstraintsRequest request,
+            Portal.DataModel.CerberusV2_1.SetAuthConstraintsRequest request,
             TimeSpan? timeout = null,
             string sessionId = null)
         {

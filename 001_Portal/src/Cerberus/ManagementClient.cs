@@ -1,6 +1,7 @@
 using System;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.Common;
+using Portal.CerberusV2;
 
 namespace Portal.Cerberus
 {

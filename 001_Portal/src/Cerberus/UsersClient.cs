@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.Common;
 using Portal.Common.Cerberus;
+using Portal.CerberusV2;
 using Portal.DataModel.Cerberus;
 using Principal = Portal.DataModel.Cerberus.Principal;
 

@@ -61,7 +61,7 @@ namespace Portal.CerberusV2
         /// Uses the V2_1 request model but maps the answer to the same CheckConstraintsResult as
         /// the V2 call.
         /// </summary>
-        public Task<CheckConstraintsResult> CheckConstraintsAsyncV2_1(Portal.Common.CerberusV2_1.CheckConstraintsRequest request, System.TimeSpan? timeout = null)
+        public Task<CheckConstraintsResult> CheckConstraintsAsyncV2_1(Portal.DataModel.CerberusV2_1.CheckConstraintsRequest request, System.TimeSpan? timeout = null)
         {
             return sender.SendAsync(factory.CheckConstraintsV2_1(request), RequestStrategy.MinimalTimeFirstFireForking3,
                 CheckConstraintsResultFactory.Instance, CheckConstraintsResultMapper.Instance, log, timeout);

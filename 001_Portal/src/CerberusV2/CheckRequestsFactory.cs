@@ -42,7 +42,7 @@ namespace Portal.CerberusV2
             builderFactory.CreateRequestBuilderWithSessionId("POST", CerberusPaths.Check.ConstraintsV2_0, null)
                 .SetBody(request).Build();
 
-        public Request CheckConstraintsV2_1(Portal.Common.CerberusV2_1.CheckConstraintsRequest request) =>
+        public Request CheckConstraintsV2_1(Portal.DataModel.CerberusV2_1.CheckConstraintsRequest request) =>
             builderFactory.CreateRequestBuilderWithSessionId("POST", CerberusPaths.Check.Constraints, null)
                 .SetBody(request).Build();
     }

@@ -1,7 +1,8 @@
 using System;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.Common;
-using Portal.Common.CerberusV2_1;
+using AuthModeConstraints = Portal.DataModel.CerberusV2_1.AuthModeConstraints;
+using SetAuthConstraintsRequest = Portal.DataModel.CerberusV2_1.SetAuthConstraintsRequest;
 using Portal.DataModel.Cerberus;
 
 namespace Portal.CerberusV2;

@@ -1,5 +1,6 @@
 using System.Linq;
 using Portal.ClientEx.Common.ClusterClient;
+using Portal.DataModel;
 using Portal.DataModel.Cerberus;
 using Portal.DataModel.CerberusV2;
 
@@ -31,7 +32,7 @@ internal static class RequestBuilderExtensions
 
         var id = request.CerberusTarget.Type switch
         {
-            CerberusTargetType.CerberusObject => ((CerberusObjectId)request.CerberusTarget).Id.ToString(),
+            CerberusTargetType.Object => ((CerberusObjectId)request.CerberusTarget).Id.ToString(),
             _ => throw new System.ArgumentOutOfRangeException($"Unsupported request with cerberus target type {request.CerberusTarget.Type}")
         };
         builder.AppendToQuery("cerberus-target-id", id);

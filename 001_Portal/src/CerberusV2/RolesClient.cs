@@ -76,14 +76,14 @@ namespace Portal.CerberusV2
         /// Unlike GetRole, this overload passes only the result type and leaves mapping to the
         /// sender's defaults.
         /// </summary>
-        public Task<OperationResult<SearchResponse<RolePermissions>>> SearchAsync(SearchRolesWithPermittedObjectsRequest request, TimeSpan? timeout = null, string sessionId = null)
+        public Task<OperationResult<Portal.DataModel.CerberusV2.SearchResponse<RolePermissions>>> SearchAsync(SearchRolesWithPermittedObjectsRequest request, TimeSpan? timeout = null, string sessionId = null)
         {
-            return sender.SendAsync<SearchResponse<RolePermissions>>(factory.SearchWithPermittedObjects(request, sessionId), RequestStrategy.Forking2, log, timeout);
+            return sender.SendAsync<Portal.DataModel.CerberusV2.SearchResponse<RolePermissions>>(factory.SearchWithPermittedObjects(request, sessionId), RequestStrategy.Forking2, log, timeout);
         }
 
-        public Task<OperationResult<SearchResponse<BaseRole>>> SearchByPrefixAsync(SearchRolesByPrefixRequest request, TimeSpan? timeout = null, string sessionId = null)
+        public Task<OperationResult<Portal.DataModel.CerberusV2.SearchResponse<BaseRole>>> SearchByPrefixAsync(SearchRolesByPrefixRequest request, TimeSpan? timeout = null, string sessionId = null)
         {
-            return sender.SendAsync<SearchResponse<BaseRole>>(factory.SearchByPrefix(request, sessionId), RequestStrategy.Forking2, log, timeout);
+            return sender.SendAsync<Portal.DataModel.CerberusV2.SearchResponse<BaseRole>>(factory.SearchByPrefix(request, sessionId), RequestStrategy.Forking2, log, timeout);
         }
     }
 }

@@ -4,13 +4,10 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using Portal.Certificates.Events;
 using Portal.ClientEx.Common.PortalClient;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.Common;
-using Portal.Common.Certificates.Utilities;
 using Portal.DataModel.Cerberus;
-using Portal.DataModel.Events;
 using Vostok.Logging.Abstractions;
 
 namespace Portal.Certificates

@@ -1,10 +1,8 @@
-using Portal.Certificates.Events;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Common.PortalClient;
 using Portal.Common;
 using System;
 using System.Threading.Tasks;
-using Portal.DataModel.Events;
 using Vostok.Logging.Abstractions;
 
 namespace Portal.Certificates

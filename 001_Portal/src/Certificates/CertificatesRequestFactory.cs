@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using Kontur.Rest.Filter;
-using Portal.Certificates.Events;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Events;
 using Portal.Common;
-using Portal.DataModel.Events;
 using Portal.Requisites;
-using Portal.Common.Certificates.Utilities;
 using Vostok.Clusterclient.Core.Model;
 
 namespace Portal.Certificates

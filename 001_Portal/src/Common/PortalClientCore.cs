@@ -5,7 +5,6 @@ using Portal.Authorizator;
 using Portal.Addresses;
 using Portal.BillingAccounts;
 using Portal.Cerberus;
-using Portal.ClientEx.Addresses;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Fias;
 using Portal.ClientEx.Heracles;

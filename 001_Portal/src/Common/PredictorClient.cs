@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Omon.Security.X509;
+using X509Certificate = System.Security.Cryptography.X509Certificates.X509Certificate2;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Common.PortalClient;
 using Portal.DataModel.Predictor;

@@ -1,4 +1,4 @@
-using Omon.Security.X509;
+using X509Certificate = System.Security.Cryptography.X509Certificates.X509Certificate2;
 using Portal.ClientEx.Predictor;
 using Vostok.Clusterclient.Core.Model;
 

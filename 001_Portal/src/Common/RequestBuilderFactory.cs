@@ -16,10 +16,10 @@ namespace Portal.Common
         /// an empty one sends no Authorization header.
         /// </summary>
         public RequestBuilder CreateRequestBuilderWithSessionId(
-            string method, string path, string givenSessionId = null)
+            string method, string uri, string sessionId = null)
         {
-            var builder = CreateRequestBuilderWithoutSessionId(method, path);
-            var sessionId = GetSessionId(givenSessionId);
+            var builder = CreateRequestBuilderWithoutSessionId(method, uri);
+            sessionId = GetSessionId(sessionId);
             if (!string.IsNullOrEmpty(sessionId))
             {
                 builder.AppendHeader("Authorization", $"auth.sid {sessionId}");
@@ -28,12 +28,12 @@ namespace Portal.Common
             return builder;
         }
 
-        public RequestBuilder CreateRequestBuilderWithoutSessionId(string method, string path)
+        public RequestBuilder CreateRequestBuilderWithoutSessionId(string method, string uri)
         {
             var apiKey = authProvider.GetApiKey();
             
             // The API key header is omitted when the provider returns null or empty.
-            return CustomRequestBuilder(method, path).SetHeaderIfNotNullOrEmpty("X-Kontur-Apikey", apiKey);
+            return CustomRequestBuilder(method, uri).SetHeaderIfNotNullOrEmpty("X-Kontur-Apikey", apiKey);
         }
 
         /// <summary>

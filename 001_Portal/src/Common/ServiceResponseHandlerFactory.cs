@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Portal.Auth;
 using Portal.BillingAccounts;
-using Portal.ClientEx.Invites._2017_06_30;
 
 namespace Portal.Common
 {

@@ -13,7 +13,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 using TelnoVik.Talk.AuditLog.Helpers;
-using TelnoVik.Talk.AuditLog.Models;
 using TelnoVik.Talk.AuditLog.Services;
 using TelnoVik.Talk.Common.Configuration;
 using TelnoVik.Talk.Common.Extensions;

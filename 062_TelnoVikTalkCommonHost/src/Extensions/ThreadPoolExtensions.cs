@@ -19,7 +19,7 @@ namespace TelnoVik.Talk.Common.Host.Extensions
             ThreadPool.GetMinThreads(out var workerThreads, out var asyncIoThreads);
             logger.LogInformation("Original min threads pool size {minWorkerThreads} {minCompletionPortThreads}", workerThreads, asyncIoThreads);
             ThreadPoolUtility.Setup(
-                workerMultiplier: workerMultiplier,
+                multiplier: workerMultiplier,
                 completionPortMultiplier: completionPortMultiplier);
             ThreadPool.GetMinThreads(out workerThreads, out asyncIoThreads);
             logger.LogInformation("New min threads pool size {minWorkerThreads} {minCompletionPortThreads}", workerThreads, asyncIoThreads);

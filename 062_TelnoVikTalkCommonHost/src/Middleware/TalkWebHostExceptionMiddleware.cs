@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 
-using TelnoVik.Talk.AuditLog.Constants;
 using TelnoVik.Talk.AuditLog.Services;
 using TelnoVik.Talk.Common.Host.Extensions;
 using Microsoft.AspNetCore.Hosting;

@@ -29,6 +29,14 @@ public static class EnvironmentSettings
                string.Equals(env, CustomEnvironments.OnPremDevelopment, StringComparison.OrdinalIgnoreCase);
     }
 
+    public static bool IsProduction()
+    {
+        var env = GetEnvironment();
+        return string.Equals(env, Environments.Production, StringComparison.OrdinalIgnoreCase) ||
+               string.Equals(env, CustomEnvironments.CloudProduction, StringComparison.OrdinalIgnoreCase) ||
+               string.Equals(env, CustomEnvironments.OnPremProduction, StringComparison.OrdinalIgnoreCase);
+    }
+
     public static bool IsTesting()
     {
         return string.Equals(GetEnvironment(), "Testing", StringComparison.OrdinalIgnoreCase);

@@ -17,6 +17,27 @@ namespace Kontur.Forms.Flash.Utils.Emit
             var fromUnderlying = Nullable.GetUnderlyingType(from);
             var toUnderlying = Nullable.GetUnderlyingType(to);
 
+            // Anything -> string: the invariant text of the value, null for an empty value.
+            if (to == typeof(string) && from != typeof(string))
+            {
+                if (from.IsValueType)
+                    il.Box(from);
+                il.Call(typeof(ValueConverters).GetMethod(nameof(ValueConverters.ToInvariantString)));
+                return;
+            }
+
+            // string -> number, date or bool: parsed, null when it does not parse.
+            if (from == typeof(string))
+            {
+                var parse = GetStringParser(toUnderlying ?? to);
+                if (parse != null)
+                {
+                    il.Call(parse);
+                    ConvertType(il, parse.ReturnType, to);
+                    return;
+                }
+            }
+
             // T? -> anything: unwrap (an empty value becomes default(T)), then convert T.
             if (fromUnderlying != null && !to.IsAssignableFrom(from))
             {
@@ -39,6 +60,12 @@ namespace Kontur.Forms.Flash.Utils.Emit
                 return;
             }
 
+            if (from == typeof(decimal) && (to == typeof(int) || to == typeof(long) || to == typeof(double)))
+            {
+                il.Call(typeof(decimal).GetMethod("To" + to.Name, new[] { typeof(decimal) }));
+                return;
+            }
+
             if (to.IsAssignableFrom(from))
             {
                 if (from.IsValueType && !to.IsValueType)
@@ -56,6 +83,17 @@ namespace Kontur.Forms.Flash.Utils.Emit
             }
 
             throw new NotSupportedException($"Conversion from {from} to {to} is not supported");
+        }
+
+        private static System.Reflection.MethodInfo GetStringParser(Type to)
+        {
+            if (to == typeof(decimal) || to == typeof(int) || to == typeof(long) || to == typeof(double))
+                return typeof(ValueConverters).GetMethod(nameof(ValueConverters.ToNullableDecimal));
+            if (to == typeof(DateTime))
+                return typeof(ValueConverters).GetMethod(nameof(ValueConverters.ToNullableDate));
+            if (to == typeof(bool))
+                return typeof(ValueConverters).GetMethod(nameof(ValueConverters.ToNullableBool));
+            return null;
         }
 
         /// <summary>

@@ -12,5 +12,10 @@ namespace Kontur.Forms.PropertiesCollector.Common
         }
 
         public int Gfv { get; }
+
+        /// <summary>
+        /// The null of type string, for rules that compare a value with "no value".
+        /// </summary>
+        public string StringNull => null;
     }
 }

@@ -109,6 +109,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_path; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitPath(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -118,34 +123,47 @@ public partial class PathGrammarParser : Parser {
 		int _la;
 		try {
 			int _alt;
-			EnterOuterAlt(_localctx, 1);
-			{
-			State = 45;
+			State = 55;
 			ErrorHandler.Sync(this);
-			_alt = Interpreter.AdaptivePredict(TokenStream,0,Context);
-			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
-				if ( _alt==1 ) {
-					{
-					{
-					State = 42; token();
-					}
-					} 
+			switch ( Interpreter.AdaptivePredict(TokenStream,2,Context) ) {
+			case 1:
+				EnterOuterAlt(_localctx, 1);
+				{
+				State = 42; Match(T__0);
+				State = 43; Match(Eof);
 				}
+				break;
+			case 2:
+				EnterOuterAlt(_localctx, 2);
+				{
 				State = 47;
 				ErrorHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(TokenStream,0,Context);
-			}
-			State = 50;
-			ErrorHandler.Sync(this);
-			_la = TokenStream.LA(1);
-			if (_la==T__0) {
-				{
-				State = 48; Match(T__0);
-				State = 49; endToken();
+				while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
+					if ( _alt==1 ) {
+						{
+						{
+						State = 44; token();
+						}
+						} 
+					}
+					State = 49;
+					ErrorHandler.Sync(this);
+					_alt = Interpreter.AdaptivePredict(TokenStream,0,Context);
 				}
-			}
+				State = 52;
+				ErrorHandler.Sync(this);
+				_la = TokenStream.LA(1);
+				if (_la==T__0) {
+					{
+					State = 50; Match(T__0);
+					State = 51; endToken();
+					}
+				}
 
-			State = 52; Match(Eof);
+				State = 54; Match(Eof);
+				}
+				break;
 			}
 		}
 		catch (RecognitionException re) {
@@ -171,6 +189,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_token; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitToken(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -180,18 +203,18 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 54; Match(T__0);
-			State = 57;
+			State = 57; Match(T__0);
+			State = 60;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,2,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,3,Context) ) {
 			case 1:
 				{
-				State = 55; multipleElement();
+				State = 58; multipleElement();
 				}
 				break;
 			case 2:
 				{
-				State = 56; element();
+				State = 59; element();
 				}
 				break;
 			}
@@ -214,6 +237,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_star; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitStar(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -223,7 +251,7 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 59; Match(T__1);
+			State = 62; Match(T__1);
 			}
 		}
 		catch (RecognitionException re) {
@@ -255,6 +283,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_multipleElement; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitMultipleElement(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -265,27 +298,27 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 61; element();
-			State = 63;
+			State = 64; element();
+			State = 66;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==T__6) {
 				{
-				State = 62; filter();
+				State = 65; filter();
 				}
 			}
 
-			State = 66;
+			State = 69;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==T__8) {
 				{
-				State = 65; collation();
+				State = 68; collation();
 				}
 			}
 
-			State = 68; Match(T__0);
-			State = 69; star();
+			State = 71; Match(T__0);
+			State = 72; star();
 			}
 		}
 		catch (RecognitionException re) {
@@ -305,6 +338,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_root; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitRoot(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -314,7 +352,7 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 71; Match(T__2);
+			State = 74; Match(T__2);
 			}
 		}
 		catch (RecognitionException re) {
@@ -340,6 +378,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_element; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitElement(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -347,19 +390,19 @@ public partial class PathGrammarParser : Parser {
 		ElementContext _localctx = new ElementContext(Context, State);
 		EnterRule(_localctx, 10, RULE_element);
 		try {
-			State = 75;
+			State = 78;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case SimpleChars:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 73; elName();
+				State = 76; elName();
 				}
 				break;
 			case T__2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 74; root();
+				State = 77; root();
 				}
 				break;
 			default:
@@ -387,6 +430,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_attrName; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitAttrName(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -397,18 +445,18 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 77; Match(SimpleChars);
-			State = 82;
+			State = 80; Match(SimpleChars);
+			State = 85;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==T__0) {
 				{
 				{
-				State = 78; Match(T__0);
-				State = 79; Match(SimpleChars);
+				State = 81; Match(T__0);
+				State = 82; Match(SimpleChars);
 				}
 				}
-				State = 84;
+				State = 87;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -432,6 +480,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_elName; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitElName(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -441,7 +494,7 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 85; Match(SimpleChars);
+			State = 88; Match(SimpleChars);
 			}
 		}
 		catch (RecognitionException re) {
@@ -470,6 +523,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_endToken; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitEndToken(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -477,25 +535,25 @@ public partial class PathGrammarParser : Parser {
 		EndTokenContext _localctx = new EndTokenContext(Context, State);
 		EnterRule(_localctx, 16, RULE_endToken);
 		try {
-			State = 90;
+			State = 93;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case T__2:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 87; attribute();
+				State = 90; attribute();
 				}
 				break;
 			case T__3:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 88; innerText();
+				State = 91; innerText();
 				}
 				break;
 			case T__4:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 89; index();
+				State = 92; index();
 				}
 				break;
 			default:
@@ -522,6 +580,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_attribute; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitAttribute(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -531,8 +594,8 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 92; Match(T__2);
-			State = 93; attrName();
+			State = 95; Match(T__2);
+			State = 96; attrName();
 			}
 		}
 		catch (RecognitionException re) {
@@ -552,6 +615,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_innerText; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitInnerText(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -561,7 +629,7 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 95; Match(T__3);
+			State = 98; Match(T__3);
 			}
 		}
 		catch (RecognitionException re) {
@@ -581,6 +649,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_index; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitIndex(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -590,7 +663,7 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 97; Match(T__4);
+			State = 100; Match(T__4);
 			}
 		}
 		catch (RecognitionException re) {
@@ -625,6 +698,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_simplePath; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitSimplePath(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -635,55 +713,55 @@ public partial class PathGrammarParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 107;
+			State = 110;
 			ErrorHandler.Sync(this);
-			_alt = Interpreter.AdaptivePredict(TokenStream,9,Context);
+			_alt = Interpreter.AdaptivePredict(TokenStream,10,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					{
 					{
-					State = 101;
+					State = 104;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case SimpleChars:
 						{
-						State = 99; elName();
+						State = 102; elName();
 						}
 						break;
 					case T__1:
 						{
-						State = 100; star();
+						State = 103; star();
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
-					State = 103; Match(T__0);
+					State = 106; Match(T__0);
 					}
 					} 
 				}
-				State = 109;
+				State = 112;
 				ErrorHandler.Sync(this);
-				_alt = Interpreter.AdaptivePredict(TokenStream,9,Context);
+				_alt = Interpreter.AdaptivePredict(TokenStream,10,Context);
 			}
-			State = 113;
+			State = 116;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case SimpleChars:
 				{
-				State = 110; elName();
+				State = 113; elName();
 				}
 				break;
 			case T__1:
 				{
-				State = 111; star();
+				State = 114; star();
 				}
 				break;
 			case T__2:
 			case T__3:
 			case T__4:
 				{
-				State = 112; endToken();
+				State = 115; endToken();
 				}
 				break;
 			default:
@@ -716,6 +794,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_operand; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitOperand(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -723,25 +806,25 @@ public partial class PathGrammarParser : Parser {
 		OperandContext _localctx = new OperandContext(Context, State);
 		EnterRule(_localctx, 26, RULE_operand);
 		try {
-			State = 119;
+			State = 122;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case String:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 115; Match(String);
+				State = 118; Match(String);
 				}
 				break;
 			case Number:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 116; Match(Number);
+				State = 119; Match(Number);
 				}
 				break;
 			case T__5:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 117; var();
+				State = 120; var();
 				}
 				break;
 			case T__1:
@@ -751,7 +834,7 @@ public partial class PathGrammarParser : Parser {
 			case SimpleChars:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 118; simplePath();
+				State = 121; simplePath();
 				}
 				break;
 			default:
@@ -776,6 +859,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_var; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitVar(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -785,8 +873,8 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 121; Match(T__5);
-			State = 122; Match(SimpleChars);
+			State = 124; Match(T__5);
+			State = 125; Match(SimpleChars);
 			}
 		}
 		catch (RecognitionException re) {
@@ -809,6 +897,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_filter; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitFilter(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -819,17 +912,17 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 124; Match(T__6);
-			State = 126;
+			State = 127; Match(T__6);
+			State = 129;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << T__1) | (1L << T__2) | (1L << T__3) | (1L << T__4) | (1L << T__5) | (1L << T__11) | (1L << String) | (1L << Number) | (1L << SimpleChars))) != 0)) {
 				{
-				State = 125; orExpression();
+				State = 128; orExpression();
 				}
 			}
 
-			State = 128; Match(T__7);
+			State = 131; Match(T__7);
 			}
 		}
 		catch (RecognitionException re) {
@@ -855,6 +948,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_collation; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitCollation(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -865,23 +963,23 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 130; Match(T__8);
-			State = 131; endToken();
-			State = 136;
+			State = 133; Match(T__8);
+			State = 134; endToken();
+			State = 139;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==T__9) {
 				{
 				{
-				State = 132; Match(T__9);
-				State = 133; endToken();
+				State = 135; Match(T__9);
+				State = 136; endToken();
 				}
 				}
-				State = 138;
+				State = 141;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 139; Match(T__10);
+			State = 142; Match(T__10);
 			}
 		}
 		catch (RecognitionException re) {
@@ -911,6 +1009,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_orExpression; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitOrExpression(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -921,18 +1024,18 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 141; andExpression();
-			State = 146;
+			State = 144; andExpression();
+			State = 149;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==Or) {
 				{
 				{
-				State = 142; Match(Or);
-				State = 143; andExpression();
+				State = 145; Match(Or);
+				State = 146; andExpression();
 				}
 				}
-				State = 148;
+				State = 151;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -965,6 +1068,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_andExpression; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitAndExpression(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -975,18 +1083,18 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 149; bracket();
-			State = 154;
+			State = 152; bracket();
+			State = 157;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==And) {
 				{
 				{
-				State = 150; Match(And);
-				State = 151; bracket();
+				State = 153; Match(And);
+				State = 154; bracket();
 				}
 				}
-				State = 156;
+				State = 159;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -1015,6 +1123,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_bracket; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitBracket(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -1022,7 +1135,7 @@ public partial class PathGrammarParser : Parser {
 		BracketContext _localctx = new BracketContext(Context, State);
 		EnterRule(_localctx, 38, RULE_bracket);
 		try {
-			State = 162;
+			State = 165;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case T__1:
@@ -1035,15 +1148,15 @@ public partial class PathGrammarParser : Parser {
 			case SimpleChars:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 157; comparison();
+				State = 160; comparison();
 				}
 				break;
 			case T__11:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 158; Match(T__11);
-				State = 159; orExpression();
-				State = 160; Match(T__12);
+				State = 161; Match(T__11);
+				State = 162; orExpression();
+				State = 163; Match(T__12);
 				}
 				break;
 			default:
@@ -1074,6 +1187,11 @@ public partial class PathGrammarParser : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_comparison; } }
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IPathGrammarVisitor<TResult> typedVisitor = visitor as IPathGrammarVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitComparison(this);
+			else return visitor.VisitChildren(this);
+		}
 	}
 
 	[RuleVersion(0)]
@@ -1083,9 +1201,9 @@ public partial class PathGrammarParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 164; operand();
-			State = 165; Match(Operation);
-			State = 166; operand();
+			State = 167; operand();
+			State = 168; Match(Operation);
+			State = 169; operand();
 			}
 		}
 		catch (RecognitionException re) {
@@ -1101,7 +1219,7 @@ public partial class PathGrammarParser : Parser {
 
 	private static char[] _serializedATN = {
 		'\x3', '\x608B', '\xA72A', '\x8133', '\xB9ED', '\x417C', '\x3BE7', '\x7786', 
-		'\x5964', '\x3', '\x16', '\xAB', '\x4', '\x2', '\t', '\x2', '\x4', '\x3', 
+		'\x5964', '\x3', '\x16', '\xAE', '\x4', '\x2', '\t', '\x2', '\x4', '\x3', 
 		'\t', '\x3', '\x4', '\x4', '\t', '\x4', '\x4', '\x5', '\t', '\x5', '\x4', 
 		'\x6', '\t', '\x6', '\x4', '\a', '\t', '\a', '\x4', '\b', '\t', '\b', 
 		'\x4', '\t', '\t', '\t', '\x4', '\n', '\t', '\n', '\x4', '\v', '\t', '\v', 
@@ -1109,131 +1227,134 @@ public partial class PathGrammarParser : Parser {
 		'\xE', '\x4', '\xF', '\t', '\xF', '\x4', '\x10', '\t', '\x10', '\x4', 
 		'\x11', '\t', '\x11', '\x4', '\x12', '\t', '\x12', '\x4', '\x13', '\t', 
 		'\x13', '\x4', '\x14', '\t', '\x14', '\x4', '\x15', '\t', '\x15', '\x4', 
-		'\x16', '\t', '\x16', '\x3', '\x2', '\a', '\x2', '.', '\n', '\x2', '\f', 
-		'\x2', '\xE', '\x2', '\x31', '\v', '\x2', '\x3', '\x2', '\x3', '\x2', 
-		'\x5', '\x2', '\x35', '\n', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', 
-		'\x3', '\x3', '\x3', '\x3', '\x3', '\x5', '\x3', '<', '\n', '\x3', '\x3', 
-		'\x4', '\x3', '\x4', '\x3', '\x5', '\x3', '\x5', '\x5', '\x5', '\x42', 
-		'\n', '\x5', '\x3', '\x5', '\x5', '\x5', '\x45', '\n', '\x5', '\x3', '\x5', 
-		'\x3', '\x5', '\x3', '\x5', '\x3', '\x6', '\x3', '\x6', '\x3', '\a', '\x3', 
-		'\a', '\x5', '\a', 'N', '\n', '\a', '\x3', '\b', '\x3', '\b', '\x3', '\b', 
-		'\a', '\b', 'S', '\n', '\b', '\f', '\b', '\xE', '\b', 'V', '\v', '\b', 
-		'\x3', '\t', '\x3', '\t', '\x3', '\n', '\x3', '\n', '\x3', '\n', '\x5', 
-		'\n', ']', '\n', '\n', '\x3', '\v', '\x3', '\v', '\x3', '\v', '\x3', '\f', 
-		'\x3', '\f', '\x3', '\r', '\x3', '\r', '\x3', '\xE', '\x3', '\xE', '\x5', 
-		'\xE', 'h', '\n', '\xE', '\x3', '\xE', '\x3', '\xE', '\a', '\xE', 'l', 
-		'\n', '\xE', '\f', '\xE', '\xE', '\xE', 'o', '\v', '\xE', '\x3', '\xE', 
-		'\x3', '\xE', '\x3', '\xE', '\x5', '\xE', 't', '\n', '\xE', '\x3', '\xF', 
-		'\x3', '\xF', '\x3', '\xF', '\x3', '\xF', '\x5', '\xF', 'z', '\n', '\xF', 
-		'\x3', '\x10', '\x3', '\x10', '\x3', '\x10', '\x3', '\x11', '\x3', '\x11', 
-		'\x5', '\x11', '\x81', '\n', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', 
-		'\x12', '\x3', '\x12', '\x3', '\x12', '\x3', '\x12', '\a', '\x12', '\x89', 
-		'\n', '\x12', '\f', '\x12', '\xE', '\x12', '\x8C', '\v', '\x12', '\x3', 
-		'\x12', '\x3', '\x12', '\x3', '\x13', '\x3', '\x13', '\x3', '\x13', '\a', 
-		'\x13', '\x93', '\n', '\x13', '\f', '\x13', '\xE', '\x13', '\x96', '\v', 
-		'\x13', '\x3', '\x14', '\x3', '\x14', '\x3', '\x14', '\a', '\x14', '\x9B', 
-		'\n', '\x14', '\f', '\x14', '\xE', '\x14', '\x9E', '\v', '\x14', '\x3', 
-		'\x15', '\x3', '\x15', '\x3', '\x15', '\x3', '\x15', '\x3', '\x15', '\x5', 
-		'\x15', '\xA5', '\n', '\x15', '\x3', '\x16', '\x3', '\x16', '\x3', '\x16', 
-		'\x3', '\x16', '\x3', '\x16', '\x2', '\x2', '\x17', '\x2', '\x4', '\x6', 
-		'\b', '\n', '\f', '\xE', '\x10', '\x12', '\x14', '\x16', '\x18', '\x1A', 
-		'\x1C', '\x1E', ' ', '\"', '$', '&', '(', '*', '\x2', '\x2', '\x2', '\xAA', 
-		'\x2', '/', '\x3', '\x2', '\x2', '\x2', '\x4', '\x38', '\x3', '\x2', '\x2', 
-		'\x2', '\x6', '=', '\x3', '\x2', '\x2', '\x2', '\b', '?', '\x3', '\x2', 
-		'\x2', '\x2', '\n', 'I', '\x3', '\x2', '\x2', '\x2', '\f', 'M', '\x3', 
-		'\x2', '\x2', '\x2', '\xE', 'O', '\x3', '\x2', '\x2', '\x2', '\x10', 'W', 
-		'\x3', '\x2', '\x2', '\x2', '\x12', '\\', '\x3', '\x2', '\x2', '\x2', 
-		'\x14', '^', '\x3', '\x2', '\x2', '\x2', '\x16', '\x61', '\x3', '\x2', 
-		'\x2', '\x2', '\x18', '\x63', '\x3', '\x2', '\x2', '\x2', '\x1A', 'm', 
-		'\x3', '\x2', '\x2', '\x2', '\x1C', 'y', '\x3', '\x2', '\x2', '\x2', '\x1E', 
-		'{', '\x3', '\x2', '\x2', '\x2', ' ', '~', '\x3', '\x2', '\x2', '\x2', 
-		'\"', '\x84', '\x3', '\x2', '\x2', '\x2', '$', '\x8F', '\x3', '\x2', '\x2', 
-		'\x2', '&', '\x97', '\x3', '\x2', '\x2', '\x2', '(', '\xA4', '\x3', '\x2', 
-		'\x2', '\x2', '*', '\xA6', '\x3', '\x2', '\x2', '\x2', ',', '.', '\x5', 
-		'\x4', '\x3', '\x2', '-', ',', '\x3', '\x2', '\x2', '\x2', '.', '\x31', 
-		'\x3', '\x2', '\x2', '\x2', '/', '-', '\x3', '\x2', '\x2', '\x2', '/', 
-		'\x30', '\x3', '\x2', '\x2', '\x2', '\x30', '\x34', '\x3', '\x2', '\x2', 
-		'\x2', '\x31', '/', '\x3', '\x2', '\x2', '\x2', '\x32', '\x33', '\a', 
-		'\x3', '\x2', '\x2', '\x33', '\x35', '\x5', '\x12', '\n', '\x2', '\x34', 
-		'\x32', '\x3', '\x2', '\x2', '\x2', '\x34', '\x35', '\x3', '\x2', '\x2', 
-		'\x2', '\x35', '\x36', '\x3', '\x2', '\x2', '\x2', '\x36', '\x37', '\a', 
-		'\x2', '\x2', '\x3', '\x37', '\x3', '\x3', '\x2', '\x2', '\x2', '\x38', 
-		';', '\a', '\x3', '\x2', '\x2', '\x39', '<', '\x5', '\b', '\x5', '\x2', 
-		':', '<', '\x5', '\f', '\a', '\x2', ';', '\x39', '\x3', '\x2', '\x2', 
-		'\x2', ';', ':', '\x3', '\x2', '\x2', '\x2', '<', '\x5', '\x3', '\x2', 
-		'\x2', '\x2', '=', '>', '\a', '\x4', '\x2', '\x2', '>', '\a', '\x3', '\x2', 
-		'\x2', '\x2', '?', '\x41', '\x5', '\f', '\a', '\x2', '@', '\x42', '\x5', 
-		' ', '\x11', '\x2', '\x41', '@', '\x3', '\x2', '\x2', '\x2', '\x41', '\x42', 
-		'\x3', '\x2', '\x2', '\x2', '\x42', '\x44', '\x3', '\x2', '\x2', '\x2', 
-		'\x43', '\x45', '\x5', '\"', '\x12', '\x2', '\x44', '\x43', '\x3', '\x2', 
-		'\x2', '\x2', '\x44', '\x45', '\x3', '\x2', '\x2', '\x2', '\x45', '\x46', 
-		'\x3', '\x2', '\x2', '\x2', '\x46', 'G', '\a', '\x3', '\x2', '\x2', 'G', 
-		'H', '\x5', '\x6', '\x4', '\x2', 'H', '\t', '\x3', '\x2', '\x2', '\x2', 
-		'I', 'J', '\a', '\x5', '\x2', '\x2', 'J', '\v', '\x3', '\x2', '\x2', '\x2', 
-		'K', 'N', '\x5', '\x10', '\t', '\x2', 'L', 'N', '\x5', '\n', '\x6', '\x2', 
-		'M', 'K', '\x3', '\x2', '\x2', '\x2', 'M', 'L', '\x3', '\x2', '\x2', '\x2', 
-		'N', '\r', '\x3', '\x2', '\x2', '\x2', 'O', 'T', '\a', '\x15', '\x2', 
-		'\x2', 'P', 'Q', '\a', '\x3', '\x2', '\x2', 'Q', 'S', '\a', '\x15', '\x2', 
-		'\x2', 'R', 'P', '\x3', '\x2', '\x2', '\x2', 'S', 'V', '\x3', '\x2', '\x2', 
-		'\x2', 'T', 'R', '\x3', '\x2', '\x2', '\x2', 'T', 'U', '\x3', '\x2', '\x2', 
-		'\x2', 'U', '\xF', '\x3', '\x2', '\x2', '\x2', 'V', 'T', '\x3', '\x2', 
-		'\x2', '\x2', 'W', 'X', '\a', '\x15', '\x2', '\x2', 'X', '\x11', '\x3', 
-		'\x2', '\x2', '\x2', 'Y', ']', '\x5', '\x14', '\v', '\x2', 'Z', ']', '\x5', 
-		'\x16', '\f', '\x2', '[', ']', '\x5', '\x18', '\r', '\x2', '\\', 'Y', 
-		'\x3', '\x2', '\x2', '\x2', '\\', 'Z', '\x3', '\x2', '\x2', '\x2', '\\', 
-		'[', '\x3', '\x2', '\x2', '\x2', ']', '\x13', '\x3', '\x2', '\x2', '\x2', 
-		'^', '_', '\a', '\x5', '\x2', '\x2', '_', '`', '\x5', '\xE', '\b', '\x2', 
-		'`', '\x15', '\x3', '\x2', '\x2', '\x2', '\x61', '\x62', '\a', '\x6', 
-		'\x2', '\x2', '\x62', '\x17', '\x3', '\x2', '\x2', '\x2', '\x63', '\x64', 
-		'\a', '\a', '\x2', '\x2', '\x64', '\x19', '\x3', '\x2', '\x2', '\x2', 
-		'\x65', 'h', '\x5', '\x10', '\t', '\x2', '\x66', 'h', '\x5', '\x6', '\x4', 
-		'\x2', 'g', '\x65', '\x3', '\x2', '\x2', '\x2', 'g', '\x66', '\x3', '\x2', 
-		'\x2', '\x2', 'h', 'i', '\x3', '\x2', '\x2', '\x2', 'i', 'j', '\a', '\x3', 
-		'\x2', '\x2', 'j', 'l', '\x3', '\x2', '\x2', '\x2', 'k', 'g', '\x3', '\x2', 
-		'\x2', '\x2', 'l', 'o', '\x3', '\x2', '\x2', '\x2', 'm', 'k', '\x3', '\x2', 
-		'\x2', '\x2', 'm', 'n', '\x3', '\x2', '\x2', '\x2', 'n', 's', '\x3', '\x2', 
-		'\x2', '\x2', 'o', 'm', '\x3', '\x2', '\x2', '\x2', 'p', 't', '\x5', '\x10', 
-		'\t', '\x2', 'q', 't', '\x5', '\x6', '\x4', '\x2', 'r', 't', '\x5', '\x12', 
-		'\n', '\x2', 's', 'p', '\x3', '\x2', '\x2', '\x2', 's', 'q', '\x3', '\x2', 
-		'\x2', '\x2', 's', 'r', '\x3', '\x2', '\x2', '\x2', 't', '\x1B', '\x3', 
-		'\x2', '\x2', '\x2', 'u', 'z', '\a', '\x13', '\x2', '\x2', 'v', 'z', '\a', 
-		'\x14', '\x2', '\x2', 'w', 'z', '\x5', '\x1E', '\x10', '\x2', 'x', 'z', 
-		'\x5', '\x1A', '\xE', '\x2', 'y', 'u', '\x3', '\x2', '\x2', '\x2', 'y', 
-		'v', '\x3', '\x2', '\x2', '\x2', 'y', 'w', '\x3', '\x2', '\x2', '\x2', 
-		'y', 'x', '\x3', '\x2', '\x2', '\x2', 'z', '\x1D', '\x3', '\x2', '\x2', 
-		'\x2', '{', '|', '\a', '\b', '\x2', '\x2', '|', '}', '\a', '\x15', '\x2', 
-		'\x2', '}', '\x1F', '\x3', '\x2', '\x2', '\x2', '~', '\x80', '\a', '\t', 
-		'\x2', '\x2', '\x7F', '\x81', '\x5', '$', '\x13', '\x2', '\x80', '\x7F', 
-		'\x3', '\x2', '\x2', '\x2', '\x80', '\x81', '\x3', '\x2', '\x2', '\x2', 
-		'\x81', '\x82', '\x3', '\x2', '\x2', '\x2', '\x82', '\x83', '\a', '\n', 
-		'\x2', '\x2', '\x83', '!', '\x3', '\x2', '\x2', '\x2', '\x84', '\x85', 
-		'\a', '\v', '\x2', '\x2', '\x85', '\x8A', '\x5', '\x12', '\n', '\x2', 
-		'\x86', '\x87', '\a', '\f', '\x2', '\x2', '\x87', '\x89', '\x5', '\x12', 
-		'\n', '\x2', '\x88', '\x86', '\x3', '\x2', '\x2', '\x2', '\x89', '\x8C', 
-		'\x3', '\x2', '\x2', '\x2', '\x8A', '\x88', '\x3', '\x2', '\x2', '\x2', 
-		'\x8A', '\x8B', '\x3', '\x2', '\x2', '\x2', '\x8B', '\x8D', '\x3', '\x2', 
-		'\x2', '\x2', '\x8C', '\x8A', '\x3', '\x2', '\x2', '\x2', '\x8D', '\x8E', 
-		'\a', '\r', '\x2', '\x2', '\x8E', '#', '\x3', '\x2', '\x2', '\x2', '\x8F', 
-		'\x94', '\x5', '&', '\x14', '\x2', '\x90', '\x91', '\a', '\x12', '\x2', 
-		'\x2', '\x91', '\x93', '\x5', '&', '\x14', '\x2', '\x92', '\x90', '\x3', 
-		'\x2', '\x2', '\x2', '\x93', '\x96', '\x3', '\x2', '\x2', '\x2', '\x94', 
-		'\x92', '\x3', '\x2', '\x2', '\x2', '\x94', '\x95', '\x3', '\x2', '\x2', 
-		'\x2', '\x95', '%', '\x3', '\x2', '\x2', '\x2', '\x96', '\x94', '\x3', 
-		'\x2', '\x2', '\x2', '\x97', '\x9C', '\x5', '(', '\x15', '\x2', '\x98', 
-		'\x99', '\a', '\x11', '\x2', '\x2', '\x99', '\x9B', '\x5', '(', '\x15', 
-		'\x2', '\x9A', '\x98', '\x3', '\x2', '\x2', '\x2', '\x9B', '\x9E', '\x3', 
-		'\x2', '\x2', '\x2', '\x9C', '\x9A', '\x3', '\x2', '\x2', '\x2', '\x9C', 
-		'\x9D', '\x3', '\x2', '\x2', '\x2', '\x9D', '\'', '\x3', '\x2', '\x2', 
-		'\x2', '\x9E', '\x9C', '\x3', '\x2', '\x2', '\x2', '\x9F', '\xA5', '\x5', 
-		'*', '\x16', '\x2', '\xA0', '\xA1', '\a', '\xE', '\x2', '\x2', '\xA1', 
-		'\xA2', '\x5', '$', '\x13', '\x2', '\xA2', '\xA3', '\a', '\xF', '\x2', 
-		'\x2', '\xA3', '\xA5', '\x3', '\x2', '\x2', '\x2', '\xA4', '\x9F', '\x3', 
-		'\x2', '\x2', '\x2', '\xA4', '\xA0', '\x3', '\x2', '\x2', '\x2', '\xA5', 
-		')', '\x3', '\x2', '\x2', '\x2', '\xA6', '\xA7', '\x5', '\x1C', '\xF', 
-		'\x2', '\xA7', '\xA8', '\a', '\x10', '\x2', '\x2', '\xA8', '\xA9', '\x5', 
-		'\x1C', '\xF', '\x2', '\xA9', '+', '\x3', '\x2', '\x2', '\x2', '\x13', 
-		'/', '\x34', ';', '\x41', '\x44', 'M', 'T', '\\', 'g', 'm', 's', 'y', 
-		'\x80', '\x8A', '\x94', '\x9C', '\xA4',
+		'\x16', '\t', '\x16', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\a', 
+		'\x2', '\x30', '\n', '\x2', '\f', '\x2', '\xE', '\x2', '\x33', '\v', '\x2', 
+		'\x3', '\x2', '\x3', '\x2', '\x5', '\x2', '\x37', '\n', '\x2', '\x3', 
+		'\x2', '\x5', '\x2', ':', '\n', '\x2', '\x3', '\x3', '\x3', '\x3', '\x3', 
+		'\x3', '\x5', '\x3', '?', '\n', '\x3', '\x3', '\x4', '\x3', '\x4', '\x3', 
+		'\x5', '\x3', '\x5', '\x5', '\x5', '\x45', '\n', '\x5', '\x3', '\x5', 
+		'\x5', '\x5', 'H', '\n', '\x5', '\x3', '\x5', '\x3', '\x5', '\x3', '\x5', 
+		'\x3', '\x6', '\x3', '\x6', '\x3', '\a', '\x3', '\a', '\x5', '\a', 'Q', 
+		'\n', '\a', '\x3', '\b', '\x3', '\b', '\x3', '\b', '\a', '\b', 'V', '\n', 
+		'\b', '\f', '\b', '\xE', '\b', 'Y', '\v', '\b', '\x3', '\t', '\x3', '\t', 
+		'\x3', '\n', '\x3', '\n', '\x3', '\n', '\x5', '\n', '`', '\n', '\n', '\x3', 
+		'\v', '\x3', '\v', '\x3', '\v', '\x3', '\f', '\x3', '\f', '\x3', '\r', 
+		'\x3', '\r', '\x3', '\xE', '\x3', '\xE', '\x5', '\xE', 'k', '\n', '\xE', 
+		'\x3', '\xE', '\x3', '\xE', '\a', '\xE', 'o', '\n', '\xE', '\f', '\xE', 
+		'\xE', '\xE', 'r', '\v', '\xE', '\x3', '\xE', '\x3', '\xE', '\x3', '\xE', 
+		'\x5', '\xE', 'w', '\n', '\xE', '\x3', '\xF', '\x3', '\xF', '\x3', '\xF', 
+		'\x3', '\xF', '\x5', '\xF', '}', '\n', '\xF', '\x3', '\x10', '\x3', '\x10', 
+		'\x3', '\x10', '\x3', '\x11', '\x3', '\x11', '\x5', '\x11', '\x84', '\n', 
+		'\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x12', '\x3', '\x12', '\x3', 
+		'\x12', '\x3', '\x12', '\a', '\x12', '\x8C', '\n', '\x12', '\f', '\x12', 
+		'\xE', '\x12', '\x8F', '\v', '\x12', '\x3', '\x12', '\x3', '\x12', '\x3', 
+		'\x13', '\x3', '\x13', '\x3', '\x13', '\a', '\x13', '\x96', '\n', '\x13', 
+		'\f', '\x13', '\xE', '\x13', '\x99', '\v', '\x13', '\x3', '\x14', '\x3', 
+		'\x14', '\x3', '\x14', '\a', '\x14', '\x9E', '\n', '\x14', '\f', '\x14', 
+		'\xE', '\x14', '\xA1', '\v', '\x14', '\x3', '\x15', '\x3', '\x15', '\x3', 
+		'\x15', '\x3', '\x15', '\x3', '\x15', '\x5', '\x15', '\xA8', '\n', '\x15', 
+		'\x3', '\x16', '\x3', '\x16', '\x3', '\x16', '\x3', '\x16', '\x3', '\x16', 
+		'\x2', '\x2', '\x17', '\x2', '\x4', '\x6', '\b', '\n', '\f', '\xE', '\x10', 
+		'\x12', '\x14', '\x16', '\x18', '\x1A', '\x1C', '\x1E', ' ', '\"', '$', 
+		'&', '(', '*', '\x2', '\x2', '\x2', '\xAE', '\x2', '\x39', '\x3', '\x2', 
+		'\x2', '\x2', '\x4', ';', '\x3', '\x2', '\x2', '\x2', '\x6', '@', '\x3', 
+		'\x2', '\x2', '\x2', '\b', '\x42', '\x3', '\x2', '\x2', '\x2', '\n', 'L', 
+		'\x3', '\x2', '\x2', '\x2', '\f', 'P', '\x3', '\x2', '\x2', '\x2', '\xE', 
+		'R', '\x3', '\x2', '\x2', '\x2', '\x10', 'Z', '\x3', '\x2', '\x2', '\x2', 
+		'\x12', '_', '\x3', '\x2', '\x2', '\x2', '\x14', '\x61', '\x3', '\x2', 
+		'\x2', '\x2', '\x16', '\x64', '\x3', '\x2', '\x2', '\x2', '\x18', '\x66', 
+		'\x3', '\x2', '\x2', '\x2', '\x1A', 'p', '\x3', '\x2', '\x2', '\x2', '\x1C', 
+		'|', '\x3', '\x2', '\x2', '\x2', '\x1E', '~', '\x3', '\x2', '\x2', '\x2', 
+		' ', '\x81', '\x3', '\x2', '\x2', '\x2', '\"', '\x87', '\x3', '\x2', '\x2', 
+		'\x2', '$', '\x92', '\x3', '\x2', '\x2', '\x2', '&', '\x9A', '\x3', '\x2', 
+		'\x2', '\x2', '(', '\xA7', '\x3', '\x2', '\x2', '\x2', '*', '\xA9', '\x3', 
+		'\x2', '\x2', '\x2', ',', '-', '\a', '\x3', '\x2', '\x2', '-', ':', '\a', 
+		'\x2', '\x2', '\x3', '.', '\x30', '\x5', '\x4', '\x3', '\x2', '/', '.', 
+		'\x3', '\x2', '\x2', '\x2', '\x30', '\x33', '\x3', '\x2', '\x2', '\x2', 
+		'\x31', '/', '\x3', '\x2', '\x2', '\x2', '\x31', '\x32', '\x3', '\x2', 
+		'\x2', '\x2', '\x32', '\x36', '\x3', '\x2', '\x2', '\x2', '\x33', '\x31', 
+		'\x3', '\x2', '\x2', '\x2', '\x34', '\x35', '\a', '\x3', '\x2', '\x2', 
+		'\x35', '\x37', '\x5', '\x12', '\n', '\x2', '\x36', '\x34', '\x3', '\x2', 
+		'\x2', '\x2', '\x36', '\x37', '\x3', '\x2', '\x2', '\x2', '\x37', '\x38', 
+		'\x3', '\x2', '\x2', '\x2', '\x38', ':', '\a', '\x2', '\x2', '\x3', '\x39', 
+		',', '\x3', '\x2', '\x2', '\x2', '\x39', '\x31', '\x3', '\x2', '\x2', 
+		'\x2', ':', '\x3', '\x3', '\x2', '\x2', '\x2', ';', '>', '\a', '\x3', 
+		'\x2', '\x2', '<', '?', '\x5', '\b', '\x5', '\x2', '=', '?', '\x5', '\f', 
+		'\a', '\x2', '>', '<', '\x3', '\x2', '\x2', '\x2', '>', '=', '\x3', '\x2', 
+		'\x2', '\x2', '?', '\x5', '\x3', '\x2', '\x2', '\x2', '@', '\x41', '\a', 
+		'\x4', '\x2', '\x2', '\x41', '\a', '\x3', '\x2', '\x2', '\x2', '\x42', 
+		'\x44', '\x5', '\f', '\a', '\x2', '\x43', '\x45', '\x5', ' ', '\x11', 
+		'\x2', '\x44', '\x43', '\x3', '\x2', '\x2', '\x2', '\x44', '\x45', '\x3', 
+		'\x2', '\x2', '\x2', '\x45', 'G', '\x3', '\x2', '\x2', '\x2', '\x46', 
+		'H', '\x5', '\"', '\x12', '\x2', 'G', '\x46', '\x3', '\x2', '\x2', '\x2', 
+		'G', 'H', '\x3', '\x2', '\x2', '\x2', 'H', 'I', '\x3', '\x2', '\x2', '\x2', 
+		'I', 'J', '\a', '\x3', '\x2', '\x2', 'J', 'K', '\x5', '\x6', '\x4', '\x2', 
+		'K', '\t', '\x3', '\x2', '\x2', '\x2', 'L', 'M', '\a', '\x5', '\x2', '\x2', 
+		'M', '\v', '\x3', '\x2', '\x2', '\x2', 'N', 'Q', '\x5', '\x10', '\t', 
+		'\x2', 'O', 'Q', '\x5', '\n', '\x6', '\x2', 'P', 'N', '\x3', '\x2', '\x2', 
+		'\x2', 'P', 'O', '\x3', '\x2', '\x2', '\x2', 'Q', '\r', '\x3', '\x2', 
+		'\x2', '\x2', 'R', 'W', '\a', '\x15', '\x2', '\x2', 'S', 'T', '\a', '\x3', 
+		'\x2', '\x2', 'T', 'V', '\a', '\x15', '\x2', '\x2', 'U', 'S', '\x3', '\x2', 
+		'\x2', '\x2', 'V', 'Y', '\x3', '\x2', '\x2', '\x2', 'W', 'U', '\x3', '\x2', 
+		'\x2', '\x2', 'W', 'X', '\x3', '\x2', '\x2', '\x2', 'X', '\xF', '\x3', 
+		'\x2', '\x2', '\x2', 'Y', 'W', '\x3', '\x2', '\x2', '\x2', 'Z', '[', '\a', 
+		'\x15', '\x2', '\x2', '[', '\x11', '\x3', '\x2', '\x2', '\x2', '\\', '`', 
+		'\x5', '\x14', '\v', '\x2', ']', '`', '\x5', '\x16', '\f', '\x2', '^', 
+		'`', '\x5', '\x18', '\r', '\x2', '_', '\\', '\x3', '\x2', '\x2', '\x2', 
+		'_', ']', '\x3', '\x2', '\x2', '\x2', '_', '^', '\x3', '\x2', '\x2', '\x2', 
+		'`', '\x13', '\x3', '\x2', '\x2', '\x2', '\x61', '\x62', '\a', '\x5', 
+		'\x2', '\x2', '\x62', '\x63', '\x5', '\xE', '\b', '\x2', '\x63', '\x15', 
+		'\x3', '\x2', '\x2', '\x2', '\x64', '\x65', '\a', '\x6', '\x2', '\x2', 
+		'\x65', '\x17', '\x3', '\x2', '\x2', '\x2', '\x66', 'g', '\a', '\a', '\x2', 
+		'\x2', 'g', '\x19', '\x3', '\x2', '\x2', '\x2', 'h', 'k', '\x5', '\x10', 
+		'\t', '\x2', 'i', 'k', '\x5', '\x6', '\x4', '\x2', 'j', 'h', '\x3', '\x2', 
+		'\x2', '\x2', 'j', 'i', '\x3', '\x2', '\x2', '\x2', 'k', 'l', '\x3', '\x2', 
+		'\x2', '\x2', 'l', 'm', '\a', '\x3', '\x2', '\x2', 'm', 'o', '\x3', '\x2', 
+		'\x2', '\x2', 'n', 'j', '\x3', '\x2', '\x2', '\x2', 'o', 'r', '\x3', '\x2', 
+		'\x2', '\x2', 'p', 'n', '\x3', '\x2', '\x2', '\x2', 'p', 'q', '\x3', '\x2', 
+		'\x2', '\x2', 'q', 'v', '\x3', '\x2', '\x2', '\x2', 'r', 'p', '\x3', '\x2', 
+		'\x2', '\x2', 's', 'w', '\x5', '\x10', '\t', '\x2', 't', 'w', '\x5', '\x6', 
+		'\x4', '\x2', 'u', 'w', '\x5', '\x12', '\n', '\x2', 'v', 's', '\x3', '\x2', 
+		'\x2', '\x2', 'v', 't', '\x3', '\x2', '\x2', '\x2', 'v', 'u', '\x3', '\x2', 
+		'\x2', '\x2', 'w', '\x1B', '\x3', '\x2', '\x2', '\x2', 'x', '}', '\a', 
+		'\x13', '\x2', '\x2', 'y', '}', '\a', '\x14', '\x2', '\x2', 'z', '}', 
+		'\x5', '\x1E', '\x10', '\x2', '{', '}', '\x5', '\x1A', '\xE', '\x2', '|', 
+		'x', '\x3', '\x2', '\x2', '\x2', '|', 'y', '\x3', '\x2', '\x2', '\x2', 
+		'|', 'z', '\x3', '\x2', '\x2', '\x2', '|', '{', '\x3', '\x2', '\x2', '\x2', 
+		'}', '\x1D', '\x3', '\x2', '\x2', '\x2', '~', '\x7F', '\a', '\b', '\x2', 
+		'\x2', '\x7F', '\x80', '\a', '\x15', '\x2', '\x2', '\x80', '\x1F', '\x3', 
+		'\x2', '\x2', '\x2', '\x81', '\x83', '\a', '\t', '\x2', '\x2', '\x82', 
+		'\x84', '\x5', '$', '\x13', '\x2', '\x83', '\x82', '\x3', '\x2', '\x2', 
+		'\x2', '\x83', '\x84', '\x3', '\x2', '\x2', '\x2', '\x84', '\x85', '\x3', 
+		'\x2', '\x2', '\x2', '\x85', '\x86', '\a', '\n', '\x2', '\x2', '\x86', 
+		'!', '\x3', '\x2', '\x2', '\x2', '\x87', '\x88', '\a', '\v', '\x2', '\x2', 
+		'\x88', '\x8D', '\x5', '\x12', '\n', '\x2', '\x89', '\x8A', '\a', '\f', 
+		'\x2', '\x2', '\x8A', '\x8C', '\x5', '\x12', '\n', '\x2', '\x8B', '\x89', 
+		'\x3', '\x2', '\x2', '\x2', '\x8C', '\x8F', '\x3', '\x2', '\x2', '\x2', 
+		'\x8D', '\x8B', '\x3', '\x2', '\x2', '\x2', '\x8D', '\x8E', '\x3', '\x2', 
+		'\x2', '\x2', '\x8E', '\x90', '\x3', '\x2', '\x2', '\x2', '\x8F', '\x8D', 
+		'\x3', '\x2', '\x2', '\x2', '\x90', '\x91', '\a', '\r', '\x2', '\x2', 
+		'\x91', '#', '\x3', '\x2', '\x2', '\x2', '\x92', '\x97', '\x5', '&', '\x14', 
+		'\x2', '\x93', '\x94', '\a', '\x12', '\x2', '\x2', '\x94', '\x96', '\x5', 
+		'&', '\x14', '\x2', '\x95', '\x93', '\x3', '\x2', '\x2', '\x2', '\x96', 
+		'\x99', '\x3', '\x2', '\x2', '\x2', '\x97', '\x95', '\x3', '\x2', '\x2', 
+		'\x2', '\x97', '\x98', '\x3', '\x2', '\x2', '\x2', '\x98', '%', '\x3', 
+		'\x2', '\x2', '\x2', '\x99', '\x97', '\x3', '\x2', '\x2', '\x2', '\x9A', 
+		'\x9F', '\x5', '(', '\x15', '\x2', '\x9B', '\x9C', '\a', '\x11', '\x2', 
+		'\x2', '\x9C', '\x9E', '\x5', '(', '\x15', '\x2', '\x9D', '\x9B', '\x3', 
+		'\x2', '\x2', '\x2', '\x9E', '\xA1', '\x3', '\x2', '\x2', '\x2', '\x9F', 
+		'\x9D', '\x3', '\x2', '\x2', '\x2', '\x9F', '\xA0', '\x3', '\x2', '\x2', 
+		'\x2', '\xA0', '\'', '\x3', '\x2', '\x2', '\x2', '\xA1', '\x9F', '\x3', 
+		'\x2', '\x2', '\x2', '\xA2', '\xA8', '\x5', '*', '\x16', '\x2', '\xA3', 
+		'\xA4', '\a', '\xE', '\x2', '\x2', '\xA4', '\xA5', '\x5', '$', '\x13', 
+		'\x2', '\xA5', '\xA6', '\a', '\xF', '\x2', '\x2', '\xA6', '\xA8', '\x3', 
+		'\x2', '\x2', '\x2', '\xA7', '\xA2', '\x3', '\x2', '\x2', '\x2', '\xA7', 
+		'\xA3', '\x3', '\x2', '\x2', '\x2', '\xA8', ')', '\x3', '\x2', '\x2', 
+		'\x2', '\xA9', '\xAA', '\x5', '\x1C', '\xF', '\x2', '\xAA', '\xAB', '\a', 
+		'\x10', '\x2', '\x2', '\xAB', '\xAC', '\x5', '\x1C', '\xF', '\x2', '\xAC', 
+		'+', '\x3', '\x2', '\x2', '\x2', '\x14', '\x31', '\x36', '\x39', '>', 
+		'\x44', 'G', 'P', 'W', '_', 'j', 'p', 'v', '|', '\x83', '\x8D', '\x97', 
+		'\x9F', '\xA7',
 	};
 
 	public static readonly ATN _ATN =

@@ -22,7 +22,7 @@ namespace KE.API.ExternApiService
         /// </summary>
         ExternTransactionInfo SendTransaction(AUO auo,
                                               System.Guid dcId,
-                                              TransportPackage.ExternPackage sendPackage);
+                                              TransportObjects.TransportPackage.ExternPackage sendPackage);
 
     }
 }

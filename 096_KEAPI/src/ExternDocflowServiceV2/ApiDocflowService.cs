@@ -76,6 +76,23 @@ namespace KE.API.ExternDocflowServiceV2
             }
         }
 
+        public Docflow GetDocflow(Link docflowLink)
+        {
+            if (string.IsNullOrEmpty(docflowLink?.HRef))
+                throw new ArgumentException("В ссылке на документооборот не задан 'href'");
+            log.Info($"Получение документооборота: {docflowLink.HRef}");
+            try
+            {
+                var invoker = new HttpConnectorInvoker(httpConnector, new Uri(docflowLink.HRef));
+                var result = invoker.Invoke(new JsonExternApiHttpRequestParams(apiKeyProvider, null, null, null), null);
+                return jsonSerializerWrapper.Deserialize<Docflow>(result.Data);
+            }
+            catch (Exception e)
+            {
+                throw new ExternApiException("Ошибка при получении документооборота.", e);
+            }
+        }
+
         public Transaction SendTransaction(AUO auo, Guid dcId, ExternPackage sendPackage)
         {
             // The transaction id is made on the client before the request, so it is known for

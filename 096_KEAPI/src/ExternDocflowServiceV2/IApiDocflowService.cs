@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
 using KE.API.ExternDocflowServiceV2.TransportObjects;
+using KE.API.TransportObjects;
 using KE.API.TransportObjects.TransportPackage;
 using KE.API.Tools.Http.Json;
 

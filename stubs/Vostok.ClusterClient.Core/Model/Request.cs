@@ -47,6 +47,8 @@ public class Request
 
     public Request WithContent(IStreamContent content) => Copy(Url, null, content, Headers);
 
+    public Request WithContent(Stream stream, long? length = null) => WithContent(new RequestStreamContent(stream, length));
+
     public Request WithHeaders(Headers headers) => Copy(Url, Content, StreamContent, headers);
 
     public Request WithHeader(string name, string value) => WithHeaders((Headers ?? Headers.Empty).Set(name, value));
@@ -68,8 +70,6 @@ public static class RequestExtensions
     public static Request WithContent(this Request request, string content) => request.WithContent(content, Encoding.UTF8);
 
     public static Request WithContent(this Request request, string content, Encoding encoding) => request.WithContent(new Content(encoding.GetBytes(content)));
-
-    public static Request WithContent(this Request request, Stream stream, long? length = null) => request.WithContent(new RequestStreamContent(stream, length));
 
     public static Request WithAcceptHeader(this Request request, string value) => request.WithHeader(HeaderNames.Accept, value);
 

@@ -66,10 +66,10 @@ namespace Portal.Enigma.Client
             
             streamSender = new ClusterClientRequestSender(
                 clusterClientFactory: clusterClientFactory,
-                handler: ServiceResponseHandlerFactory.HandlerFor(ServiceType.Enigma),
-                timeout: settings.DefaultTimeout,
-                log: settings.VostokLog,
-                overrideClusterClientSetup: EnigmaTransportConfig
+                responseHandler: ServiceResponseHandlerFactory.HandlerFor(ServiceType.Enigma),
+                defaultTimeout: settings.DefaultTimeout,
+                statisticsLog: settings.VostokLog,
+                configOverride: EnigmaTransportConfig
             );
 
             // The default sender uses the caller's underlying cluster client settings and no
@@ -77,35 +77,35 @@ namespace Portal.Enigma.Client
             // add-signature-value calls, whose results are mapped to strings.
             defaultSender = new ClusterClientRequestSender(
                 clusterClientFactory: clusterClientFactory,
-                handler: ServiceResponseHandlerFactory.HandlerFor(ServiceType.Enigma),
-                timeout: settings.DefaultTimeout,
-                log: settings.VostokLog,
-                overrideClusterClientSetup: settings.UnderlyingClientSettings?.ToClusterClientSetup()
+                responseHandler: ServiceResponseHandlerFactory.HandlerFor(ServiceType.Enigma),
+                defaultTimeout: settings.DefaultTimeout,
+                statisticsLog: settings.VostokLog,
+                configOverride: settings.UnderlyingClientSettings?.ToClusterClientSetup()
             );
 
             factory = new RequestBuilderFactory(settings.AuthProvider);
 
             Cades = new EnigmaCadesClient(
                 factory: factory,
-                sender: streamSender,
+                streamSender: streamSender,
                 log: log
             );
 
             Verification = new EnigmaVerificationClient(
                 factory: factory,
-                sender: streamSender,
+                streamSender: streamSender,
                 log: log
             );
 
             Pdf = new EnigmaPdfClient(
                 factory: factory,
-                sender: streamSender,
+                streamSender: streamSender,
                 log: log
             );
 
             Xml = new EnigmaXmlClient(
                 factory: factory,
-                sender: streamSender,
+                streamSender: streamSender,
                 log: log
             );
         }

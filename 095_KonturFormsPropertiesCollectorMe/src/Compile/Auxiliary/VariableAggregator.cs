@@ -3,17 +3,14 @@ using System.Linq;
 using System.Reflection;
 using Antlr4.Runtime;
 using GrEmit;
-using Kontur.Forms.Flash.Utils.Collections.Generators;
 using Kontur.Forms.Flash.Utils.Emit;
 using Kontur.Forms.PropertiesCollector.Common.Interoperability;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters.Aggr;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters.Dto;
-using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Loaded;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Suppliers;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary.Infos;
-using Kontur.Forms.PropertiesCollector.Mechanics.Helpers;
 using Kontur.Forms.PropertiesCollector.Mechanics.Parse.Grammar.Path;
 
 namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Auxiliary

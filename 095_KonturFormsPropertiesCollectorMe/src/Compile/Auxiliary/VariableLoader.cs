@@ -6,12 +6,10 @@ using GrEmit;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters.Aggr;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters.Dto;
-using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Loaded;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Suppliers;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary.Infos;
-using Kontur.Forms.PropertiesCollector.Mechanics.Helpers;
 using Kontur.Forms.Flash.Utils.Emit;
 
 namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Auxiliary

@@ -4,7 +4,6 @@ using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Auxiliary;
 using Kontur.Forms.PropertiesCollector.Mechanics.Compile.Suppliers;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary;
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Operations;
-using Kontur.Forms.PropertiesCollector.Mechanics.Utils;
 using ValueType = Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary.ValueType;
 
 namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.OperationsCompilers

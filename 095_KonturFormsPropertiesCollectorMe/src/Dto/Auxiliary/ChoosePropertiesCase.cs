@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Kontur.Forms.PropertiesCollector.Mechanics.Dto.Operations;
-using Kontur.Forms.PropertiesCollector.Mechanics.FilterMatch;
 
 namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary
 {

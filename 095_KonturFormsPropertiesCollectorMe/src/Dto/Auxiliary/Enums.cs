@@ -1,18 +1,18 @@
 namespace Kontur.Forms.PropertiesCollector.Mechanics.Dto.Auxiliary
 {
     /// <summary>
-    /// Value types of operations: the literal types named by the "type" attribute, plus Var (a
-    /// path read in a filter), Variable (an external "%name") and PrivateSet (a path over a
-    /// repeated element, read as a list).
+    /// Value types of operations: the literal types named by the "type" attribute (String is the
+    /// text type, also named Text), plus Var (a path read in a filter), Variable (an external
+    /// "%name") and PrivateSet (a path over a repeated element, read as a list).
     /// </summary>
     internal enum ValueType
     {
         Decimal,
-        String,
+        Text,
+        String = Text,
         Fraction,
         Date,
         Bool,
-        Text,
         JsonObject,
         JsonList,
         JsonHashSet,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using KE.API.Authorities.UserAndOrganization;
 using KE.API.Tools;
 using KE.API.Tools.Http.Xml;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ namespace KE.API.Tools.Json
 {
     using System;
 
-    using KE.API.Exceptions;
 
     using Kontur.Api.Formatters.Json;
 
@@ -14,11 +13,11 @@ namespace KE.API.Tools.Json
     {
         public JsonSerializerSettings CreateFor(ServiceName serviceName)
         {
-            // Default uses the same settings as WebApi.
+            // The KELite API and its web editor use the Web API settings.
             switch (serviceName)
             {
-                case ServiceName.Default:
-                case ServiceName.WebApi:
+                case ServiceName.KELiteApi:
+                case ServiceName.KELiteWebEditor:
                     return CreateForWebApi();
                 case ServiceName.RichReporting:
                     return CreateForRichReporting();

@@ -16,9 +16,9 @@ namespace Portal.ClientEx.Common.ClusterClient
         public static Task<OperationResult> SendAsync(
             this IClusterClientRequestSender sender,
             Request request,
-            IRequestStrategy strategy,
-            ILog log,
-            TimeSpan? timeout)
+            IRequestStrategy strategy = null,
+            ILog log = null,
+            TimeSpan? timeout = null)
         {
             // Untyped variant: the response body is not mapped, only the outcome.
             return sender.SendAsync(request, strategy, OperationResultFactory.Instance, SuccessfulResponseMapper.Instance, log,
@@ -28,9 +28,9 @@ namespace Portal.ClientEx.Common.ClusterClient
         public static Task<OperationResult<TResponse>> SendAsync<TResponse>(
             this IClusterClientRequestSender sender,
             Request request,
-            IRequestStrategy strategy,
-            ILog log,
-            TimeSpan? timeout)
+            IRequestStrategy strategy = null,
+            ILog log = null,
+            TimeSpan? timeout = null)
         {
             return sender.SendAsync(request, strategy, OperationResultFactory<TResponse>.Instance,
                 SuccessfulResponseMapper<TResponse>.Instance,

@@ -13,14 +13,14 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation
     public abstract class ApiClientFactoryBase<TClient> : IApiClientFactory<TClient>
     {
         protected abstract string GetBaseUrl();
-        protected readonly ISerializer Serializer;
+        protected readonly IBodySerializer Serializer;
         protected readonly string ClientVersion;
 
-        private readonly Func<NetworkCommandFactory, ISerializer, TClient> factory;
+        private readonly Func<NetworkCommandFactory, IBodySerializer, TClient> factory;
 
         protected ApiClientFactoryBase(
-            ISerializer serializer,
-            Func<NetworkCommandFactory, ISerializer, TClient> factory
+            IBodySerializer serializer,
+            Func<NetworkCommandFactory, IBodySerializer, TClient> factory
         )
         {
             Serializer = serializer;

@@ -1,12 +1,12 @@
 using System;
 using TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking;
-using Vostok.Clusterclient.Core;
-using Vostok.Clusterclient.Core.Model;
-using Vostok.Clusterclient.Core.Transforms;
+using Vostok.ClusterClient.Core;
+using Vostok.ClusterClient.Core.Model;
+using Vostok.ClusterClient.Core.Transforms;
 using Vostok.Context;
 using Vostok.Logging.Abstractions;
 using Vostok.Logging.Tracing;
-using Request = Vostok.Clusterclient.Core.Model.Request;
+using Request = Vostok.ClusterClient.Core.Model.Request;
 
 namespace TelnoVik.Billy.Core.UI.ApiClientFoundation;
 

@@ -1,7 +1,7 @@
 using System.Net;
-using Vostok.Clusterclient.Core;
-using Vostok.Clusterclient.Core.Model;
-using Vostok.Clusterclient.Core.Transforms;
+using Vostok.ClusterClient.Core;
+using Vostok.ClusterClient.Core.Model;
+using Vostok.ClusterClient.Core.Transforms;
 
 namespace TelnoVik.Billy.Core.UI.ApiClientFoundation;
 

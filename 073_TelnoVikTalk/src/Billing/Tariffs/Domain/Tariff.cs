@@ -1,4 +1,5 @@
 using Backyard.Data;
+using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 
 namespace TelnoVik.Talk.Billing.Tariffs.Domain;
 

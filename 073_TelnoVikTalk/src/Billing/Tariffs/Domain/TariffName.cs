@@ -90,18 +90,18 @@ namespace TelnoVik.Talk.Billing.Tariffs.Domain
 
         /// <summary>
         /// The comparison is case-sensitive, and every name not listed, including null, free and
-        /// no_tariff, counts as Vcs.
+        /// no_tariff, counts as VCS.
         /// </summary>
         public static BillingProduct GetBillingProductByTariffName(string tariffName)
         {
             if (StreamPaidTariffNames.Contains(tariffName) || tariffName == StreamTrial)
                 return BillingProduct.Stream;
-            return BillingProduct.Vcs;
+            return BillingProduct.VCS;
         }
 
         public static TalkProduct GetProductByTariffName(string? tariffName)
         {
-            // A null name skips every case and falls through to Demo.
+            // A null name skips every case and falls through to Unknown.
             switch (tariffName?.ToLowerInvariant())
             {
                 case Webinar:
@@ -109,21 +109,21 @@ namespace TelnoVik.Talk.Billing.Tariffs.Domain
                 case Broadcast:
                     return TalkProduct.Broadcast;
                 case Trial:
-                    return TalkProduct.VcsTrial;
+                    return TalkProduct.VCS;
                 case StreamTrial:
-                    return TalkProduct.StreamTrial;
+                    return TalkProduct.Stream;
                 default:
                 {
-                    // This uses the original, not the lowercased, name, so "Prof" yields Demo
-                    // while "prof" yields VcsTrial.
+                    // This uses the original, not the lowercased, name, so "Prof" yields Unknown
+                    // while "prof" yields VCS.
                     if (VcsPaidTariffNames.Contains(tariffName))
-                        return TalkProduct.VcsTrial; //у платного тарифа есть только Vcs, Stream и прочие продукты не различимы
+                        return TalkProduct.VCS; //у платного тарифа есть только Vcs, Stream и прочие продукты не различимы
                     break;
                 }
             }
 
             // Reached for free, no_tariff, unknown names and null.
-            return TalkProduct.Demo;
+            return TalkProduct.Unknown;
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation
     /// </summary>
     public abstract class ApiClientFactoryBase<TClient> : IApiClientFactory<TClient>
     {
-        protected ApiClientFactoryBase(ISerializer serializer, Func<NetworkCommandFactory, ISerializer, TClient> factory)
+        protected ApiClientFactoryBase(ApiSerializer serializer, Func<NetworkCommandFactory, ApiSerializer, TClient> factory)
         {
             Serializer = serializer;
             this.factory = factory ?? throw new ArgumentNullException(nameof(factory));
@@ -34,10 +34,10 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation
             return Create(baseUrl, authToken, log);
         }
 
-        protected readonly ISerializer Serializer;
+        protected readonly ApiSerializer Serializer;
         protected readonly string?       ClientVersion;
 
-        private readonly Func<NetworkCommandFactory, ISerializer, TClient> factory;
+        private readonly Func<NetworkCommandFactory, ApiSerializer, TClient> factory;
 
         protected abstract string GetBaseUrl();
         protected abstract string ServiceName { get; }

@@ -12,7 +12,7 @@ namespace TelnoVik.Billy.Core.UI.ApiClientFoundation.Networking
         /// network response without a wrapper.
         /// </summary>
         Task<CoreApiResponse<byte[]>> SendAsync();
-        Task<CoreApiResponse<HttpResponse>> SendAndGetNetworkResponseAsync();
-        Task<HttpResponse> SendAndGetRawNetworkResponseAsync();
+        Task<CoreApiResponse<NetworkResponse>> SendAndGetNetworkResponseAsync();
+        Task<NetworkResponse> SendAndGetRawNetworkResponseAsync();
     }
 }

@@ -90,30 +90,30 @@ public static class TariffName
     }
 
     /// <summary>
-    /// Case-sensitive, unlike the other checks: "Webinar" maps to TalkVcs. Every other name,
-    /// including free, no_tariff and unknown ones, also maps to TalkVcs.
+    /// Case-sensitive, unlike the other checks: "Webinar" maps to VCS. Every other name,
+    /// including free, no_tariff and unknown ones, also maps to VCS.
     /// </summary>
     public static BillingProduct GetBillingProductByTariffName(string tariffName) =>
         StreamPaidTariffNames.Contains(tariffName) || tariffName == StreamTrial
-            ? BillingProduct.TalkStream
-            : BillingProduct.TalkVcs;
+            ? BillingProduct.Stream
+            : BillingProduct.VCS;
 
     /// <summary>
-    /// Free, no_tariff, corporate-free names and unknown names fall to Undefined; corporate, being
-    /// a paid VCS tariff, maps to Video.
+    /// Free, no_tariff, corporate-free names and unknown names fall to Unknown; corporate, being
+    /// a paid VCS tariff, maps to VCS.
     /// </summary>
     public static TalkProduct GetProductByTariffName(string tariffName)
     {
         if (string.IsNullOrEmpty(tariffName))
-            return TalkProduct.Undefined;
+            return TalkProduct.Unknown;
         return tariffName.ToLowerInvariant() switch
         {
             Webinar => TalkProduct.Webinar,
             Broadcast => TalkProduct.Broadcast,
-            StreamTrial => TalkProduct.StreamTrial,
-            var name when VcsPaidTariffNames.Contains(name) => TalkProduct.Video,
-            Trial or Welcome => TalkProduct.Video,
-            _ => TalkProduct.Undefined,
+            StreamTrial => TalkProduct.Stream,
+            var name when VcsPaidTariffNames.Contains(name) => TalkProduct.VCS,
+            Trial or Welcome => TalkProduct.VCS,
+            _ => TalkProduct.Unknown,
         };
     }
 }

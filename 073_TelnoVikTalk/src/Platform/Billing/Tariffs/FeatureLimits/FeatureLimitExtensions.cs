@@ -277,7 +277,7 @@ public static class FeatureLimitExtensions
                                          firstLimit.AdditionalColdEmailsPerTariff + secondLimit.AdditionalColdEmailsPerTariff,
                                          firstLimit.EnabledPostMailing || secondLimit.EnabledPostMailing,
                                          enabledEventTypes: firstLimit.EnabledEventTypes + secondLimit.EnabledEventTypes,
-                                         presentationsFeatureLimit: firstLimit.Presentations.Summarize(secondLimit.Presentations)
+                                         presentations: firstLimit.Presentations.Summarize(secondLimit.Presentations)
         );
     }
 
@@ -301,7 +301,7 @@ public static class FeatureLimitExtensions
                                        firstLimit.AdditionalColdEmailsPerTariff + secondLimit.AdditionalColdEmailsPerTariff,
                                        firstLimit.EnabledPostMailing || secondLimit.EnabledPostMailing,
                                        enabledEventTypes: firstLimit.EnabledEventTypes + secondLimit.EnabledEventTypes,
-                                       presentationsFeatureLimit: firstLimit.Presentations.Summarize(secondLimit.Presentations)
+                                       presentations: firstLimit.Presentations.Summarize(secondLimit.Presentations)
         );
     }
 

@@ -1,4 +1,4 @@
-namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties.PropertiesCollector
+namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties
 {
     /// <summary>
     /// The presentation of a report file a legacy collector reads: the file as sent (Fuf) or its

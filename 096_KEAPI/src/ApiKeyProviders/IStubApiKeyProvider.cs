@@ -1,0 +1,9 @@
+namespace KE.API.ApiKeyProviders
+{
+    /// <summary>
+    /// A key provider that sends no API key (StubApiKeyProvider).
+    /// </summary>
+    public interface IStubApiKeyProvider : IApiKeyProvider
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace Kontur.KELite.Api.Client.V1.Docflows
+{
+    using System;
+    using JetBrains.Annotations;
+    using global::KELite.Common.Tools.Extensions;
+    using POCOs;
+    using Resta.UriTemplates;
+    using ServiceDescriptions;
+
+    /// <summary>
+    /// What DCMetaClient does, as its callers use it.
+    /// </summary>
+    public interface IDCMetaClient
+    {
+        int CreateOrUpdate(IDocflowKey docflowKey, DCMetaDTO dcMetaDto);
+        DCMetaDTO Get(IDocflowKey docflowKey);
+    }
+}

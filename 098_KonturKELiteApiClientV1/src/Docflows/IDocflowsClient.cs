@@ -1,0 +1,21 @@
+namespace Kontur.KELite.Api.Client.V1.Docflows
+{
+    using System;
+    using Accounts;
+    using JetBrains.Annotations;
+    using global::KELite.Common.Tools.Extensions;
+    using Kontur.Api;
+    using POCOs;
+    using Resta.UriTemplates;
+    using ServiceDescriptions;
+
+    /// <summary>
+    /// What DocflowsClient does, as its callers use it.
+    /// </summary>
+    public interface IDocflowsClient
+    {
+        DocflowsListDTO GetDocflowsList(IAccountKey accountKey, DocflowType docflowType, DateTime? lastChangeDateTimeUTCFrom, DateTime? lastChangeDateTimeUTCTo, long? skip, int? take);
+        DocflowsListDTO GetDocflowsList(IAccountKey accountKey, DocflowType docflowType, string timestampFrom, string timestampTo, long? skip, int? take);
+        DocflowDTO GetDocflow(IDocflowKey docflowKey);
+    }
+}

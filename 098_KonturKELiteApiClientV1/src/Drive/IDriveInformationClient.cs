@@ -1,0 +1,17 @@
+namespace Kontur.KELite.Api.Client.V1.Drive
+{
+    using System;
+    using Accounts;
+    using JetBrains.Annotations;
+    using POCOs;
+    using Resta.UriTemplates;
+    using ServiceDescriptions;
+
+    /// <summary>
+    /// What DriveInformationClient does, as its callers use it.
+    /// </summary>
+    public interface IDriveInformationClient
+    {
+        DriveInformationDTO CreateDriveInformation(IAccountKey accountKey, DriveInformationRequestDTO driveInformationRequestDto);
+    }
+}

@@ -1,0 +1,14 @@
+namespace Kontur.KELite.Api.Client.V1.ExternalServices
+{
+    using System;
+    using JetBrains.Annotations;
+    using ServiceDescriptions;
+
+    /// <summary>
+    /// What ExternalServicesClient does, as its callers use it.
+    /// </summary>
+    public interface IExternalServicesClient
+    {
+        Uri GetUriFor(ExternalServiceName externalServiceName);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using JetBrains.Annotations;
+using Kontur.Api;
+
+namespace Kontur.KELite.Api.Client.ServiceDescriptions
+{
+    /// <summary>
+    /// What ServiceDescriptionClient does, as its callers use it.
+    /// </summary>
+    public interface IServiceDescriptionClient
+    {
+        ServiceDescription GetDescription(Uri uri);
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using JetBrains.Annotations;
+using KELite.Common.Tools.Extensions;
+using Kontur.Api;
+using Kontur.KELite.Api.Client.Accounts;
+using Kontur.KELite.Api.Client.ServiceDescriptions;
+using Kontur.KELite.Api.Client.V1.Organizations.POCOs;
+using Resta.UriTemplates;
+
+namespace Kontur.KELite.Api.Client.V1.Organizations
+{
+    /// <summary>
+    /// What OrganizationsClient does, as its callers use it.
+    /// </summary>
+    public interface IOrganizationsClient
+    {
+        OrganizationDto GetOrganization(IAccountKey accountKey, Guid organizationId);
+        IEnumerable<OrganizationDto> GetOrganizations(IAccountKey accountKey, string inn = null, string kpp = null);
+        OrganizationDto CreateSubOrganization(IAccountKey accountKey, OrganizationDto organization);
+        void ChangeOrganization(IAccountKey accountKey, Guid organizationId, OrganizationDto organization);
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using JetBrains.Annotations;
+using Kontur.KELite.Api.Client.ServiceDescriptions;
+using Kontur.KELite.Api.Client.V1.PortalUsers.POCOs;
+
+namespace Kontur.KELite.Api.Client.V1.PortalUsers
+{
+    /// <summary>
+    /// What PortalUserClient does, as its callers use it.
+    /// </summary>
+    public interface IPortalUserClient
+    {
+        PortalUserDTO Get();
+    }
+}

@@ -1,0 +1,85 @@
+using Backyard.Hosting.Microsoft;
+using Backyard.Messaging;
+using Backyard.Modules;
+using MassTransit;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using TelnoVik.Talk.Messaging.Extensions.Attribute;
+using TelnoVik.Talk.Messaging.Extensions.Endpoints;
+using TelnoVik.Talk.Messaging.Extensions.Extensions;
+using TelnoVik.Talk.Messaging.Extensions.Services;
+using Xunit;
+
+namespace Tests.TelnoVikTalkMessagingExtensions;
+
+// Needs RabbitMQ on loopback (.ci/run starts it); TALK_TEST_RABBITMQ gives another bus address.
+public class BusSenderTests
+{
+    private static readonly string BusAddress = Environment.GetEnvironmentVariable("TALK_TEST_RABBITMQ") ?? "amqp://127.0.0.1:5672/";
+
+    [Fact]
+    public async Task Published_event_reaches_broadcasting_consumer_on_the_broker()
+    {
+        var text = Guid.NewGuid().ToString();
+        using var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MassTransit:BusAddress"] = BusAddress,
+                ["MassTransit:Username"] = "guest",
+                ["MassTransit:Password"] = "guest",
+            }))
+            .ConfigureServices((context, services) => services
+                .AddMessaging(context.Configuration.GetMessagingSettings())
+                .Configure<MassTransitHostOptions>(o => o.WaitUntilStarted = true))
+            .UseBackyard<PingModule>()
+            .Build();
+        using var startTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        await host.StartAsync(startTimeout.Token);
+        try
+        {
+            await host.Services.GetRequiredService<IMessageSender>().PublishEventAsync(new PingEvent { Text = text });
+
+            var received = await PingConsumer.Received.Task.WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.Equal(text, received);
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+
+    public class PingEvent
+    {
+        public string Text { get; set; }
+    }
+
+    private class PingModule : IModule
+    {
+        public void ConfigureDependencies(IServiceCollection dependencies)
+        {
+            dependencies.AddRegularBroadcastingConsumer<PingConsumer>();
+        }
+    }
+
+    [TalkConsumerVersion(NewVersion = "V1", PublishOldVersion = false)]
+    public class PingConsumer : TalkConsumer<PingEvent>
+    {
+        public static readonly TaskCompletionSource<string> Received = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public PingConsumer(ILogger<PingConsumer> logger) : base(logger)
+        {
+        }
+
+        public override Task ConsumeAsync(PingEvent message, CancellationToken token)
+        {
+            Received.TrySetResult(message.Text);
+            return Task.CompletedTask;
+        }
+
+        protected override (string, object)[] GetLogProperties(PingEvent message) => [("text", message.Text)];
+
+        protected override (string, object[]) GetErrorLogInfo(PingEvent message, Exception exception) => ("Ping failed", []);
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Threading.Tasks;
+using Kontur.Metrika.Api.Producer;
+using Kontur.Metrika.Api.Producer.Builder;
+using Kontur.Metrika.Api.Producer.Pipe;
+using Kontur.Metrika.ApiClient.Results;
+using Newtonsoft.Json.Linq;
+using Vostok.Clusterclient.Core.Model;
+using Vostok.Logging.Abstractions;
+using Xunit;
+
+namespace Tests.KonturMetrikaApiProducer
+{
+    public class MetrikaPipeTests
+    {
+        [Fact]
+        public async Task Sync_client_sends_the_events_to_the_topic_at_once()
+        {
+            using var metrika = new MetrikaStandIn();
+            var client = MetrikaPipeClient.CreateSyncClientByEndPoint(metrika.Url, TimeSpan.FromSeconds(10), new SilentLog());
+
+            var result = await client.SendEventsAsync("talk", "metrics",
+                new[] {EventBuilder.New("room", "create").SetVariable("roomName", "blue").Build()});
+
+            Assert.True(result.IsSuccessful);
+            var request = metrika.Next(TimeSpan.FromSeconds(5));
+            Assert.Equal("POST /v1/sources/talk/topics/metrics/events application/json",
+                $"{request.Method} {request.Path} {request.ContentType}");
+            var sent = (JObject)JArray.Parse(request.Body).Single();
+            Assert.Equal("room", (string)sent["path"]["category"]);
+            Assert.Equal("create", (string)sent["path"]["action"]);
+            Assert.Equal("blue", (string)sent["variables"]["roomName"]["value"]);
+            Assert.Equal("MetrikaPipeSyncClient", (string)sent["clientInfo"]["clientName"]);
+            Assert.NotNull(sent["time"]["sendFromClientTime"]);
+        }
+
+        [Fact]
+        public void Topic_pipe_sends_pushed_events_in_the_background()
+        {
+            using var metrika = new MetrikaStandIn();
+            var client = MetrikaPipeClient.StartBuilder(new SilentLog())
+                .WithEndpoint(metrika.Url)
+                .WithTimeout(TimeSpan.FromSeconds(10))
+                .Build();
+            client.SetTopicSettings("talk", "metrics", new TopicSettings(100, TimeSpan.FromMilliseconds(50)));
+
+            client.Topic("talk", "metrics").Push(EventBuilder.New("poll", "addVote").Build());
+
+            var request = metrika.Next(TimeSpan.FromSeconds(10));
+            ((IDisposable)client).Dispose();
+            Assert.Equal("/v1/sources/talk/topics/metrics/events", request.Path);
+            var sent = (JObject)JArray.Parse(request.Body).Single();
+            Assert.Equal("addVote", (string)sent["path"]["action"]);
+            Assert.Equal("MetrikaPipeAsyncClient", (string)sent["clientInfo"]["clientName"]);
+        }
+
+        [Fact]
+        public async Task An_event_without_action_is_refused_before_anything_is_sent()
+        {
+            using var metrika = new MetrikaStandIn();
+            var client = MetrikaPipeClient.CreateSyncClientByEndPoint(metrika.Url, TimeSpan.FromSeconds(10), new SilentLog());
+
+            var result = await client.SendEventsAsync("talk", "metrics", new[] {EventBuilder.New("room", " ").Build()});
+
+            Assert.True(result.IsFailed);
+            Assert.Equal(ResponseCode.BadRequest, result.ResponseCode);
+            Assert.Equal("events", Assert.IsType<InvalidArgumentsFailure>(result.Failure).ArgumentName);
+            Assert.Null(metrika.Next(TimeSpan.FromMilliseconds(300)));
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Text;
+using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties;
+using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties.PropertiesCollector;
+using Kontur.FormsClassification.Core;
+using Kontur.FormsClassification.Exceptions;
+using Vostok.Logging.Abstractions;
+using Xunit;
+
+namespace Tests.KonturFormsLegacyPropertiesColle
+{
+    /// <summary>
+    /// The legacy factory picks the collector of a form by its classification (the shipped
+    /// classification of part 097) and the collector reads the declaration's requisites.
+    /// </summary>
+    public class LegacyPropertiesCollectorTests
+    {
+        private const int Nds508 = 115102;
+
+        private static readonly Lazy<IClassificationSnapshot> snapshot = new Lazy<IClassificationSnapshot>(() =>
+        {
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            using (var classification = File.OpenRead(Path.Combine(data, "classification.xml")))
+            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
+                return new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(classification, formatsProperties);
+        });
+
+        private const string Declaration = @"<?xml version='1.0' encoding='utf-8'?>
+<Файл ИдФайл='NO_NDS_7701_7701_7701234567770101001_20240425_1' ВерсФорм='5.08' ВерсПрог='1.0'>
+  <Документ КНД='1151001' Период='21' ОтчетГод='2024' НомКорр='0' КодНО='7701' ДатаДок='25.04.2024'>
+    <СвНП><НПЮЛ НаимОрг='ООО Ромашка' ИННЮЛ='7701234567' КПП='770101001' /></СвНП>
+    <Подписант ПрПодп='1'><ФИО Фамилия='Иванов' Имя='Иван' Отчество='Иванович' /></Подписант>
+  </Документ>
+</Файл>";
+
+        [Fact]
+        public void GetCollector_Format5Declaration_CollectsPayerAndPeriod()
+        {
+            var collector = new LegacyPropertiesCollectorFactory().GetCollector(Nds508, snapshot.Value);
+
+            var properties = collector.GetProperties(new MemoryStream(Encoding.UTF8.GetBytes(Declaration)));
+
+            Assert.IsType<F5PropertiesCollector>(collector);
+            Assert.Equal("7701234567", properties["INN"]);
+            Assert.Equal("770101001", properties["KPP"]);
+            Assert.Equal("Иванов Иван Иванович", properties["fioPodp"]);
+            Assert.Equal("21", properties["PeriodCode"]);
+            Assert.Equal("1 квартал 2024", properties["AccountingPeriod"]);
+            Assert.Equal("false", properties["IsCorrective"]);
+        }
+
+        [Fact]
+        public void GetCollector_FormNoCollectorServes_Throws()
+        {
+            Assert.Throws<FSDoesntSupportException>(() => new LegacyPropertiesCollectorFactory().GetCollector(110601, snapshot.Value));
+        }
+    }
+}
