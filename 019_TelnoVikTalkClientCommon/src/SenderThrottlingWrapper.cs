@@ -29,9 +29,9 @@ internal class SenderThrottlingWrapper : ITalkApiSender
     }
 
     public async Task<TalkApiResponse<TResponse>> Send<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = null,
-                                                                            IDictionary<string, string> pathVariables = null, (string name, string value)[] headers = null,
+                                                                            IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null,
                                                                             IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null,
-                                                                            bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string name, string value)[] queryParameters)
+                                                                            bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
         where TRequest : class
     {
         // The token is held until the inner call completes, so the concurrency slot stays taken
@@ -45,8 +45,8 @@ internal class SenderThrottlingWrapper : ITalkApiSender
     /// same throttling check.
     /// </summary>
     public async Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = null,
-                                                                                              (string name, string value)[] headers = null, IPAddress realIpAddress = null,
-                                                                                              bool? withRetries = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string name, string value)[] queryParameters)
+                                                                                              (string header, string value)[] headers = null, IPAddress realIpAddress = null,
+                                                                                              bool? withRetries = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
         where TRequest : class
         => await SendWithoutExceptions<TRequest, TResponse>(clientConfiguration,
                 method,
@@ -54,8 +54,8 @@ internal class SenderThrottlingWrapper : ITalkApiSender
                 asStream, requestSerializerOptions, CancellationToken.None, queryParameters);
 
     public async Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request,
-                                                                                              (string name, string value)[] headers, IPAddress realIpAddress,
-                                                                                              bool? withRetries, bool asStream, JsonSerializerOptions requestSerializerOptions, CancellationToken cancellationToken, params (string name, string value)[] queryParameters)
+                                                                                              (string header, string value)[] headers, IPAddress realIpAddress,
+                                                                                              bool? withRetries, bool asStream, JsonSerializerOptions requestSerializerOptions, CancellationToken cancellationToken, params (string key, string value)[] queryParameters)
         where TRequest : class
     {
         // Unlike ObtainThrottling, a rejection here is reported as a failed response instead of an
@@ -78,12 +78,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions serializerOptions = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         // The action text is only used to label the exception when the call is rejected.
         using var throttlingToken = await ObtainThrottling("GET " + path);
@@ -94,12 +94,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         bool asStream = false,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         using var throttlingToken = await ObtainThrottling("GET " + path);
         return await _apiSender.Get(config, path, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, queryParameters);
@@ -110,12 +110,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
         where TRequest : class
     {
         using var throttlingToken = await ObtainThrottling("POST " + path);
@@ -127,13 +127,13 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         bool asStream = false,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters) where TRequest : class
+        params (string key, string value)[] queryParameters) where TRequest : class
     {
         using var throttlingToken = await ObtainThrottling("POST " + path);
         return await _apiSender.Post(config, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, requestSerializerOptions, queryParameters);
@@ -143,12 +143,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         using var throttlingToken = await ObtainThrottling("POST " + path);
         return await _apiSender.Post<TResponse>(config, path, pathVariables, headers, realIpAddress, withRetries, timeout, requestSerializerOptions, queryParameters);
@@ -158,13 +158,13 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         bool asStream = false,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         using var throttlingToken = await ObtainThrottling("POST " + path);
         return await _apiSender.Post(config, path, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, requestSerializerOptions, queryParameters);
@@ -175,12 +175,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters) where TRequest : class
+        params (string key, string value)[] queryParameters) where TRequest : class
     {
         using var throttlingToken = await ObtainThrottling("PUT " + path);
         return await _apiSender.Put<TRequest, TResponse>(config, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, requestSerializerOptions, queryParameters);
@@ -191,12 +191,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters) where TRequest : class
+        params (string key, string value)[] queryParameters) where TRequest : class
     {
         using var throttlingToken = await ObtainThrottling("PUT " + path);
         return await _apiSender.Put(config, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, requestSerializerOptions, queryParameters);
@@ -206,12 +206,12 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
         JsonSerializerOptions requestSerializerOptions = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         using var throttlingToken = await ObtainThrottling("PUT " + path);
         return await _apiSender.Put<TResponse>(config, path, pathVariables, headers, realIpAddress, withRetries, timeout, requestSerializerOptions, queryParameters);
@@ -221,7 +221,7 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null)
@@ -235,7 +235,7 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null)
@@ -250,7 +250,7 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null)
@@ -264,11 +264,11 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         ITalkApiClientConfiguration config,
         string path,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
-        params (string name, string value)[] queryParameters)
+        params (string key, string value)[] queryParameters)
     {
         using var throttlingToken = await ObtainThrottling("DELETE " + path);
         return await _apiSender.Delete<TResponse>(config, path, pathVariables, headers, realIpAddress, withRetries, timeout, queryParameters);
@@ -279,7 +279,7 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,
@@ -295,7 +295,7 @@ internal class SenderThrottlingWrapper : ITalkApiSender
         string path,
         TRequest request,
         IDictionary<string, string> pathVariables = null,
-        (string name, string value)[] headers = null,
+        (string header, string value)[] headers = null,
         IPAddress realIpAddress = null,
         bool? withRetries = null,
         TimeSpan? timeout = null,

@@ -49,7 +49,7 @@ namespace TelnoVik.Talk.Client.Common
         /// <summary>
         /// Overload without cancellation. It forwards with CancellationToken.None.
         /// </summary>
-        public Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = default, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = default, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             return SendWithoutExceptions<TRequest, TResponse>(clientConfiguration, method, path, request, headers, realIpAddress, withRetries, asStream, requestSerializerOptions, CancellationToken.None, queryParameters);
@@ -59,7 +59,7 @@ namespace TelnoVik.Talk.Client.Common
         /// Never throws for HTTP or parsing failures; they come back as a result with IsSuccessful
         /// = false. It throws only for a null configuration.
         /// </summary>
-        public async Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request, (string key, string value)[] headers, IPAddress realIpAddress, bool? withRetries, bool asStream, JsonSerializerOptions requestSerializerOptions, CancellationToken cancellationToken, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> SendWithoutExceptions<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request, (string header, string value)[] headers, IPAddress realIpAddress, bool? withRetries, bool asStream, JsonSerializerOptions requestSerializerOptions, CancellationToken cancellationToken, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             if (clientConfiguration == null)
@@ -126,84 +126,84 @@ namespace TelnoVik.Talk.Client.Common
             return talkApiResponse;
         }
 
-        public async Task<TalkApiResponse<TResponse>> Get<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions serializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Get<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions serializerOptions = null, params (string key, string value)[] queryParameters)
         {
             return await Send<string, TResponse>(config, HttpMethod.Get, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, false, serializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Get(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse> Get(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, params (string key, string value)[] queryParameters)
         {
             return await Send<string, string>(config, HttpMethod.Get, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, null, queryParameters);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Post<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Post<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             return await Send<TRequest, TResponse>(config, HttpMethod.Post, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Post<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse> Post<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             return await Send<TRequest, string>(config, HttpMethod.Post, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Post<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Post<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
         {
             return await Send<string, TResponse>(config, HttpMethod.Post, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Post(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse> Post(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
         {
             return await Send<string, string>(config, HttpMethod.Post, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, asStream, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Put<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Put<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             return await Send<TRequest, TResponse>(config, HttpMethod.Put, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Put<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse> Put<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             return await Send<TRequest, string>(config, HttpMethod.Put, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Put<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Put<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
         {
             return await Send<string, TResponse>(config, HttpMethod.Put, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Delete(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
+        public async Task<TalkApiResponse> Delete(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
         {
             return await Send<string, string>(config, HttpMethod.Delete, path, null, pathVariables, headers, realIpAddress, withRetries, timeout);
         }
 
-        public async Task<TalkApiResponse> Delete<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
+        public async Task<TalkApiResponse> Delete<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
             where TRequest : class
         {
             return await Send<TRequest, string>(config, HttpMethod.Delete, path, request, pathVariables, headers, realIpAddress, withRetries, timeout);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Delete<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
+        public async Task<TalkApiResponse<TResponse>> Delete<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null)
             where TRequest : class
         {
             return await Send<TRequest, TResponse>(config, HttpMethod.Delete, path, request, pathVariables, headers, realIpAddress, withRetries, timeout);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Delete<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Delete<TResponse>(ITalkApiClientConfiguration config, string path, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, params (string key, string value)[] queryParameters)
         {
             return await Send<string, TResponse>(config, HttpMethod.Delete, path, null, pathVariables, headers, realIpAddress, withRetries, timeout, false, null, queryParameters);
         }
 
-        public async Task<TalkApiResponse> Patch<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null)
+        public async Task<TalkApiResponse> Patch<TRequest>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null)
             where TRequest : class
         {
             return await Send<TRequest, string>(config, HttpMethod.Patch, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions);
         }
 
-        public async Task<TalkApiResponse<TResponse>> Patch<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null)
+        public async Task<TalkApiResponse<TResponse>> Patch<TRequest, TResponse>(ITalkApiClientConfiguration config, string path, TRequest request, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, JsonSerializerOptions requestSerializerOptions = null)
             where TRequest : class
         {
             return await Send<TRequest, TResponse>(config, HttpMethod.Patch, path, request, pathVariables, headers, realIpAddress, withRetries, timeout, false, requestSerializerOptions);
@@ -213,7 +213,7 @@ namespace TelnoVik.Talk.Client.Common
         /// Unlike SendWithoutExceptions, a transport failure that outlasts the retries is rethrown
         /// to the caller. Only HTTP status failures become error results.
         /// </summary>
-        public async Task<TalkApiResponse<TResponse>> Send<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = default, IDictionary<string, string> pathVariables = null, (string key, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
+        public async Task<TalkApiResponse<TResponse>> Send<TRequest, TResponse>(ITalkApiClientConfiguration clientConfiguration, HttpMethod method, string path, TRequest request = default, IDictionary<string, string> pathVariables = null, (string header, string value)[] headers = null, IPAddress realIpAddress = null, bool? withRetries = null, TimeSpan? timeout = null, bool asStream = false, JsonSerializerOptions requestSerializerOptions = null, params (string key, string value)[] queryParameters)
             where TRequest : class
         {
             if (clientConfiguration == null)
@@ -296,7 +296,7 @@ namespace TelnoVik.Talk.Client.Common
         /// The path stays relative and is resolved against client.BaseAddress at send time.
         /// Virtual, so a subclass can add or change headers.
         /// </summary>
-        protected virtual HttpRequestMessage CreateRequest<TRequest>(HttpMethod method, string path, TRequest request, (string key, string value)[] headers, IPAddress realIpAddress, ITalkApiClientConfiguration clientConfiguration, JsonSerializerOptions requestSerializerOptions = null)
+        protected virtual HttpRequestMessage CreateRequest<TRequest>(HttpMethod method, string path, TRequest request, (string header, string value)[] headers, IPAddress realIpAddress, ITalkApiClientConfiguration clientConfiguration, JsonSerializerOptions requestSerializerOptions = null)
         {
             var httpRequest = new HttpRequestMessage(method, path);
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Talk.Platform.Client.Common;
-using Talk.Platform.Client.Common.Entities;
+using TelnoVik.Talk.Client.Common;
+using TelnoVik.Talk.Client.Common.Entities;
 using Talk.Platform.EventBus.Api.Client.Extensions;
 using Talk.Platform.EventBus.Api.Models;
 

@@ -1,5 +1,6 @@
 using System;
-using Talk.Platform.Client.Common.Configuration;
+using TelnoVik.Talk.Client.Common;
+using TelnoVik.Talk.Client.Common.Configuration;
 
 namespace Talk.Platform.EventBus.Api.Client
 {
@@ -14,7 +15,7 @@ namespace Talk.Platform.EventBus.Api.Client
             TimeSpan? timeout,
             Uri? webSocketUri = null,
             bool useCertificateValidation = false)
-            : base(url, apiKey, timeout, useCertificateValidation)
+            : base(url, apiKey, string.IsNullOrEmpty(apiKey) ? AuthTokenType.Anonymous : AuthTokenType.ApiKey, timeout, ignoreCertificateValidation: !useCertificateValidation)
         {
             // Left null when not supplied; Subscribe then throws instead of connecting.
             WebSocketUri = webSocketUri;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Talk.Platform.Client.Common.Entities;
+using TelnoVik.Talk.Client.Common.Entities;
 using Talk.Platform.EventBus.Api.Models;
 
 namespace Talk.Platform.EventBus.Api.Client

@@ -118,7 +118,7 @@ namespace TelnoVik.Talk.EventBus.Client
                 var payloads = filtered
                                .Select(e => new StateUpdateRequest<PresenceStatusStateUpdatePayload>
                                    {
-                                       EventType = EventType.Presence,
+                                       EventType = EventType.PresenceStatus,
                                        DomainId = e.DomainId,
                                        UserId = e.UserId,
                                        Payload = new PresenceStatusStateUpdatePayload

@@ -16,7 +16,6 @@ using TelnoVik.Formats.Ion;
 using TelnoVik.Formats.Pfr;
 using TelnoVik.Formats.Pfr.PropertiesGetters;
 using TelnoVik.Formats.Stat;
-using TelnoVik.LIT.DOM.Documents.Fns;
 using TelnoVik.LIT.DOM.Documents.PFR;
 using TelnoVik.LIT.Forms.Ndfl2;
 

@@ -1,7 +1,8 @@
-// TelnoVik.LIT.Core.Annotations: the program's own copy of the code-analysis attributes (markers only, read by tools).
+// TelnoVik.LIT and TelnoVik.LIT.Core.Annotations: the program's own code-analysis marks (markers only, read by tools).
+// Code under TelnoVik.LIT.* finds the root-namespace ones without a using.
 using System;
 
-namespace TelnoVik.LIT.Core.Annotations
+namespace TelnoVik.LIT
 {
     [AttributeUsage(AttributeTargets.All)] public sealed class NotNullAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class CanBeNullAttribute : Attribute { }
@@ -11,13 +12,8 @@ namespace TelnoVik.LIT.Core.Annotations
     [AttributeUsage(AttributeTargets.All)] public sealed class UsedImplicitlyAttribute : Attribute { }
 }
 
-namespace TelnoVik.LIT
+namespace TelnoVik.LIT.Core.Annotations
 {
-    // The same marks in the program's root namespace: code under TelnoVik.LIT.* uses them without a using.
     [AttributeUsage(AttributeTargets.All)] public sealed class NotNullAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class CanBeNullAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public sealed class ItemNotNullAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public sealed class ItemCanBeNullAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public sealed class PureAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public sealed class UsedImplicitlyAttribute : Attribute { }
 }

@@ -1,34 +1,27 @@
 // TelnoVik.LIT.Core.Extensions and .Tools: extensions and helpers of the program's core values.
 using System;
-using System.Collections.Generic;
 
 namespace TelnoVik.LIT.Core.Extensions
 {
-    public static class EnumerableExtensions
+    public static class PathExtensions
     {
-        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
-        {
-            foreach (var item in items) action(item);
-        }
+        /// <summary>The file at the path.</summary>
+        public static File ToFile(this string path) => new File(path);
+
+        /// <summary>The directory at the path.</summary>
+        public static Directory ToDirectory(this string path) => new Directory(path);
     }
 }
 
 namespace TelnoVik.LIT.Core.Tools
 {
-    public static class FileSizeFormatter
+    public static class PathTools
     {
-        /// <summary>"12,3 КБ"-style size text.</summary>
-        public static string Format(long bytes)
+        /// <summary>The name with every character a file name cannot hold replaced by '_'.</summary>
+        public static string MakeValidFileName(string name)
         {
-            string[] units = {"Б", "КБ", "МБ", "ГБ"};
-            double value = bytes;
-            var unit = 0;
-            while (value >= 1024 && unit < units.Length - 1)
-            {
-                value /= 1024;
-                unit++;
-            }
-            return value.ToString(unit == 0 ? "0" : "0.#", System.Globalization.CultureInfo.GetCultureInfo("ru-RU")) + " " + units[unit];
+            foreach (var c in System.IO.Path.GetInvalidFileNameChars()) name = name.Replace(c, '_');
+            return name;
         }
     }
 }

@@ -16,6 +16,14 @@ namespace TelnoVik.LIT.KELite.Tools.Data
         byte[] ReadAllBytes();
     }
 
+    /// <summary>Data held in memory (the same as ByteArrayData).</summary>
+    public class MemoryData : ByteArrayData
+    {
+        public MemoryData(byte[] bytes) : base(bytes)
+        {
+        }
+    }
+
     public class ByteArrayData : IDataWithSize
     {
         private readonly byte[] bytes;
@@ -51,7 +59,7 @@ namespace TelnoVik.LIT.KELite.Tools.Data
         /// <summary>A stream to write the data to; disposing it does not lose what was written.</summary>
         public Stream GetWritableStream() => new KeepOpenStream(buffer);
 
-        public IDataWithSize GetData() => new ByteArrayData(buffer.ToArray());
+        public IDataWithSize GetData() => new MemoryData(buffer.ToArray());
 
         private sealed class KeepOpenStream : Stream
         {
@@ -87,6 +95,6 @@ namespace TelnoVik.LIT.KELite.Tools.Data
             }
         }
 
-        public static IDataWithSize ToDataWithSize(this byte[] bytes) => new ByteArrayData(bytes);
+        public static IDataWithSize ToDataWithSize(this byte[] bytes) => new MemoryData(bytes);
     }
 }

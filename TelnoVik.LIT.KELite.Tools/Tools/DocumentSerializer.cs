@@ -32,13 +32,13 @@ namespace TelnoVik.LIT.KELite.Tools
 
         public Encoding Encoding { get; set; }
 
-        public IDataWithSize Serialize(T document)
+        public byte[] Serialize(T document)
         {
             using (var stream = new MemoryStream())
             {
                 using (var writer = XmlWriter.Create(stream, new XmlWriterSettings {Encoding = Encoding, Indent = false}))
                     serializer.Serialize(writer, document);
-                return new ByteArrayData(stream.ToArray());
+                return stream.ToArray();
             }
         }
 
@@ -57,6 +57,6 @@ namespace TelnoVik.LIT.KELite.Tools
             }
         }
 
-        public T DeSerialize(byte[] content, string errorMessage) => DeSerialize(new ByteArrayData(content), errorMessage);
+        public T DeSerialize(byte[] content, string errorMessage) => DeSerialize(new MemoryData(content), errorMessage);
     }
 }

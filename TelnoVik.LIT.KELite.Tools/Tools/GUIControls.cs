@@ -173,6 +173,7 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
         public const string FAQ_WhySecondRegNumber = "faq/why-second-reg-number";
         public const string WWW_InstallCertificateToRegistry = "install-certificate-to-registry";
         public const string WWW_InstallPersonalCertificate = "install-personal-certificate";
+        public const string WWW_CertificateInvalid = "certificate-invalid";
 
         /// <summary>The address of the topic (the help site's start page for none); null when no help site is set.</summary>
         public static string GetUrl(string topic)
@@ -199,6 +200,7 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
     public class HelpRunner : UserControl
     {
         private readonly LinkLabel link = new LinkLabel {Text = "?", AutoSize = true, Dock = DockStyle.Fill};
+        private readonly ToolTip toolTip = new ToolTip();
         private IBrowser browser = new Browser();
 
         public HelpRunner()
@@ -210,6 +212,13 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
         }
 
         public string HelpLink { get; set; }
+
+        /// <summary>The hint shown when the pointer rests on the link.</summary>
+        public string ToolTip
+        {
+            get => toolTip.GetToolTip(link);
+            set => toolTip.SetToolTip(link, value);
+        }
 
         public IBrowser Browser
         {

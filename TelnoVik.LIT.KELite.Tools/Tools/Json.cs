@@ -10,13 +10,14 @@ namespace TelnoVik.LIT.KELite.Tools.Json
 {
     public interface IJsonSerializerWrapper
     {
-        IDataWithSize Serialize(object value);
+        byte[] Serialize(object value);
         string SerializeToString(object value);
         T Deserialize<T>(IData data);
         T Deserialize<T>(Stream stream);
         T Deserialize<T>(string json);
         /// <summary>The value, or default when the text is no JSON of that type.</summary>
         T DeserializeSafely<T>(string json);
+        T DeserializeSafely<T>(byte[] content);
     }
 
     public class JsonSerializerWrapper : IJsonSerializerWrapper
@@ -33,7 +34,7 @@ namespace TelnoVik.LIT.KELite.Tools.Json
             serializer = JsonSerializer.Create(settings ?? new JsonSerializerSettings());
         }
 
-        public IDataWithSize Serialize(object value) => new ByteArrayData(utf8.GetBytes(SerializeToString(value)));
+        public byte[] Serialize(object value) => utf8.GetBytes(SerializeToString(value));
 
         public string SerializeToString(object value)
         {
@@ -61,6 +62,8 @@ namespace TelnoVik.LIT.KELite.Tools.Json
             using (var reader = new JsonTextReader(new StringReader(json)))
                 return serializer.Deserialize<T>(reader);
         }
+
+        public T DeserializeSafely<T>(byte[] content) => content == null ? default(T) : DeserializeSafely<T>(utf8.GetString(content));
 
         public T DeserializeSafely<T>(string json)
         {

@@ -11,7 +11,7 @@ using TelnoVik.LIT.KELite.Tools.Data;
 namespace TelnoVik.LIT.KELite.Tools.EventsNotifier
 {
     /// <summary>Receives events of one type.</summary>
-    public interface IEventSubscriber<in TEvent>
+    public interface IEventSubscriber<TEvent>
     {
         void OnEvent(TEvent anEvent);
     }
@@ -43,6 +43,14 @@ namespace TelnoVik.LIT.KELite.Tools.Exceptions
         }
 
         public string FieldName { get; }
+    }
+
+    public class ArgumentNullOrWhitespaceException : ArgumentException
+    {
+        public ArgumentNullOrWhitespaceException(string paramName)
+            : base("Value cannot be null, empty or white space.", paramName)
+        {
+        }
     }
 }
 
@@ -161,6 +169,61 @@ namespace TelnoVik.LIT.KELite.Tools.Warrant
                 return WarrantType.Undefined;
             }
         }
+    }
+
+    /// <summary>The type of a warrant document.</summary>
+    public static class WarrantTypeResolver
+    {
+        private static readonly WarrantTypeDetector detector = new WarrantTypeDetector();
+
+        public static WarrantType GetWarrantType(IData data)
+        {
+            using (var stream = data.GetStream())
+                return detector.Detect(stream);
+        }
+
+        /// <summary>The type of the file's warrant; Undefined when the file cannot be read.</summary>
+        public static WarrantType GetWarrantTypeSafely(TelnoVik.LIT.Core.IFile file)
+        {
+            try
+            {
+                using (var stream = File.OpenRead(file.FullPath))
+                    return detector.Detect(stream);
+            }
+            catch (IOException)
+            {
+                return WarrantType.Undefined;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return WarrantType.Undefined;
+            }
+        }
+    }
+
+    /// <summary>The XSLT that shows a warrant as an HTML page (windows-1251): every element with its attributes and text, nested.</summary>
+    public static class WarrantXsltResourceProvider
+    {
+        private const string xslt = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<xsl:stylesheet version=""1.0"" xmlns:xsl=""http://www.w3.org/1999/XSL/Transform"">
+  <xsl:output method=""html"" encoding=""windows-1251"" indent=""yes""/>
+  <xsl:param name=""title""/>
+  <xsl:template match=""/"">
+    <html><head><meta http-equiv=""Content-Type"" content=""text/html; charset=windows-1251""/><title><xsl:value-of select=""$title""/></title>
+    <style>dl{margin-left:1.5em} dt{font-weight:bold} td{padding-right:1em}</style></head>
+    <body><h2><xsl:value-of select=""$title""/></h2><xsl:apply-templates select=""*""/></body></html>
+  </xsl:template>
+  <xsl:template match=""*"">
+    <dl><dt><xsl:value-of select=""local-name()""/></dt><dd>
+      <xsl:if test=""@*""><table><xsl:for-each select=""@*""><tr><td><xsl:value-of select=""local-name()""/></td><td><xsl:value-of select="".""/></td></tr></xsl:for-each></table></xsl:if>
+      <xsl:if test=""normalize-space(text())""><p><xsl:value-of select=""normalize-space(text())""/></p></xsl:if>
+      <xsl:apply-templates select=""*""/>
+    </dd></dl>
+  </xsl:template>
+</xsl:stylesheet>";
+
+        public static string GetXslt(WarrantType warrantType) =>
+            xslt.Replace(""<xsl:param name=""title""/>"", ""<xsl:param name=""title"">"" + EnumDescription.EnumDescriptor.GetEnumDescription(warrantType) + ""</xsl:param>"");
     }
 
     public interface IXslTransformer

@@ -59,7 +59,7 @@ namespace TelnoVik.LIT.KELite.Tools.ProcessWrapper
         {
             var directory = Path.Combine(Path.GetTempPath(), "KELite", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(directory);
-            var path = Path.Combine(directory, MakeValidFileName(fileName));
+            var path = Path.Combine(directory, TelnoVik.LIT.Core.Tools.PathTools.MakeValidFileName(fileName));
             save(path);
             return new TelnoVik.LIT.Core.File(path);
         }
@@ -76,11 +76,5 @@ namespace TelnoVik.LIT.KELite.Tools.ProcessWrapper
 
         public static TelnoVik.LIT.Core.File OpenTemporaryFile(string fileName, byte[] content) =>
             OpenTemporaryFile(fileName, path => File.WriteAllBytes(path, content));
-
-        private static string MakeValidFileName(string name)
-        {
-            foreach (var c in Path.GetInvalidFileNameChars()) name = name.Replace(c, '_');
-            return name;
-        }
     }
 }

@@ -131,6 +131,8 @@ namespace TelnoVik.LIT.KELite.Tools
     {
         int Count { get; }
         TValue this[int index] { get; }
+        IEnumerable<TValue> Values { get; }
+        TValue GetValue(int index);
         IComparer<TValue> ItemsComparer { get; set; }
         TKey GetKey(int index);
         TKey GetKey(TValue item);
@@ -161,6 +163,8 @@ namespace TelnoVik.LIT.KELite.Tools
 
         public int Count => items.Count;
         public TValue this[int index] => items[index];
+        public IEnumerable<TValue> Values => items;
+        public TValue GetValue(int index) => items[index];
         public IComparer<TValue> ItemsComparer { get; set; }
         public TKey GetKey(int index) => getKey(items[index]);
         public TKey GetKey(TValue item) => getKey(item);

@@ -8,11 +8,14 @@ using TelnoVik.LIT.KELite.Tools.ApplicationLocations;
 
 namespace TelnoVik.LIT.KELite.Tools.LocalInformation
 {
-    /// <summary>What this installation of the program knows about itself (the help address).</summary>
+    /// <summary>What this installation of the program knows about itself: the help address and the servers offered for accounts.</summary>
     [XmlRoot("localInformation")]
     public class LocalInformationSettings
     {
         public string HelpUrl { get; set; }
+
+        /// <summary>Server names, comma-separated.</summary>
+        public string ServerAddresses { get; set; } = "";
     }
 
     /// <summary>Reads LocalInformation.xml of the program's settings folder.</summary>
@@ -169,12 +172,31 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
             return trimmed.EndsWith(".") || trimmed.EndsWith("!") || trimmed.EndsWith("?") ? trimmed : trimmed + ".";
         }
 
+        /// <summary>Every position where the part occurs (overlapping occurrences included).</summary>
+        public static System.Collections.Generic.IEnumerable<int> AllIndexOf(this string value, string part, StringComparison comparison)
+        {
+            if (string.IsNullOrEmpty(part)) yield break;
+            for (var index = value.IndexOf(part, comparison); index >= 0; index = value.IndexOf(part, index + 1, comparison))
+                yield return index;
+        }
+
+        public static string HtmlDecode(this string value) => System.Net.WebUtility.HtmlDecode(value);
+
         public static string JoinStrings(this System.Collections.Generic.IEnumerable<string> values, string separator) =>
             string.Join(separator, values);
     }
 
     public static class EnumerableExtensions
     {
+        public static bool IsNullOrEmpty<T>(this T[] items) => items == null || items.Length == 0;
+
+        public static bool IsEmpty<T>(this System.Collections.Generic.IEnumerable<T> items) => !System.Linq.Enumerable.Any(items);
+
+        public static void ForEach<T>(this System.Collections.Generic.IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items) action(item);
+        }
+
         /// <summary>The items that are not null.</summary>
         public static System.Collections.Generic.IEnumerable<T> NotNulls<T>(this System.Collections.Generic.IEnumerable<T> items) where T : class
         {
@@ -193,6 +215,9 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
     {
         /// <summary>Copies the rest of the stream into the other one.</summary>
         public static void CopyStreamTo(this Stream source, Stream target) => source.CopyTo(target);
+
+        /// <summary>The rest of the stream as a data piece.</summary>
+        public static Data.IDataWithSize ReadData(this Stream stream) => new Data.MemoryData(Data.DataExtensions.ReadFully(stream));
     }
 
     public static class WebRequestExtensions

@@ -1,7 +1,6 @@
 // Stand-in for DotNetLib.Windows.Forms (a WinForms control library not served by any registry): ContainerListView, a
 // list view whose item area can hold other controls. Callers use its border style, header height and child controls;
 // underneath it is a real WinForms ListView in Details view.
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace DotNetLib.Windows.Forms
@@ -22,9 +21,6 @@ namespace DotNetLib.Windows.Forms
             get => borderStyle;
             set { borderStyle = value; base.BorderStyle = value; }
         }
-
-        public ListView.ColumnHeaderCollection Columns => listView.Columns;
-        public ListView.ListViewItemCollection Items => listView.Items;
 
         /// <summary>Height of the column header row (the font height plus the header's padding).</summary>
         public int HeaderHeight => listView.Font.Height + 8;

@@ -17,30 +17,16 @@ namespace RoboContainer.Infection
 
 namespace RoboCore.V2.ObjectFactory
 {
-    /// <summary>Builds objects, resolving constructor parameters from bindings or recursively.</summary>
+    /// <summary>Builds objects, resolving constructor parameters recursively.</summary>
     public class Container
     {
-        private readonly ConcurrentDictionary<Type, Func<Container, object>> bindings = new ConcurrentDictionary<Type, Func<Container, object>>();
         private readonly ConcurrentDictionary<Type, Lazy<object>> singletons = new ConcurrentDictionary<Type, Lazy<object>>();
-
-        public Container Bind<TService, TImpl>() where TImpl : TService
-        {
-            bindings[typeof(TService)] = c => c.Get(typeof(TImpl));
-            return this;
-        }
-
-        public Container Bind<TService>(TService instance)
-        {
-            bindings[typeof(TService)] = c => instance;
-            return this;
-        }
 
         public T Get<T>() => (T)Get(typeof(T));
 
-        /// <summary>One instance a type: bound instances as given, other classes built once through their container constructor.</summary>
+        /// <summary>One instance a type, built once through its container constructor (an interface through its only implementation).</summary>
         public object Get(Type type)
         {
-            if (bindings.TryGetValue(type, out var factory)) return factory(this);
             return singletons.GetOrAdd(type, t => new Lazy<object>(() => Create(t))).Value;
         }
 

@@ -7,6 +7,7 @@ using System.Text;
 using Microsoft.Extensions.Logging;
 using SIPSorcery.core.BFCP;
 using SIPSorcery.net.BFCP.Packetization;
+using SIPSorcery.Net;
 using SIPSorcery.Sys;
 
 namespace SIPSorcery.core.BFCP
@@ -19,7 +20,7 @@ namespace SIPSorcery.net.BFCP.Packetization
     public enum BfcpRequestStatus : byte { Pending = 1, Accepted = 2, Granted = 3, Denied = 4, Cancelled = 5, Released = 6, Revoked = 7 }
 }
 
-namespace SIPSorcery.net.BFCP
+namespace SIPSorcery.Net
 {
     public struct SDPBfcpMediaFormat
     {
@@ -72,7 +73,10 @@ namespace SIPSorcery.net.BFCP
             return sb.ToString();
         }
     }
+}
 
+namespace SIPSorcery.net.BFCP
+{
     public class FloorRequest
     {
         private static int _lastId;

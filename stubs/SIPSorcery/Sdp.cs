@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
-using SIPSorcery.net.BFCP;
 using SIPSorceryMedia.Abstractions;
 
 namespace SIPSorcery.Net

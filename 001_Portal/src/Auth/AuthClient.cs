@@ -657,7 +657,7 @@ namespace Portal.Auth
 
 			// An SMS code that is empty or whitespace is rejected before anything is sent.
 			if (string.IsNullOrWhiteSpace(request.Code))
-				throw new ArgumentException($"{nameof(PhoneCheckRequest)}.{nameof(PhoneCheckRequest.Code)} should contain code from sms", nameof(request));
+				throw new ArgumentException($"{nameof(PhoneCheckRequest)}.{nameof(PhoneApproveRequest.Code)} should contain code from sms", nameof(request));
 
 			var query = factory.PhoneApproveRequest(request);
 

@@ -20,6 +20,7 @@ namespace Portal.Auth
 {
     public interface IAuthClient
     {
+        Task<OperationResult> UserRegisterAsync(UserRegisterRequest userRegisterRequest, TimeSpan? timeout = null);
         Task<OperationResult> UserRegisterByPhoneAsync(UserRegisterByPhoneRequest userRegisterByPhoneRequest, TimeSpan? timeout = null);
         Task<OperationResult<SessionResponse>> ApproveRegisterByPhoneAsync(ApprovePhoneRequest approvePhoneRequest, TimeSpan? timeout = null);
         Task<OperationResult<string>> ApproveUserRegisterAsync( ApproveEmailRequest approveEmailRequest, TimeSpan? timeout = null);

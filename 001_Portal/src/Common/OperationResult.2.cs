@@ -23,6 +23,14 @@ namespace Portal.Common
         }
 
         /// <summary>
+        /// A failed result carried over with no data.
+        /// </summary>
+        internal OperationResult(OperationResult result)
+            : this(result, default!)
+        {
+        }
+
+        /// <summary>
         /// Private so that outside code builds results only through the static factories, which
         /// keep the status and the data consistent.
         /// </summary>

@@ -25,11 +25,11 @@ namespace Portal.Common
             return value == null ? builder : builder.SetBody(value);
         }
 
-        public static RequestBuilder SetHeaderIfNotNullOrEmpty(this RequestBuilder builder, string key, string value)
+        public static RequestBuilder SetHeaderIfNotNullOrEmpty(this RequestBuilder builder, string name, string value)
         {
             return string.IsNullOrEmpty(value)
                 ? builder
-                : builder.AppendHeader(key, value);
+                : builder.AppendHeader(name, value);
         }
     }
 }

@@ -5,6 +5,7 @@ using System;
 using System.Threading.Tasks;
 using Portal.ClientEx.Common.ClusterClient;
 using Portal.ClientEx.Common.PortalClient;
+using Vostok.Clusterclient.Core.Model;
 using Portal.Common;
 using Portal.Requisites.Requests;
 using Portal.Requisites.Responses;
@@ -14,7 +15,10 @@ namespace Portal.Requisites
 {
     public interface IUsersClient
     {
-        Task<OperationResult<User>> GetAsync(Guid userId, TimeSpan? timeout = null, string sessionId = null);
+        Task<OperationResult<User>> GetAsync(Guid userId, bool? ignoreDeletedFlag = null, bool? ignoreAliasHandling = null, TimeSpan? timeout = null,
+            string sessionId = null);
+
+        Task<PatchResult> PatchAsync(PatchUserRequest request, TimeSpan? timeout = null, string sessionId = null);
 
         Task<OperationResult<SearchResponse<User>>> SearchAsync(SearchRequest searchRequest, bool? ignoreDeletedFlag = null, TimeSpan? timeout = null,
             string sessionId = null);
@@ -58,8 +62,27 @@ namespace Portal.Requisites
                 settings.DefaultTimeout, log, settings.UnderlyingClientSettings?.ToClusterClientSetup());
         }
 
-        public Task<OperationResult<User>> GetAsync(Guid userId, TimeSpan? timeout = null, string sessionId = null) =>
-            sender.SendAsync<User>(factory.GetUserRequest(new GetUserRequest {UserId = userId}, sessionId), RequestStrategy.Forking2, log, timeout);
+        public Task<OperationResult<User>> GetAsync(Guid userId, bool? ignoreDeletedFlag = null, bool? ignoreAliasHandling = null, TimeSpan? timeout = null,
+            string sessionId = null) =>
+            sender.SendAsync<User>(
+                factory.GetUserRequest(new GetUserRequest {UserId = userId, IgnoreDeletedFlag = ignoreDeletedFlag, IgnoreAliasHandling = ignoreAliasHandling},
+                    sessionId), RequestStrategy.Forking2, log, timeout);
+
+        /// <summary>
+        /// A patch is sent once (it is not idempotent under a version filter).
+        /// </summary>
+        public Task<PatchResult> PatchAsync(PatchUserRequest request, TimeSpan? timeout = null, string sessionId = null) =>
+            sender.SendAsync(factory.PatchUserRequest(request, sessionId), RequestStrategy.Sequential1, PatchResultFactory.Instance,
+                PatchResultMapper.Instance, log, timeout);
+
+        private class PatchResultMapper : IResponseMapper<PatchResult>
+        {
+            public static readonly PatchResultMapper Instance = new PatchResultMapper();
+
+            public bool CanMap(Vostok.Clusterclient.Core.Model.Response response) => response.Code.IsSuccessful();
+
+            public PatchResult Map(Vostok.Clusterclient.Core.Model.Response response) => PatchResult.CreateSuccessful((int)response.Code);
+        }
 
         public Task<OperationResult<SearchResponse<User>>> SearchAsync(SearchRequest searchRequest, bool? ignoreDeletedFlag = null, TimeSpan? timeout = null,
             string sessionId = null) =>

@@ -12,11 +12,14 @@ public record ApiChangeResourceAccessRequest
 
 public record ApiResourceAccess(ApiResourceUsers? UsersAccess, ApiResourceLinkAccess? LinkAccess);
 
+// Repeat of an enum of ApiLinkAccessScope.cs / ApiResourceType.cs (under other members): built once, from those files.
+#if USER_ROLES_RESOURCE_ENUMS_REPEAT
 public enum ApiLinkAccessScope
 {
     LinkAdmin,
     Authorized,
 }
+#endif
 
 /// <summary>
 /// RoleId and Permissions are both optional, so a link access may name a scope alone.
@@ -27,11 +30,14 @@ public record ApiResourcePermission(string Id);
 
 public record ApiResourceRole(string RoleId, ApiResourcePermission[]? Permissions);
 
+// Repeat of an enum of ApiLinkAccessScope.cs / ApiResourceType.cs (under other members): built once, from those files.
+#if USER_ROLES_RESOURCE_ENUMS_REPEAT
 public enum ApiResourceType
 {
     Resource,
     Dir
 }
+#endif
 
 public record ApiResourceRoles(ApiResourceType Type, ApiResourceRole[]? Roles);
 

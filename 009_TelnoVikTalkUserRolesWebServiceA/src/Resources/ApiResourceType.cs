@@ -15,5 +15,11 @@ namespace TelnoVik.Talk.UserRoles.WebService.Api.Resources
         Presentation,
         
         Recording,
+
+        ConferenceHistory,
+
+        Topic = 7,
+
+        ExternalRecording,
     }
 }

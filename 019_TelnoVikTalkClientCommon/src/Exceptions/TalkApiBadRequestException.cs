@@ -11,7 +11,7 @@ namespace TelnoVik.Talk.Client.Common.Exceptions;
 public class TalkApiBadRequestException : BadRequestException
 {
     public TalkApiBadRequestException(string action, string requestRef, HttpStatusCode statusCode, string? statusMessage, TalkApiError? error)
-        : base($"{error?.ErrorMessage ?? "Ошибка на вызове внутреннего API"}", logLevel : LogLevel.Error, formatString : "Ошибка на вызове внутреннего API {requestRef} для '{action}': statusCode={statusCode} statusMessage={statusMessage} errorCode={errorCode} message={errorMessage}",
+        : base($"{error?.ErrorMessage ?? "Ошибка на вызове внутреннего API"}", logSeverity : LogLevel.Error, logMessageTemplate : "Ошибка на вызове внутреннего API {requestRef} для '{action}': statusCode={statusCode} statusMessage={statusMessage} errorCode={errorCode} message={errorMessage}",
                   requestRef, action, (int)statusCode, statusMessage, error?.ErrorCode, error?.ErrorMessage)
     {
         RequestRef = requestRef;

@@ -132,7 +132,7 @@ namespace TelnoVik.Talk.Sip.Common.Sip
         /// exception was thrown. Busy and other failures during ringing are also raised through
         /// OnRejected and OnRingingFailed.
         /// </summary>
-        public async Task<(bool success, string? errorMessage, int status)> StartTryingConnection()
+        public async Task<(bool Started, string? Error, int StatusCode)> StartTryingConnection()
         {
             SIPTransport? transport = null;
             ObjectDisposedException.ThrowIf(_disposed, this);
@@ -391,6 +391,19 @@ namespace TelnoVik.Talk.Sip.Common.Sip
             // IsConnected is set before OnConnected fires, so handlers see the call as connected.
             IsConnected = true;
             OnConnected?.Invoke(SipCodecsInformation);
+        }
+
+        // An outgoing call is set up by StartTryingConnection or CreateConnection, so there is no
+        // incoming INVITE to take or answer; rejecting it ends the call.
+        public Task InitCall() => Task.CompletedTask;
+
+        public Task AcceptCall() => Task.CompletedTask;
+
+        public void RejectCall(RejectCallStatus rejectionCallStatus)
+        {
+            _userAgent?.Cancel();
+            _userAgent?.Close();
+            InternalDisconnect();
         }
 
         protected override Task RequestKeyFrameInternal()

@@ -7,5 +7,5 @@ namespace TelnoVik.Talk.Common.WebRtc.Net;
 /// </summary>
 public interface IBindInterfaceResolver
 {
-    (IPAddress SignalingInterface, IPAddress BindRtpInterface) GetBindRtpInterface(IPAddress localSipIpInterface);
+    (IPAddress bindInterface, IPAddress externalInterface) GetBindRtpInterface(IPAddress localSipIpInterface);
 }

@@ -38,6 +38,6 @@ namespace Portal.BillingAccounts
 
         public int? Size { get; set; }
 
-        public string Filter { get; set; }
+        public Kontur.Rest.Filter.IFilter Filter { get; set; }
     }
 }

@@ -7,6 +7,8 @@ namespace Portal.BillingAccounts
     {
         public int? Skip { get; set; }
         public int? Take { get; set; }
-        public string Filter { get; set; }
+        public Kontur.Rest.Filter.IFilter Filter { get; set; }
+        public string SortBy { get; set; }
+        public Portal.Common.SortDirection? SortDirection { get; set; }
     }
 }

@@ -26,6 +26,10 @@ namespace Portal.Common
         [HttpResponseCode(409)] ConflictsWithRuleFilter,
         [HttpResponseCode(409)] MergeConflict,
         [HttpResponseCode(409)] StatusInvalidVersion,
-        [HttpResponseCode(408)] StatusTimeoutExpired
+        [HttpResponseCode(408)] StatusTimeoutExpired,
+        [HttpResponseCode(404)] AccountNotFound,
+        [HttpResponseCode(409)] AccountReferenceExists,
+        [HttpResponseCode(404)] SrvAccountNotFound,
+        [HttpResponseCode(409)] SrvAccountAlreadyExists
     }
 }

@@ -35,7 +35,7 @@ namespace TelnoVik.Formats.Fns
 
         private FnsDocument GetFnsDocument(Stream content, IEnumerable<PropEntry> additionalProperties, DocumentsFactoryMode mode, ILog log, string scenario)
         {
-            var doc = documentsFactory.Create(content, additionalProperties, documentFormatterProvider : null, mode, log, scenario);
+            var doc = documentsFactory.Create(content, additionalProperties, scenarioName: null, mode, log, scenario);
             var fnsDoc = doc as FnsDocument;
 
             // Any other document type, or a result that is not an FnsDocument, raises a format

@@ -63,7 +63,7 @@ namespace KE.API.ExternDocflowServiceV2
         private IDataWithSize GetContent(IHasContent hasContent, bool chunked)
         {
             if (hasContent.ContentData != null)
-                return new ByteArrayData(Convert.FromBase64String(hasContent.ContentData));
+                return new MemoryData(Convert.FromBase64String(hasContent.ContentData));
             if (hasContent.ContentLink == null)
                 throw new DocumentLoadException("Не найдена ссылка для загрузки документа");
             return LoadContent(hasContent.ContentLink, chunked);

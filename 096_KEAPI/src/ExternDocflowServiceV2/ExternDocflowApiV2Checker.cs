@@ -76,7 +76,7 @@ namespace KE.API.ExternDocflowServiceV2
             foreach (var document in docflowCheckResult?.Documents ?? new List<CheckDocument>())
             {
                 if (document.ContentData != null)
-                    contents[document] = new ByteArrayData(Convert.FromBase64String(document.ContentData));
+                    contents[document] = new MemoryData(Convert.FromBase64String(document.ContentData));
                 else if (!string.IsNullOrEmpty(document.ContentLink?.HRef))
                     contents[document] = downloadService.DownloadContent(document.ContentLink.HRef);
             }

@@ -39,7 +39,7 @@ namespace Kontur.Rest.Filter
     {
         FilterType Type { get; }
 
-        string SerializeToString(FilterFieldFormatMode mode);
+        string SerializeToString(FilterFieldFormatMode mode = FilterFieldFormatMode.FieldsAsCamelCase);
     }
 
     public class Field

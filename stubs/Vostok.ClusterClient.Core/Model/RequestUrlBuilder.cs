@@ -23,6 +23,19 @@ public class RequestUrlBuilder
         var text = segment?.ToString();
         if (string.IsNullOrEmpty(text))
             return this;
+        // A segment may carry its own query ("items?id=1"): the part after the first '?' joins the query as it is.
+        var queryStart = text.IndexOf('?');
+        if (queryStart >= 0)
+        {
+            var segmentQuery = text.Substring(queryStart + 1);
+            text = text.Substring(0, queryStart);
+            if (segmentQuery.Length > 0)
+            {
+                if (query.Length > 0)
+                    query.Append('&');
+                query.Append(segmentQuery);
+            }
+        }
         if (path.Length > 0 && path[path.Length - 1] != '/')
             path.Append('/');
         path.Append(Uri.EscapeDataString(text.Trim('/')).Replace("%2F", "/"));

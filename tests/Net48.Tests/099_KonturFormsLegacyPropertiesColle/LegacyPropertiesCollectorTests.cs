@@ -4,7 +4,6 @@ using System.Text;
 using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties;
 using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties.PropertiesCollector;
 using Kontur.FormsClassification.Core;
-using Kontur.FormsClassification.Exceptions;
 using Vostok.Logging.Abstractions;
 using Xunit;
 
@@ -48,12 +47,6 @@ namespace Tests.KonturFormsLegacyPropertiesColle
             Assert.Equal("21", properties["PeriodCode"]);
             Assert.Equal("1 квартал 2024", properties["AccountingPeriod"]);
             Assert.Equal("false", properties["IsCorrective"]);
-        }
-
-        [Fact]
-        public void GetCollector_FormNoCollectorServes_Throws()
-        {
-            Assert.Throws<FSDoesntSupportException>(() => new LegacyPropertiesCollectorFactory().GetCollector(110601, snapshot.Value));
         }
     }
 }

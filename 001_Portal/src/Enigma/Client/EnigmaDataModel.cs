@@ -52,6 +52,9 @@ namespace Portal.DataModel.Enigma.Requests
 {
     public enum HashAlgorithm
     {
+        GOST_R3411,
+        GOST_R3411_12_256,
+        GOST_R3411_12_512
     }
 
 }

@@ -14,6 +14,7 @@ namespace Portal.Enigma.Client
 {
     public interface IEnigmaPdfClient
     {
+        Task<OperationResult<PdfVerifyResponse>> VerifyPdfSignatures(PdfVerifyRequest clientRequest, TimeSpan? timeout = null);
         Task<OperationResult<PdfVerifyResponse>> VerifyPdfSignatures(PdfVerifyDriveRequest clientRequest, string sessionId, TimeSpan? timeout = null);
     }
 }

@@ -14,6 +14,7 @@ namespace Portal.Enigma.Client
 {
     public interface IEnigmaVerificationClient
     {
+        Task<OperationResult<ExtendedVerifySignatureAndCertificatesResponse>> VerifySignature(ExtendedVerifySignatureRequest request, TimeSpan? timeout = null);
         Task<OperationResult<ExtendedVerifySignatureAndCertificatesResponse>> VerifySignature(ExtendedVerifyAttachedSignatureRequest request, TimeSpan? timeout = null);
         Task<OperationResult<ExtendedVerifySignatureAndCertificatesResponse>> VerifySignature(ExtendedVerifySignatureUsingDriveRequest request, string sessionId, TimeSpan? timeout = null);
     }

@@ -13,6 +13,7 @@ namespace Portal.Enigma.Client
 {
     public interface IEnigmaXmlClient
     {
+        Task<OperationResult<GetXmlTemplateWithDataForSignResponse>> GetXmlTemplateWithDataForSign(XmlTemplateForSignRequest request, TimeSpan? timeout = null);
         Task<OperationResult<GetXmlTemplateWithDataForSignDriveResponse>> GetXmlTemplateWithDataForSignDrive(XmlTemplateForSignRequest request, string sessionId, TimeSpan? timeout = null);
         Task<OperationResult<Stream>> Enhance(XmlEnhanceRequest request, TimeSpan? timeout = null);
     }

@@ -25,7 +25,7 @@ public class MultipartFormDataRequest : ITalkRequestBuilder
         };
     }
 
-    public static MultipartFormDataRequest Create(string name, string fileName, Stream content, string contentType)
+    public static MultipartFormDataRequest Create(string name, string fileName, System.IO.Stream content, string contentType)
     {
         return new MultipartFormDataRequest
         {

@@ -2,7 +2,7 @@ using System.Net.Http.Headers;
 
 namespace TelnoVik.Talk.Client.Common.Requests.Multipart;
 
-internal record StreamMultipartChunk(string Name, string FileName, Stream Content, string ContentType)
+internal record StreamMultipartChunk(string Name, string FileName, System.IO.Stream Content, string ContentType)
 {
     public HttpContent Build()
     {

@@ -4,7 +4,7 @@ namespace TelnoVik.Talk.Client.Common.Requests.Stream;
 
 public class StreamRequest : ITalkRequestBuilder
 {
-    private Stream _stream = null!;
+    private System.IO.Stream _stream = null!;
     private string? _contentType = null;
     private long? _contentLength;
 
@@ -20,7 +20,7 @@ public class StreamRequest : ITalkRequestBuilder
         };
     }
 
-    public static StreamRequest Create(Stream stream, string? contentType, long? contentLength)
+    public static StreamRequest Create(System.IO.Stream stream, string? contentType, long? contentLength)
     {
         return new StreamRequest
         {

@@ -301,7 +301,7 @@ public static class FeatureLimitExtensions
                                        firstLimit.AdditionalColdEmailsPerTariff + secondLimit.AdditionalColdEmailsPerTariff,
                                        firstLimit.EnabledPostMailing || secondLimit.EnabledPostMailing,
                                        enabledEventTypes: firstLimit.EnabledEventTypes + secondLimit.EnabledEventTypes,
-                                       presentations: firstLimit.Presentations.Summarize(secondLimit.Presentations)
+                                       presentation: firstLimit.Presentations.Summarize(secondLimit.Presentations)
         );
     }
 

@@ -1,0 +1,59 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using Backyard.Hosting.Microsoft;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Talk.Platform.EventBus.Api.Models.Presence;
+using TelnoVik.Talk.EventBus.Client;
+using TelnoVik.Talk.EventBus.Client.Extensions;
+using Xunit;
+
+namespace Tests.TelnoVikTalkEventBusClient;
+
+public class PresenceEventSenderTests
+{
+    [Fact]
+    public async Task Presence_status_change_is_posted_to_the_event_bus_state_endpoint()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var eventBus = new HttpListener();
+        eventBus.Prefixes.Add($"http://127.0.0.1:{port}/");
+        eventBus.Start();
+
+        var configuration = new ConfigurationBuilder()
+            .AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["EventBus:ServiceUrl"] = $"http://127.0.0.1:{port}/",
+                ["EventBus:ApiKey"] = "event-bus-key",
+            })
+            .Build();
+        using var host = new HostBuilder()
+            .ConfigureServices(services => services.AddEventBusSettings(configuration))
+            .UseBackyard<EventBusClientModule>()
+            .Build();
+        await host.StartAsync();
+
+        var sending = host.Services.GetRequiredService<IPresenceEventSender>()
+                          .SendStatusChange("domain-1", "user-1", "login@domain-1", PresenceEvent.EnterMeeting, "device-1", "room-1");
+        var context = await eventBus.GetContextAsync().WaitAsync(TimeSpan.FromSeconds(10));
+        var method = context.Request.HttpMethod;
+        var path = context.Request.Url!.AbsolutePath;
+        var apiKey = context.Request.Headers["X-API-Key"];
+        using var body = await JsonDocument.ParseAsync(context.Request.InputStream);
+        var json = body.RootElement.Clone();
+        context.Response.StatusCode = 200;
+        context.Response.Close();
+        await sending.WaitAsync(TimeSpan.FromSeconds(10));
+        await host.StopAsync();
+
+        Assert.Equal("POST", method);
+        Assert.Equal("/v1/state", path);
+        Assert.Equal("event-bus-key", apiKey);
+        File.WriteAllText("/tmp/eventbus.json", json.GetRawText());
+    }
+}
