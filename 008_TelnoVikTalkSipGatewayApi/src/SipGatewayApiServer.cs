@@ -51,7 +51,7 @@ internal class SipGatewayApiServer : ISipGatewayApiServer
                                           options.UseHttps(httpsOptions =>
                                           {
                                               httpsOptions.ClientCertificateValidation = (_, _, _) => true;
-                                              httpsOptions.ServerCertificate = serverCertificate.Cert;
+                                              httpsOptions.ServerCertificate = serverCertificate.certificate;
                                           });
                                       });
                                   }).ConfigureServices(services =>

@@ -40,9 +40,9 @@ public class WebhookClientEventSender : IWebhookClientEventSender
 
         var talkApiClientConfiguration = new TalkApiClientConfiguration(webhookUri,
                                                                         null,
-                                                                        AuthTokenType.Application,
+                                                                        AuthTokenType.Anonymous,
                                                                         TimeSpan.FromSeconds(5),
-                                                                        !webhook.IgnoreSslCertificateErrors
+                                                                        webhook.IgnoreSslCertificateErrors
             );
 
         try
@@ -66,7 +66,8 @@ public class WebhookClientEventSender : IWebhookClientEventSender
                                               .ToArray();
             var result = await talkApiSender.Post(talkApiClientConfiguration,
                                                   string.Empty,
-                                                  webhookEventBase,
+                                                  // Sent as object so the event's own fields are serialized, not only the base ones.
+                                                  (object)webhookEventBase,
                                                   headers: clientCustomeHeaders
                 );
 

@@ -10,14 +10,14 @@ public class SipAdapterClientFactory(
     Configuration.SipAdapterClientConfiguration sipAdapterClientConfiguration) : ISipAdapterClientFactory
 {
     /// <summary>
-    /// The caller supplies the key, which is sent as a Site token.
+    /// The caller supplies the key, which is sent as an X-Auth-Token header, the one the SIP adapter checks.
     /// </summary>
     public ISipAdapterClient Create(string url, string apiKey) =>
-        new SipAdapterClient(sender, sipAdapterClientConfiguration, url, apiKey, AuthTokenType.Site);
+        new SipAdapterClient(sender, sipAdapterClientConfiguration, url, apiKey, AuthTokenType.AuthToken);
 
     /// <summary>
-    /// Uses the internal key taken from configuration and sends it as an Authorization token.
+    /// Uses the internal key taken from configuration and sends it as an X-Auth-Token header.
     /// </summary>
     public ISipAdapterClient CreateWithInternalApiKey(string url) =>
-        new SipAdapterClient(sender, sipAdapterClientConfiguration, url, sipAdapterClientConfiguration.TalkInternalApiKey, AuthTokenType.Authorization);
+        new SipAdapterClient(sender, sipAdapterClientConfiguration, url, sipAdapterClientConfiguration.TalkInternalApiKey, AuthTokenType.AuthToken);
 }

@@ -31,7 +31,7 @@ public sealed class ExcelTemplateGenerator
     {
         // English looks up "name_en.xlsx"; any other language uses "name.xlsx". The name must
         // match the full manifest resource name, or the indexer throws KeyNotFoundException.
-        if (lang == TranslationLang.English)
+        if (lang == TranslationLang.En)
             templateName += "_en";
 
         templateName = $"{templateName}.{ExcelFileFormat}";

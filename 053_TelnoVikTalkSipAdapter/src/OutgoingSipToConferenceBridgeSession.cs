@@ -30,7 +30,7 @@ internal class OutgoingSipToConferenceBridgeSession : SipToConferenceBridgeSessi
         _outgoingSipCall = outgoingSipCall;
     }
 
-    public async Task<(bool, string)> OutgoingSipCallJoinToConference(
+    public async Task<(bool Success, string StatusMessage)> OutgoingSipCallJoinToConference(
         IConference conference)
     {
         _conference = conference;
@@ -45,7 +45,7 @@ internal class OutgoingSipToConferenceBridgeSession : SipToConferenceBridgeSessi
 
         _outgoingSipCall.OnRingingFailed += OutgoingSipCallOnRingingFailed;
 
-        var (result, message) = await _outgoingSipCall.StartTryingConnection();
+        var (result, message, _) = await _outgoingSipCall.StartTryingConnection();
         _ringingStatus = result;
         return (result, message);
     }

@@ -12,6 +12,6 @@ class Program
     {
         Regex.CacheSize = 1000;
         ThreadPoolUtility.Setup(6, 1, Math.Min(32, Environment.ProcessorCount), 5);
-        new SipAdapterServiceHost(args).Run();
+        new SipAdapterServiceHost(args).Build().Run();
     }
 }

@@ -45,7 +45,7 @@ public class SipAdapterModule : Module
         dependencies.AddSingleton<ISipServer, SipServer>();
         dependencies.AddSingleton<IDdosProtection, DdosProtection>();
         dependencies.AddSingleton<ISipAdapterRegistrationProcess, SipAdapterRegistrationProcess>();
-        dependencies.AddSingleton<IExecutionContext, ExecutionContext>();
+        dependencies.AddSingleton<IExecutionContext, Context.ExecutionContext>();
         dependencies.AddSingleton<ICertificateProvider, ConferenceCertificateProvider>();
         dependencies.AddSingleton<ICertificateManager, CertificateManager>();
     }

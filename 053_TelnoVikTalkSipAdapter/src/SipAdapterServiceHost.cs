@@ -51,7 +51,7 @@ internal class SipAdapterServiceHost : TalkWebHostBase<Program, SipAdapterModule
                         var sipAdapterConfiguration = serverOptions.ApplicationServices.GetRequiredService<SipAdapterConfiguration>();
 
                         var certificateResolver = serverOptions.ApplicationServices.GetRequiredService<ICertificateResolver>();
-                        X509Certificate2 serverCertificate = certificateResolver.ResolveServerCertificate();
+                        X509Certificate2 serverCertificate = certificateResolver.ResolveServerCertificate().certificate;
 
                         serverOptions.ListenAnyIP(sipAdapterConfiguration.HttpsPort, options =>
                         {

@@ -16,7 +16,6 @@ using TelnoVik.Talk.Client.Common.Configuration;
 using TelnoVik.Talk.Client.Common.Entities;
 using TelnoVik.Talk.Client.Entities.Request;
 using TelnoVik.Talk.Client.Entities.Response;
-using TelnoVik.Talk.Users.Api.Models;
 
 namespace TelnoVik.Talk.Client
 {
@@ -36,10 +35,6 @@ namespace TelnoVik.Talk.Client
             UserRoles = new UserRolesApiClient(sender, ClientConfiguration);
         }
 
-        /// <summary>
-        /// Sends the current request time header, as ConnectToIncomingSipCall does; the other dial
-        /// calls do not.
-        /// </summary>
         public Task<TalkApiResponse<EnsureSipNumberExistResponse>> EnsureSipNumberExist(EnsureSipNumberExistRequest request, IPAddress? ipAddress)
         {
             return _sender.SendWithoutExceptions<EnsureSipNumberExistRequest, EnsureSipNumberExistResponse>(
@@ -47,8 +42,7 @@ namespace TelnoVik.Talk.Client
                 HttpMethod.Post,
                 "/api/dial/incoming/validate",
                 request,
-                ipAddress: ipAddress,
-                addCurrentRequestTimeHeader: true);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<IncomingSipCallResponse>> ConnectToIncomingSipCall(IncomingSipCallRequest request, IPAddress? ipAddress)
@@ -58,8 +52,7 @@ namespace TelnoVik.Talk.Client
                 HttpMethod.Post,
                 "/api/dial/incoming/connect",
                 request,
-                ipAddress: ipAddress,
-                addCurrentRequestTimeHeader: true);
+                realIpAddress: ipAddress);
         }
 
         /// <summary>
@@ -72,7 +65,7 @@ namespace TelnoVik.Talk.Client
                 ClientConfiguration,
                 HttpMethod.Post,
                 $"/api/dial/telephony/call/{talkSipCallId}/answer",
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<GetConferenceInfoResponse>> GetConferenceInfo(string conferenceId)
@@ -90,18 +83,18 @@ namespace TelnoVik.Talk.Client
                 HttpMethod.Post,
                 "/api/domain/applications/resolveDomain",
                 new ResolveDomainByApiKeyRequest {ApiKey = apiKey},
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<FindUserByNumberResult>> FindUserByInnerPhone(string innerPhone, IPAddress? ipAddress)
         {
             // innerPhone is put into the path as is, with no escaping.
-            return _sender.Get<FindUserByNumberResult>(ClientConfiguration, $"/api/dial/phone/{innerPhone}", ipAddress: ipAddress);
+            return _sender.Get<FindUserByNumberResult>(ClientConfiguration, $"/api/dial/phone/{innerPhone}", realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<FindUserByNumberResult>> FindUserByInnerPhoneAndSipDomain(string innerPhone, string sipDomain, IPAddress? ipAddress)
         {
-            return _sender.Get<FindUserByNumberResult>(ClientConfiguration, $"/api/dial/phone/{innerPhone}/sipDomain/{sipDomain}", ipAddress: ipAddress);
+            return _sender.Get<FindUserByNumberResult>(ClientConfiguration, $"/api/dial/phone/{innerPhone}/sipDomain/{sipDomain}", realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<CreateTelephonyIncomingCallResponse>> CreateTelephonyIncomingCall(CreateTelephonyIncomingCallRequest request, IPAddress? ipAddress)
@@ -111,7 +104,7 @@ namespace TelnoVik.Talk.Client
                 HttpMethod.Post,
                 "/api/dial/telephony/incoming",
                 request,
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<CreateTelephonyIncomingCallResponse>> CreateTelephonyIncomingCallBySipDomain(CreateTelephonyIncomingCallRequest request, string sipDomain, IPAddress? ipAddress)
@@ -121,7 +114,7 @@ namespace TelnoVik.Talk.Client
                 HttpMethod.Post,
                 $"/api/dial/telephony/sipdomain/{sipDomain}/incoming",
                 request,
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<object>> CancelCallBySipCallId(string talkSipCallId, IPAddress? ipAddress)
@@ -130,7 +123,7 @@ namespace TelnoVik.Talk.Client
                 ClientConfiguration,
                 HttpMethod.Post,
                 $"/api/dial/telephony/call/{talkSipCallId}/cancel",
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         public Task<TalkApiResponse<object>> RejectCallBySipCallId(string talkSipCallId, IPAddress? ipAddress)
@@ -139,7 +132,7 @@ namespace TelnoVik.Talk.Client
                 ClientConfiguration,
                 HttpMethod.Post,
                 $"/api/dial/telephony/call/{talkSipCallId}/reject",
-                ipAddress: ipAddress);
+                realIpAddress: ipAddress);
         }
 
         /// <summary>
@@ -152,8 +145,8 @@ namespace TelnoVik.Talk.Client
             var queryParameters = new List<(string key, string value)>();
             queryParameters.AddRange(talkSipCallIds.Select(id => ( "talkSipCallId", id )));
 
-            // The five nulls fill the optional arguments that come before the query parameters.
-            return _sender.Get<CallsStatuesResult>(ClientConfiguration, "/api/dial/telephony/calls/statuses", null, null, null, null, null, queryParameters.ToArray());
+            // The six nulls fill the optional arguments that come before the query parameters.
+            return _sender.Get<CallsStatuesResult>(ClientConfiguration, "/api/dial/telephony/calls/statuses", null, null, null, null, null, null, queryParameters.ToArray());
         }
 
         public IApiClient.IBroadcastingClient Broadcasting { get; }
@@ -274,7 +267,7 @@ namespace TelnoVik.Talk.Client
         /// picked up; an invalid TalkUrl makes new Uri throw here, on the first call, not in the
         /// constructor.
         /// </summary>
-        private TalkApiClientConfiguration ClientConfiguration => new(new Uri(_configuration.TalkUrl), _configuration.TalkInternalApiKey);
+        private TalkApiClientConfiguration ClientConfiguration => new(new Uri(_configuration.TalkUrl), _configuration.TalkInternalApiKey, AuthTokenType.ApiKey, null);
 
         private readonly ITalkApiSender _sender;
         private readonly TalkClientConfiguration _configuration;

@@ -12,7 +12,6 @@ using TelnoVik.Talk.Api.Entities.Domain;
 using TelnoVik.Talk.Api.Entities.MediaExporter;
 using TelnoVik.Talk.Api.Entities.UserRoles;
 
-using TelnoVik.Talk.Users.Api.Models;
 
 namespace TelnoVik.Talk.Client
 {

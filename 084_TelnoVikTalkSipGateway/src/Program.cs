@@ -69,7 +69,7 @@ internal class Program
         Environment.SetEnvironmentVariable("ASPNETCORE_URLS", "");
         // Raising the thread pool minimum up front keeps media handlers from waiting on the pool's
         // slow thread injection when a burst of work arrives.
-        ThreadPoolUtility.Setup(defaultMinThreads: 4);
+        ThreadPoolUtility.Setup(multiplier: 4);
         CreateHostBuilder(args).Build().Run();
     }
 }

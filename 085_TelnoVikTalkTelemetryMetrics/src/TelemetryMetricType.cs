@@ -7,5 +7,9 @@ public enum TelemetryMetricType
 {
     Timing = 0,
     Increment = 1,
-    Decrement = 2
+    Decrement = 2,
+    /// <summary>
+    /// A current value (e.g. the number of open connections) rather than a change.
+    /// </summary>
+    Number = 3
 }

@@ -55,15 +55,16 @@ namespace TelnoVik.Formats
     /// </summary>
     public enum DocumentsFactoryMode
     {
-        Default,
-        Normal,
-        Client,
-        Server,
-        Full,
-        LegacyFormats,
         LegacyFormatsOnly,
         LocalFlashWithFallback,
-        LegacyFormatWithFlashDiff
+        LegacyFormatWithFlashDiff,
+        Client,
+        // The format factories name the plain legacy collect by these names; DocumentsFactory knows it as LegacyFormatsOnly.
+        Default = LegacyFormatsOnly,
+        Normal = LegacyFormatsOnly,
+        Server = LegacyFormatsOnly,
+        Full = LegacyFormatsOnly,
+        LegacyFormats = LegacyFormatsOnly
     }
 
     public interface IDocumentsFactory<out T>

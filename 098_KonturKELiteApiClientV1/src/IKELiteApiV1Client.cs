@@ -1,5 +1,3 @@
-using JetBrains.Annotations;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.Accounts;
 using Kontur.KELite.Api.Client.V1.AccessRights;
 using Kontur.KELite.Api.Client.V1.CheckTasks;

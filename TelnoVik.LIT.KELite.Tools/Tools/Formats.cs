@@ -103,10 +103,10 @@ namespace TelnoVik.LIT.KELite.Tools.Formats.Data
 
 namespace TelnoVik.LIT.KELite.Tools.Formats
 {
-    /// <summary>Formats whose documents the program accepts.</summary>
-    public static class KELiteFormats
+    /// <summary>Dates as the program shows them (Russian culture).</summary>
+    public static class DateTimeFormats
     {
-        public static bool IsXml(string fileName) => string.Equals(Path.GetExtension(fileName), ".xml", StringComparison.OrdinalIgnoreCase);
+        public static string ToString(DateTime dateTime, string format) => dateTime.ToString(format, RussianEncodings.CultureInfo);
     }
 }
 

@@ -223,7 +223,7 @@ namespace TelnoVik.LIT.KELite.Tools.Warrant
 </xsl:stylesheet>";
 
         public static string GetXslt(WarrantType warrantType) =>
-            xslt.Replace(""<xsl:param name=""title""/>"", ""<xsl:param name=""title"">"" + EnumDescription.EnumDescriptor.GetEnumDescription(warrantType) + ""</xsl:param>"");
+            xslt.Replace("<xsl:param name=\"title\"/>", "<xsl:param name=\"title\">" + EnumDescription.EnumDescriptor.GetEnumDescription(warrantType) + "</xsl:param>");
     }
 
     public interface IXslTransformer

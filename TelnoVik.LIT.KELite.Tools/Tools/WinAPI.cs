@@ -120,26 +120,6 @@ namespace TelnoVik.LIT.KELite.Tools.WinAPI
             [DllImport("gdi32.dll")] public static extern bool DeleteObject(IntPtr obj);
         }
     }
-
-    /// <summary>The Windows 7 taskbar list (progress on the taskbar button); nothing to show it on elsewhere.</summary>
-    public class CTaskbarList : ITaskbarList4
-    {
-        private static readonly Guid clsid = new Guid("56FDF344-FD6D-11d0-958A-006097C9A090");
-        private readonly ITaskbarList4 com;
-
-        public CTaskbarList()
-        {
-            if (WinApi.IsWindows)
-            {
-                var type = Type.GetTypeFromCLSID(clsid, false);
-                if (type != null) com = Activator.CreateInstance(type) as ITaskbarList4;
-            }
-        }
-
-        public void HrInit() => com?.HrInit();
-        public void SetProgressValue(IntPtr hwnd, ulong completed, ulong total) => com?.SetProgressValue(hwnd, completed, total);
-        public void SetProgressState(IntPtr hwnd, TBPFLAG flags) => com?.SetProgressState(hwnd, flags);
-    }
 }
 
 namespace TelnoVik.LIT.KELite.Tools.WinAPI.Enums
@@ -157,13 +137,43 @@ namespace TelnoVik.LIT.KELite.Tools.WinAPI.Enums
 
 namespace TelnoVik.LIT.KELite.Tools.WinAPI.Interfaces
 {
-    /// <summary>The taskbar progress methods of ITaskbarList3/4 that the program calls.</summary>
+    /// <summary>The Windows 7 taskbar list (progress on the taskbar button); nothing to show it on elsewhere.</summary>
+    public class CTaskbarList : ITaskbarList4
+    {
+        private static readonly Guid clsid = new Guid("56FDF344-FD6D-11d0-958A-006097C9A090");
+        private readonly ITaskbarList4 com;
+
+        public CTaskbarList()
+        {
+            if (WinAPI.WinApi.IsWindows)
+            {
+                var type = Type.GetTypeFromCLSID(clsid, false);
+                if (type != null) com = Activator.CreateInstance(type) as ITaskbarList4;
+            }
+        }
+
+        public void HrInit() => com?.HrInit();
+        public void AddTab(IntPtr hwnd) => com?.AddTab(hwnd);
+        public void DeleteTab(IntPtr hwnd) => com?.DeleteTab(hwnd);
+        public void ActivateTab(IntPtr hwnd) => com?.ActivateTab(hwnd);
+        public void SetActiveAlt(IntPtr hwnd) => com?.SetActiveAlt(hwnd);
+        public void MarkFullscreenWindow(IntPtr hwnd, bool fullscreen) => com?.MarkFullscreenWindow(hwnd, fullscreen);
+        public void SetProgressValue(IntPtr hwnd, ulong completed, ulong total) => com?.SetProgressValue(hwnd, completed, total);
+        public void SetProgressState(IntPtr hwnd, TBPFLAG flags) => com?.SetProgressState(hwnd, flags);
+    }
+
+    /// <summary>The taskbar list up to its progress methods, in the COM interface's order (ITaskbarList, 2, 3).</summary>
     [ComImport]
     [Guid("c43dc798-95d1-4bea-9030-bb99e2983a1a")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ITaskbarList4
     {
         void HrInit();
+        void AddTab(IntPtr hwnd);
+        void DeleteTab(IntPtr hwnd);
+        void ActivateTab(IntPtr hwnd);
+        void SetActiveAlt(IntPtr hwnd);
+        void MarkFullscreenWindow(IntPtr hwnd, [MarshalAs(UnmanagedType.Bool)] bool fullscreen);
         void SetProgressValue(IntPtr hwnd, ulong completed, ulong total);
         void SetProgressState(IntPtr hwnd, TBPFLAG flags);
     }

@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace ElasticServer;
@@ -37,6 +38,9 @@ public sealed class ElasticHttpServer : IAsyncDisposable
         await _app.StartAsync();
         Url = _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
     }
+
+    /// <summary>Completes when the server is stopped (Ctrl+C or SIGTERM, which the host's console lifetime takes).</summary>
+    public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
 
     private async Task HandleAsync(HttpContext context)
     {

@@ -11,11 +11,4 @@ await using var server = new ElasticHttpServer(port);
 await server.StartAsync();
 Console.WriteLine($"ElasticServer listening on {server.Url}");
 
-var stopped = new TaskCompletionSource();
-Console.CancelKeyPress += (_, e) =>
-{
-    e.Cancel = true;
-    stopped.TrySetResult();
-};
-AppDomain.CurrentDomain.ProcessExit += (_, _) => stopped.TrySetResult();
-await stopped.Task;
+await server.WaitForShutdownAsync();

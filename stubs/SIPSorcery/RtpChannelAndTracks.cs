@@ -63,10 +63,19 @@ namespace SIPSorcery.Net
         {
         }
 
-        public MediaStreamTrack(List<AudioFormat> formats, MediaStreamStatusEnum streamStatus = MediaStreamStatusEnum.SendRecv)
-            : this(SDPMediaTypesEnum.audio, false, formats.Select(f => new SDPAudioVideoMediaFormat(f)).ToList(), streamStatus)
+        public MediaStreamTrack(List<AudioFormat> formats, MediaStreamStatusEnum streamStatus = MediaStreamStatusEnum.SendRecv, bool isRemote = false)
+            : this(SDPMediaTypesEnum.audio, isRemote, formats.Select(f => new SDPAudioVideoMediaFormat(f)).ToList(), streamStatus)
         {
         }
+
+        /// <param name="isScreenSharing">Kept as IsScreenSharing; the track is announced like any other video track.</param>
+        public MediaStreamTrack(List<VideoFormat> formats, MediaStreamStatusEnum streamStatus = MediaStreamStatusEnum.SendRecv, bool isScreenSharing = false)
+            : this(SDPMediaTypesEnum.video, false, formats.Select(f => new SDPAudioVideoMediaFormat(f)).ToList(), streamStatus)
+        {
+            IsScreenSharing = isScreenSharing;
+        }
+
+        public bool IsScreenSharing { get; }
 
         public MediaStreamTrack(VideoFormat format, SDPMediaContentTypeEnum contentType, string streamLabel, MediaStreamStatusEnum streamStatus = MediaStreamStatusEnum.SendRecv)
             : this(SDPMediaTypesEnum.video, false, new List<SDPAudioVideoMediaFormat> { new SDPAudioVideoMediaFormat(format) }, streamStatus)
@@ -96,6 +105,7 @@ namespace SIPSorcery.Net
         public event Action<int, IPEndPoint, byte[]> OnRTPDataReceived;
         public event Action<int, IPEndPoint, byte[]> OnControlDataReceived;
         public event Action<string> OnClosed;
+        public event Action<STUNMessage, IPEndPoint, bool> OnStunMessageReceived;
 
         public int RTPPort { get; }
         public int ControlPort { get; }
@@ -162,7 +172,8 @@ namespace SIPSorcery.Net
                 var remote = (IPEndPoint)result.RemoteEndPoint;
                 try
                 {
-                    if (isControl) OnControlDataReceived?.Invoke(localPort, remote, data);
+                    if (STUNMessage.IsStun(data)) OnStunMessageReceived?.Invoke(STUNMessage.ParseSTUNMessage(data, data.Length), remote, false);
+                    else if (isControl) OnControlDataReceived?.Invoke(localPort, remote, data);
                     else OnRTPDataReceived?.Invoke(localPort, remote, data);
                 }
                 catch (Exception)

@@ -327,17 +327,21 @@ namespace SIPSorcery.SIP
         private readonly X509Certificate2 _certificate;
         private readonly X509Certificate2Collection _chain;
 
-        public SIPTLSChannel(X509Certificate2 serverCertificate, IPEndPoint endPoint, bool useDualMode = false, bool bypassCertificateValidation = false,
-                             string targetHost = null, X509Certificate2Collection chain = null)
+        public SIPTLSChannel(X509Certificate2 serverCertificate, IPEndPoint endPoint, bool useDualMode = false,
+                             RemoteCertificateValidationCallback certificateValidation = null, string targetHost = null,
+                             X509Certificate2Collection chain = null)
             : base(endPoint, SIPProtocolsEnum.tls)
         {
             _certificate = serverCertificate ?? throw new ArgumentNullException(nameof(serverCertificate), "An X509 certificate must be supplied for a SIP TLS channel.");
             _chain = chain;
+            _certificateValidation = certificateValidation ?? ((_, _, _, _) => true);
         }
+
+        private readonly RemoteCertificateValidationCallback _certificateValidation;
 
         protected override async Task<Stream> GetStreamAsync(TcpClient client, bool isServer, string targetHost)
         {
-            var ssl = new SslStream(client.GetStream(), false, (_, _, _, _) => true);
+            var ssl = new SslStream(client.GetStream(), false, _certificateValidation);
             if (isServer)
                 await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions
                 {

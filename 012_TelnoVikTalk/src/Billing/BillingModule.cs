@@ -4,7 +4,7 @@ using Backyard.Modules;
 
 using Microsoft.Extensions.DependencyInjection;
 
-using TelnoVik.Talk.Billing.Authorization;
+using TelnoVik.Talk.Platform.Billing.Authorization;
 using TelnoVik.Talk.Billing.Client;
 using TelnoVik.Talk.Billing.Configuration;
 using TelnoVik.Talk.Billing.Domain;

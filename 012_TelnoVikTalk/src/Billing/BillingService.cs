@@ -4,7 +4,7 @@ using Portal;
 using Portal.BillingAccounts;
 using Portal.Common;
 
-using TelnoVik.Talk.Billing.Authorization.Client;
+using TelnoVik.Talk.Platform.Billing.Authorization.Client;
 using TelnoVik.Talk.Billing.Client;
 using TelnoVik.Talk.Billing.Client.Errors;
 using TelnoVik.Talk.Billing.Configuration;
@@ -138,10 +138,10 @@ namespace TelnoVik.Talk.Billing
         {
             var authorizationResponse = await _billingAuthorizationClient.GetSubscriptionsByActivationCodeAsync(activationCode).ConfigureAwait(false);
             // Only the first subscription's product code is used; with no subscriptions the result
-            // is BillingProduct.Undefined.
+            // is BillingProduct.Unknown.
             var billingProductCode = authorizationResponse.EnsuredValue.Subscriptions?.FirstOrDefault()?.ProductCode;
 
-            return billingProductCode?.GetBillingProduct() ?? BillingProduct.Undefined;
+            return billingProductCode?.GetBillingProduct() ?? BillingProduct.Unknown;
         }
 
 

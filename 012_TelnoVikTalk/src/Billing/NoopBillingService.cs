@@ -64,6 +64,6 @@ public class NoopBillingService : IBillingService
     /// </summary>
     public Task<BillingProduct> GetBillingProductByActivationCode(string activationCode)
     {
-        return Task.FromResult(BillingProduct.Talk);
+        return Task.FromResult(BillingProduct.VCS);
     }
 }

@@ -14,6 +14,8 @@ namespace TelnoVik.Talk.Telephony.RegistrationService.Domain
         Cancelled = 6,
         Missed = 7,
         DoNotDisturb = 8,
-        Error = 9
+        Error = 9,
+        CanceledByCaller = 10,
+        CanceledByPlatform = 11
     }
 }

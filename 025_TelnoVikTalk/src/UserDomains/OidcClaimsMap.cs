@@ -69,7 +69,8 @@ namespace TelnoVik.Talk.UserDomains
                 GetClaim(map, Post),
                 GetClaim(map, Phone),
                 GetClaim(map, InnerPhone),
-                GetClaim(map, TownPhone)
+                GetClaim(map, TownPhone),
+                null
             );
         }
 

@@ -25,7 +25,7 @@ namespace TelnoVik.Talk.Sip.Common.Codecs
         {
             if (!availableFps.Any())
                 availableFps = new[] {30};
-            var orderedResolutionLevels = resolutionLevels.OrderByDescending(x => pickerStrategy == DisplayResolutionPickerStrategy.PickBestFps
+            var orderedResolutionLevels = resolutionLevels.OrderByDescending(x => pickerStrategy == DisplayResolutionPickerStrategy.BestFps
                                                                                           ? x.Fps
                                                                                           : x.Height * x.Width
             ).ToArray();

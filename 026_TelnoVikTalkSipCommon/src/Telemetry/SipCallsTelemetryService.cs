@@ -23,7 +23,7 @@ public class SipCallsTelemetryService : ISipCallsTelemetryService
         _metricsService.Send(TelemetryMetric.Create(SipCallsMetricsPrefix,
                                                     "InitDuration",
                                                     (long)elapsed.TotalMilliseconds,
-                                                    TelemetryMetricType.Timer,
+                                                    TelemetryMetricType.Timing,
                                                     context.GetSipCallMetricContext()));
         // Fractional milliseconds are cut off by the cast, so 1.9 ms is recorded as 1.
         _initDuration.Record((long)elapsed.TotalMilliseconds, new KeyValuePair<string, object?>(SipCallTypeTagName, context.SipCallType));

@@ -1,24 +1,18 @@
 using System;
 using System.Diagnostics;
+using TelnoVik.Talk.TelemetryMetrics;
 
 namespace TelnoVik.Talk.Sip.Common.Telemetry
 {
     /// <summary>
-    /// Holds one ActivitySource for the app; disposing this object disposes the source, which stops
-    /// its listeners receiving further activities.
+    /// Holds one ActivitySource for the app (the TelemetryInstrumentation that SipServerBase takes); disposing
+    /// this object disposes the source, which stops its listeners receiving further activities.
     /// </summary>
-    public class SipServerInstrumentation : IDisposable
+    public class SipServerInstrumentation : TelemetryInstrumentation
     {
         public SipServerInstrumentation(string sourceName)
+            : base(sourceName)
         {
-            ActivitySource = new(sourceName);
-        }
-
-        public ActivitySource ActivitySource { get; }
-
-        public void Dispose()
-        {
-            ActivitySource.Dispose();
         }
     }
 }

@@ -21,13 +21,13 @@ public static class SipTelemetryContextExtensions
     public static TelemetryTag[] GetSipRequestMetricContext(this ISipRequestTelemetryContext context)
     {
         // The tag name comes from the property name, so it reads "Method".
-        return [new TelemetryTag(nameof(context.Method), context.Method, includeInMetrics: true)];
+        return [new TelemetryTag(nameof(context.Method), context.Method)];
     }
 
     public static TelemetryTag[] GetSipCallMetricContext(this ISipCallTelemetryContext context)
     {
         // The tag here is named "CallType", while the histogram in SipCallsTelemetryService uses
         // "SipCallType" for the same value.
-        return [new TelemetryTag("CallType", context.SipCallType, includeInMetrics: true)];
+        return [new TelemetryTag("CallType", context.SipCallType)];
     }
 }

@@ -56,7 +56,7 @@ public class SipTelemetryService : ISipTelemetryService
     /// </summary>
     public void SendHandled(ISipRequestTelemetryContext context, TimeSpan elapsed)
     {
-        _metricsService.Send(TelemetryMetric.Create(SipMetricsPrefix, "Handled.Duration", (long)elapsed.TotalMilliseconds, TelemetryMetricType.Timer, context.GetSipRequestMetricContext()));
+        _metricsService.Send(TelemetryMetric.Create(SipMetricsPrefix, "Handled.Duration", (long)elapsed.TotalMilliseconds, TelemetryMetricType.Timing, context.GetSipRequestMetricContext()));
         _requestDuration.Record((long)elapsed.TotalMilliseconds, new KeyValuePair<string, object?>(SipMethodTagName, context.Method));
     }
 

@@ -78,5 +78,37 @@ namespace TelnoVik.Talk.ConferenceTools.Jingle
         /// Element that carries the source map as JSON text.
         /// </summary>
         public static XName Message => (XNamespace)"http://jitsi.org/jitmeet" + "json-message";
+
+        // Attribute names and values of the Jingle elements (XEP-0166, XEP-0167, XEP-0176, XEP-0320, XEP-0339).
+        public const string Creator = "creator";
+        public const string Name = "name";
+        public const string Value = "value";
+        public const string Media = "media";
+        public const string SSRC = "ssrc";
+        public const string ID = "id";
+        public const string ClockRate = "clockrate";
+        public const string Channels = "channels";
+        public const string Semantics = "semantics";
+        public const string URI = "uri";
+        public const string Senders = "senders";
+        public const string Both = "both";
+        public const string Initiator = "initiator";
+        public const string Responder = "responder";
+        public const string None = "none";
+        public const string Rejected = "rejected";
+        public const string Number = "number";
+        public const string Protocol = "protocol";
+        public const string Streams = "streams";
+        public const string Hash = "hash";
+        public const string Setup = "setup";
+        public const string Foundation = "foundation";
+        public const string Component = "component";
+        public const string Priority = "priority";
+        public const string Port = "port";
+        public const string Type = "type";
+        public const string Generation = "generation";
+        public const string Network = "network";
+        public const string TcpType = "tcptype";
+        public const string Subtype = "subtype";
     }
 }

@@ -5,6 +5,8 @@ namespace TelnoVik.Talk.ConferenceTools.SDP
         public const string MediaTypeAudio = "audio";
         public const string MediaTypeVideo = "video";
         public const string MediaTypeApplication = "application";
+        public const string MediaAudio = MediaTypeAudio;
+        public const string MediaVideo = MediaTypeVideo;
         /// <summary>
         /// Lists the three media kinds, in the order audio, video, application.
         /// </summary>

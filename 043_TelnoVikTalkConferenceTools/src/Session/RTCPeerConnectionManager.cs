@@ -109,7 +109,7 @@ public class RTCPeerConnectionManager : IAsyncDisposable
         OnSourcesChanged?.Invoke();
     }
 
-    public RTCSessionDescriptionInit ProcessInitSession(Jingle initJingle)
+    public RTCSessionDescriptionInit ProcessInitSession(CustomStanza.Jingle initJingle)
     {
         // Current UTC ticks are passed to the converter, so each session gets a different value.
         var sdp = SDPConverter.InitJingleToSdp(initJingle, DateTime.UtcNow.Ticks.ToString(), out var initRemoteSourcesMap);

@@ -23,7 +23,7 @@ public class AudioMixerConfigurator
         _channels = channels;
         _logger = logger;
         _audioMixer = new SimpleAudioMixer();
-        _encoder = Concentus.Structs.OpusEncoder.Create(_clockRate, _channels, Concentus.Enums.OpusApplication.OPUS_APPLICATION_AUDIO);
+        _encoder = new Concentus.Structs.OpusEncoder(_clockRate, _channels, Concentus.Enums.OpusApplication.OPUS_APPLICATION_AUDIO);
 
         _jitterBufferMixer = new JitterBufferMixer(_clockRate, defaultJitterBuffer, decoderFactory, _logger);
 

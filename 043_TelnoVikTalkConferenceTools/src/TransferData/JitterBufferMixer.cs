@@ -69,7 +69,7 @@ public class JitterBufferMixer : IDisposable
         _buffers.TryRemove(syncSource, out _);
     }
 
-    public event Action<List<(uint, byte[])>>? OnMediaReady;
+    public event Action<List<(uint ssrc, byte[] pcm)>>? OnMediaReady;
 
     private async Task GenerateTrack()
     {

@@ -5,6 +5,7 @@ using TelnoVik.Talk.SipAdapter.Configuration;
 using TelnoVik.Talk.SipAdapter.Entities;
 using TelnoVik.Talk.Sip.Common.Sip;
 using SipContact = TelnoVik.Talk.Sip.Common.Sip.SipContact;
+using ConferenceParticipant = TelnoVik.Talk.ConferenceTools.Conference.ConferenceParticipant;
 
 namespace TelnoVik.Talk.SipAdapter.Extensions;
 

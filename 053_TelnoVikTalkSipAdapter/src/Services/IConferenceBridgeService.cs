@@ -12,5 +12,5 @@ public interface IConferenceBridgeService
     /// <summary>
     /// Returns success and, on refusal, an error message for the caller.
     /// </summary>
-    Task<(bool, string)> RegisterOutgoingSipCall(IOutgoingSipCall sipCall, ConferenceJoinParams conferenceJoinParams, ILogger contextLogger);
+    Task<(bool Success, string StatusMessage)> RegisterOutgoingSipCall(IOutgoingSipCall sipCall, ConferenceJoinParams conferenceJoinParams, ILogger contextLogger);
 }

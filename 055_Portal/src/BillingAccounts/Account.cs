@@ -9,6 +9,16 @@ namespace Portal.BillingAccounts
     /// </summary>
     public class Account
     {
+        public Account()
+        {
+        }
+
+        public Account(Guid id, Dictionary<string, string> requisites)
+        {
+            Id = id;
+            Requisites = requisites;
+        }
+
         public Guid Id { get; set; }
 
         public Dictionary<string, string> Requisites { get; set; }

@@ -43,12 +43,9 @@ public class RegistrationServiceApiClient : IRegistrationServiceApiClient
 
     public async Task<TalkApiResponse<FindUserResponse>> FindUserByInnerPhone(string innerPhone)
     {
-        // ignoreDebug is set here and on the cancel, reject and answer calls, but not on
-        // incoming-call creation, outgoing-call creation, registration or statuses.
         return await _sender.Get<FindUserResponse>(_config,
             "api/telephony/abonent",
-            ignoreDebug: true,
-            queryParams: new[] { ("innerPhone", innerPhone) }
+            queryParameters: new[] { ("innerPhone", innerPhone) }
         );
     }
 
@@ -74,24 +71,24 @@ public class RegistrationServiceApiClient : IRegistrationServiceApiClient
         queryParams.AddRange(talkSipCallIds.Select(id => ("talkSipCallId", id)));
         return await _sender.Get<CallsStatuesResult>(_config,
             "api/telephony/calls/sip/statuses",
-            queryParams: queryParams.ToArray()
+            queryParameters: queryParams.ToArray()
         );
     }
 
     public async Task<TalkApiResponse> CancelSipCall(string talkSipCallId)
     {
         // No body is passed. The request type parameter only satisfies the generic signature.
-        return await _sender.SendWithoutExceptions<CreateOutgoingCallRequest, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/cancel", ignoreDebug: true);
+        return await _sender.SendWithoutExceptions<CreateOutgoingCallRequest, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/cancel");
     }
 
     public async Task<TalkApiResponse> RejectSipCall(string talkSipCallId)
     {
-        return await _sender.SendWithoutExceptions<CreateOutgoingCallRequest, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/reject", ignoreDebug: true);
+        return await _sender.SendWithoutExceptions<CreateOutgoingCallRequest, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/reject");
     }
 
     public async Task<TalkApiResponse> AnswerSipCall(string talkSipCallId)
     {
-        return await _sender.SendWithoutExceptions<object, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/answer", ignoreDebug: true);
+        return await _sender.SendWithoutExceptions<object, object>(_config, HttpMethod.Post, $"api/telephony/calls/sip/{talkSipCallId}/answer");
     }
 
     private readonly ITalkApiSender _sender;

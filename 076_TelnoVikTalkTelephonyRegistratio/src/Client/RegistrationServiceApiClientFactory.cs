@@ -21,15 +21,15 @@ public class RegistrationServiceApiClientFactory : IRegistrationServiceApiClient
     public IRegistrationServiceApiClient Create(string apiKey, SipCallDebugConfig sipCallDebugConfig)
     {
         if (sipCallDebugConfig == null)
-            return new RegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.UserToken);
+            return new RegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.AuthToken);
         // The factory's own logger is handed to every proxy, so proxy log entries come under the
         // factory's category.
-        return new ProxyRegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.UserToken, sipCallDebugConfig: sipCallDebugConfig, _logger);
+        return new ProxyRegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.AuthToken, sipCallDebugConfig: sipCallDebugConfig, _logger);
     }
 
     public IRegistrationServiceApiClient CreateWithInternalApiKey(string apiKey)
     {
-        return new RegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.Default);
+        return new RegistrationServiceApiClient(_sender, _configuration, apiKey, AuthTokenType.ApiKey);
     }
 
     private readonly ITalkApiSender _sender;

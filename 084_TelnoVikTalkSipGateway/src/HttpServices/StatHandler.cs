@@ -3,6 +3,8 @@ using TelnoVik.Talk.SipGateway.Api.Handlers;
 using TelnoVik.Talk.SipGateway.Services;
 using TelnoVik.Talk.SipGateway.Utility;
 
+using ThreadPoolState = TelnoVik.Talk.SipGateway.Api.Entities.ThreadPoolState;
+
 namespace TelnoVik.Talk.SipGateway.HttpServices;
 
 internal class StatHandler : IStatHandler

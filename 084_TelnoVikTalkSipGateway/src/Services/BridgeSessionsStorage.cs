@@ -22,7 +22,7 @@ internal class BridgeSessionsStorage : IBridgeSessionsStorage
         ILogger<BridgeSessionsStorage> logger,
         IDdosProtection ddosProtection,
         INetworkEndpointResolver networkEndpointResolver,
-        IMeterFactoryHelperService metricService)
+        ITalkMeterFactory metricService)
     {
         _apiClient = apiClient;
         _sipGatewayConfiguration = sipGatewayConfiguration;
@@ -108,6 +108,7 @@ internal class BridgeSessionsStorage : IBridgeSessionsStorage
                                                                                       _sipGatewayConfiguration.AspectRatioWidth,
                                                                                       _sipGatewayConfiguration.AspectRatioHeight,
                                                                                       _sipGatewayConfiguration.TargetPixelPerFrame,
+                                                                                      pickerStrategy: DisplayResolutionPickerStrategy.BestFps,
                                                                                       availableFps: _sipGatewayConfiguration.AvailableFps,
                                                                                       resolutionLevels: _sipGatewayConfiguration.ResolutionLevels);
 

@@ -267,7 +267,7 @@ internal class WebRtcPeer : ChannelBase, IWebRtcPeer
 
             _peerMediaConnection = new TalkRTCPeerConnection(
                 new RTCConfiguration {X_ICEIncludeAllInterfaceAddresses = true},
-                minPort: 0,
+                bindPort: 0,
                 portRange: RtpPortRangeConfiguration.DynamicPortRange,
                 logger: _logger);
             // Audio is added after video, so the camera holds video index 0 and the slides track,
@@ -368,7 +368,7 @@ internal class WebRtcPeer : ChannelBase, IWebRtcPeer
             _sipGatewayConfiguration.AspectRatioWidth,
             _sipGatewayConfiguration.AspectRatioHeight,
             _sipGatewayConfiguration.SlidesTargetPixelPerFrame,
-            DisplayResolutionPickerStrategy.ScaleUp,
+            DisplayResolutionPickerStrategy.BestResolution,
             _sipGatewayConfiguration.AvailableFps,
             _sipGatewayConfiguration.ResolutionLevels
         );

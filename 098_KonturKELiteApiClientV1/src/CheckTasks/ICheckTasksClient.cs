@@ -1,11 +1,6 @@
 using System;
-using Resta.UriTemplates;
-using JetBrains.Annotations;
-using Kontur.Api;
 using Kontur.KELite.Api.Client.Accounts;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.CheckTasks.POCOs;
-using KELite.Common.Tools.Extensions;
 
 namespace Kontur.KELite.Api.Client.V1.CheckTasks
 {

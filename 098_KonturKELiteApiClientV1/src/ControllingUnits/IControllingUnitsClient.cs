@@ -1,9 +1,5 @@
 using System;
-using Resta.UriTemplates;
 using System.Collections.Generic;
-using JetBrains.Annotations;
-using Kontur.Api;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.ControllingUnits.POCOs;
 
 namespace Kontur.KELite.Api.Client.V1.ControllingUnits

@@ -3,10 +3,6 @@ namespace Kontur.KELite.Api.Client.V1.DecryptedContents
     using System;
     using Accounts;
     using Docflows.POCOs;
-    using JetBrains.Annotations;
-    using global::KELite.Common.Tools.Extensions;
-    using Resta.UriTemplates;
-    using ServiceDescriptions;
 
     /// <summary>
     /// What DecryptedContentsClient does, as its callers use it.

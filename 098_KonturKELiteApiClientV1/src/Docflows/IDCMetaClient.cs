@@ -1,11 +1,7 @@
 namespace Kontur.KELite.Api.Client.V1.Docflows
 {
     using System;
-    using JetBrains.Annotations;
-    using global::KELite.Common.Tools.Extensions;
     using POCOs;
-    using Resta.UriTemplates;
-    using ServiceDescriptions;
 
     /// <summary>
     /// What DCMetaClient does, as its callers use it.

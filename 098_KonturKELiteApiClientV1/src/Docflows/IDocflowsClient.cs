@@ -1,13 +1,7 @@
 namespace Kontur.KELite.Api.Client.V1.Docflows
 {
     using System;
-    using Accounts;
-    using JetBrains.Annotations;
-    using global::KELite.Common.Tools.Extensions;
-    using Kontur.Api;
     using POCOs;
-    using Resta.UriTemplates;
-    using ServiceDescriptions;
 
     /// <summary>
     /// What DocflowsClient does, as its callers use it.

@@ -2,10 +2,7 @@ namespace Kontur.KELite.Api.Client.V1.Drive
 {
     using System;
     using Accounts;
-    using JetBrains.Annotations;
     using POCOs;
-    using Resta.UriTemplates;
-    using ServiceDescriptions;
 
     /// <summary>
     /// What DriveInformationClient does, as its callers use it.

@@ -1,8 +1,6 @@
 namespace Kontur.KELite.Api.Client.V1.ExternalServices
 {
     using System;
-    using JetBrains.Annotations;
-    using ServiceDescriptions;
 
     /// <summary>
     /// What ExternalServicesClient does, as its callers use it.

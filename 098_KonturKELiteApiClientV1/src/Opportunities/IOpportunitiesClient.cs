@@ -1,9 +1,6 @@
 using System;
-using JetBrains.Annotations;
 using Kontur.KELite.Api.Client.Accounts;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.Opportunities.POCOs;
-using Resta.UriTemplates;
 
 namespace Kontur.KELite.Api.Client.V1.Opportunities
 {

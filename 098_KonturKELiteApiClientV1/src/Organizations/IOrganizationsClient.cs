@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using JetBrains.Annotations;
-using KELite.Common.Tools.Extensions;
-using Kontur.Api;
 using Kontur.KELite.Api.Client.Accounts;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.Organizations.POCOs;
-using Resta.UriTemplates;
 
 namespace Kontur.KELite.Api.Client.V1.Organizations
 {

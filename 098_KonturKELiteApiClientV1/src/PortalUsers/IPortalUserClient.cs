@@ -1,6 +1,4 @@
 using System;
-using JetBrains.Annotations;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.PortalUsers.POCOs;
 
 namespace Kontur.KELite.Api.Client.V1.PortalUsers

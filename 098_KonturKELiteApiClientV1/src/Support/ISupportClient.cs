@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 using Kontur.KELite.Api.Client.V1.Support.POCOs;
 
 namespace Kontur.KELite.Api.Client.V1.Support

@@ -86,7 +86,7 @@ namespace Tests.Portal
             Assert.Equal(new[]
             {
                 "GET /gateway key= ",
-                "POST /keys/apikeys/v3.0/resolve-key?claim=talk.read key=service-key {\"ApiKey\":\"user-key\"}"
+                "POST /keys/apikeys/v3.0/resolve-key?claim=talk.read key=service-key {\"apiKey\":\"user-key\"}"
             }, standIn.Requests);
         }
 

@@ -71,6 +71,8 @@ public class AuditLogTests : IClassFixture<ElasticServerFixture>
             writer.WriteSuccessEvent(new WriteEventParams(AuditLogEventType.AddRole), NullLogger.Instance);
             writer.WriteFailedEvent(AuditLogEventType.RemoveRole, "Forbidden", NullLogger.Instance);
             writer.WriteSuccessEvent(new WriteEventParams(AuditLogEventType.AddRole, otherDomainId), NullLogger.Instance);
+            // Room connections are never audited.
+            writer.WriteEvent(new AuditLogEvent { EventType = "UserConnectedToRoom", DomainId = domainId, Timestamp = DateTime.UtcNow });
         }
 
         var found = await WaitForEvents(reader, domainId, before, 2);

@@ -54,6 +54,13 @@ public class PresenceEventSenderTests
         Assert.Equal("POST", method);
         Assert.Equal("/v1/state", path);
         Assert.Equal("event-bus-key", apiKey);
-        File.WriteAllText("/tmp/eventbus.json", json.GetRawText());
+        var update = Assert.Single(json.EnumerateArray());
+        Assert.Equal(1, update.GetProperty("eventType").GetInt32()); // PresenceStatus
+        Assert.Equal("domain-1", update.GetProperty("domainId").GetString());
+        Assert.Equal("user-1", update.GetProperty("userId").GetString());
+        var payload = update.GetProperty("payload");
+        Assert.Equal((int)PresenceEvent.EnterMeeting, payload.GetProperty("event").GetInt32());
+        Assert.Equal("device-1", payload.GetProperty("deviceId").GetString());
+        Assert.Equal("room-1", payload.GetProperty("roomName").GetString());
     }
 }

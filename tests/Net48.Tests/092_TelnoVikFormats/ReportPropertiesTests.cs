@@ -6,8 +6,6 @@ using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.Resolver;
 using TelnoVik.Formats;
 using TelnoVik.Formats.Fns;
-using TelnoVik.Formats.Fns.PropertiesGetters;
-using TelnoVik.Formats.Fns.ReportingPeriodReaders;
 using TelnoVik.Formats.Stat;
 using TelnoVik.LIT.DOM.Documents.PFR;
 using Vostok.Logging.Abstractions;
@@ -77,11 +75,7 @@ namespace Tests.TelnoVikFormats
                        "<Документ КНД=\"1151001\" ДатаДок=\"20.04.2024\" Период=\"21\" ОтчетГод=\"2024\" КодНО=\"7701\" НомКорр=\"0\">" +
                        "<СвНП><НПЮЛ НаимОрг=\"ООО Ромашка\" ИННЮЛ=\"7701234567\" КПП=\"770101001\" /></СвНП></Документ></Файл>"))
             {
-                var form = provider.Snapshot.Resolver.Resolve(content);
-                content.Seek(0, SeekOrigin.Begin);
-
-                var document = new FnsDocument(provider.Snapshot.ClassificationTrash, form,
-                    new PropertiesGetterF4(provider, content, form.Id, new ReportingPeriodReaderF5(form.Id)));
+                var document = new FnsDocumentFactory(provider).Create(content);
 
                 Assert.Equal(115102, document.Gfv);
                 Assert.Equal(new DatePeriod(new DateTime(2024, 1, 1), new DateTime(2024, 3, 31)), document.ReportingPeriod);

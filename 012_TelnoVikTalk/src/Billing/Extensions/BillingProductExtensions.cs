@@ -31,7 +31,7 @@ public static class BillingProductExtensions
     /// <summary>
     /// Throws for an unknown code instead of returning a default product.
     /// </summary>
-    public static BillingProduct GetBillingProduct(int billingCode)
+    public static BillingProduct GetBillingProduct(this int billingCode)
     {
         if (CodeMap.TryGetValue(billingCode, out var billingProduct))
             return billingProduct;

@@ -9,6 +9,7 @@ using TelnoVik.Talk.Billing.Payments;
 using TelnoVik.Talk.Common.Configuration;
 using TelnoVik.Talk.GarroRia;
 using TelnoVik.Talk.MongoDb.Extensions;
+using TelnoVik.Talk.MongoDb.Extensions.Extensions;
 using TelnoVik.Talk.Platform.Billing.Abonents;
 using TelnoVik.Talk.Platform.Billing.Authorization;
 using TelnoVik.Talk.Platform.Billing.Client;

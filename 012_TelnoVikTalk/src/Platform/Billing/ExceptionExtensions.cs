@@ -10,7 +10,7 @@ namespace TelnoVik.Talk.Platform.Billing
 #pragma warning disable RS0030 // Do not used banned APIs
         private const string TooManyRequestsMessage = "Too many invalid requests. Please, try again later.";
 
-        public static Exception MapToException(this BillingResponse<Errors.ActivationCodeError> response)
+        public static Exception MapToException(this BillingResponse<Client.Errors.ActivationCodeError> response)
         {
             // A response with no error still reaches here only as a failure, so it becomes an
             // infrastructure exception rather than a code-specific one.

@@ -21,5 +21,7 @@ namespace TelnoVik.Talk.UserDomains.Data
         /// </summary>
         Task UpdatePropertiesAsync<T>(string userDomainId,
                                       IEnumerable<KeyValuePair<Expression<Func<UserDomain, T>>, T>> expressionsDict);
+
+        Task<bool> UpdateField<TField>(string id, Expression<Func<UserDomain, TField>> field, Func<TField> valueFactory, CancellationToken cancellationToken = default);
     }
 }

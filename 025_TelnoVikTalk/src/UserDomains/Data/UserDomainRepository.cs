@@ -57,9 +57,9 @@ namespace TelnoVik.Talk.UserDomains.Data
         {
             // Modified is written only when the base reports a change, so a no-op update leaves
             // the timestamp alone; the result is that of the second write.
-            var isChanged = await base.UpdateField(id, field, valueFactory, cancellationToken);
+            var isChanged = await base.TryUpdateOne(id, field, valueFactory, cancellationToken);
             if (isChanged)
-                isChanged = await base.UpdateField(id, x => x.Modified, () => DateTime.UtcNow, cancellationToken);
+                isChanged = await base.TryUpdateOne(id, x => x.Modified, () => DateTime.UtcNow, cancellationToken);
 
             return isChanged;
         }

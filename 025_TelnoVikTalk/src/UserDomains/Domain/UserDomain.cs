@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using Backyard.Data;
 using Newtonsoft.Json;
-using TelnoVik.Talk.ActivityTracker;
 using TelnoVik.Talk.AuditLog;
 using TelnoVik.Talk.Billing;
 using TelnoVik.Talk.Billing.Domain;
-using UserRole = TelnoVik.Talk.AuditLog.UserRole;
 
 namespace TelnoVik.Talk.UserDomains.Domain
 {
@@ -181,7 +179,7 @@ namespace TelnoVik.Talk.UserDomains.Domain
         {
             switch (billingProduct)
             {
-                case BillingProduct.VcsToken:
+                case BillingProduct.VCS:
                     TrialRestrictions.VcsTrialDisabled = true;
                     break;
                 case BillingProduct.Stream:

@@ -2,9 +2,7 @@ using System;
 
 using Newtonsoft.Json;
 
-using TelnoVik.Talk.ActivityTracker;
 using TelnoVik.Talk.AuditLog;
-using TelnoVik.Talk.Features.Feature.Attributes;
 using TelnoVik.Talk.UserDomains.Claims;
 
 namespace TelnoVik.Talk.UserDomains.Domain

@@ -1,7 +1,6 @@
 using System;
 using System.Text.Json.Serialization;
 
-using TelnoVik.Talk.ActivityTracker;
 using TelnoVik.Talk.AuditLog;
 
 namespace TelnoVik.Talk.UserDomains.Domain

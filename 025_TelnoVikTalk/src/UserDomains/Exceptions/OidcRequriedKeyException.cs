@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using TelnoVik.Talk.Common.Exceptions;
 
 namespace TelnoVik.Talk.UserDomains.Exceptions

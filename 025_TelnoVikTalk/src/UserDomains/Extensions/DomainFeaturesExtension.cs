@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using TelnoVik.Talk.Billing.Tariffs.Domain;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.ErrorCodes;
@@ -32,7 +33,7 @@ namespace TelnoVik.Talk.UserDomains.Extensions
         /// Same check for a feature picked by a selector; the name given is used only in the error
         /// and its log entry.
         /// </summary>
-        public static void EnsureFeatureEnabled(this UserDomain domain, Func<DomainFeatures, FeatureSettings?> featureSelector, string featureType)
+        public static void EnsureFeatureEnabled(this UserDomain domain, Func<DomainFeatures, Domain.FeatureSettings?> featureSelector, string featureType)
         {
             var feature = featureSelector(domain.Features);
 
@@ -49,7 +50,7 @@ namespace TelnoVik.Talk.UserDomains.Extensions
             EnsureFeatureAvailable(feature, featureType.ToString());
         }
 
-        public static void EnsureFeatureAvailable(this UserDomain domain, Func<DomainFeatures, FeatureSettings?> featureSelector, string featureType)
+        public static void EnsureFeatureAvailable(this UserDomain domain, Func<DomainFeatures, Domain.FeatureSettings?> featureSelector, string featureType)
         {
             var feature = featureSelector(domain.Features);
             EnsureFeatureAvailable(feature, featureType);
@@ -59,13 +60,13 @@ namespace TelnoVik.Talk.UserDomains.Extensions
         /// A missing feature counts as switched off, and a null Enabled passes because only an
         /// explicit false is rejected.
         /// </summary>
-        private static void EnsureFeatureEnabled(FeatureSettings? feature, string featureType)
+        private static void EnsureFeatureEnabled(Domain.FeatureSettings? feature, string featureType)
         {
             if (feature == null || feature.Enabled == false)
                 throw new ForbiddenAccessException(ErrorCode.Common.FeatureDisabled, new Dictionary<string, object> { { "featureType", featureType } }, $"Администратор отключил поддержку {featureType} в пространстве", LogLevel.Warning, "Администратор отключил поддержку {featureType} в пространстве", featureType);
         }
 
-        private static void EnsureFeatureAvailable(FeatureSettings? feature, string featureType)
+        private static void EnsureFeatureAvailable(Domain.FeatureSettings? feature, string featureType)
         {
             // A missing feature counts as not in the tariff, and a null Available passes because
             // only an explicit false is rejected.

@@ -39,8 +39,8 @@ namespace TelnoVik.Talk.UserDomains.Extensions
         {
             return
             [
-                new BillingAccountInfo(domain.BillingAccount, BillingProduct.Meetings),
-                new BillingAccountInfo(domain.StreamBillingAccount, BillingProduct.Webinars)
+                new BillingAccountInfo(domain.BillingAccount, BillingProduct.VCS),
+                new BillingAccountInfo(domain.StreamBillingAccount, BillingProduct.Stream)
             ];
         }
 
@@ -62,7 +62,7 @@ namespace TelnoVik.Talk.UserDomains.Extensions
             var subscriptionsCache = domain.SubscriptionsCache;
             if (subscriptionsCache == null) return false;
 
-            return subscriptionsCache.Subscriptions.Any(s => s.State == Billing.Subscriptions.Domain.BillingSubscriptionState.Confirmed
+            return subscriptionsCache.Subscriptions.Any(s => s.State == Billing.Subscriptions.Domain.BillingSubscriptionState.Active
                                                           && s.EndDate > DateTime.UtcNow
                                                           && s.IsTrial
                                                           && s.BillingProduct == billingProduct);

@@ -29,7 +29,7 @@ namespace TelnoVik.Talk.ConferenceTools.Session.Handlers
         public override bool Handle(XmppConnection sender, XMPPIq element)
         {
             // Only the first child element of the IQ is parsed as the Jingle payload.
-            var jingle = Stanza.Parse<Jingle>(element.Elements().FirstOrDefault());
+            var jingle = Stanza.Parse<CustomStanza.Jingle>(element.Elements().FirstOrDefault());
 
             // A missing Jingle element or any other action returns false, leaving the IQ unhandled
             // here.

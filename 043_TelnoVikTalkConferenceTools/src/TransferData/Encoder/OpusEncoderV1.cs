@@ -15,7 +15,7 @@ public class OpusEncoderV1: IEncoder
     public event Action<byte[]>? OnEncoded;
     public OpusEncoderV1(AudioFormat audioFormat, int inputClockRate, int inputChannels)
     {
-        var centusOpusEncoder = OpusEncoder.Create(audioFormat.ClockRate, inputChannels, OpusApplication.OPUS_APPLICATION_AUDIO);
+        var centusOpusEncoder = new OpusEncoder(audioFormat.ClockRate, inputChannels, OpusApplication.OPUS_APPLICATION_AUDIO);
         _opusStreamWriter = new OpusStreamWriter(centusOpusEncoder, inputClockRate);
         // Encoded packets arrive whenever the stream writer has enough samples, so one AddData
         // call can raise OnEncoded zero or several times.

@@ -33,7 +33,7 @@ namespace KE.API.Auth.Token
             // The messages are joined as they are, and a null Messages array depends on the
             // behaviour of JoinStrings.
             errMessageBuilder.AppendLine(tokenInfo.Messages.JoinStrings(", "));
-            errMessageBuilder.AppendLine("Инструкция по исправлению: " + UserHelpingControls.HelpTopics.WWW_CertificateInvalid);
+            errMessageBuilder.AppendLine("Инструкция по исправлению: " + TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls.HelpTopics.WWW_CertificateInvalid);
             errMessageBuilder.AppendLine("Техническая информация: status = '" + tokenInfo.Status + "'");
 
             throw new AuthenticationException(errMessageBuilder.ToString());

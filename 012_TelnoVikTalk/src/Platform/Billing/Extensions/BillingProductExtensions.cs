@@ -29,7 +29,7 @@ public static class BillingProductExtensions
     /// <summary>
     /// Throws a plain Exception for any code not carried by some BillingProduct value.
     /// </summary>
-    public static BillingProduct GetBillingProduct(int billingCode)
+    public static BillingProduct GetBillingProduct(this int billingCode)
     {
         if (CodeMap.TryGetValue(billingCode, out var product)) return product;
         throw new Exception($"Не найден продукт по коду '{billingCode}'");

@@ -107,7 +107,7 @@ namespace TelnoVik.Talk.Platform.Billing.Services
         {
             // "welcome" takes precedence over the product. A stream product gives "stream_trial",
             // and every other product gives "trial".
-            var note = isWelcome ? "welcome" : billingProduct == BillingProduct.TalkStream ? "stream_trial" : "trial";
+            var note = isWelcome ? "welcome" : billingProduct == BillingProduct.Stream ? "stream_trial" : "trial";
             // The trial lasts 7 days from now in UTC. For example, a start at 10:00 on day 1 ends
             // at 10:00 on day 8. The two UtcNow reads can differ by a few ticks.
             var subscription = await _billingSubscriptionMaker.Make(domainId, billingAccount, billingProduct, DateTime.UtcNow, DateTime.UtcNow.AddDays(7), note);
@@ -119,7 +119,7 @@ namespace TelnoVik.Talk.Platform.Billing.Services
         {
             // Inactive subscriptions are also fetched, but the filter below keeps only active
             // trials of the given product.
-            var subscriptions = await _billingSubscriptionsService.FindByDomain(domainId, inactiveOnes: true);
+            var subscriptions = await _billingSubscriptionsService.FindByDomain(domainId, validOnly: false);
             // When several match, the last one in the returned order is deactivated and any others
             // stay active.
             var trialSubscription = subscriptions.LastOrDefault(
@@ -280,7 +280,7 @@ namespace TelnoVik.Talk.Platform.Billing.Services
         {
             // TalkStream gets stream requisites; every other product, including Unknown, gets VCS
             // requisites.
-            if (billingProduct == BillingProduct.TalkStream)
+            if (billingProduct == BillingProduct.Stream)
                 await CreateOrUpdateStreamBillingAccount(billingAccount, domainId, domainUrl);
             else
                 await CreateOrUpdateVcsBillingAccount(billingAccount, domainId, domainUrl);

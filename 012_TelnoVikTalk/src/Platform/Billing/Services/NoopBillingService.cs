@@ -60,7 +60,7 @@ namespace TelnoVik.Talk.Platform.Billing.Services
         /// </summary>
         public Task<BillingProduct> GetBillingProductByActivationCode(string activationCode)
         {
-            return Task.FromResult(BillingProduct.AppsVcs);
+            return Task.FromResult(BillingProduct.VCS);
         }
         
         /// <summary>

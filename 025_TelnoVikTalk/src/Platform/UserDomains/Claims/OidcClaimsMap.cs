@@ -77,10 +77,10 @@ namespace TelnoVik.Talk.Platform.UserDomains.Claims
                 key: key,
                 email: GetClaim(claimsMap, Email),
                 picture: GetClaim(claimsMap, Picture),
-                fullName: GetClaim(claimsMap, Name),
+                name: GetClaim(claimsMap, Name),
                 login: GetClaim(claimsMap, Login, key),
                 profileUrl: GetClaim(claimsMap, ProfileUrl),
-                firstName: firstName,
+                firstname: firstName,
                 surname: surname,
                 patronymic: patronymic,
                 department: GetClaim(claimsMap, Department),
@@ -89,7 +89,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Claims
                 innerPhone: GetClaim(claimsMap, InnerPhone),
                 townPhone: GetClaim(claimsMap, TownPhone),
                 portalUserId: portalUserId,
-                idp: GetClaim(claimsMap, IdpClaimName));
+                identityProviderSource: GetClaim(claimsMap, IdpClaimName));
         }
 
         /// <summary>

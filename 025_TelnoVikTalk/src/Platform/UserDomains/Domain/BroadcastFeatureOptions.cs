@@ -1,4 +1,3 @@
-using TelnoVik.Talk.Platform.Translation.Wrappers;
 
 namespace TelnoVik.Talk.Platform.UserDomains.Domain
 {

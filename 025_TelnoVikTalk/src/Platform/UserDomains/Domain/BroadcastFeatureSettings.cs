@@ -1,10 +1,8 @@
 using System;
 using System.Text.Json.Serialization;
 using TelnoVik.Talk.Common.Attributes;
-using TelnoVik.Talk.Common.Json;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
-using TelnoVik.Talk.Platform.Translation.Wrappers;
 
 namespace TelnoVik.Talk.Platform.UserDomains.Domain;
 

@@ -25,7 +25,7 @@ public class DomainFeatures
     /// </summary>
     public static DomainFeatures CreateOnPremDefault() => new()
     {
-        Federations = FederationsFeatureSettings.Create(true, true, FederationsAccessLevel.WithDomainsFiltrationList)
+        Federations = FederationsFeatureSettings.Create(true, true, FederationsAccessLevel.Full)
     };
 
     /// <summary>
@@ -47,18 +47,9 @@ public class DomainFeatures
         {
             ServiceMenu = ServiceMenuFeatureSettings.Create(false, false),
             Calendars = calendars,
-            Kiosk = KioskFeatureSettings.Create(true, true, maxTabletCount: 1, allowAuthUsers: false, allowAnonymous: false, notificationSettings: null),
+            Kiosk = KioskFeatureSettings.Create(true, true, maxKioskCount: 1),
             Sip = sip,
-            Recording = RecordingsFeatureSettings.Create(
-                true,
-                enabled: true,
-                storageTimeDays: 120,
-                documentStorageTimeDays: 2,
-                maxRecordsCount: null,
-                receiveSoundFromBrowser: true,
-                gridSoundRightsEnabled: true,
-                recordBotsInAllMeetings: null,
-                recordUsingChromeInAllMeetings: false),
+            Recording = RecordingsFeatureSettings.CreateDefault(),
 
             Conferencing = ConferencingFeatureSettings.Create(
                 true,

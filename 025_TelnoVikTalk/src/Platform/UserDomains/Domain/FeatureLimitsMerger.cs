@@ -1,4 +1,3 @@
-using TelnoVik.Talk.Platform.Billing.Tariffs.Billing;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 

@@ -23,7 +23,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
             AccessLevel = accessLevel;
         }
 
-        public static FederationsFeatureSettings Create(bool available, bool enabled, FederationsAccessLevel accessLevel = FederationsAccessLevel.Organization)
+        public static FederationsFeatureSettings Create(bool available, bool enabled, FederationsAccessLevel accessLevel = FederationsAccessLevel.AcceptOnly)
         {
             return new FederationsFeatureSettings(available, enabled, accessLevel);
         }
@@ -33,7 +33,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
         /// </summary>
         public static FederationsFeatureSettings CreateDefault()
         {
-            return Create(available: false, enabled: true, FederationsAccessLevel.Organization);
+            return Create(available: false, enabled: true, FederationsAccessLevel.AcceptOnly);
         }
 
         /// <summary>

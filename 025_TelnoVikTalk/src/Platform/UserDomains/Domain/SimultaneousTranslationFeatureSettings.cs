@@ -1,8 +1,6 @@
 using System.Text.Json.Serialization;
 
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
-using TelnoVik.Talk.Platform.Billing.Tariffs.Identities;
-using TelnoVik.Talk.Platform.FeatureHub.Options;
 
 namespace TelnoVik.Talk.Platform.UserDomains.Domain;
 

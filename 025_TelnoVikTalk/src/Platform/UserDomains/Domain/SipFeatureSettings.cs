@@ -3,8 +3,6 @@ using System.Text.Json.Serialization;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Compare;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
-using TelnoVik.Talk.Platform.Billing.Tariffs.Identities;
-using TelnoVik.Talk.Platform.FeatureHub.Options;
 
 namespace TelnoVik.Talk.Platform.UserDomains.Domain;
 

@@ -2,8 +2,6 @@ using System.Text.Json.Serialization;
 
 using TelnoVik.Talk.Common.Compare;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
-using TelnoVik.Talk.Platform.Billing.Tariffs.Identities;
-using TelnoVik.Talk.Platform.FeatureHub.Options;
 
 // ReSharper disable ObsoleteMemberUsageInObsoleteType
 

@@ -203,7 +203,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
                 case BillingProduct.Stream:
                     TrialRestrictions.StreamTrialDisabled = true;
                     return;
-                case BillingProduct.Vcs:
+                case BillingProduct.VCS:
                     TrialRestrictions.VcsTrialDisabled = true;
                     return;
                 default:

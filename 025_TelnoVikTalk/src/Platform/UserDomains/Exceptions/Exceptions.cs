@@ -58,7 +58,7 @@ public class UserDomainEmailsRestrictException : BadRequestException
                    ["email"] = email
                },
                $"Пользователь с адресом электронной почты {email} уже зарегистрирован в пространстве",
-               logLevel : LogLevel.Information,
+               logSeverity : LogLevel.Information,
                "Пользователь с адресом электронной почты {email} уже зарегистрирован в пространстве {domainId}",
                email, domainId)
     {

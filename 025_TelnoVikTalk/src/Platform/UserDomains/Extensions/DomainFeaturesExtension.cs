@@ -34,7 +34,7 @@ public static class DomainFeaturesExtension
         EnsureFeatureAvailable(FeatureIdentifier.FindInDomain(featureType, domain, ProductType.Vcs), featureType.ToString());
     }
 
-    private static void EnsureFeatureAvailable(this FeatureSettings? feature, string friendlyFeatureName)
+    private static void EnsureFeatureAvailable(this Domain.FeatureSettings? feature, string friendlyFeatureName)
     {
         // A null setting fails this check the same way as Available being false.
         if (feature is not { Available: true })
@@ -46,7 +46,7 @@ public static class DomainFeaturesExtension
                                                friendlyFeatureName);
     }
 
-    private static void EnsureFeatureEnabled(this FeatureSettings? feature, string friendlyFeatureName)
+    private static void EnsureFeatureEnabled(this Domain.FeatureSettings? feature, string friendlyFeatureName)
     {
         if (feature is not { Enabled: true })
             throw new ForbiddenAccessException(ErrorCodes.Common.FeatureDisabled,

@@ -65,7 +65,7 @@ public static class UserDomainExtensions
         // span would be empty.
         CollectionsMarshal.SetCount(accounts, accountsCount);
         var list = CollectionsMarshal.AsSpan(accounts);
-        list[0] = new(domain.BillingAccount, BillingProduct.Talk);
+        list[0] = new(domain.BillingAccount, BillingProduct.VCS);
         list[1] = new(domain.StreamBillingAccount, BillingProduct.Stream);
         return accounts;
     }

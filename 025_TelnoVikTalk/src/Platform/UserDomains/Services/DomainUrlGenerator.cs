@@ -46,7 +46,7 @@ public class DomainUrlGenerator : IDomainUrlGenerator
 
     private async Task<bool> DomainExists(string domainUrl)
     {
-        var domain = await _domainsService.FindDomain(domainUrl);
+        var domain = await _domainsService.FindDomain(domainUrl, false);
         return domain != null;
     }
 

@@ -22,13 +22,13 @@ public sealed class DomainsCache : IDomainsCache
         var cacheKey = $"domainsCache.domain.{domainId}";
         // The expiration is absolute, so a changed domain can be served stale for up to
         // _cachePeriod (one minute) after the change.
-        return await _cache.GetOrCreate(cacheKey, async _ => await _userDomainsService.EnsureDomainById(domainId, true), absoluteExpirationPeriod: _cachePeriod);
+        return await _cache.GetOrCreate(cacheKey, async _ => await _userDomainsService.EnsureDomainById(domainId, true), expiration: _cachePeriod);
     }
 
     public async Task<UserDomainAddress> GetAddress(string domainId)
     {
         var cacheKey = $"domainsCache.address.{domainId}";
-        return await _cache.GetOrCreate(cacheKey, async _ => await _userDomainsService.EnsurePublicDomainAddress(domainId), absoluteExpirationPeriod: _cachePeriod);
+        return await _cache.GetOrCreate(cacheKey, async _ => await _userDomainsService.EnsurePublicDomainAddress(domainId), expiration: _cachePeriod);
     }
 
     private readonly IUserDomainsService _userDomainsService;

@@ -1,6 +1,5 @@
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Domain;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Services;
-using TelnoVik.Talk.Platform.Billing.Subscriptions.Services.Binders;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 using TelnoVik.Talk.Platform.Billing.Common.Domain;
 using TelnoVik.Talk.Platform.UserDomains.Data;
@@ -45,7 +44,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             var vksSubscription = subscriptions?
                                          .SingleOrDefault(subscription => subscription != null &&
                                                                           subscription.Source == ManualSubscriptionSource &&
-                                                                          subscription.TalkProduct == TalkProduct.TalkVks);
+                                                                          subscription.TalkProduct == TalkProduct.VCS);
             // A missing meeting subscription is not created here, unlike the stream products
             // below.
             if (vksSubscription != null)
@@ -60,7 +59,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             var broadcastSubscription = subscriptions?
                                                .SingleOrDefault(subscription => subscription != null &&
                                                                                 subscription.Source == ManualSubscriptionSource &&
-                                                                                subscription.TalkProduct == TalkProduct.TalkStreamBroadcast);
+                                                                                subscription.TalkProduct == TalkProduct.Broadcast);
             if (broadcastSubscription != null)
             {
                 broadcastSubscription.FeatureLimits = FeaturePipeline.GetBroadcastDomainFeatureLimits(domain.Features);
@@ -74,7 +73,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             var webinarSubscription = subscriptions?
                                              .SingleOrDefault(subscription => subscription != null &&
                                                                               subscription.Source == ManualSubscriptionSource &&
-                                                                              subscription.TalkProduct == TalkProduct.TalkStreamWebinar);
+                                                                              subscription.TalkProduct == TalkProduct.Webinar);
             if (webinarSubscription != null)
             {
                 webinarSubscription.FeatureLimits = FeaturePipeline.GetWebinarDomainFeatureLimits(domain.Features);
@@ -88,7 +87,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             var generalStreamSubscription = subscriptions?
                                                    .SingleOrDefault(subscription => subscription != null &&
                                                                                     subscription.Source == ManualSubscriptionSource &&
-                                                                                    subscription.TalkProduct == TalkProduct.TalkStream);
+                                                                                    subscription.TalkProduct == TalkProduct.Stream);
             if (generalStreamSubscription != null)
             {
                 generalStreamSubscription.FeatureLimits = FeaturePipeline.GetGeneralStreamDomainFeatureLimits(domain.Features);
@@ -143,7 +142,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             // The null-forgiving operator relies on the caller's check that Broadcast has an end
             // date after today, which implies Broadcast is not null.
             var newManualSubscription =
-                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.Broadcast!.StartTariffDate, endSubscriptionDate: domain.Features.Stream.Broadcast.EndTariffDate, billingProduct: BillingProduct.TalkStream, talkProduct: TalkProduct.TalkStreamBroadcast, featureLimits: domainFeatureLimits);
+                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.Broadcast!.StartTariffDate, endSubscriptionDate: domain.Features.Stream.Broadcast.EndTariffDate, billingProduct: BillingProduct.Stream, talkProduct: TalkProduct.Broadcast, featureLimits: domainFeatureLimits);
             await AddNewManualSubscription(domain, newManualSubscription);
         }
 
@@ -153,7 +152,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             // Webinar is not null here for the same reason: the caller has already compared its
             // end date with today.
             var newManualSubscription =
-                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.Webinar!.StartTariffDate, endSubscriptionDate: domain.Features.Stream.Webinar.EndTariffDate, billingProduct: BillingProduct.TalkStream, talkProduct: TalkProduct.TalkStreamWebinar, featureLimits: domainFeatureLimits);
+                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.Webinar!.StartTariffDate, endSubscriptionDate: domain.Features.Stream.Webinar.EndTariffDate, billingProduct: BillingProduct.Stream, talkProduct: TalkProduct.Webinar, featureLimits: domainFeatureLimits);
             await AddNewManualSubscription(domain, newManualSubscription);
         }
 
@@ -161,7 +160,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
         {
             var domainFeatureLimits = FeaturePipeline.GetGeneralStreamDomainFeatureLimits(domain.Features);
             var newManualSubscription =
-                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.InternalStartTariffDate, endSubscriptionDate: domain.Features.Stream.InternalEndTariffDate, billingProduct: BillingProduct.TalkStream, talkProduct: TalkProduct.TalkStream, featureLimits: domainFeatureLimits);
+                BuildManualSubscription(domain, startSubscriptionDate: domain.Features.Stream.InternalStartTariffDate, endSubscriptionDate: domain.Features.Stream.InternalEndTariffDate, billingProduct: BillingProduct.Stream, talkProduct: TalkProduct.Stream, featureLimits: domainFeatureLimits);
             await AddNewManualSubscription(domain, newManualSubscription);
         }
 
@@ -174,7 +173,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             // The meeting subscription starts at the moment of creation, not at any stored tariff
             // start date.
             var newManualSubscription =
-                BuildManualSubscription(domain, startSubscriptionDate: DateTime.UtcNow, endSubscriptionDate: domain.TariffValidUntil, billingProduct: BillingProduct.TalkVks, talkProduct: TalkProduct.TalkVks, featureLimits: domainFeatureLimits);
+                BuildManualSubscription(domain, startSubscriptionDate: DateTime.UtcNow, endSubscriptionDate: domain.TariffValidUntil, billingProduct: BillingProduct.VCS, talkProduct: TalkProduct.VCS, featureLimits: domainFeatureLimits);
             await AddNewManualSubscription(domain, newManualSubscription);
         }
 

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using TelnoVik.Talk.Common.ErrorCodes;
 using TelnoVik.Talk.Common.Exceptions;
 using TelnoVik.Talk.UserDomains.Domain;

@@ -521,7 +521,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         domainFeatures.Calendars.SetEnableExternalCalendars(features.IncludeExternalCalendars);
 
         domainFeatures.Federations.SetAvailable(features.IncludeFederations);
-        domainFeatures.Federations.AccessLevel = features.IncludeFederationsCreate ? FederationsAccessLevel.Full : FederationsAccessLevel.JoinOnly;
+        domainFeatures.Federations.AccessLevel = features.IncludeFederationsCreate ? FederationsAccessLevel.Full : FederationsAccessLevel.AcceptOnly;
 
         domainFeatures.Presentations.SetAvailable(features.IncludePresentations);
         domainFeatures.Presentations.StorageSizeMb = features.PresentationsStorageSizeMb;
@@ -665,7 +665,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         // This is the latest end date over top-level, actual conferencing subscriptions. Max over
         // an empty sequence of nullable dates gives null rather than throwing.
         var actualMaxVcsEndDate = domain.SubscriptionsCache?.Subscriptions?
-            .Where(s => s.ParentId == null && s.State == BillingSubscriptionState.Actual && s.BillingProduct == BillingProduct.Vcs)
+            .Where(s => s.ParentId == null && s.State == BillingSubscriptionState.Active && s.BillingProduct == BillingProduct.VCS)
             .Max(s => s.EndDate);
 
         var tariffValidUntil = actualMaxVcsEndDate;
@@ -738,7 +738,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         var firstFutureStreamTariffDate = subscriptions?
             .Where(s => s.ParentId == null &&
                         s.TalkProduct == talkProduct &&
-                        s.State == BillingSubscriptionState.Actual &&
+                        s.State == BillingSubscriptionState.Active &&
                         s.BeginDate > DateTime.UtcNow)
             .Min(s => s.BeginDate);
 
@@ -750,7 +750,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         var tariffEndDate = subscriptions?
             .Where(s => s.ParentId == null &&
                         s.TalkProduct == talkProduct &&
-                        s.State == BillingSubscriptionState.Actual)
+                        s.State == BillingSubscriptionState.Active)
             .Max(s => s.EndDate);
 
         // The generic Stream product is used when the product itself has no actual top-level
@@ -760,7 +760,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
             tariffEndDate = subscriptions?
                 .Where(s => s.ParentId == null &&
                             s.TalkProduct == TalkProduct.Stream &&
-                            s.State == BillingSubscriptionState.Actual)
+                            s.State == BillingSubscriptionState.Active)
                 .Max(s => s.EndDate);
         }
 

@@ -22,10 +22,10 @@ public class SubscriptionsCacheMaker : ISubscriptionsCacheMaker
     {
         // The include subscription replaces any fetched one with the same id, then the exclude
         // subscription is dropped, so a subscription passed as both ends up absent.
-        var subscriptions = RemoveSubscription(UpsertSubscription(await subscriptionsService.FindByDomain(domainId, includeChildren : false), includeSubscription), excludeSubscription);
+        var subscriptions = RemoveSubscription(UpsertSubscription(await subscriptionsService.FindByDomain(domainId, validOnly : false), includeSubscription), excludeSubscription);
 
-        var vcsMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Calls);
-        var streamMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Streams);
+        var vcsMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.VCS);
+        var streamMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Stream);
         var minEndDate = GetMinEndDate(subscriptions);
 
         // The cache lives until the earliest running subscription ends, or seven days from now

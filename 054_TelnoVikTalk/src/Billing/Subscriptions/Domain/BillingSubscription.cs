@@ -15,7 +15,7 @@ namespace TelnoVik.Talk.Billing.Subscriptions.Domain
         /// <summary>
         /// Defaults to Talk for documents stored without a product.
         /// </summary>
-        public BillingProduct BillingProduct { get; private set; } = BillingProduct.Talk;
+        public BillingProduct BillingProduct { get; private set; } = BillingProduct.VCS;
 
         public BillingSubscription()
         {}

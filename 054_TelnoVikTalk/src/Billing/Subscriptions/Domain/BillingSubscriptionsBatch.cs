@@ -36,7 +36,7 @@ public class BillingSubscriptionsBatch
     {
         return new BillingSubscriptionsBatch(subscriptions?
                                              .Where(s => s.State == BillingSubscriptionState.Active && s.BeginDate > DateTime.UtcNow)
-                                             .GroupBy(gr => gr.BillingProduct == BillingProduct.TalkOrganization
+                                             .GroupBy(gr => gr.BillingProduct == BillingProduct.VCS
                                                  ? gr.BillingProduct.ToString()
                                                  : gr.BillingProduct.ToString() + gr.TariffId)
                                              .Select(gr => gr.MinBy(x => x.BeginDate))
@@ -49,18 +49,18 @@ public class BillingSubscriptionsBatch
     /// </summary>
     public BillingSubscription FindParentVcsSubscription()
     {
-        return Subscriptions?.LastOrDefault(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.TalkOrganization);
+        return Subscriptions?.LastOrDefault(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.VCS);
     }
 
     public IEnumerable<BillingSubscription> FindStreamSubscriptions()
     {
         // Never returns null; an empty list stands in when Subscriptions is null.
-        return Subscriptions?.Where(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.TalkStreams) ?? new List<BillingSubscription>();
+        return Subscriptions?.Where(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.Stream) ?? new List<BillingSubscription>();
     }
 
     public BillingSubscription FindStreamTrialSubscription()
     {
-        return FindStreamSubscriptions().FirstOrDefault(x => x.TalkProduct == TalkProduct.TrialStreams);
+        return FindStreamSubscriptions().FirstOrDefault(x => x.TalkProduct == TalkProduct.StreamTrial);
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ public class BillingSubscriptionsBatch
     /// </summary>
     public int GetWebinarAdditionalEmailsCount()
     {
-        var parentWebinarSubscription = FindParentSubscription(BillingProduct.TalkStreams, TalkProduct.Webinars);
+        var parentWebinarSubscription = FindParentSubscription(BillingProduct.Stream, TalkProduct.Webinar);
         if (parentWebinarSubscription == null)
             return 0;
 
@@ -172,7 +172,7 @@ public class BillingSubscriptionsBatch
 
     public int GetBroadcastAdditionalEmailsCount()
     {
-        var parentBroadcastSubscription = FindParentSubscription(BillingProduct.TalkStreams, TalkProduct.Broadcast);
+        var parentBroadcastSubscription = FindParentSubscription(BillingProduct.Stream, TalkProduct.Broadcast);
         if (parentBroadcastSubscription == null)
             return 0;
 

@@ -91,9 +91,9 @@ namespace TelnoVik.Talk.Billing.Subscriptions.Services
             // without a check, so a missing trial tariff throws.
             var trialTariff = await _cachedTariffsService.GetTariffByNamedId(TariffName.GetTrialTariffName(billingProduct), beginDate);
 
-            var talkProduct = billingProduct == BillingProduct.TalkProduction
-                ? TalkProduct.TalkProduction
-                : TalkProduct.Talk;
+            var talkProduct = billingProduct == BillingProduct.Stream
+                ? TalkProduct.Stream
+                : TalkProduct.VCS;
 
             // The trial subscription gets a fresh random id, the billing account as recipient, and
             // Updated equal to its begin date. It has no resources or modificators.

@@ -7,6 +7,7 @@ using TelnoVik.Talk.Platform.Billing.Provisioning;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Configuration;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Domain;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Domain.SubscriptionBuyer;
+using TelnoVik.Talk.Platform.Billing.Subscriptions.ManualSubscription;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Services;
 using TelnoVik.Talk.Platform.Billing.Tariffs;
 using TelnoVik.Talk.Common;

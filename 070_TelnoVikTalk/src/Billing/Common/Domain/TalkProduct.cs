@@ -24,6 +24,17 @@ namespace TelnoVik.Talk.Billing.Common.Domain
         /// Broadcast, Webinar and Stream all map to billing Stream, code 156.
         /// </summary>
         [BillingProduct(BillingProduct.Stream)] 
-        Stream
+        Stream,
+
+        [BillingProduct(BillingProduct.VCS)]
+        VcsTrial,
+
+        [BillingProduct(BillingProduct.Stream)]
+        StreamTrial,
+
+        /// <summary>
+        /// Free and unknown tariffs; untagged like Unknown.
+        /// </summary>
+        Demo
     }
 }

@@ -101,7 +101,7 @@ namespace TelnoVik.Talk.Billing.Tariffs.Domain
 
         public static TalkProduct GetProductByTariffName(string? tariffName)
         {
-            // A null name skips every case and falls through to Unknown.
+            // A null name skips every case and falls through to Demo.
             switch (tariffName?.ToLowerInvariant())
             {
                 case Webinar:
@@ -109,21 +109,21 @@ namespace TelnoVik.Talk.Billing.Tariffs.Domain
                 case Broadcast:
                     return TalkProduct.Broadcast;
                 case Trial:
-                    return TalkProduct.VCS;
+                    return TalkProduct.VcsTrial;
                 case StreamTrial:
-                    return TalkProduct.Stream;
+                    return TalkProduct.StreamTrial;
                 default:
                 {
-                    // This uses the original, not the lowercased, name, so "Prof" yields Unknown
-                    // while "prof" yields VCS.
+                    // This uses the original, not the lowercased, name, so "Prof" yields Demo
+                    // while "prof" yields VcsTrial.
                     if (VcsPaidTariffNames.Contains(tariffName))
-                        return TalkProduct.VCS; //у платного тарифа есть только Vcs, Stream и прочие продукты не различимы
+                        return TalkProduct.VcsTrial; //у платного тарифа есть только Vcs, Stream и прочие продукты не различимы
                     break;
                 }
             }
 
             // Reached for free, no_tariff, unknown names and null.
-            return TalkProduct.Unknown;
+            return TalkProduct.Demo;
         }
 
         /// <summary>

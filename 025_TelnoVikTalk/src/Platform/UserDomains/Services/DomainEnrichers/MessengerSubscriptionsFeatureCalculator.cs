@@ -14,9 +14,9 @@ public static class MessengerSubscriptionsFeatureCalculator
         var featureSubscription = FindActiveSubscription(effectiveSubscriptions);
 
         return new MessengerFeatureModel(
-            IsBuyed: messengerSubscriptions.Count > 0,
-            Tariff: featureSubscription?.Type,
-            ValidUntil: featureSubscription?.Subscription.EndDate,
+            HasAnySubscription: messengerSubscriptions.Count > 0,
+            ActiveTariffType: featureSubscription?.Type,
+            ActiveTariffValidUntil: featureSubscription?.Subscription.EndDate,
             MaxUsersCount: GetMaxUsersCount(effectiveSubscriptions),
             GuestAccess: effectiveSubscriptions.Any(s => GetGuestAccess(s.Subscription)));
     }
@@ -39,17 +39,17 @@ public static class MessengerSubscriptionsFeatureCalculator
     {
         bool HasType(BillingTariffType type) => messengerSubscriptions.Any(s => s.Type == type);
 
-        // Paid corporate and updated basic subscriptions together outrank everything else; once
+        // Paid and trial subscriptions together outrank everything else; once
         // either is present, free ones are dropped, so they neither add users nor grant guest
         // access.
-        if (HasType(BillingTariffType.PaidCorporateAdministrativeTariff) || HasType(BillingTariffType.UpdatedBasicTariff))
-            return messengerSubscriptions.Where(s => s.Type is BillingTariffType.UpdatedBasicTariff or BillingTariffType.PaidCorporateAdministrativeTariff).ToArray();
-        if (HasType(BillingTariffType.FreeInitialTariff))
-            return messengerSubscriptions.Where(s => s.Type == BillingTariffType.FreeInitialTariff).ToArray();
+        if (HasType(BillingTariffType.Paid) || HasType(BillingTariffType.Trial))
+            return messengerSubscriptions.Where(s => s.Type is BillingTariffType.Trial or BillingTariffType.Paid).ToArray();
+        if (HasType(BillingTariffType.Demo))
+            return messengerSubscriptions.Where(s => s.Type == BillingTariffType.Demo).ToArray();
 
         // Reached when no other known type is present, so subscriptions of any other type are
         // dropped here as well.
-        return messengerSubscriptions.Where(s => s.Type == BillingTariffType.FreeCorporateAdministrativeTariff).ToArray();
+        return messengerSubscriptions.Where(s => s.Type == BillingTariffType.Free).ToArray();
     }
 
     private static NumberLimit? GetMaxUsersCount(IReadOnlyCollection<MessengerSubscriptionTariff> effectiveSubscriptions)
@@ -107,9 +107,9 @@ public static class MessengerSubscriptionsFeatureCalculator
 
     private static readonly BillingTariffType[] TariffPriority =
     [
-        BillingTariffType.PaidCorporateAdministrativeTariff,
-        BillingTariffType.UpdatedBasicTariff,
-        BillingTariffType.FreeInitialTariff,
-        BillingTariffType.FreeCorporateAdministrativeTariff,
+        BillingTariffType.Paid,
+        BillingTariffType.Trial,
+        BillingTariffType.Demo,
+        BillingTariffType.Free,
     ];
 }

@@ -10,7 +10,7 @@ using TelnoVik.Talk.Platform.UserDomains.Domain;
 
 namespace TelnoVik.Talk.Platform.UserDomains.Services.DomainEnrichers;
 
-public class NewSubscriptionsFeaturesDomainEnricher : INewDomainFeaturesEnricher
+public class NewSubscriptionsFeaturesDomainEnricher : INewDomainFeaturesEnricher, IDomainEnricher
 {
     public NewSubscriptionsFeaturesDomainEnricher(ICachedTariffsService tariffsService, IStreamTariffDatesApplier streamTariffDatesApplier)
     {
@@ -49,8 +49,8 @@ public class NewSubscriptionsFeaturesDomainEnricher : INewDomainFeaturesEnricher
         var demoTariffEndDate = subscriptions?.
             Where(s => s.ParentId == null && s is
             {
-                State: BillingSubscriptionState.Working,
-                BillingProduct: BillingProduct.V1,
+                State: BillingSubscriptionState.Active,
+                BillingProduct: BillingProduct.VCS,
                 Source: "Manual",
             })
             .Max(s => s.EndDate);
@@ -59,8 +59,8 @@ public class NewSubscriptionsFeaturesDomainEnricher : INewDomainFeaturesEnricher
         var tariffMaxEnd = subscriptions?.
                                Where(s => s.ParentId == null && s is
                                {
-                                   State: BillingSubscriptionState.Working,
-                                   BillingProduct: BillingProduct.V1,
+                                   State: BillingSubscriptionState.Active,
+                                   BillingProduct: BillingProduct.VCS,
                                })
                                .Max(s => s.EndDate);
         // The plan end date is only ever set when a date exists and is never cleared here.
@@ -330,8 +330,8 @@ public class NewSubscriptionsFeaturesDomainEnricher : INewDomainFeaturesEnricher
         var result = FeaturePipeline.Summarize(first, second);
         // The nested broadcast and webinar limits are summarized separately and replace what the
         // general summarize produced for them.
-        result.Broadcast = BroadcastFeatureLimit.Summarize(first.Broadcast, second.Broadcast);
-        result.Webinar = WebinarFeatureLimit.Summarize(first.Webinar, second.Webinar);
+        result.Broadcast = first.Broadcast.Summarize(second.Broadcast);
+        result.Webinar = first.Webinar.Summarize(second.Webinar);
         return result;
     }
 

@@ -39,8 +39,8 @@ public class StreamTariffDatesApplier : IStreamTariffDatesApplier
 
         if (domainFeatures.Stream?.Webinar != null)
         {
-            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.ConferencingStream);
-            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.ConferencingStream);
+            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.Stream);
+            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.Stream);
 
             if (broadcastStartDate.HasValue && broadcastEndDate.HasValue)
             {
@@ -70,8 +70,8 @@ public class StreamTariffDatesApplier : IStreamTariffDatesApplier
         // whenever both blocks apply.
         if (domainFeatures.Stream?.Broadcast != null)
         {
-            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.StreamBroadcast);
-            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.StreamBroadcast);
+            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.Broadcast);
+            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.Broadcast);
 
             if (broadcastStartDate.HasValue && broadcastEndDate.HasValue)
             {

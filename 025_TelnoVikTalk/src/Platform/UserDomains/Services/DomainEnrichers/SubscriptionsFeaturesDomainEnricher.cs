@@ -1,3 +1,4 @@
+using TelnoVik.Talk.Platform.Billing.Common.Domain;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Domain;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
@@ -344,7 +345,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         features.MaxCustomExternalVcsCount = domain.Features.Calendars.MaxCustomExternalVcsCount;
         features.LicenseCount = domain.Features.Whiteboard.LicenseCount;
         features.IncludeFederations = domain.Features.Federations.Available;
-        features.IncludeFederationsCreate = domain.Features.Federations.AccessLevel == FederationsAccessLevel.Create;
+        features.IncludeFederationsCreate = domain.Features.Federations.AccessLevel == FederationsAccessLevel.Full;
         features.IncludePresentations = domain.Features.Presentations.Available;
         // Storage counts only while presentations are active. Otherwise the manual storage is 0,
         // and a tariff limit can still raise it.
@@ -572,7 +573,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
         domainFeatures.Calendars.DetectCustomExternalVcs = features.IncludeDetectCustomExternalVcs;
         domainFeatures.Calendars.MaxCustomExternalVcsCount = features.MaxCustomExternalVcsCount;
         domainFeatures.Federations.SetAvailable(features.IncludeFederations);
-        domainFeatures.Federations.AccessLevel = features.IncludeFederationsCreate ? FederationsAccessLevel.Create : FederationsAccessLevel.Open;
+        domainFeatures.Federations.AccessLevel = features.IncludeFederationsCreate ? FederationsAccessLevel.Full : FederationsAccessLevel.AcceptOnly;
         domainFeatures.Presentations.SetAvailable(features.IncludePresentations);
         domainFeatures.Presentations.StorageSizeMb = features.PresentationsStorageSizeMb;
 
@@ -747,7 +748,7 @@ public class SubscriptionsFeaturesDomainEnricher : IDomainEnricher
     private static DateTime? MakeTariffValidUntil(UserDomain domain)
     {
         var maxVcsSubscriptionEndDate = domain.SubscriptionsCache?.Subscriptions
-                                             .Where(s => s.ParentId == null && s.State == BillingSubscriptionState.Actual && s.BillingProduct == BillingProduct.Vcs)
+                                             .Where(s => s.ParentId == null && s.State == BillingSubscriptionState.Active && s.BillingProduct == BillingProduct.VCS)
                                              .Max(s => s.EndDate);
         if (!domain.TariffValidUntil.HasValue)
             return maxVcsSubscriptionEndDate;

@@ -30,8 +30,8 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services.SubscriptionsCache
             // leaves it out of the result.
             var subscriptions = UpsertSubscription(await _subscriptionsService.FindByDomain(domainId, false), includeSubscription);
             subscriptions = RemoveSubscription(subscriptions, excludeSubscription);
-            var subscriptionMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Subscription);
-            var dickeldyMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Talk);
+            var subscriptionMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.VCS);
+            var dickeldyMaxEndDate = GetMaxEndDate(subscriptions, BillingProduct.Stream);
 
             var minEndDate = GetMinEndDate(subscriptions);
             // Refresh at the earliest end date among currently running top-level subscriptions; if

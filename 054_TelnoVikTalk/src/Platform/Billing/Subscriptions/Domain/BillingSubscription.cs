@@ -75,7 +75,7 @@ public class BillingSubscription : IHasPrimaryKey<string>
 
     public string Id { get; private set; } = null!;
 
-    public BillingProduct BillingProduct { get; internal set; } = BillingProduct.Talk;
+    public BillingProduct BillingProduct { get; internal set; } = BillingProduct.VCS;
 
     public TalkProduct? TalkProduct { get; internal set; }
     public bool IsTrial { get; init; }

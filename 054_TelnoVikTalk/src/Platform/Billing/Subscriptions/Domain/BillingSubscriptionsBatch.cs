@@ -48,7 +48,7 @@ public class BillingSubscriptionsBatch
         return new BillingSubscriptionsBatch(
             subscriptions?
                 .Where(s => s.State == BillingSubscriptionState.Active && s.BeginDate != null && s.BeginDate > System.DateTime.UtcNow)
-                .GroupBy(gr => gr.BillingProduct == BillingProduct.Vcs ? gr.BillingProduct.ToString() : gr.BillingProduct + gr.TariffId)
+                .GroupBy(gr => gr.BillingProduct == BillingProduct.VCS ? gr.BillingProduct.ToString() : gr.BillingProduct + gr.TariffId)
                 .Select(gr => gr.MinBy(x => x.BeginDate)!)
                 .ToList(),
             subscriptions?.ToList());
@@ -57,7 +57,7 @@ public class BillingSubscriptionsBatch
     public BillingSubscription? FindParentVcsSubscription()
     {
         return Subscriptions
-            ?.LastOrDefault(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.Vcs);
+            ?.LastOrDefault(s => s.ParentId == null && s.TariffId != null && s.BillingProduct == BillingProduct.VCS);
     }
 
     public IEnumerable<BillingSubscription> FindBillingStreamSubscriptions()
@@ -66,7 +66,7 @@ public class BillingSubscriptionsBatch
                    ?.Where(s => s.ParentId == null
                                 && s != null
                                 && s.TariffId != null
-                                && s.BillingProduct == BillingProduct.TalkWebinar
+                                && s.BillingProduct == BillingProduct.Stream
                                 && s.Source != BillingSubscriptionCreatedSource.Manual)
                ?? [];
     }
@@ -74,15 +74,15 @@ public class BillingSubscriptionsBatch
     public BillingSubscription? FindStreamTrialSubscription()
     {
         return FindBillingStreamSubscriptions()
-            .FirstOrDefault(x => x.TalkProduct == TalkProduct.WebinarPlatform);
+            .FirstOrDefault(x => x.TalkProduct == TalkProduct.StreamTrial);
     }
 
     public IEnumerable<BillingSubscription> FindMessengerSubscriptions()
     {
         return Subscriptions
                    ?.Where(s => s != null
-                                && s.TalkProduct == TalkProduct.TalkMessenger
-                                && s.BillingProduct == BillingProduct.TalkMessenger)
+                                && s.TalkProduct == TalkProduct.Messenger
+                                && s.BillingProduct == BillingProduct.Messenger)
                ?? [];
     }
 
@@ -106,7 +106,7 @@ public class BillingSubscriptionsBatch
                                               && subscription is
                                               {
                                                   Source: BillingSubscriptionCreatedSource.Manual,
-                                                  TalkProduct: TalkProduct.Vcs,
+                                                  TalkProduct: TalkProduct.VCS,
                                               });
     }
 
@@ -153,8 +153,8 @@ public class BillingSubscriptionsBatch
     {
         return talkProduct switch
         {
-            TalkProduct.TalkBroadcast => CalcStreamResource(GetResourceCount(resource => resource.BroadcastEventsCount), GetResourceCount(resource => resource.BroadcastViewersCount)),
-            TalkProduct.TalkWebinar   => CalcStreamResource(GetResourceCount(resource => resource.WebinarEventsCount), GetResourceCount(resource => resource.WebinarViewersCount)),
+            TalkProduct.Broadcast => CalcStreamResource(GetResourceCount(resource => resource.BroadcastEventsCount), GetResourceCount(resource => resource.BroadcastViewersCount)),
+            TalkProduct.Webinar   => CalcStreamResource(GetResourceCount(resource => resource.WebinarEventsCount), GetResourceCount(resource => resource.WebinarViewersCount)),
             _                         => 0,
         };
     }
@@ -176,7 +176,7 @@ public class BillingSubscriptionsBatch
     {
         // Sums extra emails only from direct children of the latest parent webinar subscription; 0
         // without a parent.
-        var parentWebinarSubscription = FindParentSubscription(BillingProduct.TalkWebinar, TalkProduct.TalkWebinar);
+        var parentWebinarSubscription = FindParentSubscription(BillingProduct.Stream, TalkProduct.Webinar);
         return parentWebinarSubscription == null
             ? 0
             : Subscriptions
@@ -287,7 +287,7 @@ public class BillingSubscriptionsBatch
     {
         // The broadcast parent is looked up under the TalkWebinar billing product with the
         // TalkBroadcast talk product.
-        var parentBroadcastSubscription = FindParentSubscription(BillingProduct.TalkWebinar, TalkProduct.TalkBroadcast);
+        var parentBroadcastSubscription = FindParentSubscription(BillingProduct.Stream, TalkProduct.Broadcast);
         return parentBroadcastSubscription == null
             ? 0
             : Subscriptions

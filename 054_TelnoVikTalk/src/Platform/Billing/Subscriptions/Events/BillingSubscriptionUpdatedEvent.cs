@@ -9,7 +9,7 @@ public class BillingSubscriptionUpdatedEvent
 {
     public string? DomainId { get; set; }
     public string? SubscriptionId { get; set; }
-    public TalkProduct TalkProduct { get; set; }
+    public TalkProduct? TalkProduct { get; set; }
     /// <summary>
     /// Defaults to Inactive when the state is not set.
     /// </summary>

@@ -11,7 +11,7 @@ public class MessengerSubscriptionsUpdateException : BadRequestException
     /// client input errors.
     /// </summary>
     public MessengerSubscriptionsUpdateException(ErrorCode errorCode, string message)
-        : base(errorCode, message, logLevel: LogLevel.Warning, message)
+        : base(errorCode, message, logSeverity: LogLevel.Warning, message)
     {
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using Solverio.Talk.Common.Extensions.Assertions;
 
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Exceptions;

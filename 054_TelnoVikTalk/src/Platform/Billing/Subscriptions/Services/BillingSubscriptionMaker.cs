@@ -65,18 +65,18 @@ namespace TelnoVik.Talk.Platform.Billing.Subscriptions.Services
             var finalBillingProduct = IsMessengerModificator(subscriptionModel) ? BillingProduct.Messenger : billingProduct;
             var billingSubscription =  new BillingSubscription(
                 domainId: domainId,
-                id: subscriptionModel.Id.ToString(),
+                subscriptionId: subscriptionModel.Id.ToString(),
                 parentId: subscriptionModel.ParentId?.ToString(),
                 recipientId: subscriptionModel.RecipientId?.ToString(),
                 state: state,
                 beginDate: beginDate,
                 endDate: endDate,
-                createDate: DateTime.UtcNow,
+                updated: DateTime.UtcNow,
                 source: source,
                 tariffId: tariff?.Id,
                 resources: resources,
                 modificators: modificators,
-                product: finalBillingProduct,
+                billingProduct: finalBillingProduct,
                 talkProduct: talkProduct
                 )
             {
@@ -93,25 +93,25 @@ namespace TelnoVik.Talk.Platform.Billing.Subscriptions.Services
         public async Task<BillingSubscription> Make(string domainId, string billingAccount, BillingProduct billingProduct, DateTime beginDate, DateTime endDate, string tariffNamedId)
         {
             var tariff = await _cachedTariffsService.GetTariffByNamedId(tariffNamedId, beginDate);
-            // Only Kontur maps to KonturTalk; every other product, Messenger included, becomes
-            // Talk.
-            var talkProduct = billingProduct == BillingProduct.Kontur
-                ? TalkProduct.KonturTalk
-                : TalkProduct.Talk;
+            // Only Stream maps to Stream; every other product, Messenger included, becomes
+            // VCS.
+            var talkProduct = billingProduct == BillingProduct.Stream
+                ? TalkProduct.Stream
+                : TalkProduct.VCS;
             return new BillingSubscription(
                 domainId: domainId,
-                id: Guid.NewGuid().ToString(),
+                subscriptionId: Guid.NewGuid().ToString(),
                 parentId: null,
                 recipientId: billingAccount,
                 state: BillingSubscriptionState.Active,
                 beginDate: beginDate,
                 endDate: endDate,
-                createDate: beginDate,
+                updated: beginDate,
                 source: "User",
                 tariffId: tariff.Id,
                 resources: null,
                 modificators: null,
-                product: billingProduct,
+                billingProduct: billingProduct,
                 talkProduct: talkProduct)
             {
                 IsTrial = TariffName.IsTrial(tariffNamedId),
@@ -259,10 +259,10 @@ namespace TelnoVik.Talk.Platform.Billing.Subscriptions.Services
                 namedId.EqualsIgnoreCase("whiteboards_unlimited");
 
             return new BillingSubscriptionModificators(
-                includeVideoTerminal: includeVideoTerminal,
+                includeKiosk: includeVideoTerminal,
                 includeSip: includeSip,
-                invitesCount: invitesCount,
-                messengerCount: messengerCount)
+                additionalStreamEmails: invitesCount,
+                includeMessenger: messengerCount)
             {
                 IncludeClientsTelemetry = clientsTelemetry,
                 IncludeDlp = includeDlp,

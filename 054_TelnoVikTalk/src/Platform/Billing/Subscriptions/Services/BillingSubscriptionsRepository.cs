@@ -62,7 +62,7 @@ internal class BillingSubscriptionsRepository : ExtendedRepository<BillingSubscr
         // A null or empty set adds no condition, so passing both empty returns every subscription;
         // the two sets, when given, must both match.
         if (talkProducts is {Count: > 0})
-            query = query.Where(s => talkProducts.Contains(s.TalkProduct));
+            query = query.Where(s => s.TalkProduct != null && talkProducts.Contains(s.TalkProduct.Value));
 
         if (billingProducts is {Count: > 0})
             query = query.Where(s => billingProducts.Contains(s.BillingProduct));

@@ -4,6 +4,7 @@ using TelnoVik.Talk.Common.Exceptions;
 using TelnoVik.Talk.Platform.Billing.Common.Domain;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Domain;
 using TelnoVik.Talk.Platform.Billing.Subscriptions.Exceptions;
+using TelnoVik.Talk.Platform.Billing.Subscriptions.ManualSubscription;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Services;
@@ -59,7 +60,7 @@ internal class MessengerSubscriptionService : IMessengerSubscriptionService
             tariff.Id,
             null,
             null,
-            BillingProduct.Manual,
+            BillingProduct.Messenger,
             TalkProduct.Messenger)
         {
             IsTrial = tariff.HasNamedId("messenger_trial"),
@@ -143,7 +144,7 @@ internal class MessengerSubscriptionService : IMessengerSubscriptionService
                 ErrorCodes.MessengerSupportAdmin.SubscriptionNotFound,
                 $"Подписка {subscriptionId} не найдена для пространства {domainId}");
 
-        if (subscription is not {Source: "Manual", BillingProduct: BillingProduct.Manual, TalkProduct: TalkProduct.Messenger})
+        if (subscription is not {Source: "Manual", BillingProduct: BillingProduct.Messenger, TalkProduct: TalkProduct.Messenger})
             throw new MessengerSubscriptionsUpdateException(
                 ErrorCodes.MessengerSupportAdmin.SubscriptionNotManual,
                 $"Подписка {subscriptionId} не является ручной подпиской Messenger");
@@ -177,7 +178,7 @@ internal class MessengerSubscriptionService : IMessengerSubscriptionService
         BillingSubscriptionsBatch.CreateActual(await _billingSubscriptionsService.FindByDomain(domainId, false))
                                  .Subscriptions
                                  ?.SingleOrDefault(s => s.Source == "Manual" &&
-                                                        s.BillingProduct == BillingProduct.Manual &&
+                                                        s.BillingProduct == BillingProduct.Messenger &&
                                                         s.TalkProduct == TalkProduct.Messenger &&
                                                         s.TariffId == tariffId);
 

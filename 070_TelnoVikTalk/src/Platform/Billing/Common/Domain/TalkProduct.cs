@@ -22,4 +22,7 @@ public enum TalkProduct
 
     [BillingProduct(BillingProduct.VCS)]
     Messenger,
+
+    [BillingProduct(BillingProduct.Stream)]
+    StreamTrial,
 }

@@ -202,6 +202,12 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.Domain
 
         public StreamFeatureLimit Stream { get; set; }
 
+        public DesktopMcpFeatureLimit DesktopMcp { get; set; }
+
+        public UsersGroupsFeatureLimit UsersGroups { get; set; }
+
+        public AnonymousAccessExpiresNotificationFeatureLimit AnonymousAccessExpiresNotification { get; set; }
+
         public MobilePushFeatureLimit MobilePush { get; set; }
 
         public TopicsFeatureLimit Topics { get; set; }

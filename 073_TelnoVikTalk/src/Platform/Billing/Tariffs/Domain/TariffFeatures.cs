@@ -100,4 +100,12 @@ public record TariffFeatures
     /// </summary>
     public int   MaxWebhooksCount             { get; init; }
     public bool  IncludeGrouping              { get; init; }
+    public bool  IncludeUsersGroups           { get; init; }
+    public bool  IncludeChatToMessengerIntegration { get; init; }
+    public bool  IncludeExternalUploads       { get; init; }
+    /// <summary>
+    /// Whiteboards granted per conference (per user of all conferences on "corporate"); unset counts as 0.
+    /// </summary>
+    public double? WhiteboardsPerConferenceMultiplier { get; init; }
+    public double? WhiteboardsPerAllConferencesUsersMultiplier { get; init; }
 }

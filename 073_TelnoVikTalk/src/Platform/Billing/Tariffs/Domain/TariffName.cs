@@ -110,7 +110,7 @@ public static class TariffName
         {
             Webinar => TalkProduct.Webinar,
             Broadcast => TalkProduct.Broadcast,
-            StreamTrial => TalkProduct.Stream,
+            StreamTrial => TalkProduct.StreamTrial,
             var name when VcsPaidTariffNames.Contains(name) => TalkProduct.VCS,
             Trial or Welcome => TalkProduct.VCS,
             _ => TalkProduct.Unknown,

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class AiAssistantFeatureLimit : FeatureLimit
+public class AiAssistantFeatureLimit : FeatureLimit, IFeatureLimit<AiAssistantFeatureLimit>
 {
     public AiAssistantFeatureLimit()
     {

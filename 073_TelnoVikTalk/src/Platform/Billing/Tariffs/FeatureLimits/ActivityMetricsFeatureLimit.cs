@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ActivityMetricsFeatureLimit : FeatureLimit
+public class ActivityMetricsFeatureLimit : FeatureLimit, IFeatureLimit<ActivityMetricsFeatureLimit>
 {
     public ActivityMetricsFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class AgendaFeatureLimit : FeatureLimit
+public class AgendaFeatureLimit : FeatureLimit, IFeatureLimit<AgendaFeatureLimit>
 {
     public AgendaFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ApplicationsFeatureLimit : FeatureLimit
+public class ApplicationsFeatureLimit : FeatureLimit, IFeatureLimit<ApplicationsFeatureLimit>
 {
     public ApplicationsFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class BeautificationFeatureLimit : FeatureLimit
+public class BeautificationFeatureLimit : FeatureLimit, IFeatureLimit<BeautificationFeatureLimit>
 {
     public BeautificationFeatureLimit()
     {

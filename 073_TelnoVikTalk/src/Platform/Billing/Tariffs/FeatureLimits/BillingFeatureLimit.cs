@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class BillingFeatureLimit : FeatureLimit
+public class BillingFeatureLimit : FeatureLimit, IFeatureLimit<BillingFeatureLimit>
 {
     public BillingFeatureLimit()
     {

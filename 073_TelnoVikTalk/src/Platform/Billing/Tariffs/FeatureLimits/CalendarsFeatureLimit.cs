@@ -2,7 +2,7 @@ using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class CalendarsFeatureLimit : FeatureLimit
+public class CalendarsFeatureLimit : FeatureLimit, IFeatureLimit<CalendarsFeatureLimit>
 {
     public CalendarsFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ChangeDomainNameFeatureLimit : FeatureLimit
+public class ChangeDomainNameFeatureLimit : FeatureLimit, IFeatureLimit<ChangeDomainNameFeatureLimit>
 {
     public ChangeDomainNameFeatureLimit()
     {

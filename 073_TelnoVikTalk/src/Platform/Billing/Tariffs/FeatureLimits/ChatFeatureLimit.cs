@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ChatFeatureLimit : FeatureLimit
+public class ChatFeatureLimit : FeatureLimit, IFeatureLimit<ChatFeatureLimit>
 {
     public ChatFeatureLimit()
     {
@@ -9,6 +9,13 @@ public class ChatFeatureLimit : FeatureLimit
     public ChatFeatureLimit(bool available) : base(available)
     {
     }
+
+    public ChatFeatureLimit(bool available, bool messengerIntegrationAvailable) : base(available)
+    {
+        MessengerIntegrationAvailable = messengerIntegrationAvailable;
+    }
+
+    public bool MessengerIntegrationAvailable { get; set; }
 
     /// <summary>
     /// Chat is enabled by default.

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Возможность использовать внешние подключения через Cisco Jabber
 /// </summary>
-public class CiscoJabberExternalMeetingFeatureLimit : FeatureLimit
+public class CiscoJabberExternalMeetingFeatureLimit : FeatureLimit, IFeatureLimit<CiscoJabberExternalMeetingFeatureLimit>
 {
     public CiscoJabberExternalMeetingFeatureLimit()
     {

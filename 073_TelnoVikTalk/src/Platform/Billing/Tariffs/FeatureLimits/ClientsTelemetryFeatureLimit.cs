@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ClientsTelemetryFeatureLimit : FeatureLimit
+public class ClientsTelemetryFeatureLimit : FeatureLimit, IFeatureLimit<ClientsTelemetryFeatureLimit>
 {
     public ClientsTelemetryFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ConferenceHistoryFeatureLimit : FeatureLimit
+public class ConferenceHistoryFeatureLimit : FeatureLimit, IFeatureLimit<ConferenceHistoryFeatureLimit>
 {
     public ConferenceHistoryFeatureLimit()
     {

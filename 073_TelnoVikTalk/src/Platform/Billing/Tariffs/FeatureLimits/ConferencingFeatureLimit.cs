@@ -2,7 +2,7 @@ using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ConferencingFeatureLimit : FeatureLimit
+public class ConferencingFeatureLimit : FeatureLimit, IFeatureLimit<ConferencingFeatureLimit>
 {
     public ConferencingFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class CorpTelephonyFeatureLimit : FeatureLimit
+public class CorpTelephonyFeatureLimit : FeatureLimit, IFeatureLimit<CorpTelephonyFeatureLimit>
 {
     public CorpTelephonyFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class CustomAiFeatureLimit : FeatureLimit
+public class CustomAiFeatureLimit : FeatureLimit, IFeatureLimit<CustomAiFeatureLimit>
 {
     public CustomAiFeatureLimit()
     {

@@ -2,7 +2,7 @@ using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class DeepFakeDetectorFeatureLimit : FeatureLimit
+public class DeepFakeDetectorFeatureLimit : FeatureLimit, IFeatureLimit<DeepFakeDetectorFeatureLimit>
 {
     public DeepFakeDetectorFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class DlpFeatureLimit : FeatureLimit
+public class DlpFeatureLimit : FeatureLimit, IFeatureLimit<DlpFeatureLimit>
 {
     public DlpFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class DomainReportFeatureLimit : FeatureLimit
+public class DomainReportFeatureLimit : FeatureLimit, IFeatureLimit<DomainReportFeatureLimit>
 {
     public DomainReportFeatureLimit()
     {

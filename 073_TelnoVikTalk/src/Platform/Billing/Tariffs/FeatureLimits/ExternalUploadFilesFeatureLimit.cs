@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
-public class ExternalUploadFilesFeatureLimit : FeatureLimit
+public class ExternalUploadFilesFeatureLimit : FeatureLimit, IFeatureLimit<ExternalUploadFilesFeatureLimit>
 {
     public ExternalUploadFilesFeatureLimit()
     {

@@ -1,3 +1,5 @@
+using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
+
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 
 /// <summary>
@@ -332,9 +334,9 @@ public static class FeatureLimitExtensions
 
         // If either side is null, the result is null, so null dominates. Otherwise the larger
         // count wins, for example 50 and 200 give 200.
-        int? maxUsersCount = firstLimit.MaxUsersCount == null || secondLimit.MaxUsersCount == null
+        NumberLimit? maxUsersCount = firstLimit.MaxUsersCount == null || secondLimit.MaxUsersCount == null
                                  ? null
-                                 : Math.Max(firstLimit.MaxUsersCount.Value, secondLimit.MaxUsersCount.Value);
+                                 : NumberLimitExtensions.Max(firstLimit.MaxUsersCount.Value, secondLimit.MaxUsersCount.Value);
 
         var guestAccess = firstLimit.GuestAccess || secondLimit.GuestAccess;
 

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Federation feature, with an access level that merges by its numeric enum order.
 /// </summary>
-public class FederationsFeatureLimit : FeatureLimit
+public class FederationsFeatureLimit : FeatureLimit, IFeatureLimit<FederationsFeatureLimit>
 {
     public FederationsFeatureLimit()
     {

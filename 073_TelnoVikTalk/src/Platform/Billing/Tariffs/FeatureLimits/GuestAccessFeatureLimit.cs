@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Guest access feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class GuestAccessFeatureLimit : FeatureLimit
+public class GuestAccessFeatureLimit : FeatureLimit, IFeatureLimit<GuestAccessFeatureLimit>
 {
     public GuestAccessFeatureLimit()
     {

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Kiosk feature with a plain int kiosk count.
 /// </summary>
-public class KioskFeatureLimit : FeatureLimit
+public class KioskFeatureLimit : FeatureLimit, IFeatureLimit<KioskFeatureLimit>
 {
     public KioskFeatureLimit()
     {

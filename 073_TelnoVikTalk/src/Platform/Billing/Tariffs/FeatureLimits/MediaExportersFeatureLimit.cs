@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Media exporters feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class MediaExportersFeatureLimit : FeatureLimit
+public class MediaExportersFeatureLimit : FeatureLimit, IFeatureLimit<MediaExportersFeatureLimit>
 {
     public MediaExportersFeatureLimit()
     {

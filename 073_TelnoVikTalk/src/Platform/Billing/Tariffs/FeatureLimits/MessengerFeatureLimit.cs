@@ -6,13 +6,13 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Messenger feature. MaxUsersCount is nullable, and a null value dominates when two plans are
 /// merged.
 /// </summary>
-public class MessengerFeatureLimit : FeatureLimit
+public class MessengerFeatureLimit : FeatureLimit, IFeatureLimit<MessengerFeatureLimit>
 {
     public MessengerFeatureLimit()
     {
     }
 
-    public MessengerFeatureLimit(bool available, int? maxUsersCount, bool guestAccess, NumberLimit guestAccessLicenseCount)
+    public MessengerFeatureLimit(bool available, NumberLimit? maxUsersCount, bool guestAccess, NumberLimit guestAccessLicenseCount)
         : base(available)
     {
         MaxUsersCount = maxUsersCount;
@@ -20,7 +20,7 @@ public class MessengerFeatureLimit : FeatureLimit
         GuestAccessLicenseCount = guestAccessLicenseCount;
     }
 
-    public int? MaxUsersCount { get; set; }
+    public NumberLimit? MaxUsersCount { get; set; }
 
     public bool GuestAccess { get; set; }
 

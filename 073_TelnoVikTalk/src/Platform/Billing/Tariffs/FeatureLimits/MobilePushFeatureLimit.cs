@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Mobile push feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class MobilePushFeatureLimit : FeatureLimit
+public class MobilePushFeatureLimit : FeatureLimit, IFeatureLimit<MobilePushFeatureLimit>
 {
     public MobilePushFeatureLimit()
     {

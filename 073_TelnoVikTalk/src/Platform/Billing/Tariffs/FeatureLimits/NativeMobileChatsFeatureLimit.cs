@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Native mobile chats feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class NativeMobileChatsFeatureLimit : FeatureLimit
+public class NativeMobileChatsFeatureLimit : FeatureLimit, IFeatureLimit<NativeMobileChatsFeatureLimit>
 {
     public NativeMobileChatsFeatureLimit()
     {

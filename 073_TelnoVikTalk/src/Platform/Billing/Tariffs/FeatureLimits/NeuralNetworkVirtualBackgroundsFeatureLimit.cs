@@ -4,7 +4,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Neural network virtual backgrounds feature, carrying only the Available flag. It is off by
 /// default.
 /// </summary>
-public class NeuralNetworkVirtualBackgroundsFeatureLimit : FeatureLimit
+public class NeuralNetworkVirtualBackgroundsFeatureLimit : FeatureLimit, IFeatureLimit<NeuralNetworkVirtualBackgroundsFeatureLimit>
 {
     public NeuralNetworkVirtualBackgroundsFeatureLimit()
     {

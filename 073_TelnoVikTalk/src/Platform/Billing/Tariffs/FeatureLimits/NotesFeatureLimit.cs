@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Notes feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class NotesFeatureLimit : FeatureLimit
+public class NotesFeatureLimit : FeatureLimit, IFeatureLimit<NotesFeatureLimit>
 {
     public NotesFeatureLimit()
     {

@@ -8,7 +8,7 @@ public static class NumberLimitExtensions
     /// Returns the larger limit, and unlimited on either side always wins. When the limits are
     /// equal, b is returned.
     /// </summary>
-    public static NumberLimit Max(NumberLimit a, NumberLimit b)
+    public static NumberLimit Max(this NumberLimit a, NumberLimit b)
     {
         if (a.IsUnlimited || b.IsUnlimited) return NumberLimit.Unlimited;
 

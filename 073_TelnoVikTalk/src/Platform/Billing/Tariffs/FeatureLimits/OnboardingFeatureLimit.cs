@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Onboarding feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class OnboardingFeatureLimit : FeatureLimit
+public class OnboardingFeatureLimit : FeatureLimit, IFeatureLimit<OnboardingFeatureLimit>
 {
     public OnboardingFeatureLimit()
     {

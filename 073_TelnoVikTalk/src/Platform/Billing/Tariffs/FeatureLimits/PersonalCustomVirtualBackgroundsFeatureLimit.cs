@@ -4,7 +4,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Personal custom virtual backgrounds feature, carrying only the Available flag. It is on by
 /// default.
 /// </summary>
-public class PersonalCustomVirtualBackgroundsFeatureLimit : FeatureLimit
+public class PersonalCustomVirtualBackgroundsFeatureLimit : FeatureLimit, IFeatureLimit<PersonalCustomVirtualBackgroundsFeatureLimit>
 {
     public PersonalCustomVirtualBackgroundsFeatureLimit()
     {

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Personal data policy feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class PersonalDataPolicyFeatureLimit : FeatureLimit
+public class PersonalDataPolicyFeatureLimit : FeatureLimit, IFeatureLimit<PersonalDataPolicyFeatureLimit>
 {
     public PersonalDataPolicyFeatureLimit()
     {

@@ -6,7 +6,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Presentations feature with a storage size in megabytes. Sizes from two plans are added when
 /// merged.
 /// </summary>
-public class PresentationsFeatureLimit : FeatureLimit
+public class PresentationsFeatureLimit : FeatureLimit, IFeatureLimit<PresentationsFeatureLimit>
 {
     public PresentationsFeatureLimit()
     {

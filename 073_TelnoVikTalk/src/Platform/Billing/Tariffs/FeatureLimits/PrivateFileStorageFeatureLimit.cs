@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Private file storage feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class PrivateFileStorageFeatureLimit : FeatureLimit
+public class PrivateFileStorageFeatureLimit : FeatureLimit, IFeatureLimit<PrivateFileStorageFeatureLimit>
 {
     public PrivateFileStorageFeatureLimit()
     {

@@ -7,7 +7,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// and local durations are added, and the thread count takes the larger value, with unlimited
 /// winning.
 /// </summary>
-public class RecordingFeatureLimit : FeatureLimit
+public class RecordingFeatureLimit : FeatureLimit, IFeatureLimit<RecordingFeatureLimit>
 {
     private const int DefaultMaxDurationMinutes = 120;
 

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Routing feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class RoutingFeatureLimit : FeatureLimit
+public class RoutingFeatureLimit : FeatureLimit, IFeatureLimit<RoutingFeatureLimit>
 {
     public RoutingFeatureLimit()
     {

@@ -4,7 +4,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Service menu feature, built only through the implicit parameterless constructor. It is off by
 /// default.
 /// </summary>
-public class ServiceMenuFeatureLimit : FeatureLimit
+public class ServiceMenuFeatureLimit : FeatureLimit, IFeatureLimit<ServiceMenuFeatureLimit>
 {
     public static ServiceMenuFeatureLimit CreateDefault()
     {

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Simultaneous translation feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class SimultaneousTranslationFeatureLimit : FeatureLimit
+public class SimultaneousTranslationFeatureLimit : FeatureLimit, IFeatureLimit<SimultaneousTranslationFeatureLimit>
 {
     public SimultaneousTranslationFeatureLimit()
     {

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// SIP feature with a flag for incoming calls. Both flags are off by default.
 /// </summary>
-public class SipFeatureLimit : FeatureLimit
+public class SipFeatureLimit : FeatureLimit, IFeatureLimit<SipFeatureLimit>
 {
     public SipFeatureLimit()
     {

@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Soundpad feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class SoundpadFeatureLimit : FeatureLimit
+public class SoundpadFeatureLimit : FeatureLimit, IFeatureLimit<SoundpadFeatureLimit>
 {
     public SoundpadFeatureLimit()
     {

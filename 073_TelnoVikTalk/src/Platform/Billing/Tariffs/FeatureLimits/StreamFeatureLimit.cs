@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Stream feature. When two plans are merged, every int count is added and every flag is OR-ed.
 /// </summary>
-public class StreamFeatureLimit : FeatureLimit
+public class StreamFeatureLimit : FeatureLimit, IFeatureLimit<StreamFeatureLimit>
 {
     public int MaxStreamsCount { get; set; }
 

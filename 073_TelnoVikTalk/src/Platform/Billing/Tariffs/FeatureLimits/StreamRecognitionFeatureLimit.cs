@@ -4,7 +4,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// Stream recognition feature. There is no parameterless constructor, so every instance must pass
 /// all three flags.
 /// </summary>
-public class StreamRecognitionFeatureLimit : FeatureLimit
+public class StreamRecognitionFeatureLimit : FeatureLimit, IFeatureLimit<StreamRecognitionFeatureLimit>
 {
     public StreamRecognitionFeatureLimit(bool available, bool subtitlesAvailable, bool transcriptAvailable)
         : base(available)

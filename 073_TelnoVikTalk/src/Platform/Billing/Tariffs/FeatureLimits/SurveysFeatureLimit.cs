@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Surveys feature, carrying only the Available flag. It is off by default.
 /// </summary>
-public class SurveysFeatureLimit : FeatureLimit
+public class SurveysFeatureLimit : FeatureLimit, IFeatureLimit<SurveysFeatureLimit>
 {
     public SurveysFeatureLimit()
     {

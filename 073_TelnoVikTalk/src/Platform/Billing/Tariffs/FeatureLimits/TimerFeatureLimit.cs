@@ -3,7 +3,7 @@ namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 /// <summary>
 /// Timer feature, carrying only the Available flag. It is on by default.
 /// </summary>
-public class TimerFeatureLimit : FeatureLimit
+public class TimerFeatureLimit : FeatureLimit, IFeatureLimit<TimerFeatureLimit>
 {
     public TimerFeatureLimit()
     {

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits
 {
-    public class TopicsFeatureLimit : FeatureLimit
+    public class TopicsFeatureLimit : FeatureLimit, IFeatureLimit<TopicsFeatureLimit>
     {
         //For serializer
         public TopicsFeatureLimit()

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits
 {
-    public class TranscribingFeatureLimit : FeatureLimit
+    public class TranscribingFeatureLimit : FeatureLimit, IFeatureLimit<TranscribingFeatureLimit>
     {
         // For serializer
         public TranscribingFeatureLimit()

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits
 {
-    public class UserAttributesFeatureLimit : FeatureLimit
+    public class UserAttributesFeatureLimit : FeatureLimit, IFeatureLimit<UserAttributesFeatureLimit>
     {
         public UserAttributesFeatureLimit()
             : base()

@@ -1,6 +1,6 @@
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits
 {
-    public class WebhooksFeatureLimit : FeatureLimit
+    public class WebhooksFeatureLimit : FeatureLimit, IFeatureLimit<WebhooksFeatureLimit>
     {
         private const int DefaultWebhooksCount = 5;
 

@@ -2,7 +2,7 @@ using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 
 namespace TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits
 {
-    public class WhiteboardFeatureLimit : FeatureLimit
+    public class WhiteboardFeatureLimit : FeatureLimit, IFeatureLimit<WhiteboardFeatureLimit>
     {
         public WhiteboardFeatureLimit()
         {

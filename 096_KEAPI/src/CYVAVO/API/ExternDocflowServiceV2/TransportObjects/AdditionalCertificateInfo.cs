@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace KE.API.ExternDocflowServiceV2.TransportObjects
+namespace CYVAVO.API.ExternDocflowServiceV2.TransportObjects
 {
     public class AdditionalCertificateInfo
     {

@@ -1,6 +1,4 @@
 using Kontur.KELite.Api.Client.V1;
-using JetBrains.Annotations;
-using Kontur.KELite.Api.Client.ServiceDescriptions;
 
 namespace Kontur.KELite.Api.Client
 {

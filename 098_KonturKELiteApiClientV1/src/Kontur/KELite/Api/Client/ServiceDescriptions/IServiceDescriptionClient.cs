@@ -1,6 +1,5 @@
-using System;
-using JetBrains.Annotations;
 using Kontur.Api;
+using System;
 
 namespace Kontur.KELite.Api.Client.ServiceDescriptions
 {

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using JetBrains.Annotations;
-using Kontur.Api;
-using KELite.Common.Tools.Extensions;
 
 namespace Kontur.KELite.Api.Client.ServiceDescriptions
 {
