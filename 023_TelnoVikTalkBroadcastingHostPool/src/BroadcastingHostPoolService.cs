@@ -41,14 +41,14 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
     public async Task<BroadcastingHostInfo> CreateHost(BroadcastingHostInfo host)
     {
         await hosts.AddAsync(host);
-        LogAuditBroadcastingHostChanges(AuditLogEventType.CreateBroadcastingHostInfo, new BroadcastingHostInfo(), host);
+        LogAuditBroadcastingHostChanges(AuditLogEventType.AddBroadcastingHost, new BroadcastingHostInfo(), host);
         return host;
     }
 
     public async Task DeleteHost(BroadcastingHostInfo host)
     {
         await hosts.DeleteAsync(host);
-        LogAuditBroadcastingHostChanges(AuditLogEventType.DeleteBroadcastingHostInfo, host.DockerHostAddress);
+        LogAuditBroadcastingHostChanges(AuditLogEventType.RemoveBroadcastingHost, host.DockerHostAddress);
     }
 
     /// <summary>
@@ -284,7 +284,7 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
                                                    };
         // ChangedProperties is added only when the comparer reports a difference.
         if (changedProperties != null)
-            userDataEvent["ChangedProperties"] = changedProperties.Serialize();
+            userDataEvent["ChangedProperties"] = JsonExtensions.Serialize(changedProperties);
 
         var eventParameters = new WriteEventParams(auditLogEventType, null)
         {
@@ -326,7 +326,7 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
         await hosts.UpdateOne(updatedHost.Id, expressionsDict);
 
         if (logAudit)
-            LogAuditBroadcastingHostChanges(AuditLogEventType.UpdateBroadcastingHostInfo, prevHost!, updatedHost);
+            LogAuditBroadcastingHostChanges(AuditLogEventType.UpdateBroadcastingHost, prevHost!, updatedHost);
     }
 
     private static bool IsActivePullCommunication(BroadcastingHostInfo host) =>

@@ -24,6 +24,7 @@ namespace TelnoVik.Talk.SipAdapter;
     typeof(RegistrationServiceApiModule),
     typeof(AuditLogModule),
     typeof(PrometheusMetricsModule),
+    typeof(OpenTelemetryMetricsModule),
     typeof(AuditLogModule)
 )]
 public class SipAdapterModule : Module

@@ -22,6 +22,7 @@ internal class Startup : TalkWebStartupBase
         // Prometheus settings are registered before OpenTelemetry metrics are added on top of
         // them.
         services.AddPrometheusSettings(Configuration);
+        services.AddTelemetrySettings(Configuration);
 
         services.AddOpenTelemetry()
                 .WithMetrics(static (conf) => conf.AddRuntimeInstrumentation()

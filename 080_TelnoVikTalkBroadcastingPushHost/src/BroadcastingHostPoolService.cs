@@ -30,14 +30,14 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
         await _hosts.AddAsync(host);
         // An empty host is the baseline for the diff, so every filled-in property of the new host
         // is logged as changed.
-        LogAuditBroadcastingHostChanges(AuditLogEventType.NewBroadcastingHostCreate, new BroadcastingHostInfo(), host);
+        LogAuditBroadcastingHostChanges(AuditLogEventType.AddBroadcastingHost, new BroadcastingHostInfo(), host);
         return host;
     }
 
     public async Task DeleteHost(BroadcastingHostInfo host)
     {
         await _hosts.DeleteAsync(host);
-        LogAuditBroadcastingHostChanges(AuditLogEventType.BroadcastingHostDelete, host.DockerHostAddress);
+        LogAuditBroadcastingHostChanges(AuditLogEventType.RemoveBroadcastingHost, host.DockerHostAddress);
     }
 
     public async Task<BroadcastingHostInfo> FindHostToRecord(bool isVideoCall, string priorityTag = null, bool onlyPushCommunication = true)
@@ -275,7 +275,7 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
     {
         var prevHost = await GetById(updatedHost.Id);
         await _hosts.UpdatePropertiesAsync(updatedHost.Id, expressionsDict);
-        LogAuditBroadcastingHostChanges(AuditLogEventType.BroadcastingHostModify, prevHost, updatedHost);
+        LogAuditBroadcastingHostChanges(AuditLogEventType.UpdateBroadcastingHost, prevHost, updatedHost);
     }
 
     private bool IsActivePullCommunication(BroadcastingHostInfo host)

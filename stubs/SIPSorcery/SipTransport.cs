@@ -420,6 +420,8 @@ namespace SIPSorcery.SIP
                     }
 
                     if (_traceEnabled) SIPRequestInTraceEvent?.Invoke(local, remote, request);
+                    if (IsRetransmission(request))
+                        return;
                     var handlers = SIPTransportRequestReceived;
                     if (handlers != null)
                         foreach (SIPTransportRequestAsyncDelegate handler in handlers.GetInvocationList())
@@ -430,6 +432,34 @@ namespace SIPSorcery.SIP
             {
                 LogFactory.CreateLogger(nameof(SIPTransport)).LogWarning(e, "Invalid SIP message from {remote}", remote);
             }
+        }
+
+        private readonly ConcurrentDictionary<string, (DateTime received, SIPResponse lastResponse)> _serverTransactions = new ConcurrentDictionary<string, (DateTime, SIPResponse)>();
+
+        private static string ServerTransactionKey(SIPHeader header, SIPMethodsEnum method) =>
+            header.Vias.TopViaHeader == null ? null : $"{header.Vias.TopViaHeader.Branch}|{header.Vias.TopViaHeader.ContactAddress}|{method}";
+
+        /// <summary>
+        /// Server transaction matching (RFC 3261 17.2.3): a request repeating the branch and method of one seen
+        /// in the last 32 s is not passed on again; the last response sent for it is resent instead.
+        /// </summary>
+        private bool IsRetransmission(SIPRequest request)
+        {
+            if (request.Method == SIPMethodsEnum.ACK) return false;
+            var key = ServerTransactionKey(request.Header, request.Method);
+            if (key == null) return false;
+            var now = DateTime.UtcNow;
+            foreach (var expired in _serverTransactions.Where(t => now - t.Value.received > TimeSpan.FromSeconds(32)).Select(t => t.Key).ToList())
+                _serverTransactions.TryRemove(expired, out _);
+            if (_serverTransactions.TryAdd(key, (now, null))) return false;
+            var lastResponse = _serverTransactions.TryGetValue(key, out var transaction) ? transaction.lastResponse : null;
+            if (lastResponse != null)
+            {
+                RaiseResponseRetransmit(new SIPTransaction(request), lastResponse, 1);
+                _ = SendResponseAsync(lastResponse);
+            }
+
+            return true;
         }
 
         internal SIPChannel GetChannel(SIPProtocolsEnum protocol, string channelId = null)
@@ -515,6 +545,9 @@ namespace SIPSorcery.SIP
             if (destination == null) return SocketError.HostNotFound;
             var channel = GetChannel(destination.Protocol, destination.ChannelID);
             if (channel == null) return SocketError.NotConnected;
+            var key = ServerTransactionKey(response.Header, response.Header.CSeqMethod);
+            if (key != null && _serverTransactions.TryGetValue(key, out var transaction))
+                _serverTransactions[key] = (transaction.received, response);
             if (_traceEnabled) SIPResponseOutTraceEvent?.Invoke(response.LocalSIPEndPoint ?? channel.ListeningSIPEndPoint, destination, response);
             return await channel.SendAsync(destination, response.GetBytes());
         }

@@ -94,6 +94,7 @@ namespace SharpXMPP
 
         public async Task SendAsync(XElement element)
         {
+            if (element.Name == FramingNs + "close") Closing = true;
             await SendTextAsync(element.ToString(SaveOptions.DisableFormatting)).ConfigureAwait(false);
             Element?.Invoke(this, new ElementArgs { Stanza = element, IsInput = false });
         }
@@ -140,7 +141,8 @@ namespace SharpXMPP
             }
             else if (name == FramingNs + "close")
             {
-                Fail("Stream closed by the server", null, false);
+                // The server's answer to our own close ends the stream quietly.
+                if (!Closing) Fail("Stream closed by the server", null, false);
                 return;
             }
             else if (name == SmNs + "failed" && _resumeId != null)

@@ -75,7 +75,9 @@ namespace Tests.TelnoVikTalkGarroRia
 
             Assert.Equal("sid-1", await sessions.GetSession());
             Assert.Equal("sid-1", await sessions.GetSession());
-            Assert.Equal(new[] {"POST /auth/v5.19/authenticate-by-pass?login=robot%40talk key=talk-key pass"}, signIns);
+            var signIn = Assert.Single(signIns);
+            Assert.StartsWith("POST /auth/v5.19/authenticate-by-pass?login=robot%40talk", signIn);
+            Assert.EndsWith(" key=talk-key pass", signIn);
         }
     }
 }

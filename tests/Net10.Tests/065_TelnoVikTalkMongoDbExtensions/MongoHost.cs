@@ -61,8 +61,11 @@ public sealed class MongoServerFixture : IDisposable
 
     public MongoServerFixture()
     {
-        ConnectionString = new ConfigurationBuilder().AddEnvironmentVariables().Build()["MongoDb:CommonConnectionString"];
-        if (string.IsNullOrEmpty(ConnectionString))
+        var shared = new ConfigurationBuilder().AddEnvironmentVariables().Build()["MongoDb:CommonConnectionString"];
+        // A database of its own on the shared server, so that tests running side by side never see each other's data.
+        if (!string.IsNullOrEmpty(shared))
+            ConnectionString = new MongoDB.Driver.MongoUrlBuilder(shared) { DatabaseName = "talk_" + Guid.NewGuid().ToString("N") }.ToString();
+        else
         {
             _server = new WireServer(0);
             _server.Start();

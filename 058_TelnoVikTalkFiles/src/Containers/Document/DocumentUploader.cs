@@ -54,7 +54,7 @@ namespace TelnoVik.Talk.Files.Containers.Document
 
         private IFileStorage GetStorage(UserDomain domain)
         {
-            return _storageFactory.GetStorage(domain, FileStorageType.Document);
+            return _storageFactory.GetStorage(domain, FileStorageType.Files);
         }
 
         private readonly IFileStorageFactory _storageFactory;

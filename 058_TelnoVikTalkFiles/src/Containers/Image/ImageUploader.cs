@@ -60,7 +60,7 @@ namespace TelnoVik.Talk.Files.Containers.Image
 
         private IFileStorage GetStorage(UserDomain domain)
         {
-            return _storageFactory.GetStorage(domain, FileStorageType.Image);
+            return _storageFactory.GetStorage(domain, FileStorageType.Images);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace TelnoVik.Talk.Users.Domain
+namespace TelnoVik.Talk.Platform.Users.Domain
 {
     public class AvatarInfo
     {

@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.Users.Events
+namespace TelnoVik.Talk.Platform.Users.Events
 {
     /// <summary>
     /// Command carrying the domain and user whose avatar should be synced.

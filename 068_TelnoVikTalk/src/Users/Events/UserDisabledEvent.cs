@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.Users.Events
+namespace TelnoVik.Talk.Platform.Users.Events
 {
     /// <summary>
     /// Event naming the domain and user that was disabled.

@@ -1,8 +1,8 @@
 using System;
 
-using TelnoVik.Talk.Users.Domain;
+using TelnoVik.Talk.Platform.Users.Domain;
 
-namespace TelnoVik.Talk.Users.Events
+namespace TelnoVik.Talk.Platform.Users.Events
 {
     /// <summary>
     /// Published after a status change; Timestamp is in UTC.

@@ -2,7 +2,7 @@ using Microsoft.Extensions.Logging;
 
 using TelnoVik.Talk.Common.Exceptions;
 
-namespace TelnoVik.Talk.Users.Exception
+namespace TelnoVik.Talk.Platform.Users.Exception
 {
     public class UserBadRequestException : BadRequestException
     {

@@ -3,7 +3,7 @@ using TelnoVik.Talk.Common.Log;
 
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
-namespace TelnoVik.Talk.Users.Exception
+namespace TelnoVik.Talk.Platform.Users.Exception
 {
     public class UserNotFoundException : NotFoundException
     {

@@ -1,3 +1,4 @@
+using TelnoVik.Talk.Platform.Billing.Tariffs.Billing;
 using TelnoVik.Talk.Platform.Billing.Tariffs.FeatureLimits;
 using TelnoVik.Talk.Platform.Billing.Tariffs.Domain;
 

@@ -48,7 +48,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Extensions
         public static List<BillingAccountInfo> GetBillingAccounts(this UserDomain domain)
         {
             return new List<BillingAccountInfo>
-                {new(domain.BillingAccount, BillingProduct.VCS), new(domain.StreamBillingAccount, BillingProduct.Stream)};
+                {new(domain.BillingAccount, BillingProduct.Talk), new(domain.StreamBillingAccount, BillingProduct.Stream)};
         }
 
         public static string? GetBillingAccount(this UserDomain domain, BillingProduct billingProduct)

@@ -25,7 +25,7 @@ public interface IRegisteredUserInfo
     bool Removed { get; }
 
     AvatarInfo GetAvatarInfo();
-    UserStatus Status { get; }
+    UserStatus? Status { get; }
     /// <summary>
     /// Meaning depends on the implementation; kept separate from Disabled and Removed.
     /// </summary>

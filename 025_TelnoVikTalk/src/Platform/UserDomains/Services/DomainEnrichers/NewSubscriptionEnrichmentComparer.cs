@@ -24,7 +24,7 @@ public class NewSubscriptionEnrichmentComparer : INewDomainFeaturesEnricher
     /// written onto the merged result, and sanitization runs last so it sees the final calendar
     /// settings.
     /// </summary>
-    public async Task<DomainFeatures> GetEnrichedFeatures(UserDomain domain)
+    public async Task<DomainFeatures> EnrichAsync(UserDomain domain)
     {
         // The subscriptions cache may be null, and then null is passed on to CreateActual.
         var actualSubscriptions = BillingSubscriptionsBatch.CreateActual(domain.SubscriptionsCache?.Subscriptions);

@@ -39,8 +39,8 @@ public class StreamTariffDatesApplier : IStreamTariffDatesApplier
 
         if (domainFeatures.Stream?.Webinar != null)
         {
-            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.Stream);
-            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.Stream);
+            var broadcastStartDate = GetTariffStartDate(actualBillingSubscriptions, subscriptions, TalkProduct.Webinar);
+            var broadcastEndDate = GetTariffEndDate(subscriptions, TalkProduct.Webinar);
 
             if (broadcastStartDate.HasValue && broadcastEndDate.HasValue)
             {

@@ -61,7 +61,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.StoredStatistics.Services
                                                .SetOnInsert(x => x.Name, name)
                                                .Set(x => x.StatisticsValue, value);
             var options = new FindOneAndUpdateOptions<Domain.DomainStatistics>{IsUpsert = true};
-            await _statisticsRepository.FindOneAndUpdate(filter, update, options: options, cancellationToken: cancellationToken);
+            await _statisticsRepository.FindOneAndUpdate(filter, update, options: options, token: cancellationToken);
         }
 
         /// <summary>
