@@ -93,7 +93,7 @@ namespace TelnoVik.Talk.Auth
 
         /// <summary>
         /// A kiosk signs in as its linked user only when it belongs to the domain, has a user id,
-        /// and that user is an active bot. Otherwise the result is null.
+        /// and that user is an active kiosk user. Otherwise the result is null.
         /// </summary>
         private async Task<User?> MapToKioskUser(UserDomain domain, KioskDaemon? kioskDaemon)
         {
@@ -101,7 +101,7 @@ namespace TelnoVik.Talk.Auth
                 return null;
             var user = await _users.GetById(kioskDaemon.UserId);
             // The user returned for the id is dereferenced without a null check.
-            if (user.Inactive() || user.Type != UserType.Bot)
+            if (user.Inactive() || user.Type != UserType.Kiosk)
                 return null;
             return user;
         }

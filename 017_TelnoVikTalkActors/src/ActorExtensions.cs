@@ -9,8 +9,8 @@ namespace TelnoVik.Talk.Actors;
 public static class ActorExtensions
 {
     /// <summary>
-    /// Joins domain, type and id with colons, e.g. domain "d1", type RegisteredUser, id "42" gives
-    /// "d1:RegisteredUser:42"; used to name a reference in error messages.
+    /// Joins domain, type and id with colons, e.g. domain "d1", type User, id "42" gives
+    /// "d1:User:42"; used to name a reference in error messages.
     /// </summary>
     public static string GetGlobalId(this IActorRef actor) => $"{actor.DomainId}:{actor.Type}:{actor.Id}";
     
@@ -69,8 +69,8 @@ public static class ActorExtensions
         var result = actorRef.Type switch
             {
                 ActorType.FullAnonymous => forFullAnonymous(),
-                ActorType.AnonymousUser => forAnonymousUser(actorRef.Id),
-                ActorType.RegisteredUser => forRegisteredUser(actorRef.Id),
+                ActorType.Anonymous => forAnonymousUser(actorRef.Id),
+                ActorType.User => forRegisteredUser(actorRef.Id),
                 ActorType.Application => forApplication(actorRef.Id),
                 ActorType.InternalClient => forInternalClient(actorRef.Id),
                 ActorType.Internal => forInternalActor(),

@@ -38,6 +38,7 @@ namespace TelnoVik.Talk.Kiosk.Gadget
             // every 30 seconds.
             _kioskGadgetBatching = new DbEntitiesBatchingProcessor<KioskGadget>(KioskGadgetBatchUpdateProcess,
                                                                                 30.Seconds(),
+                                                                                true,
                                                                                 logger: logger);
             _logger = logger;
         }
@@ -311,7 +312,7 @@ namespace TelnoVik.Talk.Kiosk.Gadget
                            { "domainId", gadget.DomainId },
                            { "domainTitle", domain.Title.Replace("\"", " ").Trim() }
                        };
-            var metric = Metrics.Entities.Metric.Create("kiosk", "kioskGadgetChangeStatus", tags: tags);
+            var metric = Metrics.Entities.Metric.Create("kiosk", "kioskGadgetChangeStatus", stringVariables: tags);
             _metrics.Send(metric);
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-using Kontur.Core.Linq;
-
 using MongoDB.Driver;
 
 using TelnoVik.Talk.Common;

@@ -906,13 +906,13 @@ namespace TelnoVik.Talk.Kiosk
             if (user == null)
                 return;
 
-            user.UpdateEmail();
+            user.UpdateEmail(null);
             user.Delete();
             await _usersService.UpdateUser(user);
 
             try
             {
-                await _userRolesService.DeleteUserFromRoles(domain, user.Id, AuditLogInfo.Create(_log));
+                await _userRolesService.DeleteUserFromRoles(domain, user.Id, TelnoVik.Talk.AuditLog.AuditLogInfo.Create(_log));
             }
             catch (Exception exc)
             {

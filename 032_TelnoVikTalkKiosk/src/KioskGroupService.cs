@@ -1,7 +1,5 @@
 using Backyard.Data.Extensions;
 
-using GrEmit;
-
 using MongoDB.Driver;
 
 using Microsoft.Extensions.Logging;

@@ -13,7 +13,7 @@ public static class MetricsConfigurationExtensions
     /// </summary>
     public static IServiceCollection AddMetricsSettings(this IServiceCollection dependencies, IConfiguration configuration)
     {
-        dependencies.AddOptions<MetricsConfiguration>(configuration: configuration, sectionName: "Metric");
+        dependencies.AddOptions<MetricsConfiguration>(configuration: configuration, section: "Metric");
         return dependencies;
     }
 }

@@ -22,7 +22,7 @@ public class AnonymousActor : Actor
 
     public override bool IsAnonymous => true;
     public override bool Disabled => false;
-    public override Owner ToOwner() => Owner.Create("", OwnerType.AnonymousUser);
+    public override Owner ToOwner() => Owner.Create("", OwnerType.Anonymous);
     /// <summary>
     /// No user info can be given for an unnamed, unidentified participant.
     /// </summary>

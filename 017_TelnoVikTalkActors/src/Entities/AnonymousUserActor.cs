@@ -19,7 +19,7 @@ public class AnonymousUserActor : Actor
         Session = session;
     }
 
-    public override ActorType Type => ActorType.AnonymousUser;
+    public override ActorType Type => ActorType.Anonymous;
     public override string Id { get; }
     public string Name { get; }
     public SignInToken Session { get; }
@@ -31,6 +31,6 @@ public class AnonymousUserActor : Actor
 
     public override bool IsAnonymous => true;
     public override bool Disabled => false;
-    public override Owner ToOwner() => Owner.Create(Id, OwnerType.AnonymousUser);
+    public override Owner ToOwner() => Owner.Create(Id, OwnerType.Anonymous);
     public override UserInfo AsUserInfo() => UserInfo.CreateAnonymous(Name, Id);
 }

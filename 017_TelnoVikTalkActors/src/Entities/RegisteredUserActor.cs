@@ -21,7 +21,7 @@ public class RegisteredUserActor : Actor
     public User Entity { get; }
     public SignInToken Session { get; }
 
-    public override ActorType Type => ActorType.RegisteredUser;
+    public override ActorType Type => ActorType.User;
     public override string Id => Entity.Id;
 
     public string Key => Entity.Key;

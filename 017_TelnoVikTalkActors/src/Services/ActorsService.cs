@@ -31,7 +31,7 @@ public class ActorsService : IActorsService
     {
         if (actorRef is Actor actor)
             return actor;
-        var domain = await _userDomainsService.EnsureDomainById(actorRef.DomainId);
+        var domain = await _userDomainsService.EnsureDomainById(actorRef.DomainId, enrich: false);
         return await GetActor(actorRef, domain,
                               GetUser,
                               GetApplication);
@@ -44,7 +44,7 @@ public class ActorsService : IActorsService
     /// </summary>
     public async Task<List<Actor>> EnsureActors(UserDomain domain, List<IActorRef> actorRefs)
     {
-        var userIds = actorRefs.Where(x => !(x is Actor) && x.Type == ActorType.RegisteredUser).Select(x => x.Id);
+        var userIds = actorRefs.Where(x => !(x is Actor) && x.Type == ActorType.User).Select(x => x.Id);
         var users = (await _usersService.GetByIds(userIds.ToArray())).ToDictionary(x => x.Id, x => x);
         var applicationIds = actorRefs.Where(x => !(x is Actor) && x.Type == ActorType.Application).Select(x => x.Id);
         // Applications are looked up in the given domain, not in each reference's own DomainId.

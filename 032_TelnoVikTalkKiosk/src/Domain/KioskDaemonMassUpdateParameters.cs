@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations;
 
 
 using TelnoVik.Talk.Kiosk.Models.Screensaver;
-using TelnoVik.Talk.Kiosk.Models.Wallpaper;
+using TelnoVik.Talk.Kiosk.Models;
 
 namespace TelnoVik.Talk.Kiosk.Domain
 {

@@ -2,7 +2,7 @@ using Backyard.Data;
 using Backyard.Data.MongoDb;
 using Backyard.Data.MongoDb.Configuration;
 
-using TelnoVik.Talk.Kiosk.Models.Wallpaper;
+using TelnoVik.Talk.Kiosk.Models;
 using TelnoVik.Talk.MongoDb.Extensions;
 
 namespace TelnoVik.Talk.Kiosk.Domain

@@ -34,7 +34,7 @@ namespace TelnoVik.Talk.Resources.Services
                                                                         resourceKey,
                                                                         new ApiChangeResourceAccessRequest
                                                                             {
-                                                                                ResourceUserRoles = request.UsersAccess?.ToDictionary(x => x.UserId, x => x.RoleId),
+                                                                                ResourceUserRoles = request.UserAccesses?.ToDictionary(x => x.UserId, x => x.RoleId),
                                                                             });
         }
 
@@ -47,7 +47,7 @@ namespace TelnoVik.Talk.Resources.Services
             var usersAccess = await GetResourceUsersAccess(domainId, resourceKey);
             var linkAccess = await GetResourceLinkAccess(domainId, resourceKey);
 
-            return new ResourceAccess(usersAccess, linkAccess);
+            return new ResourceAccess(new ResourceUserAccesses(usersAccess), linkAccess);
         }
 
         /// <summary>

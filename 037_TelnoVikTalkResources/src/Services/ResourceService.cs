@@ -20,7 +20,7 @@ namespace TelnoVik.Talk.Resources.Services
     /// Base for per-type resource lookups; derived classes fix ResourceType and supply the
     /// user-scoped paging query.
     /// </summary>
-    public abstract class ResourceService<T> : IResourceService where T : Resource, IHasPrimaryKey<string>
+    public abstract class ResourceService<T> : IResourceService where T : Entities.Resource, IHasPrimaryKey<string>
     {
         protected ResourceService(IExtendedRepository<T> repository, IPaginationService<T> paginationService)
         {

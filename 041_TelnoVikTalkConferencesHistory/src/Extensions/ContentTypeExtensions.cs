@@ -13,7 +13,7 @@ namespace TelnoVik.Talk.ConferencesHistory.Extensions
         {
             return contentType switch
             {
-                ContentType.Record => ResourceType.Record,
+                ContentType.Record => ResourceType.Recording,
                 ContentType.Whiteboard => ResourceType.Whiteboard,
                 ContentType.Note => ResourceType.Note,
                 _ => null,

@@ -16,11 +16,9 @@ using Backyard.Data;
 using Backyard.Data.Extensions;
 using Backyard.Messaging;
 using TelnoVik.Talk.Common.Date;
-using TelnoVik.Talk.Common.Models;
 using TelnoVik.Talk.Common.Pagination;
 using TelnoVik.Talk.Common.Pagination.HashEvaluator;
 using TelnoVik.Talk.Common.Extensions;
-using TelnoVik.Talk.Common.Ranges;
 using TelnoVik.Talk.Platform.Users.Domain;
 using TelnoVik.Talk.Resources.Events;
 using TelnoVik.Talk.UserRoles.WebService.Api.Resources;
@@ -35,7 +33,7 @@ namespace TelnoVik.Talk.ConferencesHistory.Services
         IPaginationService<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory> paginationService)
         : IConferencesHistoryService
     {
-        public ResourceType ResourceType { get; } = ResourceType.ConferencesHistory;
+        public ResourceType ResourceType { get; } = ResourceType.ConferenceHistory;
 
         public async Task<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory?> GetConference(string domainId, string conferenceKey, bool primaryPreffered = false)
         {
@@ -576,6 +574,46 @@ namespace TelnoVik.Talk.ConferencesHistory.Services
             }
         }
 
+        /// <summary>
+        /// One page of the filtered conferences by start time (newest first unless AscendingOrder), without the
+        /// excluded keys.
+        /// </summary>
+        private IQueryable<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory> GetConferencesQuery(TelnoVik.Talk.ConferencesHistory.Models.GetConferencesRequest request)
+        {
+            var query = GetConferencesQueryInternal(request);
+            if (request.ExcludeKeys is { Length: > 0 })
+                query = query.Where(c => !request.ExcludeKeys.Contains(c.Key));
+
+            query = request.AscendingOrder
+                        ? query.OrderBy(c => c.StartTime).ThenBy(c => c.Key)
+                        : query.OrderByDescending(c => c.StartTime).ThenByDescending(c => c.Key);
+            return query.Skip(request.Offset).Take(request.Limit);
+        }
+
+        private static Expression<Func<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory, bool>> BuildFilter(TelnoVik.Talk.ConferencesHistory.Models.GetConferencesRequestBase request)
+        {
+            var commonFilters = new List<Expression<Func<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory, bool>>>();
+
+            commonFilters.AddIf(request.RoomNames is { Length: > 0 }, c => request.RoomNames!.Contains(c.RoomName));
+            commonFilters.AddIf(request.FromDate is not null, c => c.StartTime >= request.FromDate);
+            commonFilters.AddIf(request.ToDate is not null, c => c.StartTime < request.ToDate);
+            commonFilters.AddIf(request.OnlyFinished, c => c.EndTime != null);
+            commonFilters.AddIf(request.OnlyNotEmpty, c => !c.IsEmpty);
+            commonFilters.AddIf(!string.IsNullOrEmpty(request.Filter), c => c.Title.ToLower().Contains(request.Filter!.ToLower()));
+            commonFilters.AddIf(request.ContainsDeepFakeDetections is not null, c => c.ContainsDeepFakeDetections == request.ContainsDeepFakeDetections);
+
+            return ApplyAccessFilter(request.DomainId, request.User?.Id, request.IncludeInvited, commonFilters);
+        }
+
+        /// <summary>
+        /// A conference where one of the users found by this name took part, or an anonymous participant under it.
+        /// </summary>
+        private static Expression<Func<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory, bool>> BuildParticipantFilter(string userName, string[] userIds)
+        {
+            var name = userName.ToLower();
+            return c => c.Participants.Any(p => userIds.Contains(p.UserId) || (p.AnonymousName != null && p.AnonymousName.ToLower().Contains(name)));
+        }
+
         private IQueryable<TelnoVik.Talk.ConferencesHistory.Entities.ConferenceHistory> GetConferencesQueryInternal(TelnoVik.Talk.ConferencesHistory.Models.GetConferencesRequestBase request)
         {
             var filter = BuildFilter(request);
@@ -653,7 +691,7 @@ namespace TelnoVik.Talk.ConferencesHistory.Services
                 DomainId = conference.DomainId,
                 ResourceKey = conference.Key,
                 ResourceTitle = conference.Title,
-                ResourceType = ApiResourceType.ConferencesHistory,
+                ResourceType = ApiResourceType.ConferenceHistory,
             };
             await messageSender.PublishEventAsync(resourcePropsChangedEvent);
         }

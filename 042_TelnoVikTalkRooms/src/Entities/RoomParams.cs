@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using TelnoVik.Talk.Rooms.Entities.ChatChannels;
-using TelnoVik.Talk.Rooms.Files;
 
 namespace TelnoVik.Talk.Rooms.Entities;
 

@@ -1,6 +1,5 @@
 using Backyard.Data.Attributes;
 
-using TelnoVik.Talk.Users.Entities;
 
 namespace TelnoVik.Talk.Rooms.Entities
 {

@@ -134,6 +134,26 @@ namespace TelnoVik.Talk.Rooms.Services
                                         ]);
         }
 
+        public async Task<List<Room>> GetByNames(string domainId, string[] roomNames)
+        {
+            return await rooms.GetAll()
+                              .Where(x => x.DomainId == domainId && roomNames.Contains(x.RoomName))
+                              .ToListAsync();
+        }
+
+        /// <summary>
+        /// The rooms of the given names whose name or title contains the query (any case); an empty query keeps them
+        /// all.
+        /// </summary>
+        public async Task<IDictionary<string, Room>> GetByNames(string domainId, string[] roomNames, string? query)
+        {
+            var found = await GetByNames(domainId, roomNames);
+            return found.Where(x => string.IsNullOrEmpty(query)
+                                    || x.RoomName.Contains(query, StringComparison.OrdinalIgnoreCase)
+                                    || x.Title?.Contains(query, StringComparison.OrdinalIgnoreCase) == true)
+                        .ToDictionary(x => x.RoomName);
+        }
+
         public async Task<Room?> GetByName(string domainId, string roomName)
         {
             return await GetByNameInternal(domainId, roomName);
@@ -555,7 +575,7 @@ namespace TelnoVik.Talk.Rooms.Services
             if (ignoreDefaultSettings)
                 return room;
 
-            var roomTemplate = await roomTemplateService.GetDefaultRoomTemplate(domain, useCache: true);
+            var roomTemplate = await roomTemplateService.GetDefaultRoomTemplate(domain);
             await ApplyTemplateToRoom(domain, room, roomTemplate);
 
             return room;

@@ -20,6 +20,7 @@ public partial class ErrorCodes
         public static readonly ErrorCode DaemonNotFound = "DaemonNotFound";
         public static readonly ErrorCode DaemonAlreadyExists = "DaemonAlreadyExists";
         public static readonly ErrorCode DaemonDisabled = "DaemonDisabled";
+        public static readonly ErrorCode CheckOutDisabled = "CheckOutDisabled";
         public static readonly ErrorCode DaemonAlreadyActivated = "DaemonAlreadyActivated";
         public static readonly ErrorCode DaemonInConference = "DaemonInConference";
         public static readonly ErrorCode ChangeStatus = "ChangeStatus";
@@ -29,6 +30,7 @@ public partial class ErrorCodes
         /// value alone does not say which feature raised it.
         /// </summary>
         public static readonly ErrorCode UserAlreadyExists = "UserAlreadyExists";
+        public static readonly ErrorCode KioskUserNotFound = "KioskUserNotFound";
         public static readonly ErrorCode MassUpdate = "MassUpdate";
 
         public static readonly ErrorCode GroupMove = "GroupMove";

@@ -38,6 +38,7 @@ internal class BarrelFileStorage : IFileStorage
                    Size = new System.IO.FileInfo(content).Length,
                    CreatedDate = stored?.CreatedDate ?? File.GetCreationTimeUtc(content),
                    MetaData = stored?.MetaData ?? new Dictionary<string, string>(),
+                   ContentPath = content,
                };
     }
 

@@ -10,4 +10,7 @@ public class FileInfo
     public DateTime CreatedDate { get; init; }
 
     public IReadOnlyDictionary<string, string> MetaData { get; init; } = new Dictionary<string, string>();
+
+    /// <summary>Where the stand-in keeps the file's bytes (read by GetImageResolution).</summary>
+    internal string ContentPath { get; init; }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-using TelnoVik.Talk.UserDomains.Applications.Domain;
+using TelnoVik.Talk.Platform.UserDomains.Applications.Domain;
 using TelnoVik.Talk.Users.Domain;
 
 namespace TelnoVik.Talk.UserDomains.Applications

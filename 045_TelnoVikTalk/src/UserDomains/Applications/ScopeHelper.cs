@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TelnoVik.Talk.UserDomains.Applications.Domain;
+using TelnoVik.Talk.Platform.UserDomains.Applications.Domain;
 using TelnoVik.Talk.UserDomains.Domain;
 
 namespace TelnoVik.Talk.UserDomains.Applications

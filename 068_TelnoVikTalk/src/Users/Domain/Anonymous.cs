@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.Users.Domain
+namespace TelnoVik.Talk.Platform.Users.Domain
 {
     /// <summary>
     /// Identity of a user who is not registered; set only through the constructor.

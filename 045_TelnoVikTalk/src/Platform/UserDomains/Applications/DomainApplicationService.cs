@@ -76,7 +76,7 @@ public class DomainApplicationService(
     {
         return await repository.GetAll()
                                .Where(x => !x.IsRemoved
-                                           && x.TargetApiType == TargetApiType.ForInternalApi
+                                           && x.TargetApiType == TargetApiType.Internal
                                            && x.InternalApiName == internalApiName
                                            && x.ExpiredAt > DateTime.UtcNow)
                                .ToArrayAsync();
@@ -126,14 +126,14 @@ public class DomainApplicationService(
     {
         await repository.AddAsync(createApplication);
 
-        WriteSuccessAuditEvent(domainId, AuditLogEventType.DomainApplicationCreated, createApplication);
+        WriteSuccessAuditEvent(domainId, AuditLogEventType.CreateApplication, createApplication);
     }
 
     public async Task Update(string domainId, DomainApplication application)
     {
         await repository.UpdateAsync(application);
 
-        WriteSuccessAuditEvent(domainId, AuditLogEventType.DomainApplicationUpdated, application);
+        WriteSuccessAuditEvent(domainId, AuditLogEventType.UpdateApplication, application);
     }
 
     public async Task<DomainApplication> Recreate(string domainId, string applicationKey, Users.Domain.User? modifyBy, DateTime expiredAt)
@@ -144,7 +144,7 @@ public class DomainApplicationService(
         currentApplication.RecreateToken(expiredAt, modifyBy?.Id);
         await repository.UpdateAsync(currentApplication);
 
-        WriteSuccessAuditEvent(domainId, AuditLogEventType.DomainApplicationRecreated, currentApplication);
+        WriteSuccessAuditEvent(domainId, AuditLogEventType.RecreateApplicationToken, currentApplication);
 
         return currentApplication;
     }
@@ -155,7 +155,7 @@ public class DomainApplicationService(
         currentApplication.RefreshToken(expiredAt, modifyBy?.Id);
         await repository.UpdateAsync(currentApplication);
 
-        WriteSuccessAuditEvent(domainId, AuditLogEventType.DomainApplicationTokenRefreshed, currentApplication);
+        WriteSuccessAuditEvent(domainId, AuditLogEventType.RefreshApplicationToken, currentApplication);
 
         return currentApplication;
     }
@@ -168,7 +168,7 @@ public class DomainApplicationService(
         deleteApplication.Remove(removeBy);
         await repository.UpdateAsync(deleteApplication, token);
 
-        WriteSuccessAuditEvent(domainId, AuditLogEventType.DomainApplicationDeleted, deleteApplication);
+        WriteSuccessAuditEvent(domainId, AuditLogEventType.RemoveApplication, deleteApplication);
     }
 
     /// <summary>

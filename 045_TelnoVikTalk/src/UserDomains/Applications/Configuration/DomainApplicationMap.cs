@@ -5,9 +5,9 @@ using MongoDB.Bson.Serialization.IdGenerators;
 using MongoDB.Bson.Serialization.Serializers;
 
 using Backyard.Data.MongoDb;
-using TelnoVik.Talk.UserDomains.Applications.Domain;
+using TelnoVik.Talk.Platform.UserDomains.Applications.Domain;
 
-namespace TelnoVik.Talk.UserDomains.Applications.Configuration
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Configuration
 {
     [UsedImplicitly]
     public class DomainApplicationMap : MongoClassMap<DomainApplication>

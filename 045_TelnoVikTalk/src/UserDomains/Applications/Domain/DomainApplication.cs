@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Backyard.Data;
 
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// Registered API client of a workspace. Key is fixed at creation, while the token can be

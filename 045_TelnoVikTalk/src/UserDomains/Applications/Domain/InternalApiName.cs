@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// Named internal API that an application of the Internal target serves.

@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// Product kinds; Common is zero, so it is the default value.

@@ -1,6 +1,6 @@
 using System;
 
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// Flags values; a stored value is compared bitwise in IsScopeAllowed.
@@ -9,6 +9,8 @@ namespace TelnoVik.Talk.UserDomains.Applications.Domain
     public enum ScopeRestrictionType
     {
         Read = 0b0001,
-        ReadWrite = 0b0010
+        ReadWrite = 0b0010,
+        FullyOnly = 0b0100,
+        Contains = 0b1000
     }
 }

@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// Access areas. Stored by name in scope dictionaries, so names must stay stable.

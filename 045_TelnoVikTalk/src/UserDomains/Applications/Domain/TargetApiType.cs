@@ -1,4 +1,4 @@
-namespace TelnoVik.Talk.UserDomains.Applications.Domain
+namespace TelnoVik.Talk.Platform.UserDomains.Applications.Domain
 {
     /// <summary>
     /// API audience of an application; zero, NotSpecified, is the default.

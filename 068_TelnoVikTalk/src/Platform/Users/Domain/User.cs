@@ -284,12 +284,12 @@ namespace TelnoVik.Talk.Platform.Users.Domain
 
         public string GetFormattedUserName(NameDisplayType nameDisplayType)
         {
-            // Any value other than allNames, including unknown values, falls back to the short
+            // Any value other than SurnameFirstnamePatronymic, including unknown values, falls back to the short
             // name.
             var userName = nameDisplayType switch
             {
-                NameDisplayType.firstnameSurname => GetShortName(),
-                NameDisplayType.allNames => GetFullname(),
+                NameDisplayType.FirstnameSurname => GetShortName(),
+                NameDisplayType.SurnameFirstnamePatronymic => GetFullname(),
                 _ => GetShortName()
             };
             return userName;
@@ -324,44 +324,44 @@ namespace TelnoVik.Talk.Platform.Users.Domain
             {
                 switch (item.PropertyType)
                 {
-                    case UserPropertyType.firstname:
+                    case UserPropertyType.Firstname:
                         // A null value clears the field, unlike Modify, which ignores nulls.
                         Firstname = (string?)item.Value;
                         break;
-                    case UserPropertyType.surname:
+                    case UserPropertyType.Surname:
                         Surname = (string?)item.Value;
                         break;
-                    case UserPropertyType.patronymic:
+                    case UserPropertyType.Patronymic:
                         Patronymic = (string?)item.Value;
                         break;
-                    case UserPropertyType.department:
+                    case UserPropertyType.Department:
                         Department = (string?)item.Value;
                         break;
-                    case UserPropertyType.innerPhone:
+                    case UserPropertyType.InnerPhone:
                         InnerPhone = (string?)item.Value;
                         break;
-                    case UserPropertyType.townPhone:
+                    case UserPropertyType.TownPhone:
                         TownPhone = (string?)item.Value;
                         break;
-                    case UserPropertyType.avatarUrl:
+                    case UserPropertyType.AvatarUrl:
                         AvatarUrl = (string?)item.Value;
                         // A new avatar URL drops the old avatar metadata, which described the
                         // previous image.
                         AvatarInfo = null;
                         break;
-                    case UserPropertyType.profileUrl:
+                    case UserPropertyType.ProfileUrl:
                         ProfileUrl = (string?)item.Value;
                         break;
-                    case UserPropertyType.post:
+                    case UserPropertyType.Post:
                         Post = (string?)item.Value;
                         break;
-                    case UserPropertyType.email:
+                    case UserPropertyType.Email:
                         Email = ((string?)item.Value)?.ToLowerInvariant();
                         break;
-                    case UserPropertyType.login:
+                    case UserPropertyType.Login:
                         Login = (string?)item.Value;
                         break;
-                    case UserPropertyType.mobilePhone:
+                    case UserPropertyType.MobilePhone:
                         MobilePhone = (string?)item.Value;
                         break;
                     default:

@@ -64,9 +64,9 @@ public class UserStatusService : IUserStatusService
     private static PresenceEvent MapToPresenceEventType(UserStatus userStatus)
         => userStatus switch
             {
-                UserStatus.Unknown => PresenceEvent.UserStatusChangedUnknown,
-                UserStatus.InMeeting => PresenceEvent.UserStatusChangedInMeeting,
-                UserStatus.DoNotDisturb => PresenceEvent.UserStatusChangedDoNotDisturb,
+                UserStatus.Unknown => PresenceEvent.Online,
+                UserStatus.InMeeting => PresenceEvent.EnterMeeting,
+                UserStatus.DoNotDisturb => PresenceEvent.Dnd,
                 _ => throw new ArgumentOutOfRangeException(nameof(userStatus), userStatus, null)
             };
 

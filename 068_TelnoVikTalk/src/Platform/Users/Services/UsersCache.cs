@@ -35,7 +35,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
 			var cacheKey = GetByKeyCacheKey(domainId, userKey);
 
 			// A null result from the lookup is also cached under this key.
-			return await _cache.GetOrCreate(cacheKey, async _ => await _usersService.GetByKey(domainId, userKey), _cachePeriod);
+			return await _cache.GetOrCreate(cacheKey, async _ => await _usersService.GetByKey(domainId, userKey, false), _cachePeriod);
 		}
 
 		public async ValueTask InvalidateByKey(string domainId, string userKey)

@@ -1,3 +1,4 @@
+using Backyard.Data.Extensions;
 using TelnoVik.Talk.Platform.Users.Domain;
 
 namespace TelnoVik.Talk.Platform.Users.Services

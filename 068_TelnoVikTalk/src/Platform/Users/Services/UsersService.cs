@@ -127,7 +127,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
 
         public async Task<User> FindByNumber(string domainId, PhoneNumber number)
         {
-            return await _users.GetAll().FirstOrDefaultAsync(x => x.DomainId == domainId && (x.InnerPhone == number.Value || x.MobilePhone == number.Value || x.TownPhone == number.Value));
+            return await _users.GetAll().FirstOrDefaultAsync(x => x.DomainId == domainId && (x.InnerPhone == number.Normalized || x.MobilePhone == number.Normalized || x.TownPhone == number.Normalized));
         }
 
         public async Task UpdateUser(User userToUpdate)
@@ -192,7 +192,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
         {
             userToCreate.Modified = DateTime.UtcNow;
             await _users.AddAsync(userToCreate);
-            WriteSuccessEvent(userToCreate.DomainId, AuditLogEventType.CreateUser, userToCreate);
+            WriteSuccessEvent(userToCreate.DomainId, AuditLogEventType.AddUser, userToCreate);
         }
 
         public async Task UpdateUsers(User[] users)
@@ -212,7 +212,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
                 user.Modified = DateTime.UtcNow;
             await _users.AddAllAsync(createdUsers);
             foreach (var user in createdUsers)
-                WriteSuccessEvent(user.DomainId, AuditLogEventType.CreateUser, user);
+                WriteSuccessEvent(user.DomainId, AuditLogEventType.AddUser, user);
         }
 
         public void UpdateLastActivityDate(string userId)
@@ -298,7 +298,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
                 )
                 .Where(features => features.User.DomainId == domain.Id);
 
-            if (options != null && options.PopulateUserLicences)
+            if (options?.UserFeatureLimitFilter != null)
             {
                 // Each user is paired with only its first feature limit, and the predicate casts
                 // that limit to the whiteboard type, so this path assumes one matching limit per
@@ -312,7 +312,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
             }
 
             var usersOnly = await users
-                .Take(options?.Take ?? 20 + 1)
+                .Take(options?.Top ?? 20 + 1)
                 .ToArrayAsync(cancellationToken: cancellationToken);
 
             return usersOnly;
@@ -375,7 +375,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
             var user = await EnsureOneAndUpdate(userId, updates);
             _usersByIdCache.Invalidate(user.Id);
             _usersByKeyCache.Invalidate(user.ToRegisteredUserKey());
-            WriteSuccessEvent(user.DomainId, AuditLogEventType.DeleteUser, user);
+            WriteSuccessEvent(user.DomainId, AuditLogEventType.RemoveUser, user);
             await SendPostEditUserEvents(user);
         }
 
@@ -494,7 +494,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
             // Caches are not invalidated here, so cached lookups may still return the
             // non-anonymised user for up to five minutes.
             var user = await EnsureOneAndUpdate(userId, updates);
-            WriteSuccessEvent(user.DomainId, AuditLogEventType.DeleteUserBySelf, user);
+            WriteSuccessEvent(user.DomainId, AuditLogEventType.SelfRemoveUser, user);
             await SendPostEditUserEvents(user);
         }
 
@@ -511,7 +511,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
                 new(x => x.Modified, DateTime.UtcNow)
             };
             await _users.UpdateOne(unlockUser.Id, updates);
-            WriteSuccessEvent(unlockUser.DomainId, AuditLogEventType.UnlockSelfDelation, unlockUser);
+            WriteSuccessEvent(unlockUser.DomainId, AuditLogEventType.UnlockSelfRemovedUser, unlockUser);
         }
 
         public async Task<bool> HasDomainAnotherUsers(User user)

@@ -46,7 +46,7 @@ internal class UsersFeaturesService : IUsersFeaturesService
     /// </summary>
     public async Task<bool> IsFeaturesAvailable(User user, FeatureType featureType)
     {
-        var domain = await _domainsService.EnsureDomainById(user.DomainId);
+        var domain = await _domainsService.EnsureDomainById(user.DomainId, enrich: true);
         var featureSettings = FeatureIdentifier.FindInDomain(featureType, domain);
         if (featureSettings == null || !featureSettings.IsActive)
             return false;
@@ -73,7 +73,7 @@ internal class UsersFeaturesService : IUsersFeaturesService
     /// </summary>
     public async Task AddUsersToFeature([NotNull] Actor admin, FeatureType featureType, [NotNull] User[] users)
     {
-        var domain = await _domainsService.EnsureDomainById(admin.DomainId);
+        var domain = await _domainsService.EnsureDomainById(admin.DomainId, enrich: true);
         var featureSettings = FeatureIdentifier.FindInDomain(featureType, domain);
         // Granting checks Available, not IsActive, so grants can be prepared for a feature that is
         // currently switched off.
@@ -89,7 +89,7 @@ internal class UsersFeaturesService : IUsersFeaturesService
 
     public async Task RemoveUsersFeature(Actor admin, FeatureType featureType, User[] users)
     {
-        var domain = await _domainsService.EnsureDomainById(admin.DomainId);
+        var domain = await _domainsService.EnsureDomainById(admin.DomainId, enrich: true);
         var featureSettings = FeatureIdentifier.FindInDomain(featureType, domain);
         if (featureSettings == null || !featureSettings.Available)
             throw new DomainFeatureForbiddenException(domain, featureType.ToString(), "Feature not available");
@@ -148,7 +148,7 @@ internal class UsersFeaturesService : IUsersFeaturesService
     /// </summary>
     public async Task<FeatureSettings> EnsureUserFeature(User user, FeatureType featureType)
     {
-        var domain = await _domainsService.EnsureDomainById(user.DomainId);
+        var domain = await _domainsService.EnsureDomainById(user.DomainId, enrich: true);
         var feature = FeatureIdentifier.FindInDomain(featureType, domain);
         if (feature == null || !feature.IsActive)
             throw new DomainFeatureForbiddenException(domain, featureType.ToString(), "Feature not available");
@@ -246,7 +246,7 @@ internal class UsersFeaturesService : IUsersFeaturesService
             var userKeys = removeUsers.Select(x => x.Key);
             eventData["RemoveUserKeys"] = string.Join(", ", userKeys);
         }
-        var param = new WriteEventParams(AuditLogEventType.FeatureChanged, domainId)
+        var param = new WriteEventParams(AuditLogEventType.UpdateFeature, domainId)
             {UserDataEvent = eventData};
         _auditLogWriter.WriteEvent(param, _logger);
     }

@@ -24,7 +24,7 @@ public static class DomainFeaturesExtension
                                                    {
                                                        {"featureType", featureType.ToString()}
                                                    },
-                                               message: $"{featureType} не доступно пользователю домена",
+                                               uiMessage: $"{featureType} не доступно пользователю домена",
                                                logLevel: LogLevel.Trace,
                                                $"{{{nameof(featureType)}}} не доступно пользователю домена", featureType);
     }

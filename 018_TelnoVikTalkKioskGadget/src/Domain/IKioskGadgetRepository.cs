@@ -1,0 +1,8 @@
+using TelnoVik.Talk.MongoDb.Extensions;
+
+namespace TelnoVik.Talk.Kiosk.Gadget.Domain
+{
+    public interface IKioskGadgetRepository : IExtendedRepository<KioskGadget>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelnoVik.Talk.Kiosk.Gadget.Domain
+{
+    public enum KioskGadgetStatus
+    {
+        NotActivated,
+        Active,
+        Unavailable,
+        Blocked
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelnoVik.Talk.Kiosk.Gadget.Domain
+{
+    public enum KioskGadgetType
+    {
+        Invalid,
+        Tablet,
+        Screen
+    }
+}

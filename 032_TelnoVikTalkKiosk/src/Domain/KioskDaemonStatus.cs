@@ -1,0 +1,10 @@
+namespace TelnoVik.Talk.Kiosk.Domain
+{
+    public enum KioskDaemonStatus
+    {
+        NotActivated,
+        Active,
+        Inactive,
+        Blocked
+    }
+}

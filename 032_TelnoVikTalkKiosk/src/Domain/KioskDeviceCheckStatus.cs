@@ -1,0 +1,9 @@
+namespace TelnoVik.Talk.Kiosk.Domain
+{
+    public enum KioskDeviceCheckStatus
+    {
+        Unknown,
+        Ok,
+        Failed
+    }
+}

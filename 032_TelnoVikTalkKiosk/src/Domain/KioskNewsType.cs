@@ -1,0 +1,9 @@
+namespace TelnoVik.Talk.Kiosk.Domain
+{
+    public enum KioskNewsType
+    {
+        Unknown,
+        Info,
+        Warning
+    }
+}

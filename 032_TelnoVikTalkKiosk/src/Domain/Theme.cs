@@ -1,0 +1,8 @@
+namespace TelnoVik.Talk.Kiosk.Domain
+{
+    public enum Theme
+    {
+        Light,
+        Dark
+    }
+}

@@ -1,0 +1,99 @@
+using Backyard.Hosting.Microsoft;
+using Backyard.Messaging;
+using Backyard.Modules;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TelnoVik.Talk.AuditLog;
+using TelnoVik.Talk.AuditLog.Extensions;
+using TelnoVik.Talk.Common;
+using TelnoVik.Talk.Common.Extensions;
+using TelnoVik.Talk.ConferencesHistory;
+using TelnoVik.Talk.ConferencesHistory.Entities;
+using TelnoVik.Talk.ConferencesHistory.Models;
+using TelnoVik.Talk.ConferencesHistory.Services;
+using TelnoVik.Talk.DistributedCache.Extensions;
+using TelnoVik.Talk.GarroRia.Extensions;
+using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using TelnoVik.Talk.Platform.UserDomains.Extensions;
+using TelnoVik.Talk.Platform.Users.Domain;
+using TelnoVik.Talk.Webhooks.Extensions;
+using Tests.TelnoVikTalk025;
+using Tests.TelnoVikTalkAuditLog;
+using Tests.TelnoVikTalkMongoDbExtensions;
+using Xunit;
+
+namespace Tests.TelnoVikTalkConferencesHistory;
+
+[DependsOn(typeof(ConferenceHistoryModule), typeof(AuditLogModule), typeof(CommonModule))]
+public class ConferencesHostModule : Module
+{
+    public override void ConfigureDependencies(IServiceCollection dependencies)
+    {
+    }
+}
+
+public class ConferencesHistoryTests : IClassFixture<MongoServerFixture>, IClassFixture<ElasticServerFixture>, IAsyncLifetime
+{
+    private readonly IHost _host;
+    private readonly string _run = Guid.NewGuid().ToString("N")[..12];
+
+    public ConferencesHistoryTests(MongoServerFixture mongo, ElasticServerFixture elastic)
+    {
+        var settings = new Dictionary<string, string>
+        {
+            ["MongoDb:CommonConnectionString"] = mongo.ConnectionString,
+            ["RegistryAppHost:Url"] = "talk.localhost",
+            ["AuditLogService:Host"] = elastic.Url,
+            ["AuditLogService:Login"] = "talk",
+            ["AuditLogService:Password"] = "secret",
+            ["AuditLogService:IndexTemplate"] = "talk-audit-" + _run,
+            ["PortalSettings:PortalApiKey"] = Guid.NewGuid().ToString(),
+            ["Calendar:HidingSecreteKey"] = "0123456789abcdef0123456789abcdef",
+            ["DistributedCache:ConnectionString"] = "localhost:6379",
+            ["DistributedCache:Enabled"] = "false",
+            ["WebhookIntegration:EncryptionHeadersKey"] = "MDEyMzQ1Njc4OWFiY2RlZg==",
+        };
+        _host = new HostBuilder()
+                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(settings))
+                .ConfigureServices((context, services) =>
+                {
+                    services.AddMongoDbContext(context.Configuration);
+                    services.AddRegistryAppHostSettings(context.Configuration);
+                    services.AddDomainCacheSettings(context.Configuration);
+                    services.AddPortalServiceSettings(context.Configuration);
+                    services.AddSecretSettings(context.Configuration);
+                    services.AddAuditLogSettings(context.Configuration);
+                    services.AddWebhookIntegrationSettings(context.Configuration);
+                    services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
+                    services.AddSingleton<IMessageSender, PublishedMessages>();
+                })
+                .UseBackyard<ConferencesHostModule>()
+                .Build();
+    }
+
+    public Task InitializeAsync() => _host.StartAsync();
+
+    public async Task DisposeAsync()
+    {
+        await _host.StopAsync();
+        _host.Dispose();
+    }
+
+    [Fact]
+    public async Task A_finished_conference_is_listed_for_its_participant_only()
+    {
+        var history = _host.Services.GetRequiredService<IConferencesHistoryService>();
+        var domainId = "domain-" + _run;
+        var finished = await history.GetOrAddCurrentConference(domainId, "daily");
+        await history.GetOrAddCurrentConference(domainId, "weekly");
+
+        finished.Participants.Add(new ConferenceParticipant("user-1", null, null));
+        finished.EndTime = DateTime.UtcNow;
+        await history.UpdateFinishedConferences([finished]);
+
+        var listed = await history.GetConferences(new GetConferencesRequest { DomainId = domainId, User = UserRef.Create("user-1") });
+        Assert.Equal(finished.Key, Assert.Single(listed).Key);
+        Assert.Empty(await history.GetConferences(new GetConferencesRequest { DomainId = domainId, User = UserRef.Create("user-2") }));
+    }
+}

@@ -1,0 +1,133 @@
+using Backyard.Hosting.Microsoft;
+using Backyard.Messaging;
+using Backyard.Modules;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TelnoVik.Talk.AuditLog;
+using TelnoVik.Talk.AuditLog.Extensions;
+using TelnoVik.Talk.Common;
+using TelnoVik.Talk.Common.Extensions;
+using TelnoVik.Talk.DistributedCache.Extensions;
+using TelnoVik.Talk.GarroRia.Extensions;
+using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using TelnoVik.Talk.Platform.UserDomains.Extensions;
+using TelnoVik.Talk.Rooms;
+using TelnoVik.Talk.Rooms.Entities;
+using TelnoVik.Talk.Rooms.Exceptions;
+using TelnoVik.Talk.Rooms.Services;
+using TelnoVik.Talk.Rooms.Webhooks;
+using TelnoVik.Talk.Common.Events;
+using TelnoVik.Talk.MongoDb.Extensions;
+using TelnoVik.Talk.Platform.UserDomains.Domain;
+using TelnoVik.Talk.Platform.UserDomains.Services;
+using TelnoVik.Talk.Webhooks.Common.Events;
+using TelnoVik.Talk.Webhooks.Models;
+using TelnoVik.Talk.Webhooks.Extensions;
+using Tests.TelnoVikTalk025;
+using Tests.TelnoVikTalkAuditLog;
+using Tests.TelnoVikTalkMongoDbExtensions;
+using Xunit;
+
+namespace Tests.TelnoVikTalkRooms;
+
+/// <summary>What a Talk service host loads next to the rooms module: the audit log.</summary>
+[DependsOn(typeof(RoomsModule), typeof(AuditLogModule))]
+public class RoomsHostModule : Module
+{
+    public override void ConfigureDependencies(IServiceCollection dependencies)
+    {
+    }
+}
+
+public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixture<ElasticServerFixture>, IAsyncLifetime
+{
+    private readonly IHost _host;
+    private readonly string _run = Guid.NewGuid().ToString("N")[..12];
+
+    public RoomsServiceTests(MongoServerFixture mongo, ElasticServerFixture elastic)
+    {
+        var settings = new Dictionary<string, string>
+        {
+            ["MongoDb:CommonConnectionString"] = mongo.ConnectionString,
+            ["RegistryAppHost:Url"] = "talk.localhost",
+            ["AuditLogService:Host"] = elastic.Url,
+            ["AuditLogService:Login"] = "talk",
+            ["AuditLogService:Password"] = "secret",
+            ["AuditLogService:IndexTemplate"] = "talk-audit-" + _run,
+            ["PortalSettings:PortalApiKey"] = Guid.NewGuid().ToString(),
+            ["Calendar:HidingSecreteKey"] = "0123456789abcdef0123456789abcdef",
+            ["DistributedCache:ConnectionString"] = "localhost:6379",
+            ["DistributedCache:Enabled"] = "false",
+            ["WebhookIntegration:EncryptionHeadersKey"] = "MDEyMzQ1Njc4OWFiY2RlZg==",
+        };
+        _host = new HostBuilder()
+                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(settings))
+                .ConfigureServices((context, services) =>
+                {
+                    services.AddMongoDbContext(context.Configuration);
+                    services.AddRegistryAppHostSettings(context.Configuration);
+                    services.AddDomainCacheSettings(context.Configuration);
+                    services.AddPortalServiceSettings(context.Configuration);
+                    services.AddSecretSettings(context.Configuration);
+                    services.AddAuditLogSettings(context.Configuration);
+                    services.AddWebhookIntegrationSettings(context.Configuration);
+                    services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
+                    services.AddSingleton<IMessageSender, PublishedMessages>();
+                })
+                .UseBackyard<RoomsHostModule>()
+                .Build();
+    }
+
+    public Task InitializeAsync() => _host.StartAsync();
+
+    public async Task DisposeAsync()
+    {
+        await _host.StopAsync();
+        _host.Dispose();
+    }
+
+    [Fact]
+    public async Task A_created_room_is_stored_with_its_creator_and_found_by_name()
+    {
+        var rooms = _host.Services.GetRequiredService<IRoomsService>();
+        var domainId = "domain-" + _run;
+
+        await rooms.CreateOrUpdate(Owner.Create("user-1", OwnerType.User), Room.CreateNew(domainId, "daily", "Daily"));
+
+        var found = await rooms.EnsureRoom(domainId, "daily");
+        Assert.False(found.IsInMemoryRoom);
+        Assert.Equal("user-1", found.CreatedBy!.Id);
+        await Assert.ThrowsAsync<RoomNotFoundException>(() => rooms.EnsureRoom(domainId, "weekly"));
+    }
+
+    [Fact]
+    public async Task A_room_event_is_published_only_when_the_domain_has_webhooks_on_and_a_hook_takes_it()
+    {
+        var withHooks = await NewDomainWithHook("hooks", webhooksOn: true);
+        var hooksOff = await NewDomainWithHook("off", webhooksOn: false);
+        var sender = _host.Services.GetRequiredService<IWebhooksRoomSender>();
+
+        await sender.SendUserDisconnectedFromRoomEvent("daily", withHooks, false, "user-1", null);
+        await sender.SendUserConnectedToRoomEvent("daily", hooksOff, false, "user-1", null);
+        await sender.SendUserConnectedToRoomEvent("daily", withHooks, false, "user-1", null);
+
+        var published = Assert.Single(((PublishedMessages)_host.Services.GetRequiredService<IMessageSender>()).Events);
+        Assert.Equal(withHooks, Assert.IsType<UserConnectedToRoomWebhookEvent>(published).DomainId);
+    }
+
+    private async Task<string> NewDomainWithHook(string name, bool webhooksOn)
+    {
+        var domain = UserDomain.Create($"{name}-{_run}", name, UserDomainAuthInfo.Empty);
+        if (webhooksOn)
+            domain.Features.Webhooks.Activate();
+        await _host.Services.GetRequiredService<IUserDomainsService>().Create(domain, $"{name}-{_run}.talk.localhost");
+        await _host.Services.GetRequiredService<IExtendedRepository<Webhook>>().AddAsync(new Webhook
+        {
+            DomainId = domain.Id,
+            Url = "http://127.0.0.1:9/hooks",
+            EventTypes = [WebhookEventType.UserConnectedToRoom],
+        });
+        return domain.Id;
+    }
+}
