@@ -38,9 +38,9 @@ namespace TelnoVik.Talk.Dlp.EventsProducers
 
             if (@event is DlpConferenceEventBase conferenceEvent)
             {
-                // saveIfNotExist creates the current conference when none exists yet, so the event
+                // GetOrAddCurrentConference creates the current conference when none exists yet, so the event
                 // always gets a key; this mutates the passed event.
-                var conferenceHistory = await conferencesHistoryService_.GetOrAddCurrentConference(conferenceEvent.DomainId, conferenceEvent.RoomName, saveIfNotExist: true);
+                var conferenceHistory = await conferencesHistoryService_.GetOrAddCurrentConference(conferenceEvent.DomainId, conferenceEvent.RoomName);
                 conferenceEvent.ConferenceKey = conferenceHistory.Key;
             }
 

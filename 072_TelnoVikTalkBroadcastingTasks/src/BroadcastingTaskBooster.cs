@@ -197,7 +197,7 @@ public class BroadcastingTaskBooster : IBroadcastingTaskBooster
         if (task.Labels?.FirstOrDefault(i => i.Key == "host.id") is { } hostIdLabel)
             tags.Add(new TelemetryTag("HostId", hostIdLabel.Value));
 
-        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", "Errors.ProcessTimeout", 1, TelemetryMetricType.Counter, tags.ToArray()) });
+        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", "Errors.ProcessTimeout", 1, TelemetryMetricType.Increment, tags.ToArray()) });
 
         _logger.LogInformation("Перенос в ошибку задачи {taskId}", task.Id);
         await _repository.MoveToErrorTask(task.Id);
@@ -222,7 +222,7 @@ public class BroadcastingTaskBooster : IBroadcastingTaskBooster
             tags.Add(new TelemetryTag("HostId", hostIdLabel.Value));
 
         // Counted before CancelTask runs, so a failed cancellation is still counted.
-        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", "Cancelations.RetriesLimitReached", 1, TelemetryMetricType.Counter, tags.ToArray()) });
+        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", "Cancelations.RetriesLimitReached", 1, TelemetryMetricType.Increment, tags.ToArray()) });
         await _repository.CancelTask(task.Id);
         await MarkArtifactsAsLoaded(task);
     }
@@ -246,6 +246,6 @@ public class BroadcastingTaskBooster : IBroadcastingTaskBooster
                 new("HostId", task.Labels.FirstOrDefault(i => i.Key == "host.id").Value),
             };
 
-        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", metricName, 1, TelemetryMetricType.Counter, tags.ToArray()) });
+        _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", metricName, 1, TelemetryMetricType.Increment, tags.ToArray()) });
     }
 }

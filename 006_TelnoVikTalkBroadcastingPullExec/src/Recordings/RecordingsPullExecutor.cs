@@ -30,7 +30,7 @@ public class RecordingsPullExecutor : IRecordingsPullExecutor, IRecordingsExecut
         var task = await this._repository.CreateRecordingTask(id, domainUrl, [
             new KeyValuePair<string, string>("recording", "true"),
             new KeyValuePair<string, string>("pull", "true")
-        ], options, true, token);
+        ], options, token);
 
         // The task id is not returned; callers have only the recording id they passed in.
         await this._messageSender.PublishEventAsync(new NewBroadcastingTaskEvent { TaskId = task.Id }, token);

@@ -44,7 +44,7 @@ namespace TelnoVik.Talk.Broadcasting.Push.Executors.Recordings
             await PushExecute(task, token: token);
         }
 
-        public async Task RunRecording(RecordingOptions options, string recordingId = null, CancellationToken token = default)
+        public async Task RunRecording(RecordingOptions options, string domainUrl, string recordingId = null, CancellationToken token = default)
         {
             // When no id is given, it is built as "<StreamingKey or 'stream'>_<first 5 chars of a
             // new Guid>", e.g. "stream_3f2a9". Five hex chars can repeat, so this is not
@@ -52,6 +52,7 @@ namespace TelnoVik.Talk.Broadcasting.Push.Executors.Recordings
             recordingId ??= $"{options.StreamingKey ?? "stream"}_{Guid.NewGuid().ToString()[..5]}";
             var task = await _repository.CreateRecordingTask(
                 recordingId,
+                domainUrl,
                 new List<KeyValuePair<string, string>>(),
                 options,
                 token: token);

@@ -9,5 +9,5 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Domain;
 [ExcludeFromTopology]
 public interface IBroadcastingTaskCancelled
 {
-    public string TaskId { get; init; }
+    public string TaskId { get; }
 }

@@ -44,12 +44,12 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
         public async Task<StartRecordingParams> CreateStartRecordingParams(RecordingTask task, CancellationToken token = default)
         {
             // The token is valid for one day, is issued for the task creator, and asks for the
-            // admin role to be restored when it is used.
+            // recorder flag (the token is used by the recorder).
             var signInToken = await _signInTokens.EmitNew(SignInToken.Create(task.Options.DomainId,
                 task.Options.ConferenceRoom.RoomName,
                 UserRef.Create(task.Options.CreatorId),
                 TimeSpan.FromDays(1),
-                adminRoleRestore: true)
+                isRecorder: true)
             );
 
             var address = await _domains.EnsurePublicDomainAddress(task.Options.DomainId);

@@ -43,7 +43,7 @@ public class BroadcastingTasksService<TBroadcastingTask> : IBroadcastingTasksSer
             token);
         if (completed)
         {
-            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Completions", 1L, TelemetryMetricType.Counter, new TelemetryTag("HostId", hostId, false)));
+            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Completions", 1L, TelemetryMetricType.Increment, new[] { new TelemetryTag("HostId", hostId, false) }));
         }
 
         return completed;
@@ -62,7 +62,7 @@ public class BroadcastingTasksService<TBroadcastingTask> : IBroadcastingTasksSer
             token);
         if (completed)
         {
-            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Cancelations.ByExecutor", 1L, TelemetryMetricType.Counter, new TelemetryTag("HostId", hostId, false)));
+            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Cancelations.ByExecutor", 1L, TelemetryMetricType.Increment, new[] { new TelemetryTag("HostId", hostId, false) }));
         }
 
         return completed;
@@ -110,7 +110,7 @@ public class BroadcastingTasksService<TBroadcastingTask> : IBroadcastingTasksSer
             token);
         if (created)
         {
-            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Creations", 1L, TelemetryMetricType.Counter, new TelemetryTag("HostId", hostId, false)));
+            MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Creations", 1L, TelemetryMetricType.Increment, new[] { new TelemetryTag("HostId", hostId, false) }));
         }
 
         return created;
@@ -141,11 +141,11 @@ public class BroadcastingTasksService<TBroadcastingTask> : IBroadcastingTasksSer
             new TelemetryTag("HostId", hostId, false),
             new TelemetryTag("TaskType", task.GetTaskTypeTag().ToString(), true),
         };
-        MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Starts", 1L, TelemetryMetricType.Counter, tags));
+        MetricsService.Send(TelemetryMetric.Create("Broadcasting", "Starts", 1L, TelemetryMetricType.Increment, tags));
 
         // Пока достаточно время запуска не в бакетах
         var startTime = (long)(DateTime.UtcNow - task.CreatedAt).TotalMilliseconds;
-        MetricsService.Send(TelemetryMetric.Create("Broadcasting", "StartTime", startTime, TelemetryMetricType.Gauge, tags));
+        MetricsService.Send(TelemetryMetric.Create("Broadcasting", "StartTime", startTime, TelemetryMetricType.Number, tags));
 
         var host = await _poolService.GetById(hostId);
         // A host with no name is passed as an empty string, so the history removal still runs.

@@ -42,7 +42,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Version
                 {
                     UserId = taskId,
                     DomainAddress = domainUrl,
-                    Scope = ExperimentScope.Internal,
+                    Scope = ExperimentScope.RecorderVersion,
                 };
 
             if (await _experimentService.IsExperimentEnabled(CurrentVersionFeatureFlagName, experimentOption))
@@ -63,7 +63,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Version
             await CreateOrUpdateVersion(CurrentVersionFeatureFlagName, versionInfo.PreviousVersion);
             await CreateOrUpdateVersion(PreviousVersionFeatureFlagName, BroadcastingVersion.Empty);
 
-            LogAuditVersionChanges(AuditLogEventType.VersionRolledBack, versionInfo.PreviousVersion);
+            LogAuditVersionChanges(AuditLogEventType.RollbackRecorderVersion, versionInfo.PreviousVersion);
 
             return true;
         }
@@ -88,7 +88,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Version
             }
 
             await CreateOrUpdateVersion(CurrentVersionFeatureFlagName, broadcastingVersion);
-            LogAuditVersionChanges(AuditLogEventType.VersionPublished, broadcastingVersion);
+            LogAuditVersionChanges(AuditLogEventType.SetRecorderVersion, broadcastingVersion);
         }
 
         #endregion
@@ -124,7 +124,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Version
         private static ExperimentInfo MapToExperiment(string experimentName, BroadcastingVersion broadcastingVersion, int experimentVersion)
         {
             var userPercentageExperimentRule = UserPercentageExperimentRule.Create(broadcastingVersion.UsagePercent, broadcastingVersion.Domains);
-            return ExperimentInfo.Create(experimentName, experimentVersion, [userPercentageExperimentRule], broadcastingVersion.Version, scope: ExperimentScope.Internal);
+            return ExperimentInfo.Create(experimentName, experimentVersion, [userPercentageExperimentRule], broadcastingVersion.Version, scope: ExperimentScope.RecorderVersion);
         }
 
         private void LogAuditVersionChanges(AuditLogEventType auditLogEventType, BroadcastingVersion version)

@@ -31,7 +31,7 @@ public class SipBridgesPullExecutor : ISipBridgesPullExecutor
         var task = await this._repository.CreateSipGatewayTask([
               new KeyValuePair<string, string>("sip", "true"),
               new KeyValuePair<string, string>("pull", "true")
-          ], domainUrl, options, true, token);
+          ], domainUrl, options, token);
 
         await this._messageSender.PublishEventAsync(new NewBroadcastingTaskEvent { TaskId = task.Id }, token);
         return task.Id;

@@ -29,7 +29,7 @@ public class SipGatewaysPullExecutor : ISipGatewaysPullExecutor
         var task = await this._repository.CreateSipGatewayTask([
               new KeyValuePair<string, string>("sip", "true"),
               new KeyValuePair<string, string>("pull", "true")
-          ], domainUrl, options, true, token);
+          ], domainUrl, options, token);
 
         await this._messageSender.PublishEventAsync(new NewBroadcastingTaskEvent { TaskId = task.Id }, token);
         return task.Id;

@@ -30,7 +30,7 @@ public class RelayPullExecutor : IRelayPullExecutor
         var task = await this._repository.CreateRelayTask([
               new KeyValuePair<string, string>("sip", "true"),
               new KeyValuePair<string, string>("pull", "true")
-          ], domainUrl, options, true, token);
+          ], domainUrl, options, token);
 
         await this._messageSender.PublishEventAsync(new NewBroadcastingTaskEvent { TaskId = task.Id }, token);
         return task.Id;

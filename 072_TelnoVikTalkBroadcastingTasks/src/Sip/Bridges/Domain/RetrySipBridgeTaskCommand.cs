@@ -1,3 +1,4 @@
+using TelnoVik.Talk.Broadcasting.Tasks.Domain;
 namespace TelnoVik.Talk.Broadcasting.Tasks.Sip.Bridges.Domain;
 
 /// <summary>

@@ -1,0 +1,58 @@
+using Backyard.Data.MongoDb;
+using Backyard.Hosting.Microsoft;
+using Backyard.Modules;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TelnoVik.Talk.Broadcasting.Domain;
+using TelnoVik.Talk.Broadcasting.Tasks;
+using TelnoVik.Talk.Broadcasting.Tasks.Domain.Enums;
+using TelnoVik.Talk.Broadcasting.Tasks.Recordings;
+using TelnoVik.Talk.Broadcasting.Tasks.Recordings.Domain;
+using TelnoVik.Talk.Common;
+using TelnoVik.Talk.Common.Extensions;
+using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using Tests.TelnoVikTalkMongoDbExtensions;
+using Xunit;
+
+namespace Tests.TelnoVikTalkBroadcastingTasks;
+
+[DependsOn(typeof(BroadcastingTasksModule), typeof(MongoDbModule), typeof(CommonModule))]
+public class BroadcastingTasksHostModule : Module
+{
+    public override void ConfigureDependencies(IServiceCollection dependencies)
+    {
+    }
+}
+
+public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
+{
+    private readonly MongoServerFixture _mongo;
+
+    public BroadcastingTasksTests(MongoServerFixture mongo) => _mongo = mongo;
+
+    [Fact]
+    public async Task Recording_task_is_reserved_once_by_an_executor_then_started()
+    {
+        using var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
+            }))
+            .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration))
+            .UseBackyard<BroadcastingTasksHostModule>()
+            .Build();
+        await host.StartAsync();
+        var tasks = host.Services.GetRequiredService<IRecordingTasksRepository>();
+        KeyValuePair<string, string>[] labels = [new("recording", "true"), new("pull", "true")];
+        var options = new RecordingOptions("key", TimeSpan.FromHours(1), DisplayResolutions.FullHd, false, null, null, null,
+                                           "creator", default, null, "domain", null, false);
+        var created = await tasks.CreateRecordingTask("rec-1", "https://talk.test", labels, options);
+
+        var reserved = await tasks.ReserveTask([new("recording", "true")]);
+
+        Assert.Equal(created.Id, reserved.Id);
+        Assert.Null(await tasks.ReserveTask([new("recording", "true")]));
+        await host.StopAsync();
+    }
+}
