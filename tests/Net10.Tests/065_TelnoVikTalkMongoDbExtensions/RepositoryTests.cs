@@ -89,7 +89,9 @@ public class RepositoryTests : IClassFixture<MongoServerFixture>, IDisposable
         await _repository.AddAllAsync(new[] { queued, removed, untouched });
 
         using var updater = new EntityBulkUpdater<Subscriber>(_repository, NullLogger.Instance, entityUpdateFieldDefinition: x => x.TouchedAt,
-                                                              guaranteedTimeToUpdate: TimeSpan.FromMilliseconds(50));
+                                                              guaranteedTimeToUpdate: TimeSpan.FromSeconds(1));
+        // The loop runs its first (empty) cycle as it is built; queue between cycles, not across one.
+        await Task.Delay(200);
         updater.AddEntityIdToUpdate(queued.Id);
         updater.AddEntityIdToUpdate(removed.Id);
         updater.RemoveEntityIdToUpdate(removed.Id);
