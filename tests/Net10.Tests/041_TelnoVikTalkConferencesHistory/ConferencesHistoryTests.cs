@@ -21,6 +21,7 @@ using TelnoVik.Talk.Webhooks.Extensions;
 using Tests.TelnoVikTalk025;
 using Tests.TelnoVikTalkAuditLog;
 using Tests.TelnoVikTalkMongoDbExtensions;
+using Tests.TelnoVikTalkRooms;
 using Xunit;
 
 namespace Tests.TelnoVikTalkConferencesHistory;
@@ -40,36 +41,7 @@ public class ConferencesHistoryTests : IClassFixture<MongoServerFixture>, IClass
 
     public ConferencesHistoryTests(MongoServerFixture mongo, ElasticServerFixture elastic)
     {
-        var settings = new Dictionary<string, string>
-        {
-            ["MongoDb:CommonConnectionString"] = mongo.ConnectionString,
-            ["RegistryAppHost:Url"] = "talk.localhost",
-            ["AuditLogService:Host"] = elastic.Url,
-            ["AuditLogService:Login"] = "talk",
-            ["AuditLogService:Password"] = "secret",
-            ["AuditLogService:IndexTemplate"] = "talk-audit-" + _run,
-            ["PortalSettings:PortalApiKey"] = Guid.NewGuid().ToString(),
-            ["Calendar:HidingSecreteKey"] = "0123456789abcdef0123456789abcdef",
-            ["DistributedCache:ConnectionString"] = "localhost:6379",
-            ["DistributedCache:Enabled"] = "false",
-            ["WebhookIntegration:EncryptionHeadersKey"] = "MDEyMzQ1Njc4OWFiY2RlZg==",
-        };
-        _host = new HostBuilder()
-                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(settings))
-                .ConfigureServices((context, services) =>
-                {
-                    services.AddMongoDbContext(context.Configuration);
-                    services.AddRegistryAppHostSettings(context.Configuration);
-                    services.AddDomainCacheSettings(context.Configuration);
-                    services.AddPortalServiceSettings(context.Configuration);
-                    services.AddSecretSettings(context.Configuration);
-                    services.AddAuditLogSettings(context.Configuration);
-                    services.AddWebhookIntegrationSettings(context.Configuration);
-                    services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
-                    services.AddSingleton<IMessageSender, PublishedMessages>();
-                })
-                .UseBackyard<ConferencesHostModule>()
-                .Build();
+        _host = RoomsHost.Build<ConferencesHostModule>(mongo, elastic, _run, new PublishedMessages());
     }
 
     public Task InitializeAsync() => _host.StartAsync();

@@ -40,12 +40,14 @@ public class RoomsHostModule : Module
     }
 }
 
-public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixture<ElasticServerFixture>, IAsyncLifetime
+/// <summary>
+/// A Talk service host on the rooms level: user domains, audit log, caches and webhook settings on the replacement
+/// servers, with the given sender standing in for the message bus. The rooms, conference-history and DLP tests load
+/// their module through it.
+/// </summary>
+public static class RoomsHost
 {
-    private readonly IHost _host;
-    private readonly string _run = Guid.NewGuid().ToString("N")[..12];
-
-    public RoomsServiceTests(MongoServerFixture mongo, ElasticServerFixture elastic)
+    public static IHost Build<TModule>(MongoServerFixture mongo, ElasticServerFixture elastic, string run, IMessageSender messages) where TModule : IModule
     {
         var settings = new Dictionary<string, string>
         {
@@ -54,29 +56,41 @@ public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixtur
             ["AuditLogService:Host"] = elastic.Url,
             ["AuditLogService:Login"] = "talk",
             ["AuditLogService:Password"] = "secret",
-            ["AuditLogService:IndexTemplate"] = "talk-audit-" + _run,
+            ["AuditLogService:IndexTemplate"] = "talk-audit-" + run,
             ["PortalSettings:PortalApiKey"] = Guid.NewGuid().ToString(),
             ["Calendar:HidingSecreteKey"] = "0123456789abcdef0123456789abcdef",
             ["DistributedCache:ConnectionString"] = "localhost:6379",
             ["DistributedCache:Enabled"] = "false",
             ["WebhookIntegration:EncryptionHeadersKey"] = "MDEyMzQ1Njc4OWFiY2RlZg==",
         };
-        _host = new HostBuilder()
-                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(settings))
-                .ConfigureServices((context, services) =>
-                {
-                    services.AddMongoDbContext(context.Configuration);
-                    services.AddRegistryAppHostSettings(context.Configuration);
-                    services.AddDomainCacheSettings(context.Configuration);
-                    services.AddPortalServiceSettings(context.Configuration);
-                    services.AddSecretSettings(context.Configuration);
-                    services.AddAuditLogSettings(context.Configuration);
-                    services.AddWebhookIntegrationSettings(context.Configuration);
-                    services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
-                    services.AddSingleton<IMessageSender, PublishedMessages>();
-                })
-                .UseBackyard<RoomsHostModule>()
-                .Build();
+        return new HostBuilder()
+               .ConfigureAppConfiguration(c => c.AddInMemoryCollection(settings))
+               .ConfigureServices((context, services) =>
+               {
+                   services.AddMongoDbContext(context.Configuration);
+                   services.AddRegistryAppHostSettings(context.Configuration);
+                   services.AddDomainCacheSettings(context.Configuration);
+                   services.AddPortalServiceSettings(context.Configuration);
+                   services.AddSecretSettings(context.Configuration);
+                   services.AddAuditLogSettings(context.Configuration);
+                   services.AddWebhookIntegrationSettings(context.Configuration);
+                   services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
+                   services.AddMemoryCache();
+                   services.AddSingleton(messages);
+               })
+               .UseBackyard<TModule>()
+               .Build();
+    }
+}
+
+public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixture<ElasticServerFixture>, IAsyncLifetime
+{
+    private readonly IHost _host;
+    private readonly string _run = Guid.NewGuid().ToString("N")[..12];
+
+    public RoomsServiceTests(MongoServerFixture mongo, ElasticServerFixture elastic)
+    {
+        _host = RoomsHost.Build<RoomsHostModule>(mongo, elastic, _run, new PublishedMessages());
     }
 
     public Task InitializeAsync() => _host.StartAsync();
