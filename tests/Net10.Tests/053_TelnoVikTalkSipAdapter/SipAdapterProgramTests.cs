@@ -11,6 +11,7 @@ namespace Tests.TelnoVikTalkSipAdapter;
 /// The SIP adapter started as its Program builds it (SipAdapterServiceHost: Backyard modules, SIP server, api/calls),
 /// on loopback ports, with a loopback stand-in for the registration service. The PBX and the phone are UDP sockets here.
 /// </summary>
+[Collection(Tests.TelnoVikTalkCommonHost.StaticSerilogHosts.Name)]
 public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapter>
 {
     private readonly Adapter _adapter;

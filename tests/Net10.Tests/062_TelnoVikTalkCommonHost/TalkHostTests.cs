@@ -14,6 +14,17 @@ using Xunit;
 
 namespace Tests.TelnoVikTalkCommonHost;
 
+/// <summary>
+/// The test classes that build a host through UseSerilog, which sets the static Serilog.Log.Logger that the host's
+/// logger factory writes through: they run one after another, so that no host's log goes to another's logger.
+/// </summary>
+[CollectionDefinition(Name)]
+public sealed class StaticSerilogHosts
+{
+    public const string Name = "Hosts on the static Serilog logger";
+}
+
+[Collection(StaticSerilogHosts.Name)]
 public class TalkHostTests
 {
     [Fact]

@@ -11,6 +11,7 @@ namespace Tests.TelnoVikTalkSipGateway;
 /// The SIP gateway started as its Program builds it (Backyard modules, SIP server, WebRTC server, HTTP API of 008),
 /// on loopback ports, with a loopback stand-in for the Talk backend it asks about incoming numbers.
 /// </summary>
+[Collection(Tests.TelnoVikTalkCommonHost.StaticSerilogHosts.Name)]
 public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gateway>
 {
     private readonly Gateway _gateway;
