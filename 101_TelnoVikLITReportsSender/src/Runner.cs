@@ -25,7 +25,7 @@ namespace TelnoVik.LIT.ReportsSender
             {
                 var argsProcessed = ProcessArgs(args);
                 log.Info($"Application: {application.GetType().Name}; Parameters: {string.Join(" ", argsProcessed)}");
-                return application.ShowForm(argsProcessed);
+                return application.ShowForm(argsProcessed, null);
             }
         }
 

@@ -12,9 +12,7 @@ using TelnoVik.LIT.Core.Tools;
 using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.AddReports;
-using TelnoVik.LIT.ReportsSender.AddReports.Checks;
 using TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors;
-using TelnoVik.LIT.ReportsSender.AddReports.Resolvers;
 using TelnoVik.LIT.ReportsSender.Data;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

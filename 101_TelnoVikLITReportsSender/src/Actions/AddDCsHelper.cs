@@ -2,9 +2,7 @@ using System.Windows.Forms;
 using TelnoVik.LIT.KELite.Core.ContainerResolversConfigurators;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
-using TelnoVik.LIT.ReportsSender.AddReports.Checks;
 using TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors;
-using TelnoVik.LIT.ReportsSender.AddReports.Resolvers;
 using TelnoVik.LIT.ReportsSender.Data;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using TelnoVik.Catalogue.CommonTypes.Attributes;
-using TelnoVik.LIT.Catalogue.CommonTypes;
 using TelnoVik.LIT.Core;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
@@ -61,7 +59,7 @@ namespace TelnoVik.LIT.ReportsSender.Actions
             var cirFile = new File(files[0]);
             // The file content is decoded with code page 1251 before its line endings are
             // converted back.
-            var initialContent = cirFile.Content.DecodeString(1251);
+            var initialContent = cirFile.Content.DecodeString(System.Text.Encoding.GetEncoding(1251));
             initialContent = TextNormalizer.DeNormalizeLineEndings(initialContent);
             // A letter opened from a file is always a new letter, never a reply, whatever was
             // selected.
@@ -92,7 +90,7 @@ namespace TelnoVik.LIT.ReportsSender.Actions
                 {
                     var dr = MessageBox.Show(retroconversionMessage, "Создание ответа на письмо", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                     if(dr == DialogResult.Cancel) return;
-                    replyMode = dr == DialogResult.Yes ? ReplyMode.Hasty : ReplyMode.ForCheck;
+                    replyMode = dr == DialogResult.Yes ? ReplyMode.Retroconversion : ReplyMode.RetroconversionEmpty;
                 }
             }
             var createController = new CreateLetterController(recipientFinder, letterContactUtility, addressBookControllerFactory, dc, replyMode);

@@ -1,5 +1,4 @@
 using TelnoVik.LIT.KELite.Core.DBSizeState;
-using TelnoVik.LIT.ReportsSender.Resources;
 using TelnoVik.LIT.ReportsSender.Views.DCList;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

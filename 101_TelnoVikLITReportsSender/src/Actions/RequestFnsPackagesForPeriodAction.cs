@@ -6,6 +6,7 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.DBSizeState;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.Applications.Configurator;
+using TelnoVik.LIT.ReportsSender.Configurator.AccountSelection;
 using TelnoVik.LIT.ReportsSender.Data;
 using TelnoVik.LIT.ReportsSender.Jobs;
 using TelnoVik.LIT.ReportsSender.Metrics;

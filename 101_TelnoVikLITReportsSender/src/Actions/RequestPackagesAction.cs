@@ -6,7 +6,6 @@ using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.Applications.Configurator;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.Resources;
 using TelnoVik.LIT.ReportsSender.Tools;
 using TelnoVik.LIT.ReportsSender.Applications;
 

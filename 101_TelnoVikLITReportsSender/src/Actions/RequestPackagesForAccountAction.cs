@@ -5,7 +5,6 @@ using TelnoVik.LIT.KELite.Core.Metrics.DCs.Receiving;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.Resources;
 using System.Collections.Generic;
 using TelnoVik.LIT.ReportsSender.Applications;
 

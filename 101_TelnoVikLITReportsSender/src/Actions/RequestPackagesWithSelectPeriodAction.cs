@@ -7,6 +7,7 @@ using TelnoVik.LIT.KELite.Core.Metrics.DCs.Receiving;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.Applications.Configurator;
+using TelnoVik.LIT.ReportsSender.Configurator.AccountSelection;
 using TelnoVik.LIT.ReportsSender.Data;
 using TelnoVik.LIT.ReportsSender.Jobs;
 using TelnoVik.LIT.ReportsSender.Tools;

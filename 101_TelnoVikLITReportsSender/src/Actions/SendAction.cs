@@ -6,7 +6,6 @@ using TelnoVik.LIT.KELite.Core.DBSizeState;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.ReportsSender.Actions.Checks;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.Resources;
 using TelnoVik.LIT.ReportsSender.Views.DCList;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

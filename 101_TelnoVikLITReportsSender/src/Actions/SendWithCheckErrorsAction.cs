@@ -1,7 +1,6 @@
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.DBSizeState;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.Resources;
 using TelnoVik.LIT.ReportsSender.Views.DCList;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

@@ -1,5 +1,5 @@
 using TelnoVik.LIT.KELite.Core.DBSizeState;
-using TelnoVik.LIT.ReportsSender.Applications.StandartApplicationFactory;
+using static TelnoVik.LIT.ReportsSender.Applications.StandartApplicationFactory;
 using System.Windows.Forms;
 
 namespace TelnoVik.LIT.ReportsSender.Actions

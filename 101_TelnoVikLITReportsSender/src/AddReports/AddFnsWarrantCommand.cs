@@ -171,7 +171,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports
                 // Any existing warrant for the organisation is removed before the new one is saved
                 // locally, so only one stays stored.
                 warrantManager.RemoveIfExists(organization);
-                warrantManager.SaveWarrantInfoLocal(this.warrantDBCacheItemFactory.Create(organization, true, file.Data));
+                warrantManager.SaveWarrantInfoLocal(this.warrantDBCacheItemFactory.Create(organization, true, file));
                 this.SuccessResultMessage = "Добавлена для организации " + organization.Title;
             }
 

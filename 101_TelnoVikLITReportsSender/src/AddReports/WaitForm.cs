@@ -35,7 +35,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports
                     case ResultStatus.OK:
                         this.CommandResult = result;
                         break;
-                    case ResultStatus.Cancel:
+                    case ResultStatus.Cancelled:
                     case ResultStatus.Error:
                         this.DialogResult = DialogResult.Cancel;
                         this.Close();

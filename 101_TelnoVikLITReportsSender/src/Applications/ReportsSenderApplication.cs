@@ -47,7 +47,6 @@ using TelnoVik.LIT.ReportsSender.Gui.Questionnaires;
 using TelnoVik.LIT.ReportsSender.Jobs;
 using TelnoVik.LIT.ReportsSender.Metrics;
 using TelnoVik.LIT.ReportsSender.Metrics.DCs.PFR;
-using TelnoVik.LIT.ReportsSender.Ondemand.Applications.FssCertificateAssigner;
 using TelnoVik.LIT.ReportsSender.PfrMigrationForm;
 using TelnoVik.LIT.ReportsSender.PfrMigrationForm.Metrics;
 using TelnoVik.LIT.ReportsSender.Presentation;
@@ -184,7 +183,7 @@ namespace TelnoVik.LIT.ReportsSender.Applications
                     var synchronizationContext = new SynchronizationContextWrapper(SynchronizationContext.Current);
 
                     var archiveHolder = new ArchiveHolder(synchronizationContext);
-                    notificationBus.ForEvent<Core.Service.Notification.Events.DC.DCsIsArchivedUpdatedEvent>().WeakReference.Subscribe(archiveHolder);
+                    notificationBus.ForEvent<KELite.Core.Service.Notification.Events.DC.DCsIsArchivedUpdatedEvent>().WeakReference.Subscribe(archiveHolder);
 
                     var rootDataProvider = new RootDataProvider(core.DCsStorage, archiveHolder, synchronizationContext);
 
@@ -319,14 +318,14 @@ namespace TelnoVik.LIT.ReportsSender.Applications
             var dcTypes = presentationFactory.GetAll().Select(presentation => presentation.DCType).ToArray();
             ICountersService countersService = new CountersService(new CountersStore(dcTypes, notificationBus));
 
-            notificationBus.ForEvent<Core.Service.Notification.Events.DC.DCsIsReadUpdatedEvent>().WeakReference.Subscribe(countersService);
-            notificationBus.ForEvent<Core.Service.Notification.Events.DC.DCsIsArchivedUpdatedEvent>().WeakReference.Subscribe(countersService);
-            notificationBus.ForEvent<Core.Service.Notification.Events.DC.DCRemovedEvent>().WeakReference.Subscribe(countersService);
-            notificationBus.ForEvent<Core.Service.Notification.Events.DC.DCCreatedEvent>().WeakReference.Subscribe(countersService);
+            notificationBus.ForEvent<KELite.Core.Service.Notification.Events.DC.DCsIsReadUpdatedEvent>().WeakReference.Subscribe(countersService);
+            notificationBus.ForEvent<KELite.Core.Service.Notification.Events.DC.DCsIsArchivedUpdatedEvent>().WeakReference.Subscribe(countersService);
+            notificationBus.ForEvent<KELite.Core.Service.Notification.Events.DC.DCRemovedEvent>().WeakReference.Subscribe(countersService);
+            notificationBus.ForEvent<KELite.Core.Service.Notification.Events.DC.DCCreatedEvent>().WeakReference.Subscribe(countersService);
 
             // Each rebuild re-initializes the counters from the full DC list. Events subscribed
             // above then keep them current between rebuilds.
-            rootDataProvider.Rebuilded += dcs => countersService.Init(dcs.Select(dc => new Core.Service.Notification.Events.DC.EventDCDescriptor(dc.Id, dc.DCType, dc.IsRead, dc.IsArchived)), rootDataProvider.IsAccepted);
+            rootDataProvider.Rebuilded += dcs => countersService.Init(dcs.Select(dc => new KELite.Core.Service.Notification.Events.DC.EventDCDescriptor(dc.Id, dc.DCType, dc.IsRead, dc.IsArchived)), rootDataProvider.IsAccepted);
         }
 
         private static IAutoUpdateController SetupAutoUpdateController(

@@ -22,10 +22,10 @@ namespace TelnoVik.LIT.ReportsSender.BadDCs
             // non-null value for any bad docflow.
             var badTransactionInfo = presentationDataProvider.GetMainTransaction(badDC);
             return new BadDCInfoPresentation(
-                badDC: badDC,
+                badDCInfo: badDC,
                 title: presentationDataProvider.GetTitle(badDC, badTransactionInfo),
-                firstTransactionTimestamp: badTransactionInfo.PackageDateTime.ToLocalTime(),
-                lastTransactionTimestamp: badTransactionInfo.AttemptTime.ToLocalTime(),
+                transactionTime: badTransactionInfo.PackageDateTime.ToLocalTime(),
+                attemptTime: badTransactionInfo.AttemptTime.ToLocalTime(),
                 toolTipText: presentationDataProvider.GetToolTipText(badDC, badTransactionInfo));
         }
 

@@ -42,12 +42,16 @@ namespace TelnoVik.LIT.ReportsSender.Gui
 
         public override void SetError(ErrorRule rule, string message)
         {
-            // The rule is not used here; an empty message makes the provider remove the icon
-            // beside the control.
+            // An empty message makes the provider remove the icon beside the control; the rule is
+            // kept only while a message shows, so WrongRule returns null once the error is cleared.
             errorProvider.SetError(control, message);
+            wrongRule = string.IsNullOrEmpty(message) ? null : rule;
         }
+
+        public override ErrorRule WrongRule => wrongRule;
 
         private readonly ErrorProvider errorProvider;
         private readonly Control control;
+        private ErrorRule wrongRule;
     }
 }

@@ -48,7 +48,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui
 
             var hHeader = GetHeaderHandle();
 
-            var columnHeaderItem = new Structs.HDITEM();
+            var columnHeaderItem = new KELite.Tools.WinAPI.Structs.HDITEM();
             columnHeaderItem.mask = Constants.HDI_FORMAT;
             // The current format is read first so that only the sort bits change; alignment and
             // other format flags are kept.

@@ -79,7 +79,7 @@ namespace TelnoVik.LIT.ReportsSender.Support
             // Sent on both success and failure, with the time spent and the size of the logs taken
             // from the form's result.
             metricsSender.TrySubmitUploadFilesCompleted(
-                createSupportSessionCommandResult.ErrorOccured ? UploadStatus.Failure : UploadStatus.Success,
+                createSupportSessionCommandResult.ErrorOccured ? UploadStatus.Error : UploadStatus.OK,
                 createSupportSessionCommandResult.TimeSpent,
                 createSupportSessionCommandResult.LogsSize);
         }

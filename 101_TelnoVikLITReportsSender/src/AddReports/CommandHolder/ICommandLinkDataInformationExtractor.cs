@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.ReportsSender.Gui.CommandListBox;
-using TelnoVik.LIT.ReportsSender.Helpers;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.CommandHolder
 {

@@ -11,7 +11,6 @@ using TelnoVik.LIT.KELite.Core.Docflows.Adding;
 using TelnoVik.LIT.KELite.Core.DBSizeState;
 using TelnoVik.LIT.ReportsSender.Actions;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.Data.Accounters;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors
 {

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using TelnoVik.LIT.Formats.TelnoVik.FNS._534;
 using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.Tools

@@ -7,7 +7,6 @@ using TelnoVik.LIT.KELite.Core.Service.KELiteApi;
 using TelnoVik.LIT.KELite.Core.Service.Organizations;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Tools.Commands;
-using TelnoVik.LIT.ReportsSender.Configurator.Subjects;
 using TelnoVik.LIT.ReportsSender.Tools;
 using Kontur.KELite.Api.Client.V1.Organizations.POCOs;
 using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts;

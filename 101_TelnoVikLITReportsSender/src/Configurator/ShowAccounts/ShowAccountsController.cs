@@ -22,7 +22,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
 	/// </summary>
 	public class ShowAccountsController : IShowAccountsController
 	{
-		[Infection.ContainerConstructor]
+		[ContainerConstructor]
 		public ShowAccountsController(IAccountUtility accountUtility,
 			IAccountsProvider accountsProvider,
 			IAddAccountController addAccountController,
@@ -170,7 +170,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
 			if (resultStatus == ResultStatus.OK && result != null)
 			{
 				form.ContinuousProcessControl.SetCompletedState("Список организаций обновлен");
-				form.CommandResult = result;
+				((IWithCommandForm<AccountsResult>)form).CommandResult = result;
 			}
 		}
 

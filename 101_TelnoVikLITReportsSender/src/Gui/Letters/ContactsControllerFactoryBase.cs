@@ -47,7 +47,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.Letters
 
         private List<LetterContact> ConvertToContacts(IEnumerable<PFRInspection> pfrInspections)
         {
-            return pfrInspections.Select(pfrInspection => new LetterContact(pfrInspection.SubjectId, pfrInspection.Title, ContactCapability.Mailing)).ToList();
+            return pfrInspections.Select(pfrInspection => new LetterContact(pfrInspection.SubjectId, pfrInspection.Title, ContactCapability.Enabled)).ToList();
         }
 
         private readonly IPFRSubjectUtility pfrSubjectUtility;

@@ -26,7 +26,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.Letters
             // Null when no office matches, so callers must handle a missing recipient.
             return pfrInspection == null
                        ? null
-                       : new LetterContact(pfrInspection.SubjectId, pfrInspection.Title, ContactCapability.Mailing);
+                       : new LetterContact(pfrInspection.SubjectId, pfrInspection.Title, ContactCapability.Enabled);
         }
 
         private readonly IPFRSubjectUtility pfrSubjectUtility;

@@ -97,6 +97,16 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting
             return result;
         }
 
+        /// <summary>
+        /// Each query string that the text starts with, ignoring case, matches once at index 0.
+        /// </summary>
+        private IList<MatchingResult> FindMatchingStartWith(string sourceText, string[] queryStrings)
+        {
+            return queryStrings.Where(sourceText.StartsWithIgnoreCase)
+                               .Select(queryString => new MatchingResult(queryString, new TextPart(0, queryString.Length)))
+                               .ToList();
+        }
+
         private IList<MatchingResult> FindMatchingContains(string sourceText, string[] queryStrings)
         {
             // Every occurrence of each query string is returned, so overlapping or repeated

@@ -1,4 +1,3 @@
-using TelnoVik.LIT.ReportsSender.ViewDescriptors;
 
 namespace TelnoVik.LIT.ReportsSender.Presentation.Fns534SubmissionDCPresentation
 {

@@ -3,7 +3,6 @@
 using System;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
-using TelnoVik.LIT.ReportsSender.Presentation.DocumentsDescriptions;
 using TelnoVik.LIT.ReportsSender.Views;
 
 #endregion

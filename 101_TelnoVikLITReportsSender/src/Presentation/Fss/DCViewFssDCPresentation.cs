@@ -7,7 +7,6 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Images;
 using TelnoVik.LIT.ReportsSender.Presentation.DCDocumentsOrders;
-using TelnoVik.LIT.ReportsSender.Presentation.DocumentsDescriptions;
 using TelnoVik.LIT.ReportsSender.Properties;
 using dcStages = TelnoVik.LIT.ReportsSender.Images.dcStages;
 

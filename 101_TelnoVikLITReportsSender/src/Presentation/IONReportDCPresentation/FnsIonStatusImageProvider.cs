@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION;
 using TelnoVik.LIT.KELite.Core.Tool;
-using TelnoVik.LIT.ReportsSender.Annotations;
 using TelnoVik.LIT.ReportsSender.Images;
 using TelnoVik.LIT.ReportsSender.Views;
 

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 
-using TelnoVik.LIT.ReportsSender.Annotations;
 
 namespace TelnoVik.LIT.ReportsSender.Presentation.LetterDCPresentation
 {

@@ -9,6 +9,7 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.MNSReport;
 using TelnoVik.LIT.KELite.Core.Data.MNSReport;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Images;
+using dcStages = TelnoVik.LIT.ReportsSender.Images.dcStages;
 using TelnoVik.LIT.ReportsSender.Presentation.DCDocumentsOrders;
 using TelnoVik.LIT.ReportsSender.Settings;
 

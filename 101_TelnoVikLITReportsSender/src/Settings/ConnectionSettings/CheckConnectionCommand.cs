@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.ReportsSender.Settings.ConnectionSettings
             var result = checker.Run();
             // Any status other than OK becomes an exception carrying the checker's details, which
             // is how the command reports failure.
-            if (result.Status != ConnectionResult.ResultStatus.OK)
+            if (result.Status != ConnectionStatus.OK)
             {
                 throw new Exception(result.Details);
             }

@@ -110,7 +110,7 @@ namespace TelnoVik.LIT.ReportsSender.Settings.DbSettings
             SetControlState(false);
             buttonSave.Enabled = false;
             var checkDbSetings = new CheckDbSettingsCommand(GetDbSettingsFromUI(), doCreateTables, this, uiContext);
-            continuousProcessController.Run(checkDbSetings, raiseException : false);
+            continuousProcessController.Run(checkDbSetings, showCancelLink : false);
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
-using TelnoVik.LIT.ReportsSender.Gui.OutlookPanelControl;
+using TelnoVik.LIT.ReportsSender.Gui;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Docflows.Adding;
-using TelnoVik.LIT.ReportsSender.Presentation.InputParameters;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.Commands.SubmissionAddition
 {

@@ -4,7 +4,6 @@ using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.ConvertersPFR;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
-using TelnoVik.LIT.KELite.Helpers.PFR;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.ExceptionHandlers.Pfr
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using log4net;
 using TelnoVik.LIT.ReportsSender.Data;
-using TelnoVik.LIT.ReportsSender.DocumentCirculations.STI.BL;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Views.Search.Standart;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
-using TelnoVik.LIT.ReportsSender.Gui.Extensions;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.FssReport
 {

@@ -2,6 +2,7 @@ using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Service.Manager.Fss;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.ReportsSender.Gui;
+using OrganizationComboBox = TelnoVik.LIT.ReportsSender.Gui.OrganizationComboBox;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.FssReport
 {

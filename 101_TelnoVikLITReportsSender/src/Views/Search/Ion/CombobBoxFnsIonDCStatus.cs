@@ -1,5 +1,6 @@
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION;
 using TelnoVik.LIT.ReportsSender.Gui;
+using TelnoVik.LIT.ReportsSender.Views.Search.Standart;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.Ion
 {

@@ -3,6 +3,7 @@ using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.Subjects.PFR;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.ReportsSender.Gui;
+using OrganizationComboBox = TelnoVik.LIT.ReportsSender.Gui.OrganizationComboBox;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.PfrReport
 {

@@ -1,4 +1,4 @@
-using KELite.CommonDatabaseOperations.Filters.UI;
+using OrganizationComboBox = TelnoVik.LIT.ReportsSender.Gui.OrganizationComboBox;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;

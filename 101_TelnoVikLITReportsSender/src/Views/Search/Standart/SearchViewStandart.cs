@@ -9,7 +9,6 @@ using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.KELite.Tools.EnumDescription;
 using TelnoVik.LIT.ReportsSender.Gui;
-using TelnoVik.LIT.ReportsSender.Utilites.Exceptions;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.Standart
 {

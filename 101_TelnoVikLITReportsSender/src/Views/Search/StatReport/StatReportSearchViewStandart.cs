@@ -10,6 +10,7 @@ using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.KELite.Tools.EnumDescription;
 using TelnoVik.LIT.ReportsSender.Gui;
+using OrganizationComboBox = TelnoVik.LIT.ReportsSender.Gui.OrganizationComboBox;
 using TelnoVik.LIT.ReportsSender.Views.Search.Standart;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search.StatReport
