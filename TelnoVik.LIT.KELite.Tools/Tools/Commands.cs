@@ -111,10 +111,14 @@ namespace TelnoVik.LIT.KELite.Tools.Commands
 
         public LongCommandExecutor()
         {
-            worker.DoWork += (sender, args) => args.Result = ((ICommandWithResult<TResult>)args.Argument).Execute();
+            worker.DoWork += (sender, args) =>
+            {
+                args.Result = ((ICommandWithResult<TResult>)args.Argument).Execute();
+                args.Cancel = worker.CancellationPending;
+            };
             worker.RunWorkerCompleted += (sender, args) =>
             {
-                if (args.Cancelled || worker.CancellationPending && args.Error == null)
+                if (args.Cancelled)
                     Cancelled?.Invoke();
                 else if (args.Error != null)
                     ErrorOccured?.Invoke(args.Error);

@@ -21,15 +21,16 @@ namespace TelnoVik.LIT.KELite.Tools.EnumDescription
     {
         private static readonly ConcurrentDictionary<Enum, string> cache = new ConcurrentDictionary<Enum, string>();
 
-        /// <summary>The value's [EnumDescription] text; the value's name when it has none.</summary>
+        /// <summary>The value's [EnumDescription] text; the name of the member first declared with the value when it has none.</summary>
         public static string GetEnumDescription(Enum value)
         {
             if (value == null) throw new ArgumentNullException(nameof(value));
             return cache.GetOrAdd(value, v =>
             {
-                var field = v.GetType().GetField(v.ToString(), BindingFlags.Public | BindingFlags.Static);
+                // The first member declared with this value, so an alias (Ms = MsSql) never answers for its member.
+                var field = v.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => v.Equals(f.GetValue(null)));
                 var attribute = field?.GetCustomAttribute<EnumDescriptionAttribute>();
-                return attribute != null ? attribute.Description : v.ToString();
+                return attribute != null ? attribute.Description : field?.Name ?? v.ToString();
             });
         }
 
@@ -41,8 +42,9 @@ namespace TelnoVik.LIT.KELite.Tools.EnumDescription
             throw new ArgumentException($"No {typeof(T).Name} value is described as '{description}'");
         }
 
+        /// <summary>One description for each distinct value (an alias is not listed again).</summary>
         public static string[] GetEnumDescriptions(Type enumType) =>
-            Enum.GetValues(enumType).Cast<Enum>().Select(GetEnumDescription).ToArray();
+            Enum.GetValues(enumType).Cast<Enum>().Distinct().Select(GetEnumDescription).ToArray();
     }
 
     public static class EnumDescriptionExtensions

@@ -64,12 +64,12 @@ namespace Kontur.Api.Formatters.Json
     using Newtonsoft.Json.Converters;
     using Newtonsoft.Json.Serialization;
 
-    /// <summary>JSON of the Web API: camelCase names, enums as strings, ISO dates, nulls left out.</summary>
+    /// <summary>JSON of the Web API: camelCase property names (dictionary keys stay as given), enums as strings, ISO dates, nulls left out.</summary>
     public static class JsonSettingsProvider
     {
         public static JsonSerializerSettings GetSettings() => new JsonSerializerSettings
             {
-                ContractResolver = new CamelCasePropertyNamesContractResolver(),
+                ContractResolver = new DefaultContractResolver {NamingStrategy = new CamelCaseNamingStrategy()},
                 Converters = {new StringEnumConverter()},
                 DateFormatHandling = DateFormatHandling.IsoDateFormat,
                 DateTimeZoneHandling = DateTimeZoneHandling.Utc,

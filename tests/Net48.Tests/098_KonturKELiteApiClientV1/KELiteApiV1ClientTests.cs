@@ -4,7 +4,9 @@ using System.Linq;
 using Kontur.KELite.Api.Client;
 using Kontur.KELite.Api.Client.Accounts;
 using Kontur.KELite.Api.Client.ServiceDescriptions;
+using Kontur.KELite.Api.Client.V1.CheckTasks.POCOs;
 using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests.KonturKELiteApiClientV1
@@ -24,11 +26,13 @@ namespace Tests.KonturKELiteApiClientV1
                 "docflows-controller", "/v1/controllers/docflows",
                 "organizations-controller", "/v1/controllers/organizations",
                 "certificates-controller", "/v1/controllers/certificates",
-                "opportunities-controller", "/v1/controllers/opportunities");
+                "opportunities-controller", "/v1/controllers/opportunities",
+                "check-tasks-controller", "/v1/controllers/check-tasks");
             Describe("/v1/controllers/docflows", "get-docflows-list", "/v1/accounts/{accountKey}/docflows/{docflowType}");
             Describe("/v1/controllers/organizations", "get-organizations-collection", "/v1/accounts/{accountKey}/organizations");
             Describe("/v1/controllers/certificates", "get-certificates", "/v1/accounts/{accountKey}/certificates");
             Describe("/v1/controllers/opportunities", "get-collection", "/v1/accounts/{accountKey}/opportunities");
+            Describe("/v1/controllers/check-tasks", "post-check-task", "/v1/accounts/{accountKey}/check-tasks");
 
             var proxy = new ApiClientProxy(new Dictionary<string, string> {{"Authorization", "auth.sid test-sid"}});
             var uriGetter = new CachedServiceDescriptionUriGetter(new ServiceDescriptionUriGetter(server.Root, new ServiceDescriptionClient(proxy)));
@@ -76,6 +80,30 @@ namespace Tests.KonturKELiteApiClientV1
 
             Assert.Equal("true", opportunities.Opportunities["SendFnsReports"]);
             Assert.Equal("false", opportunities.Opportunities["SendPfrReports"]);
+        }
+
+        [Fact]
+        public void ACheckRequestKeepsItsMetaKeys()
+        {
+            var taskId = Guid.NewGuid();
+            JObject sent = null;
+            server.On("POST", $"/v1/accounts/{account}/check-tasks", r =>
+            {
+                sent = JObject.Parse(r.Text);
+                return LoopbackServer.Json("{\"taskId\": \"" + taskId + "\", \"status\": \"Executing\"}");
+            });
+
+            var task = client.V1.CheckTasksClient.CreateCheckTask(account, new CheckRequestDTO
+                {
+                    Documents = new[] {new CheckDocumentDTO {Id = Guid.NewGuid(), DocumentType = DocumentType.Report, ContentUri = new Uri("drive://fuf/1")}},
+                    MetaInfo = new Dictionary<string, string> {{"DocflowType", "fns534-report"}, {"ИсточникДанных", "1С"}},
+                    OrganizationId = Guid.NewGuid()
+                });
+
+            Assert.Equal(taskId, task.TaskId);
+            Assert.Equal(CheckStatus.Executing, task.Status);
+            Assert.Equal(new[] {"DocflowType", "ИсточникДанных"}, ((JObject)sent["metaInfo"]).Properties().Select(p => p.Name));
+            Assert.Equal("Report", (string)sent["documents"][0]["documentType"]);
         }
 
         [Fact]

@@ -67,6 +67,42 @@ namespace Tests.KELiteTools
             Assert.Equal(new[] {"считаю"}, texts);
         }
 
+        private class Waiting : CommandWithResult<int>
+        {
+            public readonly ManualResetEventSlim Started = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Release = new ManualResetEventSlim();
+
+            public Waiting() : base("Ожидание")
+            {
+            }
+
+            protected override int ExecuteInternal()
+            {
+                Started.Set();
+                Release.Wait(5000);
+                return 1;
+            }
+        }
+
+        [Fact]
+        public void Long_command_executor_ends_a_cancelled_command_as_cancelled()
+        {
+            var executor = new LongCommandExecutor<int>();
+            var events = new List<string>();
+            var done = new ManualResetEventSlim();
+            executor.Completed += r => { events.Add("completed " + r); done.Set(); };
+            executor.Cancelled += () => { events.Add("cancelled"); done.Set(); };
+            var command = new Waiting();
+
+            executor.Run(command);
+            Assert.True(command.Started.Wait(5000));
+            executor.Cancel();
+            command.Release.Set();
+
+            Assert.True(done.Wait(5000));
+            Assert.Equal(new[] {"cancelled"}, events);
+        }
+
         [Fact]
         public void Worker_runs_the_queue_reports_each_command_and_stops_on_request()
         {
