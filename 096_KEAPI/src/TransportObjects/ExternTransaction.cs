@@ -104,8 +104,22 @@ namespace KE.API.TransportObjects
         [XmlElement("id")]
         public ExternUuid Id { get; set; }
 
+        /// <summary>Written only when set (SignerTypeSpecified); a signature without it names no signer.</summary>
         [XmlElement("signerType")]
-        public ExternSignerEnum SignerType { get; set; }
+        public ExternSignerEnum SignerType
+        {
+            get => signerType;
+            set
+            {
+                signerType = value;
+                SignerTypeSpecified = true;
+            }
+        }
+
+        [XmlIgnore]
+        public bool SignerTypeSpecified { get; set; }
+
+        private ExternSignerEnum signerType;
 
         [XmlElement("link")]
         public Link Link { get; set; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using KE.API;
 using KE.API.ApiKeyProviders;
 using KE.API.Auth.Authenticators;
@@ -13,7 +14,9 @@ using KE.API.ExternDocflowServiceV2.TransportObjects;
 using KE.API.FSPrinterV3;
 using KE.API.FSprinterV3.TransportObjects;
 using KE.API.Tools.Http;
+using KE.API.Tools.Http.Xml;
 using KE.API.TransportObjects;
+using KE.API.TransportObjects.DocflowDescriptions;
 using KE.API.TransportObjects.TransportPackage;
 using log4net;
 using Newtonsoft.Json.Linq;
@@ -118,6 +121,71 @@ namespace Tests.KEAPI
             Assert.Equal(dcId, transaction.Docflow.GuidValue);
             Assert.Equal(new byte[] {1, 2}, transaction.Documents.Single().Content.Data);
         }
+
+        [Fact]
+        public void ApiV1DocflowRequestNamesTheEncodingOfItsBody()
+        {
+            var dcId = Guid.NewGuid();
+            DescribeApiV1();
+            server.On("POST", "/uploads", r =>
+            {
+                var answer = LoopbackServer.Xml("", 201);
+                answer.Headers["Location"] = "/uploads/" + Guid.NewGuid().ToString("N");
+                return answer;
+            });
+            server.On("POST", "/v1/stat/docflows", r => LoopbackServer.Xml("<docflow><id>" + dcId + "</id><type>urn:docflow:stat:report</type></docflow>"));
+            var package = new ExternPackage(ExternDocFlowEnum.StatReport, dcId, "urn:transaction:stat-report", Guid.NewGuid(), DateTime.UtcNow);
+            package.AddDocument(new ExternPackageDocument(Guid.NewGuid(), "urn:document:stat-report", "Отчёт.xml", "application/xml", ExternCompressionEnum.None, ExternEncryptionEnum.None, new MemoryData(new byte[] {1})));
+
+            var docflow = ApiV1().StatReportService.SendDocflow(Guid.NewGuid(), auo, package, new ExternStatReportDescription {Recipient = "6658"}, "AB01");
+
+            Assert.Equal(dcId, docflow.Id.GuidValue);
+            var request = server.Requests.Single(r => r.Path == "/v1/stat/docflows");
+            var charset = request.Headers["Content-Type"].Split(new[] {"charset="}, StringSplitOptions.None)[1];
+            var body = Encoding.GetEncoding(charset).GetString(request.Body);
+            Assert.Equal(charset, XDocument.Parse(body).Declaration.Encoding, StringComparer.OrdinalIgnoreCase);
+            Assert.Contains("<filename>Отчёт.xml</filename>", body);
+        }
+
+        [Fact]
+        public void ApiV1TransactionPostsASignersTypeOnlyWhenItIsSet()
+        {
+            var dcId = Guid.NewGuid();
+            DescribeApiV1();
+            var transactions = $"/v1/stat/docflows/{auo.Abonent:N}-{auo.User:N}-{auo.Org:N}-{dcId:N}/transactions";
+            server.On("POST", transactions, r => LoopbackServer.Xml("<transaction><id>" + Guid.NewGuid() + "</id><type>urn:transaction:stat-report</type></transaction>"));
+            var transaction = new ExternTransaction
+                {
+                    Type = "urn:transaction:stat-report",
+                    Docflow = new ExternUuidInAttribute(dcId),
+                    Documents = new[]
+                    {
+                        new ExternDocument {Type = "urn:document:stat-report", Filename = "report.xml", Signatures =
+                        {
+                            new ExternSignature {SignerType = ExternSignerEnum.ProviderRepresentative, Link = new Link {HRef = server.Url("uploads/1")}},
+                            new ExternSignature {Link = new Link {HRef = server.Url("uploads/2")}}
+                        }}
+                    }.ToList()
+                };
+
+            ApiV1().StatReportService.SendTransaction(auo, dcId, transaction);
+
+            var request = server.Requests.Single(r => r.Path == transactions);
+            var signatures = XDocument.Parse(Encoding.GetEncoding(1251).GetString(request.Body)).Descendants("signature").ToList();
+            Assert.Equal(new[] {"urn:signer:provider-representative", null}, signatures.Select(s => (string)s.Element("signerType")));
+        }
+
+        private void DescribeApiV1()
+        {
+            server.On("GET", "/api", r => LoopbackServer.Xml(XmlLinks(("uploads", "uploads", false), ("docflows-api-v1", "v1", false))));
+            server.On("GET", "/v1", r => LoopbackServer.Xml(XmlLinks(("stat-report", "v1/stat", false))));
+            server.On("GET", "/v1/stat", r => LoopbackServer.Xml(XmlLinks(("docflows", "v1/stat/docflows", false),
+                ("transactions", "v1/stat/docflows/{docflow-key}/transactions", true),
+                ("transaction", "v1/stat/docflows/{docflow-key}/transactions/{transaction-id}", true))));
+        }
+
+        private ExternApiService ApiV1() =>
+            new ExternApiService(apiKey, connector, new XmlServiceDescriptionRetriever(connector).Get<ExternApiServiceDescription>(new Uri(server.Url("api"))), log);
 
         [Fact]
         public void CreatesAPrintTaskAndReadsItsStatus()

@@ -25,7 +25,7 @@ namespace KE.API.Tools.Http
         }
     }
 
-    /// <summary>XML body and answer (API v1).</summary>
+    /// <summary>XML body and answer (API v1); the body is written in windows-1251, as DocumentSerializer writes it.</summary>
     public class XmlExternApiHttpRequestParams : ExternApiHttpRequestParamsBase
     {
         public XmlExternApiHttpRequestParams(IApiKeyProvider apiKeyProvider)
@@ -36,7 +36,7 @@ namespace KE.API.Tools.Http
         public XmlExternApiHttpRequestParams(IApiKeyProvider apiKeyProvider, string[] pathComponents, string methodName, string webMethod)
             : base(apiKeyProvider, pathComponents, methodName, webMethod)
         {
-            ContentType = "application/xml; charset=utf-8";
+            ContentType = "application/xml; charset=windows-1251";
             Accept = "application/xml";
         }
     }
