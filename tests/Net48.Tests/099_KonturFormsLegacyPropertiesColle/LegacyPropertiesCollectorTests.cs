@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties;
 using Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProperties.PropertiesCollector;
 using Kontur.FormsClassification.Core;
+using Newtonsoft.Json.Linq;
 using Vostok.Logging.Abstractions;
 using Xunit;
 
@@ -47,6 +50,31 @@ namespace Tests.KonturFormsLegacyPropertiesColle
             Assert.Equal("21", properties["PeriodCode"]);
             Assert.Equal("1 квартал 2024", properties["AccountingPeriod"]);
             Assert.Equal("false", properties["IsCorrective"]);
+        }
+
+        [Fact]
+        public void GetCollector_DeclarationOfAFormReturningPayments_CollectsThePaymentOrder()
+        {
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            var classification = XDocument.Load(Path.Combine(data, "classification.xml"));
+            classification.Descendants("format").Single(f => (string)f.Attribute("id") == "151").SetAttributeValue("returnPaymentProperties", "1");
+            IClassificationSnapshot returningPayments;
+            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
+                returningPayments = new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(
+                    new MemoryStream(Encoding.UTF8.GetBytes(classification.ToString())), formatsProperties);
+            var declaration = Declaration.Replace("</Документ>",
+                "<НДС><СумУплНП ОКТМО='45000000' КБК='18210301000011000110' СумПУ_173.1='1500' /></НДС></Документ>");
+
+            var properties = new LegacyPropertiesCollectorFactory().GetCollector(Nds508, returningPayments)
+                .GetProperties(new MemoryStream(Encoding.UTF8.GetBytes(declaration)));
+
+            var order = JObject.Parse(properties["paymentOrderJson"]);
+            var payment = Assert.Single(order["PaymentInfos"]);
+            Assert.Equal("18210301000011000110", (string)payment["KBK"]);
+            Assert.Equal("45000000", (string)payment["OKTMO"]);
+            Assert.Equal("1500", (string)payment["Sum"]);
+            Assert.Equal("2024", (string)order["Year"]);
+            Assert.Equal("21", (string)order["PeriodCode"]);
         }
     }
 }

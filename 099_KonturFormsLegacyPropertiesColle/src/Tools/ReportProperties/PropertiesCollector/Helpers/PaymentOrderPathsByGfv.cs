@@ -8,12 +8,26 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
     /// </summary>
     public static class PaymentOrderPathsByGfv
     {
-        private static readonly Dictionary<int, Paths> pathsByGfv = new Dictionary<int, Paths>();
+        /// <summary>
+        /// The VAT declaration (5.07, 5.08): each СумУплНП is one payment, its КБК, ОКТМО and the
+        /// sum payable (СумПУ_173.1) in attributes.
+        /// </summary>
+        private static readonly Paths ndsDeclaration = new Paths(new[]
+            {
+                new PaymentOrderPaths
+                    {
+                        GeneralMultipleElement = "/Файл/Документ/НДС/СумУплНП",
+                        Kbk = PathOrValue.CreatePath("@КБК"),
+                        Oktmo = PathOrValue.CreatePath("@ОКТМО"),
+                        Amount = PathOrValue.CreatePath("@СумПУ_173.1")
+                    }
+            });
 
-        public static void Register(int gfv, Paths paths)
-        {
-            pathsByGfv[gfv] = paths;
-        }
+        private static readonly Dictionary<int, Paths> pathsByGfv = new Dictionary<int, Paths>
+            {
+                {115101, ndsDeclaration},
+                {115102, ndsDeclaration}
+            };
 
         public static Paths FindByGfv(int gfv)
         {
