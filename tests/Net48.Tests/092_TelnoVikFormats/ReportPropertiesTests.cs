@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -84,6 +85,38 @@ namespace Tests.TelnoVikFormats
                 Assert.Equal("7701", document.IfnsCode);
                 Assert.Equal("7701", document.KodNo);
                 Assert.Equal("21", document.AdditionalProperties.GetValueOrDefault("ReportingPeriodCode"));
+            }
+        }
+
+        private sealed class RecordingLog : ILog
+        {
+            public readonly List<string> Messages = new List<string>();
+            public void Log(LogEvent @event) => Messages.Add(@event.MessageTemplate);
+            public bool IsEnabledFor(LogLevel level) => true;
+            public ILog ForContext(string context) => this;
+        }
+
+        [Fact]
+        public void FlashForm_PropertiesCollectedLocallyByItsRules()
+        {
+            var log = new RecordingLog();
+            using (var content = Windows1251(
+                       "<Файл ИдФайл=\"NO_PRIB_7701_7701_7701234567770101001_20240325_C3D4\" ВерсПрог=\"1.0\" ВерсФорм=\"5.08\">" +
+                       "<Документ КНД=\"1151006\" ДатаДок=\"25.03.2024\" Период=\"34\" ОтчетГод=\"2023\" КодНО=\"7701\" НомКорр=\"0\">" +
+                       "<СвНП><НПЮЛ НаимОрг=\"ООО Ромашка\" ИННЮЛ=\"7701234567\" КПП=\"770101001\" /></СвНП></Документ></Файл>"))
+            {
+                var document = (IFnsDocument)new DocumentsFactory(shippedClassification.Value).Create(content, mode: DocumentsFactoryMode.LocalFlashWithFallback, log: log);
+
+                Assert.Equal(new[] {"Local Flash collect"}, log.Messages);
+                Assert.Equal(110601, document.Gfv);
+                Assert.Equal("ООО Ромашка", document.TaxPayer.FullName);
+                Assert.Equal("7701234567", document.TaxPayer.Inn);
+                Assert.Equal("770101001", document.TaxPayer.Kpp);
+                Assert.Equal("7701", document.KodNo);
+                Assert.Equal("ОТЧЕТНОСТЬНП", document.InfType);
+                Assert.Equal("2023", document.AdditionalProperties.GetValueOrDefault("ReportingYear"));
+                Assert.Equal("34", document.AdditionalProperties.GetValueOrDefault("ReportingPeriodCode"));
+                Assert.Equal("NO_PRIB_7701_7701_7701234567770101001_20240325_C3D4.xml", document.AdditionalProperties.GetValueOrDefault("Filename"));
             }
         }
 
