@@ -112,6 +112,8 @@ namespace Tests.TelnoVikFormats
                 Assert.Equal("ООО Ромашка", document.TaxPayer.FullName);
                 Assert.Equal("7701234567", document.TaxPayer.Inn);
                 Assert.Equal("770101001", document.TaxPayer.Kpp);
+                Assert.Equal(new DatePeriod(new DateTime(2023, 1, 1), new DateTime(2023, 12, 31)), document.ReportingPeriod);
+                Assert.Equal("7701", document.IfnsCode);
                 Assert.Equal("7701", document.KodNo);
                 Assert.Equal("ОТЧЕТНОСТЬНП", document.InfType);
                 Assert.Equal("2023", document.AdditionalProperties.GetValueOrDefault("ReportingYear"));
