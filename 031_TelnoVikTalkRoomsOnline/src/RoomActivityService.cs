@@ -13,7 +13,7 @@ using MongoDB.Driver;
 
 using TelnoVik.Talk.Actors.Entities;
 using TelnoVik.Talk.Common.Configuration;
-using TelnoVik.Talk.Common.Data.Collections;
+using TelnoVik.Talk.Platform.Users.Services;
 using TelnoVik.Talk.DistributedCache.Abstractions;
 using TelnoVik.Talk.MongoDb;
 using TelnoVik.Talk.MongoDb.Extensions;
@@ -344,7 +344,8 @@ namespace TelnoVik.Talk.Rooms.Online
                                    x.First().ViewerKey,
                                    x.First().Id
                                })
-                               .OrderBy(x => x.Id);
+                               .OrderBy(x => x.Id)
+                               .AsQueryable();
 
             if (skip.HasValue)
                 result = result.Skip(skip.Value);

@@ -15,6 +15,18 @@ public sealed class DlpUser
     /// Required, so the enum default of 0 is never set implicitly by an initializer.
     /// </summary>
     public required DlpUserType UserType { get; init; }
+
+    /// <summary>
+    /// A guest known only by its anonymous id and name; it has no login or e-mail.
+    /// </summary>
+    public static DlpUser CreateAnonymous(string anonymousId, string anonymousName) => new()
+    {
+        UserId = anonymousId,
+        Login = null,
+        Email = null,
+        Name = anonymousName,
+        UserType = DlpUserType.Anonymous
+    };
 }
 
 /// <summary>

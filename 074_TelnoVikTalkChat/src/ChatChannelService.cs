@@ -41,7 +41,7 @@ namespace TelnoVik.Talk.Chat
             }
             catch (InvalidOperationException)
             {
-                await _channels.TryCreate(channel);
+                await _channels.TryAdd(channel);
                 return channel;
             }
         }
@@ -73,7 +73,7 @@ namespace TelnoVik.Talk.Chat
             var filter = Builders<ChatChannel>.Filter.Eq(x => x.DomainId, domainId) &
                          Builders<ChatChannel>.Filter.In(x => x.ChannelId, channelIds);
 
-            return await _channels.FindMany(filter);
+            return (await _channels.Find(filter)).ToArray();
         }
 
         public async Task Close(string domainId, string roomName, DateTime conferenceStartDate, DateTime? conferenceEndDate = null)

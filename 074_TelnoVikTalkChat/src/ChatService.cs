@@ -369,6 +369,34 @@ internal partial class ChatService : IChatService, IDisposable
         return query;
     }
 
+    /// <summary>
+    /// Messages of the room's channels, with the period bounds inclusive; removed messages, polls,
+    /// thread replies, other authors and other statuses are left out unless asked for.
+    /// </summary>
+    private IQueryable<ChatMessage> GetMessagesQuery(string domainId, string roomName, string[] channelIds, DateTime? fromDate, DateTime? toDate, bool includeRemoved, bool includePolls, bool includeChildren, UserInfo? author, ChatMessageStatus? status)
+    {
+        var query = _messages.GetAll().Where(m => m.DomainId == domainId && m.RoomName == roomName && channelIds.Contains(m.ChannelId));
+        if (fromDate != null)
+            query = query.Where(m => m.Created >= fromDate.Value);
+        if (toDate != null)
+            query = query.Where(m => m.Created <= toDate.Value);
+        if (!includeRemoved)
+            query = query.Where(m => m.Removed == false);
+        if (!includePolls)
+            query = query.Where(m => m.PollId == null);
+        // Thread replies carry the id of the message they answer; top-level messages have none.
+        if (!includeChildren)
+            query = query.Where(m => string.IsNullOrEmpty(m.ParentId));
+        // As in the users overload of GetMessages: guests by AnonymousId, registered authors by UserId.
+        if (author != null)
+            query = author.IsAnonymous
+                        ? query.Where(m => m.CreatedBy.AnonymousId == author.AnonymousId)
+                        : query.Where(m => m.CreatedBy.UserId == author.UserId);
+        if (status != null)
+            query = query.Where(m => m.Status == status.Value);
+        return query;
+    }
+
     private readonly IUsersService _users;
 
     public const int DefaultPageSize = 30;

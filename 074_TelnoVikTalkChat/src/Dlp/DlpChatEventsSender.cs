@@ -1,9 +1,7 @@
 using TelnoVik.Talk.Chat.Entities;
 using TelnoVik.Talk.Dlp.Common.Models;
-using TelnoVik.Talk.Dlp.Common.Models.Vcs;
 using TelnoVik.Talk.Dlp.Common.Services;
 using TelnoVik.Talk.Dlp.EventsProducers;
-using TelnoVik.Talk.Platform.UserDomains.Domain;
 using TelnoVik.Talk.Platform.UserDomains.Services;
 using TelnoVik.Talk.Rooms.Utils;
 
@@ -71,7 +69,7 @@ public class DlpChatEventsSender : IDlpChatEventsSender
         {
             // Message and file events are gated by separate policy checks, so a domain may receive
             // one kind without the other.
-            var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomChatMessageSent);
+            var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomMessageSent);
             if (requirement.Satisfied)
             {
                 // The stored room name is split into the room name and the session hall that every
@@ -98,7 +96,7 @@ public class DlpChatEventsSender : IDlpChatEventsSender
     {
         if (!string.IsNullOrEmpty(info.Message.Text))
         {
-            var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomPrivateChatMessageSent);
+            var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomPrivateMessageSent);
             if (requirement.Satisfied)
             {
                 var conferenceRoom = ConferenceRoom.Parse(info.Message.RoomName);
@@ -134,7 +132,7 @@ public class DlpChatEventsSender : IDlpChatEventsSender
         // lookup.
         if (info.Message.Files is null || info.Message.Files.Length == 0)
             return;
-        var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.FileSent);
+        var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomFileSent);
         if (!requirement.Satisfied)
             return;
         // The address is fetched once per message and reused for every file in the loop.
@@ -159,8 +157,8 @@ public class DlpChatEventsSender : IDlpChatEventsSender
     {
         if (info.Message.Files is null || info.Message.Files.Length == 0)
             return;
-        // Private attachments use their own event type, distinct from room-wide FileSent.
-        var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.PrivateFileSent);
+        // Private attachments use their own event type, distinct from room-wide RoomFileSent.
+        var requirement = await dlpRequirementChecker.Check(info.Message.DomainId, DlpEventType.RoomPrivateFileSent);
         if (!requirement.Satisfied)
             return;
         var domainAddress = await domainsCache.GetAddress(info.Message.DomainId);

@@ -1,4 +1,4 @@
-using TelnoVik.Talk.Dlp.Common.Models.Vcs;
+using TelnoVik.Talk.Dlp.Common.Models;
 
 namespace TelnoVik.Talk.Chat.Dlp;
 

@@ -1,7 +1,7 @@
 using TelnoVik.Talk.Chat.Entities;
 using TelnoVik.Talk.DistributedCache.Abstractions;
 using TelnoVik.Talk.Dlp.Common.Extensions;
-using TelnoVik.Talk.Dlp.Common.Models.Vcs;
+using TelnoVik.Talk.Dlp.Common.Models;
 using TelnoVik.Talk.Platform.Users.Services;
 
 namespace TelnoVik.Talk.Chat.Dlp;

@@ -37,7 +37,7 @@ namespace TelnoVik.Talk.Chat.Events
         public string TownPhone { get; set; }
         public string Key { get; set; }
         public string Post { get; set; }
-        public UserStatus Status { get; set; }
+        public UserStatus? Status { get; set; }
 
         /// <summary>
         /// Leaves every user field unset, so IsAnonymous is true.

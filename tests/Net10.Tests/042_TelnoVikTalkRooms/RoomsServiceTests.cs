@@ -42,12 +42,12 @@ public class RoomsHostModule : Module
 
 /// <summary>
 /// A Talk service host on the rooms level: user domains, audit log, caches and webhook settings on the replacement
-/// servers, with the given sender standing in for the message bus. The rooms, conference-history and DLP tests load
-/// their module through it.
+/// servers, with the given sender standing in for the message bus, and the settings a module adds. The rooms,
+/// conference-history, DLP, chat and rooms-online tests load their module through it.
 /// </summary>
 public static class RoomsHost
 {
-    public static IHost Build<TModule>(MongoServerFixture mongo, ElasticServerFixture elastic, string run, IMessageSender messages) where TModule : IModule
+    public static IHost Build<TModule>(MongoServerFixture mongo, ElasticServerFixture elastic, string run, IMessageSender messages, Action<IConfiguration, IServiceCollection> more = null) where TModule : IModule
     {
         var settings = new Dictionary<string, string>
         {
@@ -77,6 +77,7 @@ public static class RoomsHost
                    services.AddCacheConfiguration(context.Configuration, context.HostingEnvironment);
                    services.AddMemoryCache();
                    services.AddSingleton(messages);
+                   more?.Invoke(context.Configuration, services);
                })
                .UseBackyard<TModule>()
                .Build();
