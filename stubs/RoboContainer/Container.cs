@@ -65,7 +65,7 @@ namespace RoboCore.V2.ObjectFactory
                     throw new InvalidOperationException($"{type} depends on itself through its constructor parameters");
                 try
                 {
-                    var built = Build(type);
+                    var built = Build(type, false);
                     singletons[type] = built;
                     if (built is IDisposable disposable && !ReferenceEquals(built, this)) owned.Add(disposable);
                     return built;
@@ -83,7 +83,7 @@ namespace RoboCore.V2.ObjectFactory
         public object Create(Type type)
         {
             if (disposed) throw new ObjectDisposedException(nameof(Container));
-            return Build(type);
+            return Build(type, true);
         }
 
         public T[] GetAll<T>() => GetAll(typeof(T)).Cast<T>().ToArray();
@@ -136,7 +136,8 @@ namespace RoboCore.V2.ObjectFactory
                 disposable.Dispose();
         }
 
-        private object Build(Type type)
+        /// <param name="fresh">An interface is built as a new instance of its implementation, not as the implementation's instance.</param>
+        private object Build(Type type, bool fresh)
         {
             var factory = FindFactory(type);
             if (factory != null) return factory(this);
@@ -144,7 +145,7 @@ namespace RoboCore.V2.ObjectFactory
             if (IsFactoryType(type, out var created)) return MakeFactory(created);
             if (type.IsArray) return ToArray(type.GetElementType(), GetAll(type.GetElementType()));
             var implementation = FindImplementation(type);
-            if (implementation != type) return Get(implementation);
+            if (implementation != type) return fresh ? Build(implementation, true) : Get(implementation);
             var ctor = ChooseConstructor(type);
             var arguments = ctor.GetParameters().Select(ResolveParameter).ToArray();
             return ctor.Invoke(arguments);
