@@ -38,8 +38,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
             set => CertificateData = value?.Serialize();
         }
 
-        public virtual SubjectsCollection<Organization> FnsOrganizations => new SubjectsCollection<Organization>(Organizations);
-        public virtual SubjectsCollection<PFROrganization> PfrOrganizations => new SubjectsCollection<PFROrganization>(PfrOrganizationList);
+        public virtual IOrganizationsAccessor<Organization> FnsOrganizations => new SubjectsCollection<Organization>(Organizations);
+        public virtual IOrganizationsAccessor<PFROrganization> PfrOrganizations => new SubjectsCollection<PFROrganization>(PfrOrganizationList);
 
         public virtual string GetAccountKey() => (ServerName ?? "") + "/" + (Login ?? "");
 

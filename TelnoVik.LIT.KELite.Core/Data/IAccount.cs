@@ -20,8 +20,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         string MriCode { get; }
         string GroupName { get; }
         bool Disabled { get; set; }
-        SubjectsCollection<Organization> FnsOrganizations { get; }
-        SubjectsCollection<PFROrganization> PfrOrganizations { get; }
+        IOrganizationsAccessor<Organization> FnsOrganizations { get; }
+        IOrganizationsAccessor<PFROrganization> PfrOrganizations { get; }
 
         /// <summary>The key that tells this account from another on the same server: server name and login.</summary>
         string GetAccountKey();

@@ -4,10 +4,25 @@ using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 
-namespace TelnoVik.LIT.KELite.Core.Data.Subjects
+namespace TelnoVik.LIT.KELite.Core.Data
 {
     /// <summary>The organizations of one kind that an account has, found by the id the reporting service gives them.</summary>
-    public class SubjectsCollection<TSubject> : IEnumerable<TSubject>
+    public interface IOrganizationsAccessor<TOrganization> : IEnumerable<TOrganization>
+    {
+        TOrganization[] GetAll();
+        /// <summary>The organization with the service's id; null when the account has none.</summary>
+        TOrganization Find(Guid organizationId);
+        /// <summary>The organization with the service's id; throws when the account has none.</summary>
+        TOrganization Get(Guid organizationId);
+        /// <summary>Puts the organization in the account's collection, in place of the one with its id, and saves it.</summary>
+        void AddOrUpdate(INHibernateService nhibernateService, IAccount account, TOrganization organization);
+    }
+}
+
+namespace TelnoVik.LIT.KELite.Core.Data.Subjects
+{
+    /// <summary>The account's persisted organizations of one kind (a collection mapped on the account).</summary>
+    public class SubjectsCollection<TSubject> : IOrganizationsAccessor<TSubject>
         where TSubject : class, IAccountSubject
     {
         private readonly IList<TSubject> subjects;
@@ -19,14 +34,11 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects
 
         public TSubject[] GetAll() => subjects.ToArray();
 
-        /// <summary>The subject with the service's id; null when the account has none.</summary>
         public TSubject Find(Guid organizationId) => subjects.FirstOrDefault(subject => subject.OrganizationId == organizationId);
 
-        /// <summary>The subject with the service's id; throws when the account has none.</summary>
         public TSubject Get(Guid organizationId) =>
             Find(organizationId) ?? throw new KeyNotFoundException($"У учетной записи нет организации {organizationId}");
 
-        /// <summary>Puts the subject in the account's collection, in place of the one with its id, and saves it.</summary>
         public void AddOrUpdate(INHibernateService nhibernateService, IAccount account, TSubject subject)
         {
             if (nhibernateService == null) throw new ArgumentNullException(nameof(nhibernateService));

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TelnoVik.LIT.Cryptography;
+using TelnoVik.LIT.KELite.Core.DBHelpers;
 using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
@@ -30,7 +31,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
         public PFROrganization()
         {
             Id = Guid.NewGuid();
-            AgreementDateTime = new DateTime(1753, 1, 1);
+            AgreementDateTime = DbDateTime.MinValue;
         }
 
         public virtual Guid Id { get; protected set; }

@@ -213,3 +213,61 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         }
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
+{
+    public class BadDCInfoMapping : ClassMapping<BadDCInfo>
+    {
+        public BadDCInfoMapping()
+        {
+            Table("BadDCInfos");
+            Id(x => x.Id, m => m.Generator(Generators.Assigned));
+            ManyToOne(x => x.Account, m => m.Column("AccountId"));
+            Property(x => x.OrgId);
+            Property(x => x.DocumentCirculationId);
+            Component(x => x.PackageInfoTypeMark, c =>
+                {
+                    c.Property(x => x.DCType, m => m.Column("PackageDCType"));
+                    c.Property(x => x.Text, m => m.Column("PackageTypeText"));
+                });
+            Bag(x => x.Transactions, m =>
+                {
+                    m.Key(k => k.Column("BadDCInfoId"));
+                    m.Inverse(true);
+                    m.Cascade(Cascade.All | Cascade.DeleteOrphans);
+                }, r => r.OneToMany());
+        }
+    }
+
+    public class BadTransactionInfoMapping : ClassMapping<BadTransactionInfo>
+    {
+        public BadTransactionInfoMapping()
+        {
+            Table("BadTransactionInfos");
+            Id(x => x.Id, m => m.Generator(Generators.Assigned));
+            ManyToOne(x => x.BadDCInfo, m => m.Column("BadDCInfoId"));
+            Property(x => x.TransactionName);
+            Property(x => x.TransactionUserName);
+            Property(x => x.PackageId);
+            Property(x => x.PackageDateTime);
+            Property(x => x.AttemptTime);
+            Property(x => x.ExceptionType);
+            Property(x => x.ExceptionMessage, m => m.Type(NHibernateUtil.StringClob));
+            Property(x => x.ExceptionData, m => m.Type(NHibernateUtil.StringClob));
+        }
+    }
+
+    public class UnreceivedDocumentMapping : SubclassMapping<UnreceivedDocument>
+    {
+        public UnreceivedDocumentMapping()
+        {
+            DiscriminatorValue(nameof(UnreceivedDocument));
+            ManyToOne(x => x.BadTransactionInfo, m => m.Column("BadTransactionInfoId"));
+        }
+    }
+
+    public class DocumentStubMapping : SubclassMapping<TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.DocumentStub>
+    {
+        public DocumentStubMapping() => DiscriminatorValue(nameof(TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.DocumentStub));
+    }
+}
