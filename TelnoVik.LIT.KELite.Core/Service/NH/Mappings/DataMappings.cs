@@ -271,3 +271,15 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         public DocumentStubMapping() => DiscriminatorValue(nameof(TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.DocumentStub));
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
+{
+    public class ProviderProtocolMapping : SubclassMapping<TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ProviderProtocol>
+    {
+        public ProviderProtocolMapping()
+        {
+            DiscriminatorValue(nameof(TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ProviderProtocol));
+            Property(x => x.CheckResult);
+        }
+    }
+}
