@@ -5,14 +5,26 @@ using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.KELite.Core.Data.Subjects
 {
-    /// <summary>A subject of an account kept under the id the reporting service gives it (OrganizationId).</summary>
-    public interface IAccountSubject
+    /// <summary>An organization of an account, kept under the id the reporting service gives it (OrganizationId).</summary>
+    public abstract class AccountSubject
     {
+        protected AccountSubject()
+        {
+            Id = Guid.NewGuid();
+        }
+
         /// <summary>The id in the program's database.</summary>
-        Guid Id { get; }
+        public virtual Guid Id { get; protected set; }
         /// <summary>The id the reporting service gives the organization.</summary>
-        Guid OrganizationId { get; }
-        Account Account { get; set; }
+        public virtual Guid OrganizationId { get; set; }
+        public virtual Account Account { get; set; }
+        public virtual string Inn { get; set; }
+        public virtual string Kpp { get; set; }
+        public virtual string Title { get; set; }
+
+        public virtual IAccount GetAccount() => Account;
+
+        public virtual InnKpp GetInnKpp() => new InnKpp(Inn, Kpp);
     }
 
     /// <summary>An organization an account reports for to the tax service (and to the funds and statistics).</summary>

@@ -8,24 +8,13 @@ using TelnoVik.LIT.KELite.Tools;
 namespace TelnoVik.LIT.KELite.Core.Data.Subjects
 {
     /// <summary>A persisted organization of an account (table Organizations).</summary>
-    public class Organization : IOrganization, IAccountSubject
+    public class Organization : AccountSubject, IOrganization
     {
         public static readonly Field IdField = new Field(typeof(Organization), nameof(Id), typeof(Guid));
         public static readonly Field InnField = new Field(typeof(Organization), nameof(Inn), typeof(string));
         public static readonly Field KppField = new Field(typeof(Organization), nameof(Kpp), typeof(string));
         public static readonly Field TitleField = new Field(typeof(Organization), nameof(Title), typeof(string));
 
-        public Organization()
-        {
-            Id = Guid.NewGuid();
-        }
-
-        public virtual Guid Id { get; protected set; }
-        public virtual Guid OrganizationId { get; set; }
-        public virtual Account Account { get; set; }
-        public virtual string Inn { get; set; }
-        public virtual string Kpp { get; set; }
-        public virtual string Title { get; set; }
         public virtual string Okpo { get; set; }
         public virtual string StatInspection { get; set; }
         public virtual bool IsHead { get; set; }
@@ -37,10 +26,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects
         public virtual Certificate SignCertificate => Certificate.Deserialize(SignCertificateData);
         public virtual Certificate FssCertificate => Certificate.Deserialize(FssCertificateData);
         public virtual Certificate SfrCertificate => Certificate.Deserialize(SfrCertificateData);
-
-        public virtual IAccount GetAccount() => Account;
-
-        public virtual InnKpp GetInnKpp() => new InnKpp(Inn, Kpp);
 
         public virtual IPFROrganization FindSuitablePfrOrganization()
         {

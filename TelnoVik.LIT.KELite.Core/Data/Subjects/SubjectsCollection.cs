@@ -23,7 +23,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects
 {
     /// <summary>The account's persisted organizations of one kind (a collection mapped on the account).</summary>
     public class SubjectsCollection<TSubject> : IOrganizationsAccessor<TSubject>
-        where TSubject : class, IAccountSubject
+        where TSubject : AccountSubject
     {
         private readonly IList<TSubject> subjects;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using TelnoVik.LIT.Cryptography;
 using TelnoVik.LIT.KELite.Core.DBHelpers;
-using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
 {
@@ -26,20 +25,13 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
     }
 
     /// <summary>A persisted pension-fund organization of an account (table PfrOrganizations).</summary>
-    public class PFROrganization : IPFROrganization, IAccountSubject
+    public class PFROrganization : AccountSubject, IPFROrganization
     {
         public PFROrganization()
         {
-            Id = Guid.NewGuid();
             AgreementDateTime = DbDateTime.MinValue;
         }
 
-        public virtual Guid Id { get; protected set; }
-        public virtual Guid OrganizationId { get; set; }
-        public virtual Account Account { get; set; }
-        public virtual string Inn { get; set; }
-        public virtual string Kpp { get; set; }
-        public virtual string Title { get; set; }
         /// <summary>The registration numbers, comma separated (column RegNumbers).</summary>
         public virtual string RegNumbersText { get; set; }
         public virtual string UpfrCode { get; set; }
@@ -56,9 +48,5 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
         }
 
         public virtual Certificate ChiefCertificate => Certificate.Deserialize(ChiefCertificateData);
-
-        public virtual IAccount GetAccount() => Account;
-
-        public virtual InnKpp GetInnKpp() => new InnKpp(Inn, Kpp);
     }
 }

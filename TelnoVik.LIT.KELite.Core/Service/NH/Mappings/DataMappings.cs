@@ -1,3 +1,4 @@
+using System;
 using NHibernate;
 using NHibernate.Mapping.ByCode;
 using NHibernate.Mapping.ByCode.Conformist;
@@ -8,6 +9,18 @@ using TelnoVik.LIT.KELite.Core.Data.Subjects.Sfr;
 
 namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
 {
+    /// <summary>A collection that its owner keeps: the other side's column refers to the owner, saving and deleting go with it.</summary>
+    internal static class OwnedCollection
+    {
+        public static Action<IBagPropertiesMapper<TOwner, TElement>> Keyed<TOwner, TElement>(string keyColumn, bool deleteOrphans) =>
+            m =>
+                {
+                    m.Key(k => k.Column(keyColumn));
+                    m.Inverse(true);
+                    m.Cascade(deleteOrphans ? Cascade.All | Cascade.DeleteOrphans : Cascade.All);
+                };
+    }
+
     /// <summary>
     /// Docflows: one table for every kind, the class name in DCType. A kind maps itself with
     /// <c>SubclassMapping&lt;TheDC&gt;</c> and <c>DiscriminatorValue(nameof(TheDC))</c>; its columns go to the same table.
@@ -31,12 +44,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             Property(x => x.CreateTime, m => m.NotNullable(true));
             Property(x => x.SendTime);
             ManyToOne(x => x.Organization, m => m.Column("OrganizationId"));
-            Bag(x => x.Documents, m =>
-                {
-                    m.Key(k => k.Column("DCId"));
-                    m.Inverse(true);
-                    m.Cascade(Cascade.All | Cascade.DeleteOrphans);
-                }, r => r.OneToMany());
+            Bag(x => x.Documents, OwnedCollection.Keyed<DC, Document>("DCId", true), r => r.OneToMany());
         }
     }
 
@@ -70,12 +78,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
                     m.Type(NHibernateUtil.BinaryBlob);
                     m.Lazy(true);
                 });
-            Bag(x => x.SignatureList, m =>
-                {
-                    m.Key(k => k.Column("DocumentId"));
-                    m.Inverse(true);
-                    m.Cascade(Cascade.All | Cascade.DeleteOrphans);
-                }, r => r.OneToMany());
+            Bag(x => x.SignatureList, OwnedCollection.Keyed<Document, Signature>("DocumentId", true), r => r.OneToMany());
         }
     }
 
@@ -118,18 +121,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             Property(x => x.AbonentId);
             Property(x => x.UserId);
             Property(x => x.PortalUserId);
-            Bag(x => x.Organizations, m =>
-                {
-                    m.Key(k => k.Column("AccountId"));
-                    m.Inverse(true);
-                    m.Cascade(Cascade.All);
-                }, r => r.OneToMany());
-            Bag(x => x.PfrOrganizationList, m =>
-                {
-                    m.Key(k => k.Column("AccountId"));
-                    m.Inverse(true);
-                    m.Cascade(Cascade.All);
-                }, r => r.OneToMany());
+            Bag(x => x.Organizations, OwnedCollection.Keyed<Account, Organization>("AccountId", false), r => r.OneToMany());
+            Bag(x => x.PfrOrganizationList, OwnedCollection.Keyed<Account, PFROrganization>("AccountId", false), r => r.OneToMany());
         }
     }
 
@@ -230,12 +223,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
                     c.Property(x => x.DCType, m => m.Column("PackageDCType"));
                     c.Property(x => x.Text, m => m.Column("PackageTypeText"));
                 });
-            Bag(x => x.Transactions, m =>
-                {
-                    m.Key(k => k.Column("BadDCInfoId"));
-                    m.Inverse(true);
-                    m.Cascade(Cascade.All | Cascade.DeleteOrphans);
-                }, r => r.OneToMany());
+            Bag(x => x.Transactions, OwnedCollection.Keyed<BadDCInfo, BadTransactionInfo>("BadDCInfoId", true), r => r.OneToMany());
         }
     }
 
