@@ -9,6 +9,18 @@ using TelnoVik.LIT.KELite.Core.Data.Subjects.Sfr;
 
 namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
 {
+    /// <summary>The column of a class hierarchy's table that holds each row's class name.</summary>
+    internal static class ClassNameDiscriminator
+    {
+        public static Action<IDiscriminatorMapper> In(string column) =>
+            m =>
+                {
+                    m.Column(column);
+                    m.Length(128);
+                    m.NotNullable(true);
+                };
+    }
+
     /// <summary>A collection that its owner keeps: the other side's column refers to the owner, saving and deleting go with it.</summary>
     internal static class OwnedCollection
     {
@@ -32,12 +44,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             Table("DCs");
             Abstract(true);
             Id(x => x.Id, m => m.Generator(Generators.Assigned));
-            Discriminator(m =>
-                {
-                    m.Column("DCType");
-                    m.Length(128);
-                    m.NotNullable(true);
-                });
+            Discriminator(ClassNameDiscriminator.In("DCType"));
             Property(x => x.Status, m => m.NotNullable(true));
             Property(x => x.IsArchived, m => m.NotNullable(true));
             Property(x => x.IsRead, m => m.NotNullable(true));
@@ -55,12 +62,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         {
             Table("Documents");
             Id(x => x.Id, m => m.Generator(Generators.Assigned));
-            Discriminator(m =>
-                {
-                    m.Column("DocumentType");
-                    m.Length(128);
-                    m.NotNullable(true);
-                });
+            Discriminator(ClassNameDiscriminator.In("DocumentType"));
             DiscriminatorValue(nameof(Document));
             ManyToOne(x => x.DC, m => m.Column("DCId"));
             ManyToOne(x => x.ParentDocument, m => m.Column("ParentDocumentId"));
@@ -175,12 +177,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         {
             Table("Inspections");
             Id(x => x.Id, m => m.Generator(Generators.Assigned));
-            Discriminator(m =>
-                {
-                    m.Column("InspectionType");
-                    m.Length(128);
-                    m.NotNullable(true);
-                });
+            Discriminator(ClassNameDiscriminator.In("InspectionType"));
             DiscriminatorValue(nameof(Inspection));
             Property(x => x.InspectionCode);
             Property(x => x.Title);
