@@ -1,0 +1,88 @@
+// TelnoVik.LIT.KELite.Core.Service.Metrics: the names the program's metric events are filed under at the reporting
+// service: the topic, and the event path (category, action, label, and the view the event comes from).
+namespace TelnoVik.LIT.KELite.Core.Service.Metrics
+{
+    public static class MetricsConstant
+    {
+        public enum Topic
+        {
+            Default_Key,
+            Startup,
+            UserAction,
+            AboutOrg,
+            Support_Key,
+            ECSFeatures,
+            ECSUpdateNotifications,
+            OpenPfrMigrationFormByUser
+        }
+
+        public static class Event
+        {
+            public enum Category
+            {
+                Application,
+                Button,
+                ReportsSender,
+                ReportsSenderBatch,
+                ECSNotifications,
+                Event_UserAction,
+                Event_PfrMigration,
+                Event_RequestPackagesForPeriodMetricsSender
+            }
+
+            public enum Action
+            {
+                None,
+                Launch,
+                Shutdown,
+                Addition,
+                Open,
+                Show,
+                Click,
+                Close,
+                UploadFilesCompleted,
+                PreparePfrReport,
+                MassiveRequestFnsNewsForPeriodButtonClick,
+                OpenPfrMigrationForm,
+                MigrationFormShowed,
+                PfrMigrationFormButtonClickByUser
+            }
+
+            public enum Label
+            {
+                NotificationName_Unknown,
+                OldArchiveAdNotification,
+                KewebMassOperationsNotification,
+                ProposeRecommendationToAnswerAtJobWindowClose,
+                StartEditingReportButton,
+                CancelEditingReportButton,
+                CloseEditingReportFormButton,
+                StartupSettings,
+                RequestManuallyButtonClick,
+                DecryptedContentStatistic,
+                OpenPfrMigrationFromMainMenu,
+                PfrMigrationFormShowed,
+                DontShowAgain,
+                RemindMeLater,
+                StartMigration,
+                PauseMigration,
+                ResumeMigration,
+                PressOkOnWarning,
+                ManuallySend,
+                Abort,
+                Close,
+                Begin,
+                End
+            }
+
+            public enum View
+            {
+                SupportButton,
+                SupportButtonInSingleSignForm,
+                PfrMigrationForm_OfferShowed,
+                PfrMigrationForm_ProgressShowed,
+                PfrMigrationForm_OpenFromMainMenuWarning
+            }
+        }
+    }
+}
