@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using Reporting.Api.Models.Info.Event;
+using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
 
 namespace TelnoVik.LIT.KELite.Core.Service.Metrics
@@ -56,6 +57,18 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
         public MetricsEvent WithVariables(IDictionary<string, VariableValue> variables)
         {
             reportingEvent.Variables = variables == null ? null : new Dictionary<string, VariableValue>(variables);
+            return this;
+        }
+
+        /// <summary>The event is about the account (and its head organization); none leaves it the program's own.</summary>
+        public MetricsEvent ForAccountWithHeadOrg(IAccount account)
+        {
+            if (account is IServerAccount serverAccount)
+            {
+                reportingEvent.AbonentId = serverAccount.AbonentId;
+                reportingEvent.UserId = serverAccount.UserId;
+            }
+            reportingEvent.HeadOrganization = account?.FindHeadOrganization()?.GetInnKpp().ToString();
             return this;
         }
 

@@ -41,6 +41,11 @@ namespace TelnoVik.LIT.KELite.Core.Service.RichReporting
         public Guid SessionId { get; set; }
         public string ClientName { get; set; }
         public string ClientVersion { get; set; }
+        /// <summary>The account the event is about, as the reporting service knows it; none for events of the program itself.</summary>
+        public Guid? AbonentId { get; set; }
+        public Guid? UserId { get; set; }
+        /// <summary>The account's head organization ("INN" or "INN-KPP").</summary>
+        public string HeadOrganization { get; set; }
         public IDictionary<string, VariableValue> Variables { get; set; }
     }
 

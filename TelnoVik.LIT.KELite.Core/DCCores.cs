@@ -1,0 +1,138 @@
+// TelnoVik.LIT.KELite.Core: the cores of the docflows: what every kind of docflow does (its own core, one a kind), what
+// is done to docflows of any kind (archive, read marks, removal), and the accounts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Core.Service.NH;
+using TelnoVik.LIT.KELite.Core.Service.Notification;
+using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Utility;
+
+namespace TelnoVik.LIT.KELite.Core
+{
+    /// <summary>The core of one kind of docflow; the core finds it by the kind.</summary>
+    public interface IDCCore
+    {
+        DCType DCType { get; }
+
+        /// <summary>Whether the docflow can be sent now (with errors of its check, when ignoreCheckErrors is set).</summary>
+        bool CanSend(IDC dc, bool ignoreCheckErrors);
+    }
+
+    /// <summary>Docflows of any kind.</summary>
+    public interface IDCCommonCore
+    {
+        /// <summary>The docflow with the id; null when there is none.</summary>
+        IDC FindDC(Guid dcId);
+        /// <summary>The docflow with the id; throws when there is none.</summary>
+        IDC GetDC(Guid dcId);
+        /// <summary>The docflows of the ids that there are.</summary>
+        IList<DC> FindDCs(IEnumerable<Guid> dcIds);
+        void MoveToArchive(IEnumerable<Guid> dcIds);
+        void MoveFromArchive(IEnumerable<Guid> dcIds);
+        void ChangeReadState(bool isRead, IEnumerable<Guid> dcIds);
+        /// <summary>Deletes the docflow with its documents.</summary>
+        void RemoveDC(IDC dc);
+    }
+
+    /// <summary>
+    /// Each change is written in a committed session container, and the bus then tells the windows about it (what
+    /// changed, with the marks as they are now).
+    /// </summary>
+    public class DCCommonCore : IDCCommonCore
+    {
+        private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly INotificationBus notificationBus;
+
+        public DCCommonCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus)
+        {
+            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+            this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
+        }
+
+        public IDC FindDC(Guid dcId)
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+                return sessionContainer.Get<INHibernateService>().Get<DC>(dcId).Loaded();
+        }
+
+        public IDC GetDC(Guid dcId) => FindDC(dcId) ?? throw new ArgumentException($"Документооборот {dcId} не найден в базе данных", nameof(dcId));
+
+        public IList<DC> FindDCs(IEnumerable<Guid> dcIds)
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                return dcIds.Select(id => nHibernateService.Get<DC>(id).Loaded()).Where(dc => dc != null).ToList();
+            }
+        }
+
+        public void MoveToArchive(IEnumerable<Guid> dcIds) => notificationBus.Notify(new DCsIsArchivedUpdatedEvent(Change(dcIds, dc => dc.IsArchived = true)));
+
+        public void MoveFromArchive(IEnumerable<Guid> dcIds) => notificationBus.Notify(new DCsIsArchivedUpdatedEvent(Change(dcIds, dc => dc.IsArchived = false)));
+
+        public void ChangeReadState(bool isRead, IEnumerable<Guid> dcIds) => notificationBus.Notify(new DCsIsReadUpdatedEvent(Change(dcIds, dc => dc.IsRead = isRead)));
+
+        public void RemoveDC(IDC dc)
+        {
+            if (dc == null) throw new ArgumentNullException(nameof(dc));
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var stored = nHibernateService.Get<DC>(dc.Id);
+                if (stored != null)
+                    nHibernateService.Delete(stored);
+            }
+            notificationBus.Notify(new DCRemovedEvent(dc));
+        }
+
+        private List<EventDCDescriptor> Change(IEnumerable<Guid> dcIds, Action<DC> change)
+        {
+            var changed = new List<EventDCDescriptor>();
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                foreach (var dc in dcIds.Distinct().Select(id => nHibernateService.Get<DC>(id)).Where(dc => dc != null))
+                {
+                    change(dc);
+                    nHibernateService.SaveOrUpdate(dc);
+                    changed.Add(new EventDCDescriptor(dc));
+                }
+            }
+            return changed;
+        }
+    }
+
+    /// <summary>The accounts of the program.</summary>
+    public interface IAccountCore
+    {
+        /// <summary>The accounts with a head organization that are not switched off.</summary>
+        IAccount[] GetActiveAccounts();
+        /// <summary>The accounts with a head organization.</summary>
+        IAccount[] GetAllAccounts();
+    }
+
+    public class AccountCore : IAccountCore
+    {
+        private readonly IAccountUtility accountUtility;
+
+        public AccountCore(IAccountUtility accountUtility)
+        {
+            this.accountUtility = accountUtility ?? throw new ArgumentNullException(nameof(accountUtility));
+        }
+
+        public IAccount[] GetActiveAccounts() => accountUtility.GetActiveAccounts();
+
+        public IAccount[] GetAllAccounts() => accountUtility.GetAccounts();
+    }
+
+    public static class DCTypesAccessor
+    {
+        /// <summary>The kinds of docflow (not the other pages of the main window), in the order the program lists them.</summary>
+        public static DCType[] GetAll() =>
+            Enum.GetValues(typeof(DCType)).Cast<DCType>().Where(type => type < DCType.Unknown).Distinct().OrderBy(type => type).ToArray();
+    }
+}

@@ -1,0 +1,28 @@
+// TelnoVik.LIT.KELite.Core.Utility: entities read in a session container and used after it is gone, by windows and jobs.
+using NHibernate;
+using TelnoVik.LIT.KELite.Core.Data;
+
+namespace TelnoVik.LIT.KELite.Core.Utility
+{
+    internal static class Loading
+    {
+        /// <summary>Reads what the account's callers reach (its organizations) while the session is still open.</summary>
+        public static Account Loaded(this Account account)
+        {
+            if (account == null) return null;
+            NHibernateUtil.Initialize(account.Organizations);
+            NHibernateUtil.Initialize(account.PfrOrganizationList);
+            return account;
+        }
+
+        /// <summary>Reads what the docflow's callers reach (its documents, organization and account) while the session is still open.</summary>
+        public static DC Loaded(this DC dc)
+        {
+            if (dc == null) return null;
+            NHibernateUtil.Initialize(dc.Documents);
+            NHibernateUtil.Initialize(dc.Organization);
+            (dc.Organization?.Account as Account).Loaded();
+            return dc;
+        }
+    }
+}
