@@ -129,6 +129,43 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccount[] GetAllAccounts() => accountUtility.GetAccounts();
     }
 
+    /// <summary>The docflows the program could not receive.</summary>
+    public interface IBadDCCore
+    {
+        /// <summary>Those of the accounts that are not switched off.</summary>
+        BadDCInfo[] GetSuitable();
+        void Remove(Guid badDCInfoId);
+    }
+
+    public class BadDCCore : IBadDCCore
+    {
+        private readonly ISessionContainerFactory sessionContainerFactory;
+
+        public BadDCCore(ISessionContainerFactory sessionContainerFactory)
+        {
+            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+        }
+
+        public BadDCInfo[] GetSuitable()
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+                return sessionContainer.Get<INHibernateService>().GetAll<BadDCInfo>()
+                                       .Where(info => info.Account != null && !info.Account.Disabled)
+                                       .Select(info => info.Loaded()).ToArray();
+        }
+
+        public void Remove(Guid badDCInfoId)
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var info = nHibernateService.Get<BadDCInfo>(badDCInfoId);
+                if (info != null)
+                    nHibernateService.Delete(info);
+            }
+        }
+    }
+
     public static class DCTypesAccessor
     {
         /// <summary>The kinds of docflow (not the other pages of the main window), in the order the program lists them.</summary>

@@ -21,6 +21,7 @@ namespace TelnoVik.LIT.KELite.Core
 
         IDCCommonCore DCCommonCore { get; }
         IAccountCore AccountCore { get; }
+        IBadDCCore BadDCCore { get; }
 
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
@@ -43,9 +44,10 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IReportingApiClientHolder reportingApiClientHolder;
         private readonly IDCCore[] dcCores;
 
-        public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IDCCore[] dcCores,
-                          IReportingApiClientHolder reportingApiClientHolder)
+        public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder)
         {
+            BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
             AccountCore = accountCore ?? throw new ArgumentNullException(nameof(accountCore));
@@ -62,6 +64,8 @@ namespace TelnoVik.LIT.KELite.Core
         public IDCCommonCore DCCommonCore { get; }
 
         public IAccountCore AccountCore { get; }
+
+        public IBadDCCore BadDCCore { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {

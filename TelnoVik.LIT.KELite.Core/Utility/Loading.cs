@@ -24,5 +24,14 @@ namespace TelnoVik.LIT.KELite.Core.Utility
             (dc.Organization?.Account as Account).Loaded();
             return dc;
         }
+
+        /// <summary>Reads what the callers of a docflow not received reach (its transactions and account) while the session is still open.</summary>
+        public static BadDCInfo Loaded(this BadDCInfo info)
+        {
+            if (info == null) return null;
+            NHibernateUtil.Initialize(info.Transactions);
+            info.Account.Loaded();
+            return info;
+        }
     }
 }
