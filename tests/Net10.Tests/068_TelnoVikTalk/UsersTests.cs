@@ -4,7 +4,9 @@ using Backyard.Modules;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using MongoDB.Bson;
 using TelnoVik.Talk.AuditLog.Extensions;
+using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Extensions;
 using TelnoVik.Talk.DistributedCache.Abstractions;
 using TelnoVik.Talk.DistributedCache.Extensions;
@@ -13,6 +15,7 @@ using TelnoVik.Talk.Platform.UserDomains.Domain;
 using TelnoVik.Talk.Platform.Users;
 using TelnoVik.Talk.Platform.Users.Domain;
 using TelnoVik.Talk.Platform.Users.Enums;
+using TelnoVik.Talk.Platform.Users.Exception;
 using TelnoVik.Talk.Platform.Users.Models;
 using TelnoVik.Talk.Platform.Users.Services;
 using Tests.TelnoVikTalk025;
@@ -54,7 +57,7 @@ public sealed class UsersHost<TModule> : IAsyncDisposable where TModule : class,
                 .Build();
     }
 
-    public UserDomain NewDomain() => UserDomain.Create("team-" + Run, "Team " + Run, UserDomainAuthInfo.Empty);
+    public UserDomain NewDomain() => UserDomain.Create(ObjectId.GenerateNewId().ToString(), "team-" + Run, "Team " + Run, UserDomainAuthInfo.Empty);
 
     public async ValueTask DisposeAsync()
     {
@@ -83,7 +86,38 @@ public class UsersTests : IClassFixture<MongoServerFixture>, IClassFixture<Elast
         var byKey = await users.GetByKey(domain.Id, "ivanov-" + _host.Run, includeRemoved: false);
         Assert.Equal("Иванов", byKey.Surname);
         Assert.Equal(byKey.Id, (await users.EnsureByEmail(domain, "IVANOV@example.org")).Id);
+        Assert.Equal(domain.Id, (await Assert.ThrowsAsync<UserNotFoundException>(() => users.EnsureByEmail(domain, "petrov@example.org"))).DomainId);
         Assert.Null(await users.GetByKey(domain.Id, "petrov-" + _host.Run, includeRemoved: false));
+    }
+
+    [Fact]
+    public async Task Users_are_found_by_their_emails_beside_a_user_without_one()
+    {
+        var users = _host.Host.Services.GetRequiredService<IUsersService>();
+        var domain = _host.NewDomain();
+        await users.CreateUser(User.Create(domain, "kiosk-" + _host.Run, null, "Переговорная", null, null, null, null, null, null, userType: UserType.Kiosk));
+        await users.CreateUser(User.Create(domain, "anna-" + _host.Run, null, "Анна", "Смирнова", null, null, "anna@example.org", null, null));
+
+        var found = await users.GetByEmails(domain, ["Anna@Example.org", "boris@example.org"]);
+
+        Assert.Equal("anna-" + _host.Run, Assert.Single(found).Key);
+    }
+
+    [Fact]
+    public async Task A_scan_leaves_out_disabled_users_and_guests_unless_asked_and_keeps_to_top_and_the_given_ids()
+    {
+        var users = _host.Host.Services.GetRequiredService<IUsersService>();
+        var domain = _host.NewDomain();
+        var anna = User.Create(domain, "anna-" + _host.Run, null, "Анна", "Смирнова", null, null, null, null, null);
+        var boris = User.Create(domain, "boris-" + _host.Run, null, "Борис", "Кузнецов", null, null, null, null, null);
+        var guest = User.Create(domain, "guest-" + _host.Run, null, "Гость", null, null, null, null, null, null, userType: UserType.Guest);
+        await users.CreateUsers([anna, boris, guest]);
+        await users.SetUserPermission(Owner.Create(anna.Id, OwnerType.User), boris.Id, disabled: true);
+
+        Assert.Equal([anna.Id], (await users.Scan(domain)).Select(u => u.Id));
+        Assert.Equal(3, (await users.Scan(domain, includeDisabled: true, includeGuests: true)).Length);
+        Assert.Single(await users.Scan(domain, top: 1, includeDisabled: true, includeGuests: true));
+        Assert.Equal([boris.Id], (await users.Scan(domain, includeDisabled: true, userIds: [boris.Id, guest.Id])).Select(u => u.Id));
     }
 
     [Fact]

@@ -350,6 +350,12 @@ namespace TelnoVik.Talk.Platform.Users.Services
             var query = _users.GetAll().Where(x => x.DomainId == domain.Id);
             query = query.Where(x => x.Removed == false);
             query = query.Where(x => x.Type != UserType.Kiosk);
+            if (!includeDisabled)
+                query = query.Where(x => x.Disabled == false);
+            if (!includeGuests)
+                query = query.Where(x => x.Type != UserType.Guest);
+            if (userIds != null)
+                query = query.Where(x => userIds.Contains(x.Id));
             if (!string.IsNullOrWhiteSpace(offset))
             {
                 // The offset is lowercased before encoding, so it only matches hex fields built
@@ -357,6 +363,8 @@ namespace TelnoVik.Talk.Platform.Users.Services
                 var offsetHex = Convert.ToHexString(Encoding.UTF8.GetBytes(offset.ToLower()));
                 query = query.Where(x => x.EmailHex.StartsWith(offsetHex) || x.SurnameHex.StartsWith(offsetHex) || x.FirstnameHex.StartsWith(offsetHex));
             }
+            if (top != null)
+                query = query.Take(top.Value);
             return await query.ToArrayAsync();
         }
 
@@ -444,7 +452,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
                 // email still matches a lowercased request key.
                 return filteredUsers.Where(user =>
                 {
-                    var findKey = new UserEmailCacheKey(user.DomainId, user.Email.ToLowerInvariant());
+                    var findKey = new UserEmailCacheKey(user.DomainId, user.Email?.ToLowerInvariant());
                     return keysToFetch.Contains(findKey);
                 }).ToArray();
             });
@@ -458,7 +466,7 @@ namespace TelnoVik.Talk.Platform.Users.Services
             var sanitizeEmail = email.ToLowerInvariant();
             var user = await _users.GetAll().FirstOrDefaultAsync(e => e.DomainId == domain.Id && e.Email == sanitizeEmail && !e.Disabled && !e.Removed);
             if (user == null)
-                throw new UserNotFoundException($"Пользователь с email = {email} не найден", email);
+                throw new UserNotFoundException(domain.Id, email, "Пользователь с email = {email} не найден", email);
             return user;
         }
 
