@@ -101,7 +101,7 @@ namespace TelnoVik.Talk.SignInTokens
                 ExpiredAt = expiresAt,
                 RoomNames = new List<string>(),
                 Key = IdGenerator.Generate(KeyLength),
-                AnonymousInfo = SignInTokenAnonymousInfo.Create(user.GetSurnameFirstName(), user.Key),
+                AnonymousInfo = SignInTokenAnonymousInfo.Create(user.GetSurnameFirstName().Trim(), user.Key),
                 GuestId = user.Id,
             };
         }

@@ -43,6 +43,17 @@ public class SignInTokensTests : IClassFixture<MongoServerFixture>, IClassFixtur
     }
 
     [Fact]
+    public async Task A_guest_token_is_refused_for_a_guest_without_a_name()
+    {
+        var guest = User.Create(_host.NewDomain(), "g-" + Guid.NewGuid().ToString("N"), null, null, null, null, null, null, null, null, userType: UserType.Guest);
+        var users = _host.Host.Services.GetRequiredService<IUsersService>();
+        await users.CreateUser(guest);
+        var stored = await users.GetById(guest.Id);
+
+        Assert.Throws<ArgumentException>(() => SignInToken.CreateForGuest(stored, DateTime.UtcNow.AddHours(1)));
+    }
+
+    [Fact]
     public async Task A_revoked_token_no_longer_signs_in_by_its_password()
     {
         var (tokens, token) = await IssueOtpToken();
