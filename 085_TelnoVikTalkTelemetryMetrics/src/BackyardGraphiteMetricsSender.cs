@@ -40,13 +40,14 @@ internal class BackyardGraphiteMetricsSender : IMetricsSender
 
     private MetricType ConvertMetricType(TelemetryMetricType metricType)
     {
-        // Any enum value beyond the three mapped ones throws, and the exception reaches the caller
+        // Any enum value beyond the four mapped ones throws, and the exception reaches the caller
         // of SendMetric.
         return metricType switch
                {
                    TelemetryMetricType.Timing => MetricType.Timing,
                    TelemetryMetricType.Increment => MetricType.Increment,
                    TelemetryMetricType.Decrement => MetricType.Decrement,
+                   TelemetryMetricType.Number => MetricType.Number,
                    _ => throw new ArgumentOutOfRangeException(nameof(metricType), metricType, null)
                };
     }

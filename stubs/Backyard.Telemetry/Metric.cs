@@ -6,7 +6,9 @@ public enum MetricType
 {
     Timing,
     Increment,
-    Decrement
+    Decrement,
+    /// <summary>A current value (085's TelemetryMetricType.Number), sent as it is.</summary>
+    Number
 }
 
 public class MetricTag
