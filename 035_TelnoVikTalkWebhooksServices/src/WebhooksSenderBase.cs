@@ -1,3 +1,4 @@
+using TelnoVik.Talk.Platform.UserDomains.Domain;
 using TelnoVik.Talk.Platform.UserDomains.Services;
 using TelnoVik.Talk.Webhooks.Common.Events;
 
@@ -20,7 +21,18 @@ public abstract class WebhooksSenderBase
         if (string.IsNullOrEmpty(@event.DomainId))
             return false;
 
-        var domain = await _domainsCache.Get(@event.DomainId);
+        UserDomain domain;
+        try
+        {
+            domain = await _domainsCache.Get(@event.DomainId);
+        }
+        catch (Exception)
+        {
+            // DomainsCache.Get throws for a domain that is no longer stored (through the cache, which hands on only the
+            // message): such a domain takes no events, and a batch goes on with the others.
+            return false;
+        }
+
         var webhooksFeature = domain?.Features?.Webhooks;
         if (webhooksFeature == null || !webhooksFeature.Available || !webhooksFeature.Enabled)
             return false;

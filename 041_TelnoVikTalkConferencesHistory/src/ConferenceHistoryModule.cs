@@ -3,6 +3,9 @@ using Backyard.Modules;
 
 using Microsoft.Extensions.DependencyInjection;
 
+using MongoDB.Bson;
+using MongoDB.Driver;
+
 using TelnoVik.Talk.Common.Pagination;
 using TelnoVik.Talk.ConferencesHistory.Entities;
 using TelnoVik.Talk.ConferencesHistory.Entities.Configuration;
@@ -23,6 +26,9 @@ public class ConferenceHistoryModule : IModule
     public void ConfigureDependencies(IServiceCollection dependencies)
     {
         dependencies.TryRegisterMongoMap<ConferenceHistory, ConferenceHistoryMap>();
+        // One current (not ended) conference a room: a second insert fails, and TryAdd answers false.
+        dependencies.AddUniqueIndex<ConferenceHistory, CoreMongoContext>(Builders<ConferenceHistory>.IndexKeys.Ascending(c => c.DomainId).Ascending(c => c.RoomName),
+                                                                        Builders<ConferenceHistory>.Filter.Type(c => c.EndTime, BsonType.Null));
 
         dependencies.AddMemoryCache();
         dependencies.AddSingleton<IExtendedRepository<ConferenceHistory>, CoreExtendedRepository<ConferenceHistory>>()

@@ -3,6 +3,8 @@ using Backyard.Modules;
 
 using Microsoft.Extensions.DependencyInjection;
 
+using MongoDB.Driver;
+
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.MongoDb.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
@@ -30,6 +32,8 @@ public class RoomsModule : IModule
                     .TryRegisterMongoMap<Room, RoomMap>()
                     .TryRegisterMongoMap<RoomTemplate, RoomTemplatesMap>()
                     .TryRegisterMongoMap<AnonymousAccessNotificationTask, AnonymousAccessNotificationTaskMap>();
+        // One room of a name in a domain: a second insert fails, and TryAdd answers false.
+        dependencies.AddUniqueIndex<Room, CoreMongoContext>(Builders<Room>.IndexKeys.Ascending(x => x.DomainId).Ascending(x => x.RoomName));
 
         // Every service here is a singleton living for the application's lifetime, so none may
         // depend on a scoped service.

@@ -398,8 +398,8 @@ public class ExtendedRepository<TEntity> : MongoRepository<TEntity, MongoContext
     }
 
     /// <summary>
-    /// Like PushToCollection, but values already in the array are not added a second time. A null
-    /// factory or an empty result returns false.
+    /// Like PushToCollection, but values already in the array are not added a second time, and true
+    /// only when some value was added. A null factory or an empty result returns false.
     /// </summary>
     public async Task<bool> AddToSet<TField>(string id, Expression<Func<TEntity, IEnumerable<TField>>> field, Func<IEnumerable<TField>> addValueFactory, CancellationToken cancellationToken)
     {
@@ -411,7 +411,7 @@ public class ExtendedRepository<TEntity> : MongoRepository<TEntity, MongoContext
             return false;
         var update       = Builders<TEntity>.Update.AddToSetEach(field, addValue);
         var updateResult = await Entities.UpdateOneAsync(filter, update, cancellationToken: cancellationToken);
-        return updateResult.MatchedCount > 0;
+        return updateResult.ModifiedCount > 0;
     }
 
     public async Task<int> Delete(FilterDefinition<TEntity> filter)

@@ -1,5 +1,6 @@
-// Replacement MongoDB server: databases, collections with their indexes (unique ones enforced) and open
-// cursors, all in memory. One lock guards everything, so each command runs alone.
+// Replacement MongoDB server: databases, collections with their indexes (unique ones enforced, a partial one on the
+// documents that match its filter) and open cursors, all in memory. One lock guards everything, so each command
+// runs alone.
 using MongoDB.Bson;
 
 namespace MongoServer;
@@ -126,12 +127,14 @@ internal class Collection
                 continue;
             var keys = index["key"].AsBsonDocument.Names.ToList();
             var sparse = index.GetValue("sparse", false).ToBoolean();
+            // A partial index holds only the documents that match its filter.
+            var partial = index.GetValue("partialFilterExpression", BsonNull.Value) as BsonDocument;
             var values = keys.Select(k => BsonOps.GetPath(doc, k) ?? BsonNull.Value).ToList();
-            if (sparse && values.All(v => v.IsBsonNull))
+            if (sparse && values.All(v => v.IsBsonNull) || !QueryMatcher.Matches(doc, partial))
                 continue;
             foreach (var other in Documents)
             {
-                if (ReferenceEquals(other, ignore))
+                if (ReferenceEquals(other, ignore) || !QueryMatcher.Matches(other, partial))
                     continue;
                 var otherValues = keys.Select(k => BsonOps.GetPath(other, k) ?? BsonNull.Value).ToList();
                 if (values.Zip(otherValues).All(p => BsonOps.ValueEquals(p.First, p.Second)))

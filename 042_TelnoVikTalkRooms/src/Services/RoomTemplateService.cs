@@ -1,4 +1,5 @@
 using Backyard.Data.Extensions;
+using Backyard.Extentions;
 
 using MongoDB.Driver;
 
@@ -46,12 +47,14 @@ public class RoomTemplateService : IRoomTemplateService
             },
             CacheTtl);
 
-        // Domain features are applied after caching, so the cached copy stays as stored and only
-        // switched-off features are forced off here.
-        if (shouldApplyDomainFeatures)
-            ApplyDomainFeatures(domain, cachedTemplate);
+        // Domain features are applied to a copy after caching, so the cached copy stays as stored
+        // and only switched-off features are forced off here.
+        if (!shouldApplyDomainFeatures)
+            return cachedTemplate;
 
-        return cachedTemplate;
+        var template = cachedTemplate.DeepClone();
+        ApplyDomainFeatures(domain, template);
+        return template;
     }
 
     private static string GetDefaultRoomTemplateCacheKey(string domainId)

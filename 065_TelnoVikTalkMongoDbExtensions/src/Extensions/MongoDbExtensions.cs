@@ -10,6 +10,7 @@ using Backyard.Data.MongoDb.Utilities;
 
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Hosting;
 
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
@@ -95,6 +96,17 @@ public static class MongoDbExtensions
         }
 
         return registrar;
+    }
+
+    /// <summary>
+    /// A unique index on the keys of the entity's collection in TContext's database, created when the host starts;
+    /// with a partial filter it holds only the documents that match it.
+    /// </summary>
+    public static IServiceCollection AddUniqueIndex<TEntity, TContext>(this IServiceCollection registrar, IndexKeysDefinition<TEntity> keys, FilterDefinition<TEntity> partialFilter = null)
+        where TContext : MongoContext
+    {
+        var index = new CreateIndexModel<TEntity>(keys, new CreateIndexOptions<TEntity> { Unique = true, PartialFilterExpression = partialFilter });
+        return registrar.AddSingleton<IHostedService>(sp => new MongoIndexCreator<TEntity>(sp.GetRequiredService<TContext>(), index));
     }
 
     [Obsolete("Используйте TryRegisterMongoMap")]

@@ -7,6 +7,7 @@ using Microsoft.Extensions.Hosting;
 using TelnoVik.Talk.AuditLog;
 using TelnoVik.Talk.AuditLog.Extensions;
 using TelnoVik.Talk.Common;
+using TelnoVik.Talk.Common.Exceptions;
 using TelnoVik.Talk.Common.Extensions;
 using TelnoVik.Talk.DistributedCache.Abstractions;
 using TelnoVik.Talk.DistributedCache.Extensions;
@@ -126,6 +127,8 @@ public class UserDomainsTests : IClassFixture<MongoServerFixture>, IClassFixture
         await _service.Create(NewDomain(), url);
         var second = UserDomain.Create("other-" + _run, "Other", UserDomainAuthInfo.Empty);
         await Assert.ThrowsAsync<ArgumentException>(() => _service.Create(second, url));
+        await _service.Create(second, $"other-{_run}.talk.localhost");
+        await Assert.ThrowsAsync<EntityAlreadyExistsException>(() => _service.AddOrUpdatePrimaryAddress(second, url, setExpirationDate: false));
         Assert.Null(await _service.FindDomainId(url.Replace("taken", "free"), defaultIfEmpty: false));
     }
 }

@@ -18,6 +18,7 @@ using TelnoVik.Talk.Rooms.Exceptions;
 using TelnoVik.Talk.Rooms.Services;
 using TelnoVik.Talk.Rooms.Webhooks;
 using TelnoVik.Talk.Common.Events;
+using TelnoVik.Talk.Common.Exceptions;
 using TelnoVik.Talk.MongoDb.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Domain;
 using TelnoVik.Talk.Platform.UserDomains.Services;
@@ -81,6 +82,22 @@ public static class RoomsHost
                .UseBackyard<TModule>()
                .Build();
     }
+
+    /// <summary>A stored domain (webhooks on or off) with a hook that takes the given event type; its id.</summary>
+    public static async Task<string> NewDomainWithHook(IHost host, string name, bool webhooksOn, WebhookEventType eventType)
+    {
+        var domain = UserDomain.Create(name, name, UserDomainAuthInfo.Empty);
+        if (webhooksOn)
+            domain.Features.Webhooks.Activate();
+        await host.Services.GetRequiredService<IUserDomainsService>().Create(domain, $"{name}.talk.localhost");
+        await host.Services.GetRequiredService<IExtendedRepository<Webhook>>().AddAsync(new Webhook
+        {
+            DomainId = domain.Id,
+            Url = "http://127.0.0.1:9/hooks",
+            EventTypes = [eventType],
+        });
+        return domain.Id;
+    }
 }
 
 public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixture<ElasticServerFixture>, IAsyncLifetime
@@ -116,10 +133,32 @@ public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixtur
     }
 
     [Fact]
+    public async Task A_second_room_of_one_name_in_a_domain_is_refused()
+    {
+        var rooms = _host.Services.GetRequiredService<IRoomsService>();
+        var owner = Owner.Create("user-1", OwnerType.User);
+        await rooms.CreateOrUpdate(owner, Room.CreateNew("domain-" + _run, "daily", "Daily"));
+
+        await Assert.ThrowsAsync<EntityAlreadyExistsException>(() => rooms.CreateOrUpdate(owner, Room.CreateNew("domain-" + _run, "daily", "Daily again")));
+        await rooms.CreateOrUpdate(owner, Room.CreateNew("other-" + _run, "daily", "Daily"));
+    }
+
+    [Fact]
+    public async Task The_stored_template_stays_as_stored_after_a_domain_without_incoming_sip_read_it()
+    {
+        var templates = _host.Services.GetRequiredService<IRoomTemplateService>();
+        var domain = UserDomain.Create("domain-" + _run, "team-" + _run, "Team", UserDomainAuthInfo.Empty);
+        await templates.SetDefaultRoomTemplate(domain.Id, new RoomTemplate { DomainId = domain.Id, SipEnabled = true });
+
+        Assert.False((await templates.GetDefaultRoomTemplate(domain)).SipEnabled);
+        Assert.True((await templates.GetDefaultRoomTemplate(domain, shouldApplyDomainFeatures: false)).SipEnabled);
+    }
+
+    [Fact]
     public async Task A_room_event_is_published_only_when_the_domain_has_webhooks_on_and_a_hook_takes_it()
     {
-        var withHooks = await NewDomainWithHook("hooks", webhooksOn: true);
-        var hooksOff = await NewDomainWithHook("off", webhooksOn: false);
+        var withHooks = await RoomsHost.NewDomainWithHook(_host, "hooks-" + _run, webhooksOn: true, WebhookEventType.UserConnectedToRoom);
+        var hooksOff = await RoomsHost.NewDomainWithHook(_host, "off-" + _run, webhooksOn: false, WebhookEventType.UserConnectedToRoom);
         var sender = _host.Services.GetRequiredService<IWebhooksRoomSender>();
 
         await sender.SendUserDisconnectedFromRoomEvent("daily", withHooks, false, "user-1", null);
@@ -128,20 +167,5 @@ public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixtur
 
         var published = Assert.Single(((PublishedMessages)_host.Services.GetRequiredService<IMessageSender>()).Events);
         Assert.Equal(withHooks, Assert.IsType<UserConnectedToRoomWebhookEvent>(published).DomainId);
-    }
-
-    private async Task<string> NewDomainWithHook(string name, bool webhooksOn)
-    {
-        var domain = UserDomain.Create($"{name}-{_run}", name, UserDomainAuthInfo.Empty);
-        if (webhooksOn)
-            domain.Features.Webhooks.Activate();
-        await _host.Services.GetRequiredService<IUserDomainsService>().Create(domain, $"{name}-{_run}.talk.localhost");
-        await _host.Services.GetRequiredService<IExtendedRepository<Webhook>>().AddAsync(new Webhook
-        {
-            DomainId = domain.Id,
-            Url = "http://127.0.0.1:9/hooks",
-            EventTypes = [WebhookEventType.UserConnectedToRoom],
-        });
-        return domain.Id;
     }
 }

@@ -1,5 +1,6 @@
 using Backyard.Modules;
 using Microsoft.Extensions.DependencyInjection;
+using MongoDB.Driver;
 using TelnoVik.Talk.Common.Configuration;
 using TelnoVik.Talk.Federations;
 using TelnoVik.Talk.MongoDb.Extensions;
@@ -40,6 +41,9 @@ public class UserDomainsModule : IModule
         dependencies.TryRegisterMongoMap<EncryptionKey, EncryptionKeyMap>();
         dependencies.TryRegisterMongoMap<UserDomain, UserDomainMap>();
         dependencies.TryRegisterMongoMap<UserDomainAddress, UserDomainAddressMap>();
+        // One domain an address: another domain's write of it fails (Create removes that domain again, a new primary
+        // address is refused as in use).
+        dependencies.AddUniqueIndex<UserDomainAddress, CoreMongoContext>(Builders<UserDomainAddress>.IndexKeys.Ascending(x => x.Url));
 
         // With Microsoft DI, each AddSingleton with a type pair creates its own instance per
         // registration.
