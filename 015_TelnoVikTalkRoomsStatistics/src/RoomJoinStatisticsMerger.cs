@@ -10,9 +10,9 @@ namespace TelnoVik.Talk.Rooms.Statistics;
 /// Merges one participant's visits to a room into sessions when the next visit starts within two
 /// minutes of the previous one's last activity.
 /// </summary>
-public class RoomJoinStatisticsMerger
+public static class RoomJoinStatisticsMerger
 {
-    public static IEnumerable<RoomJoinStatistics> MergeIntervals(IEnumerable<RoomJoinStatistics> items)
+    public static IEnumerable<RoomJoinStatistics> MergeIntervals(this IEnumerable<RoomJoinStatistics> items)
     {
         foreach (var group in items.GroupBy(x => (GetParticipantId(x), x.RoomName)))
         {

@@ -1,14 +1,20 @@
 using Backyard.Data;
+using Backyard.Data.MongoDb;
 using Backyard.Modules;
 
 using JetBrains.Annotations;
 
 using Microsoft.Extensions.DependencyInjection;
 
+using TelnoVik.Talk.AuditLog;
 using TelnoVik.Talk.Common.Pagination;
+using TelnoVik.Talk.Metrics;
 using TelnoVik.Talk.MongoDb.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using TelnoVik.Talk.Platform.UserDomains.UsersFeatures;
+using TelnoVik.Talk.Platform.Users;
 using TelnoVik.Talk.Reports;
+using TelnoVik.Talk.Rooms.Online;
 using TelnoVik.Talk.Rooms.Statistics.Configuration;
 using TelnoVik.Talk.Rooms.Statistics.Entities;
 using TelnoVik.Talk.Rooms.Statistics.Reports;
@@ -19,8 +25,13 @@ using TelnoVik.Talk.Translation.Extensions;
 
 namespace TelnoVik.Talk.Rooms.Statistics;
 
+/// <summary>
+/// The listed modules give the users, rooms, stream viewers, metrics, audit log and user features
+/// that the report service reads.
+/// </summary>
 [PublicAPI]
 [DependsOn(typeof(PaginationModule))]
+[DependsOn(typeof(MongoDbModule), typeof(UsersModule), typeof(RoomsModule), typeof(RoomsOnlineModule), typeof(MetricsModule), typeof(AuditLogModule), typeof(UsersFeaturesModules))]
 public class RoomStatisticsModule : IModule
 {
     public void ConfigureDependencies(IServiceCollection dependencies)

@@ -37,6 +37,11 @@ namespace TelnoVik.Talk.Common
             return _entitiesToProcess.TryRemove(key, out _);
         }
 
+        public bool TryGetEntity(string key, out TEntity entity)
+        {
+            return _entitiesToProcess.TryGetValue(key, out entity);
+        }
+
         public bool ContainsEntity(string key)
         {
             return _entitiesToProcess.ContainsKey(key);

@@ -113,7 +113,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
         // request is still written to the audit log.
         if (from > DateTimeOffset.UtcNow)
         {
-            WriteEventToAuditLog(domain.Id, AuditLogEventType.CreateRoomStatisticsReport, from, to, roomName, contentType);
+            WriteEventToAuditLog(domain.Id, AuditLogEventType.GetRoomStatisticsReport, from, to, roomName, contentType);
             return CreateEmptyRoomStatisticsReportModel(roomName, from, to);
         }
 
@@ -204,7 +204,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
             },
         };
 
-        WriteEventToAuditLog(domain.Id, AuditLogEventType.CreateRoomStatisticsReport, from, to, roomName, contentType);
+        WriteEventToAuditLog(domain.Id, AuditLogEventType.GetRoomStatisticsReport, from, to, roomName, contentType);
         return model;
     }
 
@@ -268,7 +268,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
 
         if (from > DateTimeOffset.UtcNow)
         {
-            WriteEventToAuditLog(domain.Id, AuditLogEventType.CreateDomainStatisticsReport, from, to, roomName: null, contentType);
+            WriteEventToAuditLog(domain.Id, AuditLogEventType.GetDomainStatisticsReport, from, to, roomName: null, contentType);
             return CreateEmptyDomainStatisticReportModel(domain.Title, from, to);
         }
 
@@ -344,7 +344,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
             ParticipantCount = statistics.DistinctBy(x => x.IsAnonymous() ? x.AnonymousId : x.UserId).Count(),
         };
 
-        WriteEventToAuditLog(domain.Id, AuditLogEventType.CreateDomainStatisticsReport, from, to, roomName: null, contentType);
+        WriteEventToAuditLog(domain.Id, AuditLogEventType.GetDomainStatisticsReport, from, to, roomName: null, contentType);
 
         return model;
     }

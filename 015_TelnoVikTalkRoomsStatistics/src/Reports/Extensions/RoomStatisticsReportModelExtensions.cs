@@ -42,6 +42,6 @@ public static class RoomStatisticsReportModelExtensions
 
         var metric = Metric.Create("room", "createRoomStatisticsReport", metricValues, metricTags);
 
-        metricsService.Send(metric, null);
+        metricsService.Send(metric);
     }
 }
