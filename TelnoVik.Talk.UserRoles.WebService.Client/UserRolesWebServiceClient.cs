@@ -6,7 +6,7 @@ using TelnoVik.Talk.UserRoles.WebService.Api.Resources;
 namespace TelnoVik.Talk.UserRoles.WebService.Client;
 
 /// <summary>
-/// Each method maps to one resource route of UserRolesWebServiceApiPaths; an unsuccessful answer throws.
+/// Each method maps to one route of UserRolesWebServiceApiPaths; an unsuccessful answer throws.
 /// </summary>
 public class UserRolesWebServiceClient : IUserRolesWebServiceClient
 {
@@ -14,6 +14,18 @@ public class UserRolesWebServiceClient : IUserRolesWebServiceClient
     {
         _sender = sender;
         _config = new TalkApiClientConfiguration(configuration.Url, configuration.ApiKey, AuthTokenType.ApiKey, configuration.Timeout);
+    }
+
+    public async Task<ApiUserRoleRefs> GetUserRoles(string domainId, string userId)
+    {
+        var response = await _sender.Get<ApiUserRoleRefs>(_config, UserRolesWebServiceApiPaths.UserRoles, UserVariables(domainId, userId));
+        return response.EnsureResponse("GetUserRoles");
+    }
+
+    public async Task ChangeUserRoles(string domainId, string userId, ApiChangeUserRolesRequest request)
+    {
+        var response = await _sender.Patch(_config, UserRolesWebServiceApiPaths.UserRoles, request, UserVariables(domainId, userId));
+        response.EnsureSuccessful("ChangeUserRoles");
     }
 
     public async Task ChangeResourceUsersAccess(string domainId, ApiResourceType resourceType, string resourceId, ApiChangeResourceAccessRequest request)
@@ -35,6 +47,12 @@ public class UserRolesWebServiceClient : IUserRolesWebServiceClient
         var response = await _sender.Get<ApiUserResourcePermissions>(_config, UserRolesWebServiceApiPaths.ResourceUserPermissions, variables);
         return response.EnsureResponse("GetUserResourcePermissions");
     }
+
+    private static Dictionary<string, string> UserVariables(string domainId, string userId) => new()
+        {
+            ["domainId"] = domainId,
+            ["userId"] = userId,
+        };
 
     private static Dictionary<string, string> ResourceVariables(string domainId, ApiResourceType resourceType, string resourceId) => new()
         {

@@ -8,15 +8,17 @@ using TelnoVik.Talk.Kiosk.Configuration;
 using TelnoVik.Talk.Kiosk.Domain;
 using TelnoVik.Talk.Kiosk.Gadget;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using TelnoVik.Talk.Permissions.Services;
 using TelnoVik.Talk.Platform.Users;
+using TelnoVik.Talk.UserRoles.WebService.Client;
 
 namespace TelnoVik.Talk.Kiosk
 {
     /// <summary>
-    /// Kiosk daemons, their groups, temp keys and recurring-meeting cancellations. The user roles
-    /// service (IUserRolesService) is provided by the host.
+    /// Kiosk daemons, their groups, temp keys and recurring-meeting cancellations. A deleted
+    /// kiosk's user leaves its roles through the user-roles web service.
     /// </summary>
-    [DependsOn(typeof(MongoDbModule), typeof(CommonModule), typeof(AuditLogModule), typeof(UsersModule), typeof(KioskGadgetModule))]
+    [DependsOn(typeof(MongoDbModule), typeof(CommonModule), typeof(AuditLogModule), typeof(UsersModule), typeof(KioskGadgetModule), typeof(UserRolesWebServiceClientModule))]
     public class KioskModule : IModule
     {
         public void ConfigureDependencies(IServiceCollection dependencies)
@@ -34,6 +36,7 @@ namespace TelnoVik.Talk.Kiosk
 
             dependencies.AddSingleton<IKioskGroupService, KioskGroupService>();
             dependencies.AddSingleton<IKioskDaemonService, KioskDaemonService>();
+            dependencies.AddSingleton<IUserRolesService, UserRolesService>();
         }
     }
 }
