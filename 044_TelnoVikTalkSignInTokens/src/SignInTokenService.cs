@@ -15,6 +15,7 @@ using TelnoVik.Talk.Messaging.Extensions.Endpoints;
 using TelnoVik.Talk.MongoDb.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
 using TelnoVik.Talk.Platform.Users;
+using TelnoVik.Talk.WebSockets.Authorization;
 
 namespace TelnoVik.Talk.SignInTokens
 {
@@ -30,12 +31,13 @@ namespace TelnoVik.Talk.SignInTokens
             dependencies.TryRegisterMongoMap<EntrySignInToken, EntrySignInTokenMap>();
             dependencies.AddSingleton<ISignInTokenCache, SignInTokenMemoryCache>();
             dependencies.AddSingleton<ISignInTokenService, SignInTokenService>();
+            dependencies.AddSingleton<IAnonymousTokenHandler>(sp => (SignInTokenService)sp.GetRequiredService<ISignInTokenService>());
             dependencies.AddSingleton<IExtendedRepository<SignInToken>, CoreExtendedRepository<SignInToken>>();
             dependencies.AddSingleton<IRepository<EntrySignInToken>, CoreExtendedRepository<EntrySignInToken>>();
         }
     }
 
-    internal class SignInTokenService : ISignInTokenService
+    internal class SignInTokenService : ISignInTokenService, IAnonymousTokenHandler
     {
         public SignInTokenService(
             IExtendedRepository<SignInToken> tokens,

@@ -8,8 +8,13 @@ public class WsConnectRequest
     public string? WebAppVersion { get; init; }
 }
 
+/// <summary>
+/// The credentials of "connect" and "auth": a domain's sign-in token, or an application's API key.
+/// </summary>
 public class WsAuthenticateRequestData
 {
+    public string? DomainId { get; init; }
+    public string? Token { get; init; }
     public string? ApiKey { get; init; }
 }
 

@@ -6,7 +6,6 @@ using TelnoVik.Talk.Actors.Services;
 using TelnoVik.Talk.Common.Actors;
 using TelnoVik.Talk.Common.Exceptions;
 using TelnoVik.Talk.Common.Extensions;
-using TelnoVik.Talk.DistributedCache.Extensions;
 using TelnoVik.Talk.GarroRia.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Services;
@@ -37,7 +36,6 @@ public class ActorsTests : IClassFixture<MongoServerFixture>, IClassFixture<Elas
             s.AddDomainCacheSettings(config);
             s.AddPortalServiceSettings(config);
             s.AddSecretSettings(config);
-            s.AddKeyedMemoryCache(config, "DomainApplicationService");
         });
     }
 

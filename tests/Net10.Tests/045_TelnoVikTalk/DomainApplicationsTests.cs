@@ -1,6 +1,4 @@
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using TelnoVik.Talk.DistributedCache.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Applications;
 using TelnoVik.Talk.Platform.UserDomains.Applications.Domain;
 using Tests.TelnoVikTalk068;
@@ -15,8 +13,7 @@ public class DomainApplicationsTests : IClassFixture<MongoServerFixture>, IClass
     private readonly UsersHost<DomainApplicationsModule> _host;
 
     public DomainApplicationsTests(MongoServerFixture mongo, ElasticServerFixture elastic)
-        => _host = new UsersHost<DomainApplicationsModule>(mongo, elastic,
-               s => s.AddKeyedMemoryCache(new ConfigurationBuilder().Build(), "DomainApplicationService"));
+        => _host = new UsersHost<DomainApplicationsModule>(mongo, elastic);
 
     public Task InitializeAsync() => _host.Host.StartAsync();
     public Task DisposeAsync() => _host.DisposeAsync().AsTask();

@@ -2,9 +2,11 @@ using Backyard.Data.MongoDb;
 using Backyard.Data.MongoDb.Configuration;
 using Backyard.Modules;
 
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 using TelnoVik.Talk.AuditLog;
+using TelnoVik.Talk.DistributedCache.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Applications.Configuration;
@@ -26,6 +28,9 @@ namespace TelnoVik.Talk.Platform.UserDomains.Applications
             // Singletons, so the service keeps one in-memory cache view and one bulk updater for
             // the whole process.
             dependencies.AddSingleton<IDomainApplicationService, DomainApplicationService>();
+            // The service's own memory cache: it keeps local entries only, each for the period the
+            // service gives, so no distributed-cache setting bears on it.
+            dependencies.AddKeyedMemoryCache(new ConfigurationBuilder().Build(), "DomainApplicationService");
             dependencies.AddSingleton<IPersonalAccessTokenService, PersonalAccessTokenService>();
             dependencies.AddSingleton<IExtendedRepository<Domain.DomainApplication>, ExtendedRepository<Domain.DomainApplication>>();
             dependencies.AddSingleton<IExtendedRepository<Domain.PersonalAccessToken>, ExtendedRepository<Domain.PersonalAccessToken>>();
