@@ -108,7 +108,8 @@ namespace SIPSorcery.SIP
 
                 var remote = (IPEndPoint)result.RemoteEndPoint;
                 var data = buffer.AsSpan(0, result.ReceivedBytes).ToArray();
-                var local = new SIPEndPoint(SIPProtocolsEnum.udp, new IPEndPoint(ListeningIPAddress, Port), ID);
+                // A channel bound to "any" names the address it uses towards the sender, as the SDP of a call must.
+                var local = new SIPEndPoint(SIPProtocolsEnum.udp, new IPEndPoint(SIPTransport.GetLocalAddressFor(this, remote.Address), Port), ID);
                 _ = RaiseMessage(local, new SIPEndPoint(SIPProtocolsEnum.udp, remote, ID), data);
             }
         }

@@ -1,7 +1,8 @@
 // Stand-in for SIPSorcery (SIPSorcery.Net.RTCPeerConnection and its W3C-style types; not served by NuGet).
 // PLAIN STAND-IN: there is no ICE, STUN or DTLS here. Offer/answer SDP is generated and applied through
 // RTPSession, signalling and connection state events are raised as a browser would for a host-candidate
-// connection, and media flows as plain RTP over UDP once both descriptions are set. The DTLS certificate
+// connection, and media flows as plain RTP over UDP once both descriptions are set, to the remote description's
+// first host candidate (else its c= address and m= port) or a trickled candidate. The DTLS certificate
 // is only carried (a=fingerprint is not computed).
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.Net;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using SIPSorcery.net.RTP;
 using SIPSorcery.Sys;
 using SIPSorceryMedia.Abstractions;
 
@@ -180,6 +182,7 @@ namespace SIPSorcery.Net
             var result = SetRemoteDescription(init.type == RTCSdpType.offer ? SdpType.offer : SdpType.answer, sdp);
             if (result != SetDescriptionResultEnum.OK) return result;
             remoteDescription = new RTCSessionDescription { type = init.type, sdp = sdp };
+            ApplyRemoteCandidates(sdp);
             SetSignalingState(init.type == RTCSdpType.offer ? RTCSignalingState.have_remote_offer : RTCSignalingState.stable);
             var audioFormats = AudioStream?.RemoteTrack?.Capabilities?
                                           .Where(r => AudioStream.LocalTrack?.Capabilities.Any(l => string.Equals(l.Name(), r.Name(), StringComparison.OrdinalIgnoreCase)) == true)
@@ -193,13 +196,43 @@ namespace SIPSorcery.Net
         public void addIceCandidate(RTCIceCandidateInit candidateInit)
         {
             _remoteCandidates.Add(candidateInit);
-            var parts = candidateInit.candidate?.Replace("candidate:", string.Empty).Split(' ');
-            if (parts == null || parts.Length < 6 || !IPAddress.TryParse(parts[4], out var address) || !int.TryParse(parts[5], out var port)) return;
+            var endPoint = ParseCandidate(candidateInit.candidate);
+            if (endPoint == null) return;
             foreach (var stream in AllStreams())
             {
-                stream.DestinationEndPoint = new IPEndPoint(address, port);
-                stream.ControlDestinationEndPoint = new IPEndPoint(address, port);
+                stream.DestinationEndPoint = endPoint;
+                stream.ControlDestinationEndPoint = endPoint;
             }
+        }
+
+        /// <summary>
+        /// The first UDP candidate of a media section (a=candidate) is where its media goes: with ICE the c= line and the
+        /// port of the m= line are only placeholders (IN IP4 0.0.0.0, port 9).
+        /// </summary>
+        private void ApplyRemoteCandidates(SDP sdp)
+        {
+            var audioIndex = 0;
+            var videoIndex = 0;
+            foreach (var media in sdp.Media.Where(m => m.Media == SDPMediaTypesEnum.audio || m.Media == SDPMediaTypesEnum.video))
+            {
+                MediaStream stream = media.Media == SDPMediaTypesEnum.audio
+                    ? AudioStreamList.ElementAtOrDefault(audioIndex++)
+                    : VideoStreamList.ElementAtOrDefault(videoIndex++);
+                var endPoint = media.ExtraMediaAttributes.Where(a => a.StartsWith("a=candidate:", StringComparison.Ordinal))
+                                    .Select(a => ParseCandidate(a.Substring(2))).FirstOrDefault(e => e != null);
+                if (stream == null || endPoint == null) continue;
+                stream.DestinationEndPoint = endPoint;
+                stream.ControlDestinationEndPoint = endPoint;
+            }
+        }
+
+        /// <summary>RTP end point of "candidate:foundation component protocol priority address port typ ..." (UDP, component 1).</summary>
+        private static IPEndPoint ParseCandidate(string candidate)
+        {
+            var parts = candidate?.Replace("candidate:", string.Empty).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts == null || parts.Length < 6 || parts[1] != "1" || !string.Equals(parts[2], "udp", StringComparison.OrdinalIgnoreCase) ||
+                !IPAddress.TryParse(parts[4], out var address) || !int.TryParse(parts[5], out var port)) return null;
+            return new IPEndPoint(address, port);
         }
 
         private async Task Connect()

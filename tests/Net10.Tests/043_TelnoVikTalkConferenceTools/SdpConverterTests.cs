@@ -1,4 +1,5 @@
 using System.Xml.Linq;
+using TalkPlatformServer;
 using TelnoVik.Talk.ConferenceTools.SDP;
 using Xunit;
 
@@ -9,7 +10,7 @@ public class SdpConverterTests
     [Fact]
     public void InitJingleToSdp_TurnsTheAudioContentIntoAnAudioMediaSection()
     {
-        var iq = XElement.Parse(FocusStandIn.SessionInitiate("room1@muc.meet.jitsi"));
+        var iq = XElement.Parse(ConferenceSession.SessionInitiate("room1@muc.meet.jitsi", "a1b2c3d4@meet.jitsi/x", "sid-1", 40000));
         var jingle = iq.Element(XNamespace.Get("urn:xmpp:jingle:1") + "jingle")!;
 
         var sdp = SDPConverter.InitJingleToSdp(jingle, "123", out var sources);

@@ -2,14 +2,17 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Microsoft.Extensions.Hosting;
+using TalkPlatformServer;
 using TelnoVik.Talk.SipAdapter;
+using Tests.TelnoVikTalkSipCommon;
 using Xunit;
 
 namespace Tests.TelnoVikTalkSipAdapter;
 
 /// <summary>
 /// The SIP adapter started as its Program builds it (SipAdapterServiceHost: Backyard modules, SIP server, api/calls),
-/// on loopback ports, with a loopback stand-in for the registration service. The PBX and the phone are UDP sockets here.
+/// on loopback ports, with the Talk platform stand-in (registration service, conference server over wss:// and plain RTP);
+/// the PBX and the phone are SipPhones on loopback UDP.
 /// </summary>
 [Collection(Tests.TelnoVikTalkCommonHost.StaticSerilogHosts.Name)]
 public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapter>
@@ -19,105 +22,92 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
     public SipAdapterProgramTests(Adapter adapter) => _adapter = adapter;
 
     [Fact]
-    public async Task Outgoing_call_needs_the_internal_key_and_with_it_calls_the_pbx()
+    public async Task Outgoing_call_needs_the_internal_key_joins_the_conference_and_ends_when_the_peer_hangs_up()
     {
-        using var pbx = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        var pbxPort = ((IPEndPoint)pbx.Client.LocalEndPoint!).Port;
-        var body = "{\"roomName\":\"room1\",\"conferenceId\":\"conf1\",\"accessToken\":\"token1\",\"domainUrl\":\"https://127.0.0.1:1\"," +
-                   "\"domainId\":\"domain1\",\"talkSipCallId\":\"call-1\",\"toNumber\":\"3001\",\"fromSipContact\":{\"number\":\"1001\"}," +
-                   $"\"pbxSettings\":{{\"serverAddress\":\"127.0.0.1:{pbxPort}\",\"domain\":\"127.0.0.1\"}}}}";
+        using var pbx = new SipPhone();
         using var http = Adapter.Client();
+        Assert.Equal(HttpStatusCode.Forbidden, (await http.PostAsync($"{_adapter.ApiUrl}/api/calls/outgoing", OutgoingCall("call-1", "conf1", pbx))).StatusCode);
 
-        var refused = await http.PostAsync($"{_adapter.ApiUrl}/api/calls/outgoing", new StringContent(body, Encoding.UTF8, "application/json"));
-        Assert.Equal(HttpStatusCode.Forbidden, refused.StatusCode);
-
-        var pbxAnswers = AnswerInvite(pbx);
-        using var request = new HttpRequestMessage(HttpMethod.Post, $"{_adapter.ApiUrl}/api/calls/outgoing")
-        {
-            Content = new StringContent(body, Encoding.UTF8, "application/json")
-        };
-        request.Headers.Add("X-Auth-Token", Adapter.ApiKey);
-        var accepted = await http.SendAsync(request);
+        var answering = pbx.AnswerInvite();
+        var accepted = await _adapter.CallOut(http, OutgoingCall("call-1", "conf1", pbx));
 
         Assert.Equal(HttpStatusCode.OK, accepted.StatusCode);
-        Assert.StartsWith("INVITE sip:3001@127.0.0.1 SIP/2.0", await pbxAnswers);
-        Assert.Equal("/api/telephony/calls/sip/call-1/answer", await _adapter.NextRegistrationRequest("/answer"));
+        Assert.StartsWith("INVITE sip:3001@127.0.0.1 SIP/2.0", await answering);
+        Assert.Equal($"POST /api/telephony/calls/sip/call-1/answer {Adapter.ApiKey}", await _adapter.NextRegistrationRequest("/answer"));
+        var conference = await _adapter.Conference("conf1@muc.meet.jitsi");
+        await AudioFlowsBothWays(pbx, conference);
+
+        Assert.StartsWith("SIP/2.0 200", await pbx.Bye());
+        await conference.Ended.WaitAsync(TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Busy_peer_is_answered_with_the_refusal_and_reported_rejected()
+    {
+        using var pbx = new SipPhone();
+        using var http = Adapter.Client();
+
+        var refusing = pbx.AnswerInvite("486 Busy Here");
+        var refused = await _adapter.CallOut(http, OutgoingCall("call-busy", "conf-busy", pbx));
+
+        await refusing;
+        Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+        Assert.Equal($"POST /api/telephony/calls/sip/call-busy/reject {Adapter.ApiKey}", await _adapter.NextRegistrationRequest("/reject"));
+    }
+
+    [Fact]
+    public async Task Incoming_call_with_a_token_joins_the_conference_of_the_numbers_room()
+    {
+        using var phone = new SipPhone();
+        await phone.Invite(_adapter.SipPort, "2001", "X-Auth-Token: user-api-key");
+
+        Assert.StartsWith("SIP/2.0 200", await phone.FinalResponse());
+        Assert.Equal("GET /api/telephony/abonent?innerPhone=2001 user-api-key", await _adapter.NextRegistrationRequest("/abonent"));
+        Assert.StartsWith("POST /api/telephony/calls/sip/incoming", await _adapter.NextRegistrationRequest("/incoming"));
+        var conference = await _adapter.Conference("room-2001@muc.meet.jitsi");
+        await AudioFlowsBothWays(phone, conference);
+
+        Assert.StartsWith("SIP/2.0 200", await phone.Bye());
+        await conference.Ended.WaitAsync(TimeSpan.FromSeconds(10));
     }
 
     [Fact]
     public async Task Invite_needs_a_token_and_an_unknown_number_is_refused_after_asking_the_registration_service()
     {
-        using var phone = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        using var phone = new SipPhone();
+        await phone.Invite(_adapter.SipPort, "2999");
+        Assert.StartsWith("SIP/2.0 401", await phone.FinalResponse());
 
-        await SendInvite(phone, "no-token", null);
-        Assert.StartsWith("SIP/2.0 401", await FinalResponse(phone));
-
-        await SendInvite(phone, "with-token", "user-api-key");
-        Assert.StartsWith("SIP/2.0 404", await FinalResponse(phone));
-        Assert.Equal("/api/telephony/abonent?innerPhone=2001 user-api-key", await _adapter.NextRegistrationRequest("/abonent"));
+        using var caller = new SipPhone();
+        await caller.Invite(_adapter.SipPort, "2999", "X-Auth-Token: user-api-key");
+        Assert.StartsWith("SIP/2.0 404", await caller.FinalResponse());
+        Assert.Equal("GET /api/telephony/abonent?innerPhone=2999 user-api-key", await _adapter.NextRegistrationRequest("/abonent"));
     }
 
-    private async Task SendInvite(UdpClient phone, string callId, string? token)
+    // The peer's audio reaches the conference, and the conference's audio reaches the peer.
+    private static async Task AudioFlowsBothWays(SipPhone peer, ConferenceSession conference)
     {
-        var phonePort = ((IPEndPoint)phone.Client.LocalEndPoint!).Port;
-        var sdp = "v=0\r\no=- 1 1 IN IP4 127.0.0.1\r\ns=phone\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\n" +
-                  "m=audio 40000 RTP/AVP 0\r\na=rtpmap:0 PCMU/8000\r\na=sendrecv\r\n";
-        var invite = $"INVITE sip:2001@127.0.0.1:{_adapter.SipPort} SIP/2.0\r\n" +
-                     $"Via: SIP/2.0/UDP 127.0.0.1:{phonePort};branch=z9hG4bK-{callId};rport\r\n" +
-                     $"From: <sip:1001@127.0.0.1:{phonePort}>;tag=phone1\r\n" +
-                     $"To: <sip:2001@127.0.0.1:{_adapter.SipPort}>\r\n" +
-                     $"Call-ID: {callId}\r\nCSeq: 1 INVITE\r\nMax-Forwards: 70\r\n" +
-                     (token == null ? "" : $"X-Auth-Token: {token}\r\n") +
-                     $"Contact: <sip:1001@127.0.0.1:{phonePort}>\r\nContent-Type: application/sdp\r\n" +
-                     $"Content-Length: {Encoding.UTF8.GetByteCount(sdp)}\r\n\r\n{sdp}";
-        await phone.SendAsync(Encoding.UTF8.GetBytes(invite), new IPEndPoint(IPAddress.Loopback, _adapter.SipPort));
+        await conference.SessionAccept.WaitAsync(TimeSpan.FromSeconds(10));
+        await Poll.Until(() => conference.Media.PacketsReceived > 0 && peer.RtpReceived > 0);
     }
 
-    private static async Task<string> FinalResponse(UdpClient phone)
-    {
-        while (true)
-        {
-            var message = Encoding.UTF8.GetString((await phone.ReceiveAsync().WaitAsync(TimeSpan.FromSeconds(10))).Buffer);
-            if (!message.StartsWith("SIP/2.0 1"))
-                return message;
-        }
-    }
-
-    // The PBX: rings and answers the adapter's INVITE; returns the INVITE.
-    private static async Task<string> AnswerInvite(UdpClient pbx)
-    {
-        var received = await pbx.ReceiveAsync().WaitAsync(TimeSpan.FromSeconds(10));
-        var invite = Encoding.UTF8.GetString(received.Buffer);
-        var dialog = invite.Split("\r\n").TakeWhile(line => line.Length > 0)
-                           .Where(line => line.StartsWith("Via:") || line.StartsWith("From:") || line.StartsWith("Call-ID:") || line.StartsWith("CSeq:"))
-                           .Append(invite.Split("\r\n").First(line => line.StartsWith("To:")) + ";tag=pbx1")
-                           .Append($"Contact: <sip:3001@127.0.0.1:{((IPEndPoint)pbx.Client.LocalEndPoint!).Port}>");
-        var headers = string.Join("\r\n", dialog);
-        var sdp = "v=0\r\no=- 2 2 IN IP4 127.0.0.1\r\ns=pbx\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\n" +
-                  "m=audio 40002 RTP/AVP 0\r\na=rtpmap:0 PCMU/8000\r\na=sendrecv\r\n";
-        await pbx.SendAsync(Encoding.UTF8.GetBytes($"SIP/2.0 180 Ringing\r\n{headers}\r\nContent-Length: 0\r\n\r\n"), received.RemoteEndPoint);
-        await pbx.SendAsync(Encoding.UTF8.GetBytes($"SIP/2.0 200 OK\r\n{headers}\r\nContent-Type: application/sdp\r\n" +
-                                                   $"Content-Length: {Encoding.UTF8.GetByteCount(sdp)}\r\n\r\n{sdp}"), received.RemoteEndPoint);
-        return invite;
-    }
+    private StringContent OutgoingCall(string callId, string conferenceId, SipPhone pbx) =>
+        new("{\"roomName\":\"room1\",\"conferenceId\":\"" + conferenceId + "\",\"accessToken\":\"token1\",\"domainUrl\":\"" + _adapter.Platform.ConferenceUrl + "\"," +
+            "\"domainId\":\"domain1\",\"talkSipCallId\":\"" + callId + "\",\"toNumber\":\"3001\",\"fromSipContact\":{\"number\":\"1001\"}," +
+            $"\"pbxSettings\":{{\"serverAddress\":\"127.0.0.1:{pbx.SipPort}\",\"domain\":\"127.0.0.1\"}}}}", Encoding.UTF8, "application/json");
 
     public sealed class Adapter : IAsyncLifetime
     {
         public const string ApiKey = "test-internal-key";
-        private readonly HttpListener _registration = new();
-        private readonly System.Threading.Channels.Channel<string> _registrationRequests = System.Threading.Channels.Channel.CreateUnbounded<string>();
         private IHost _host = null!;
 
         public int SipPort { get; } = FreePort();
         public string ApiUrl { get; private set; } = null!;
+        public TalkPlatform Platform { get; private set; } = null!;
 
         public async Task InitializeAsync()
         {
-            var registrationPort = FreePort();
-            _registration.Prefixes.Add($"http://127.0.0.1:{registrationPort}/");
-            _registration.Start();
-            _ = Task.Run(AnswerRegistration);
-
+            Platform = await TalkPlatform.StartAsync("--TalkPlatform:HttpPort=0", "--TalkPlatform:ConferencePort=0", "--Logging:LogLevel:Default=Warning");
             var httpsPort = FreePort();
             ApiUrl = $"https://127.0.0.1:{httpsPort}";
             var certificate = Path.Combine(RepositoryRoot(), "053_TelnoVikTalkSipAdapter", "Certificate", "sipadapter.pfx");
@@ -125,9 +115,9 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
             [
                 $"--SipAdapter:SipPort={SipPort}", $"--SipAdapter:SecureSipPort={FreePort()}", $"--SipAdapter:HttpsPort={httpsPort}",
                 $"--SipAdapter:CertificateName={certificate}", "--SipAdapter:CertificatePassword=sipadapter", "--SipAdapter:HostName=localhost",
-                "--SipAdapter:WaitParticipantsOnJoinTimeoutInSeconds=5", "--SipAdapter:RegistrationIntervalInSeconds=60",
+                "--SipAdapter:WaitParticipantsOnJoinTimeoutInSeconds=10", "--SipAdapter:RegistrationIntervalInSeconds=60",
                 $"--TalkInternalApiKey={ApiKey}", $"--TalkClient:TalkInternalApiKey={ApiKey}",
-                $"--RegistrationServiceClient:Url=http://127.0.0.1:{registrationPort}",
+                $"--RegistrationServiceClient:Url={Platform.TalkApiUrl}",
                 "--AuditLogService:Host=http://127.0.0.1:9", "--AuditLogService:IndexTemplate=talk-audit",
                 "--Telemetry:ServiceName=sip-adapter-tests", "--Telemetry:Prefix=talk.sipadapter", "--Sentry:Dsn=",
             ];
@@ -135,49 +125,38 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
             await _host.StartAsync();
         }
 
+        public async Task<HttpResponseMessage> CallOut(HttpClient http, StringContent call)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Post, $"{ApiUrl}/api/calls/outgoing") { Content = call };
+            request.Headers.Add("X-Auth-Token", ApiKey);
+            return await http.SendAsync(request);
+        }
+
         public async Task<string> NextRegistrationRequest(string pathPart)
         {
             while (true)
             {
-                var request = await _registrationRequests.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10));
+                var request = await Platform.Requests.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10));
                 if (request.Contains(pathPart))
                     return request;
             }
         }
 
+        /// <summary>The conference server's connection that asked the focus for room.</summary>
+        public async Task<ConferenceSession> Conference(string room)
+        {
+            await Poll.Until(() => Platform.Conferences.Any(c => c.Room == room));
+            return Platform.Conferences.First(c => c.Room == room);
+        }
+
         public static HttpClient Client() =>
             new(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true }) { Timeout = TimeSpan.FromSeconds(30) };
-
-        // The registration service stand-in: no number is known, every other call succeeds.
-        private async Task AnswerRegistration()
-        {
-            while (_registration.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _registration.GetContextAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                var path = context.Request.Url!.PathAndQuery;
-                _registrationRequests.Writer.TryWrite(path.Contains("/abonent") ? $"{path} {context.Request.Headers["X-Auth-Token"]}" : path);
-                var body = path.Contains("/abonent") ? "{\"found\":false}" : path.Contains("/statuses") ? "{\"calls\":[]}" : "{}";
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes);
-                context.Response.Close();
-            }
-        }
 
         public async Task DisposeAsync()
         {
             await _host.StopAsync();
             _host.Dispose();
-            _registration.Close();
+            await Platform.DisposeAsync();
         }
 
         private static int FreePort()

@@ -3,13 +3,15 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using Microsoft.Extensions.Hosting;
+using TalkPlatformServer;
+using Tests.TelnoVikTalkSipCommon;
 using Xunit;
 
 namespace Tests.TelnoVikTalkSipGateway;
 
 /// <summary>
 /// The SIP gateway started as its Program builds it (Backyard modules, SIP server, WebRTC server, HTTP API of 008),
-/// on loopback ports, with a loopback stand-in for the Talk backend it asks about incoming numbers.
+/// on loopback ports, with the Talk platform stand-in (its API and media connector) and a phone on loopback UDP.
 /// </summary>
 [Collection(Tests.TelnoVikTalkCommonHost.StaticSerilogHosts.Name)]
 public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gateway>
@@ -30,51 +32,52 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
     }
 
     [Fact]
-    public async Task Invite_accepted_by_talk_rings_and_shows_as_bridge_session_in_stat()
+    public async Task Call_to_a_known_number_is_connected_to_the_talk_media_and_ends_on_bye()
     {
-        using var phone = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        var phonePort = ((IPEndPoint)phone.Client.LocalEndPoint!).Port;
-        var sdp = "v=0\r\no=- 1 1 IN IP4 127.0.0.1\r\ns=phone\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\n" +
-                  "m=audio 40000 RTP/AVP 0\r\na=rtpmap:0 PCMU/8000\r\na=sendrecv\r\n";
-        var invite = $"INVITE sip:4200@127.0.0.1:{_gateway.SipPort} SIP/2.0\r\n" +
-                     $"Via: SIP/2.0/UDP 127.0.0.1:{phonePort};branch=z9hG4bK-gw-1;rport\r\n" +
-                     $"From: <sip:phone@127.0.0.1:{phonePort}>;tag=phone1\r\n" +
-                     $"To: <sip:4200@127.0.0.1:{_gateway.SipPort}>\r\n" +
-                     "Call-ID: gateway-test-1\r\nCSeq: 1 INVITE\r\nMax-Forwards: 70\r\n" +
-                     $"Contact: <sip:phone@127.0.0.1:{phonePort}>\r\nContent-Type: application/sdp\r\n" +
-                     $"Content-Length: {Encoding.UTF8.GetByteCount(sdp)}\r\n\r\n{sdp}";
-        await phone.SendAsync(Encoding.UTF8.GetBytes(invite), new IPEndPoint(IPAddress.Loopback, _gateway.SipPort));
+        using var phone = new SipPhone();
+        await phone.Invite(_gateway.SipPort, "4200");
 
-        Assert.StartsWith("SIP/2.0 100", await Receive(phone));
-        Assert.StartsWith("SIP/2.0 180", await Receive(phone));
-        Assert.Contains("/api/dial/incoming/validate", await _gateway.TalkRequests.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10)));
-        Assert.Contains("/api/dial/incoming/connect", await _gateway.TalkRequests.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10)));
-
+        var ok = await phone.FinalResponse();
+        Assert.StartsWith("SIP/2.0 200", ok);
+        Assert.Contains("c=IN IP4 127.0.0.1", ok);
+        Assert.Contains("POST /api/dial/incoming/validate", await _gateway.TalkRequest());
+        Assert.Contains("POST /api/dial/incoming/connect", await _gateway.TalkRequest());
         using var http = Gateway.Client();
         var session = (await _gateway.Stat(http)).GetProperty("sipSessions").EnumerateArray().Single();
         Assert.Equal("4200", session.GetProperty("sipNumber").GetString());
-        Assert.Equal("127.0.0.1", session.GetProperty("remoteAddress").GetString());
+        var connector = _gateway.Platform.Connectors[session.GetProperty("sessionId").GetString()!];
+        Assert.Equal("room-4200", connector.RoomName);
+
+        // The phone's audio reaches the Talk side and the Talk side's audio reaches the phone.
+        await Poll.Until(() => connector.Media?.PacketsReceived > 0 && phone.RtpReceived > 0);
+
+        Assert.StartsWith("SIP/2.0 200", await phone.Bye());
+        await connector.Ended.WaitAsync(TimeSpan.FromSeconds(10));
+        await Poll.Until(async () => (await _gateway.Stat(http)).GetProperty("sipSessions").GetArrayLength() == 0);
     }
 
-    private static async Task<string> Receive(UdpClient client) =>
-        Encoding.UTF8.GetString((await client.ReceiveAsync().WaitAsync(TimeSpan.FromSeconds(10))).Buffer);
+    [Fact]
+    public async Task Call_to_an_unknown_number_is_refused_by_talk_and_ends_487()
+    {
+        using var phone = new SipPhone();
+        await phone.Invite(_gateway.SipPort, "4999");
+
+        Assert.StartsWith("SIP/2.0 487", await phone.FinalResponse());
+        Assert.Contains("POST /api/dial/incoming/validate", await _gateway.TalkRequest());
+    }
 
     public sealed class Gateway : IAsyncLifetime
     {
         private const string ApiKey = "test-internal-key";
-        private readonly HttpListener _talk = new();
         private IHost _host = null!;
 
         public int SipPort { get; } = FreePort();
         public string ApiUrl { get; private set; } = null!;
-        public System.Threading.Channels.Channel<string> TalkRequests { get; } = System.Threading.Channels.Channel.CreateUnbounded<string>();
+        public TalkPlatform Platform { get; private set; } = null!;
 
         public async Task InitializeAsync()
         {
-            var talkPort = FreePort();
-            _talk.Prefixes.Add($"http://127.0.0.1:{talkPort}/");
-            _talk.Start();
-            _ = Task.Run(AnswerTalk);
+            Platform = await TalkPlatform.StartAsync("--TalkPlatform:HttpPort=0", "--TalkPlatform:ConferencePort=0", "--Logging:LogLevel:Default=Warning");
 
             var apiPort = FreePort();
             ApiUrl = $"https://127.0.0.1:{apiPort}";
@@ -85,8 +88,8 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
             [
                 $"--SipGateway:SipPort={SipPort}", $"--SipGateway:SecureSipPort={FreePort()}", $"--SipGateway:WebSocketPort={FreePort()}",
                 $"--SipGateway:CertificateName={certificate}", "--SipGateway:CertificatePassword=sipgateway",
-                $"--HttpApi:HttpsPort={apiPort}", $"--TalkClient:TalkUrl=http://127.0.0.1:{talkPort}", $"--TalkClient:TalkInternalApiKey={ApiKey}",
-                "--Telemetry:ServiceName=sip-gateway-tests", "--Interface:UseSameRtpInterfaceAsSip=true",
+                $"--HttpApi:HttpsPort={apiPort}", $"--TalkClient:TalkUrl={Platform.TalkApiUrl}", $"--TalkClient:TalkInternalApiKey={ApiKey}",
+                "--Telemetry:ServiceName=sip-gateway-tests", "--Interface:UseSameRtpInterfaceAsSip=true", "--SipGateway:SipHostName=localhost",
             ];
             _host = global::TelnoVik.Talk.SipGateway.Program.CreateHostBuilder(args).Build();
             await _host.StartAsync();
@@ -118,36 +121,13 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
         public static HttpClient Client() =>
             new(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true }) { Timeout = TimeSpan.FromSeconds(10) };
 
-        // The Talk backend stand-in: the number exists (room "room-4200") and the connector starts.
-        private async Task AnswerTalk()
-        {
-            while (_talk.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _talk.GetContextAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                var path = context.Request.Url!.AbsolutePath;
-                TalkRequests.Writer.TryWrite(path);
-                var body = path.EndsWith("/validate") ? "{\"roomName\":\"room-4200\",\"domainId\":\"domain-1\"}" : "{\"isStarted\":true}";
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes);
-                context.Response.Close();
-            }
-        }
+        public async Task<string> TalkRequest() => await Platform.Requests.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10));
 
         public async Task DisposeAsync()
         {
             await _host.StopAsync();
             _host.Dispose();
-            _talk.Close();
+            await Platform.DisposeAsync();
         }
 
         private static int FreePort()
