@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Kontur.KELite.Api.Client;
+using Kontur.KELite.Api.Client.Accounts;
 using TelnoVik.LIT.Cryptography;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.Subjects.PFR;
@@ -41,7 +43,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual IOrganizationsAccessor<Organization> FnsOrganizations => new SubjectsCollection<Organization>(Organizations);
         public virtual IOrganizationsAccessor<PFROrganization> PfrOrganizations => new SubjectsCollection<PFROrganization>(PfrOrganizationList);
 
-        public virtual string GetAccountKey() => (ServerName ?? "") + "/" + (Login ?? "");
+        public virtual IAccountKey GetAccountKey() => new AccountKey(PortalUserId, AbonentId, UserId);
 
         public virtual IOrganization FindHeadOrganization() => Organizations.FirstOrDefault(organization => organization.IsHead);
 

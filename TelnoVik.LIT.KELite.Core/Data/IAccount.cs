@@ -1,4 +1,5 @@
 using System;
+using Kontur.KELite.Api.Client;
 using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.Cryptography;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
@@ -23,8 +24,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         IOrganizationsAccessor<Organization> FnsOrganizations { get; }
         IOrganizationsAccessor<PFROrganization> PfrOrganizations { get; }
 
-        /// <summary>The key that tells this account from another on the same server: server name and login.</summary>
-        string GetAccountKey();
+        /// <summary>The key the reporting service knows the account by: its portal user, abonent and user.</summary>
+        IAccountKey GetAccountKey();
         /// <summary>The head organization; throws when the account has none.</summary>
         IOrganization GetHeadOrganization();
         /// <summary>The head organization; null when the account has none.</summary>

@@ -5,5 +5,8 @@ namespace TelnoVik.LIT.KELite.Core.Services
     {
         /// <summary>The reporting service that takes the program's metrics; none set keeps them from being sent.</summary>
         public string ReportingUrl { get; set; }
+
+        /// <summary>The reporting service's KELite API that is asked when no account names a server (support, updates).</summary>
+        public string KELiteApiUrl { get; set; }
     }
 }
