@@ -78,6 +78,9 @@ namespace TelnoVik.LIT.KELite.Core.Settings
     public class AutoUpdateSettings
     {
         public bool AutoUpdateEnabled { get; set; } = true;
+
+        /// <summary>The default update server: the address its versions list is under.</summary>
+        public string DefaultServerUrl { get; set; }
     }
 
     public interface IKELiteCoreSettingsProvider
