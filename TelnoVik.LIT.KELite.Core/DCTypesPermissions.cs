@@ -11,3 +11,24 @@ namespace TelnoVik.LIT.KELite.Core
         bool IsDCPermitted(DCType dcType);
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core
+{
+    using System;
+    using System.Linq;
+
+    /// <summary>The kinds the program has a core for (the docflow kinds it can keep, send and receive).</summary>
+    public class DCTypesPermissions : IDCTypesPermissions
+    {
+        private readonly IDCCore[] dcCores;
+
+        public DCTypesPermissions(IDCCore[] dcCores)
+        {
+            this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
+        }
+
+        public DCType[] GetPermittedDCTypes() => DCTypesAccessor.GetAll().Where(IsDCPermitted).ToArray();
+
+        public bool IsDCPermitted(DCType dcType) => dcCores.Any(core => core.DCType == dcType);
+    }
+}

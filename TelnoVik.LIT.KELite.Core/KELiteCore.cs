@@ -4,7 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Core.Service.Licencing;
+using TelnoVik.LIT.KELite.Core.Service.Manager.CertificateUpdaters;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
@@ -36,6 +39,15 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>The ids of at most maxResults docflows of the kind that meet the condition, the latest first.</summary>
         IList<Guid> Find(DCType dcType, int maxResults, DbExpression expression);
+
+        /// <summary>The program's licence, read once from the reporting service.</summary>
+        ILicenceInfo LicenceInfo { get; }
+
+        /// <summary>Replaces the certificates the accounts keep that the user's store has a renewal of; those replaced.</summary>
+        IList<IUpdatedCertificateInfo> UpdateCertificates();
+
+        /// <summary>Updates the active accounts from the reporting service; how each went.</summary>
+        IList<AccountUpdateInfo> UpdateActiveAccounts();
     }
 
     public class KELiteCore : IKELiteCore
@@ -43,10 +55,18 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly IReportingApiClientHolder reportingApiClientHolder;
         private readonly IDCCore[] dcCores;
+        private readonly ICertificatesUpdater certificatesUpdater;
+        private readonly IActiveAccountsUpdater activeAccountsUpdater;
+        private readonly Lazy<ILicenceInfo> licenceInfo;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
+                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider)
         {
+            this.certificatesUpdater = certificatesUpdater ?? throw new ArgumentNullException(nameof(certificatesUpdater));
+            this.activeAccountsUpdater = activeAccountsUpdater ?? throw new ArgumentNullException(nameof(activeAccountsUpdater));
+            if (licenceInfoProvider == null) throw new ArgumentNullException(nameof(licenceInfoProvider));
+            licenceInfo = new Lazy<ILicenceInfo>(licenceInfoProvider.GetLicenceInfo);
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
@@ -91,6 +111,12 @@ namespace TelnoVik.LIT.KELite.Core
             using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
                 return sessionContainer.Get<INHibernateService>().SelectCount(selectFields, persistentObjectType, whereExpression, distinct);
         }
+
+        public ILicenceInfo LicenceInfo => licenceInfo.Value;
+
+        public IList<IUpdatedCertificateInfo> UpdateCertificates() => certificatesUpdater.UpdateCertificates();
+
+        public IList<AccountUpdateInfo> UpdateActiveAccounts() => activeAccountsUpdater.UpdateActiveAccounts();
 
         public IList<Guid> Find(DCType dcType, int maxResults, DbExpression expression)
         {

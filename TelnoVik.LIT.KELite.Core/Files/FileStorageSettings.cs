@@ -5,5 +5,8 @@ namespace TelnoVik.LIT.KELite.Core.Files
     {
         /// <summary>The folder of the document files that the database does not hold itself.</summary>
         public string Location { get; set; }
+
+        /// <summary>The largest content (in bytes) the program shows itself; a larger one is opened from a file.</summary>
+        public long MaxDisplayableSize { get; set; } = 10 * 1024 * 1024;
     }
 }

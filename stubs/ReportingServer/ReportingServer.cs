@@ -69,8 +69,8 @@ namespace ReportingServer
 
         public Uri Root { get; }
 
-        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents" (each an array).</summary>
-        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray()};
+        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor" (each an array).</summary>
+        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray()};
 
         public void Dispose()
         {
@@ -146,6 +146,16 @@ namespace ReportingServer
                 FindDocflow(DocflowId(r.Groups["key"]))?["transactions"]?.FirstOrDefault(t => (Guid)t["id"] == Guid.Parse(r.Groups["id"])) is JObject transaction
                     ? Json(transaction)
                     : Text(404, "no transaction"));
+
+            // The KELite web editor: a document handed to it gets its page.
+            On("POST", "webeditor/documents", r => SignedIn(r, () =>
+            {
+                var id = Guid.NewGuid();
+                var document = JObject.Parse(r.Text);
+                document["id"] = id;
+                Keep("webeditor", new[] {document}, null);
+                return Json(new JObject {["id"] = id, ["editorUri"] = Url("webeditor/documents/" + id.ToString("N"))});
+            }));
 
             On("GET", "received", r => Json(Received));
         }

@@ -24,3 +24,55 @@ namespace TelnoVik.LIT.KELite.Core.Metrics.Organizations
         void SubmitClickLinkEditWarrantForPersonCertificate(Guid eventId, Guid organizationId, IAccount account);
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Metrics.Organizations
+{
+    /// <summary>The events are about the organization's account (the program's own when there is none), with the event id and the organization.</summary>
+    public class OrganizationMetricsSender : IOrganizationMetricsSender
+    {
+        private readonly IMetricsSender metricsSender;
+
+        public OrganizationMetricsSender(IMetricsSender metricsSender)
+        {
+            this.metricsSender = metricsSender ?? throw new ArgumentNullException(nameof(metricsSender));
+        }
+
+        public void SubmitClickAddNewOrgEvent(Guid eventId) =>
+            Send(Event.Category.UsersAndOrganizationsWindow, Event.Action.Click, Event.Label.AddNewOrgButton, eventId, null, null);
+
+        public void SubmitShownAddOrgWindow(Guid eventId) => Send(Event.Category.AddOrganizationWindow, Event.Action.Show, null, eventId, null, null);
+
+        public void SubmitClickButtonAddEvent(Guid eventId) => Send(Event.Category.AddOrganizationWindow, Event.Action.Click, Event.Label.AddButton, eventId, null, null);
+
+        public void SubmitClickButtonCloseEvent(Guid eventId) => Send(Event.Category.AddOrganizationWindow, Event.Action.Click, Event.Label.CloseButton, eventId, null, null);
+
+        public void SubmitOrganizationAddedEvent(IOrganization organization, Guid eventId) =>
+            Send(Event.Category.AddOrganizationWindow, Event.Action.Addition, null, eventId, organization, organization?.GetAccount());
+
+        public void SubmitOrganizationChangedEvent(IOrganization organization, Guid eventId) =>
+            Send(Event.Category.EditOrganizationWindow, Event.Action.Change, null, eventId, organization, organization?.GetAccount());
+
+        public void SubmitDoubleClickOnOrgByUsersAndOrganizationWindowEvent(IOrganization organization, Guid eventId) =>
+            Send(Event.Category.UsersAndOrganizationsWindow, Event.Action.DoubleClick, null, eventId, organization, organization?.GetAccount());
+
+        public void SubmitClickChangeOrgByUsersAndOrganizationWindowEvent(IOrganization organization, Guid eventId) =>
+            Send(Event.Category.UsersAndOrganizationsWindow, Event.Action.Click, Event.Label.ChangeOrgButton, eventId, organization, organization?.GetAccount());
+
+        public void SubmitClickLinkEditWarrantForOrgCertificate(Guid eventId, Guid organizationId, IAccount account) =>
+            Send(Event.Category.EditOrganizationWindow, Event.Action.Click, Event.Label.EditWarrantForOrgCertificateLink, eventId, account?.FnsOrganizations.Find(organizationId), account);
+
+        public void SubmitClickLinkEditWarrantForPersonCertificate(Guid eventId, Guid organizationId, IAccount account) =>
+            Send(Event.Category.EditOrganizationWindow, Event.Action.Click, Event.Label.EditWarrantForPersonCertificateLink, eventId, account?.FnsOrganizations.Find(organizationId), account);
+
+        private void Send(Event.Category category, Event.Action action, Event.Label? label, Guid eventId, IOrganization organization, IAccount account)
+        {
+            var variables = new Dictionary<string, VariableValue> {{"EventId", eventId.ToString()}};
+            if (organization != null)
+            {
+                variables["OrganizationId"] = organization.OrganizationId.ToString();
+                variables["OrganizationInnKpp"] = organization.GetInnKpp().ToString();
+            }
+            metricsSender.Event.WithTopicKey(Topic.AboutOrg).WithEventPath(category, action, label).WithVariables(variables).ForAccountWithHeadOrg(account).Send();
+        }
+    }
+}

@@ -29,3 +29,53 @@ namespace TelnoVik.LIT.KELite.Core.Service.Licencing
         ILicenceInfo GetLicenceInfo();
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Service.Licencing
+{
+    using System;
+    using System.Linq;
+    using TelnoVik.LIT.KELite.Core.Service.KELiteApi.Opportunities;
+    using TelnoVik.LIT.KELite.Core.Utility;
+
+    public class LicenceInfo : ILicenceInfo
+    {
+        public LicenceInfo(string mainWindowTitlePostFix, ICollection<LicencedFeature> licencedFeatures)
+        {
+            MainWindowTitlePostFix = mainWindowTitlePostFix ?? throw new ArgumentNullException(nameof(mainWindowTitlePostFix));
+            LicencedFeatures = licencedFeatures ?? throw new ArgumentNullException(nameof(licencedFeatures));
+        }
+
+        public string MainWindowTitlePostFix { get; }
+        public ICollection<LicencedFeature> LicencedFeatures { get; }
+    }
+
+    /// <summary>
+    /// The licence the service gives the active accounts (their opportunities "KELiteLicence" and "KELiteLicencedFeatures"):
+    /// a licence it refuses, or none, turns no feature on.
+    /// </summary>
+    public class LicenceInfoProvider : ILicenceInfoProvider
+    {
+        private const string refused = "refused";
+        private readonly IAccountUtility accountUtility;
+        private readonly IOpportunitiesProvider opportunitiesProvider;
+
+        public LicenceInfoProvider(IAccountUtility accountUtility, IOpportunitiesProvider opportunitiesProvider)
+        {
+            this.accountUtility = accountUtility ?? throw new ArgumentNullException(nameof(accountUtility));
+            this.opportunitiesProvider = opportunitiesProvider ?? throw new ArgumentNullException(nameof(opportunitiesProvider));
+        }
+
+        public ILicenceInfo GetLicenceInfo()
+        {
+            var licences = accountUtility.GetActiveAccounts().Select(opportunitiesProvider.GetOrEmpty)
+                                         .Where(opportunities => opportunities.Licence != null && !string.Equals(opportunities.Licence, refused, StringComparison.OrdinalIgnoreCase))
+                                         .ToList();
+            if (licences.Count == 0)
+                return new LicenceInfo("(без лицензии)", new LicencedFeature[0]);
+            var features = licences.SelectMany(opportunities => opportunities.LicencedFeatures)
+                                   .Select(name => Enum.TryParse(name, true, out LicencedFeature feature) ? feature : (LicencedFeature?)null)
+                                   .Where(feature => feature != null).Select(feature => feature.Value).Distinct().ToList();
+            return new LicenceInfo("(лицензия: " + string.Join(", ", licences.Select(opportunities => opportunities.Licence).Distinct()) + ")", features);
+        }
+    }
+}

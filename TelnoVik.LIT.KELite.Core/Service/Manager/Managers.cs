@@ -51,3 +51,92 @@ namespace TelnoVik.LIT.KELite.Core.Service.Manager
         IDictionary<string, PFRInspection> GetPfrInspections();
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Service.Manager
+{
+    using System.Linq;
+    using TelnoVik.LIT.KELite.Core.Service.NH;
+    using TelnoVik.LIT.KELite.Core.Utility;
+
+    public class AccountManager : IAccountManager
+    {
+        private readonly INHibernateService nhibernateService;
+
+        public AccountManager(INHibernateService nhibernateService)
+        {
+            this.nhibernateService = nhibernateService ?? throw new ArgumentNullException(nameof(nhibernateService));
+        }
+
+        public IAccount[] GetAllIncludingHeadless() =>
+            nhibernateService.GetAll<Account>().Select(account => account.Loaded())
+                             .OrderBy(account => account.Title, StringComparer.CurrentCultureIgnoreCase).Cast<IAccount>().ToArray();
+
+        public Account FindAccount(Guid accountId) => nhibernateService.Get<Account>(accountId).Loaded();
+
+        /// <summary>The account object given gets the code too.</summary>
+        public void SetMriCode(IAccount account, string mriCode)
+        {
+            if (account == null) throw new ArgumentNullException(nameof(account));
+            var persisted = nhibernateService.Get<Account>(account.Id) ?? throw new ArgumentException($"Учетная запись {account.Title} не сохранена в базе", nameof(account));
+            persisted.MriCode = mriCode;
+            if (account is Account given)
+                given.MriCode = mriCode;
+            nhibernateService.SaveOrUpdate(persisted);
+        }
+    }
+
+    public class OrganizationsManager : IOrganizationsManager
+    {
+        private readonly INHibernateService nhibernateService;
+
+        public OrganizationsManager(INHibernateService nhibernateService)
+        {
+            this.nhibernateService = nhibernateService ?? throw new ArgumentNullException(nameof(nhibernateService));
+        }
+
+        public Organization GetOrganization(Guid organizationInternalId)
+        {
+            var organization = nhibernateService.Get<Organization>(organizationInternalId) ??
+                               throw new KeyNotFoundException($"Организация {organizationInternalId} не найдена в базе данных");
+            organization.Account.Loaded();
+            return organization;
+        }
+
+        public Organization[] GetOrganizations(IAccount account)
+        {
+            if (account == null) throw new ArgumentNullException(nameof(account));
+            return nhibernateService.Get<Account>(account.Id).Loaded()?.Organizations.ToArray() ?? new Organization[0];
+        }
+    }
+
+    public class SfrSubjectManager : ISfrSubjectManager
+    {
+        public void ChangeSfrOrganizationCertificate(Organization organization, Certificate sfrCertificate)
+        {
+            if (organization == null) throw new ArgumentNullException(nameof(organization));
+            organization.SfrCertificateData = sfrCertificate?.Serialize();
+        }
+    }
+
+    public class PFRSubjectManager : IPFRSubjectManager
+    {
+        private readonly INHibernateService nhibernateService;
+
+        public PFRSubjectManager(INHibernateService nhibernateService)
+        {
+            this.nhibernateService = nhibernateService ?? throw new ArgumentNullException(nameof(nhibernateService));
+        }
+
+        public PFROrganization FindPfrOrganization(IAccount account, Guid organizationId)
+        {
+            if (account == null) throw new ArgumentNullException(nameof(account));
+            return account.PfrOrganizations.Find(organizationId) ?? new PFROrganization {OrganizationId = organizationId};
+        }
+
+        /// <summary>An office listed twice under one code is taken once.</summary>
+        public IDictionary<string, PFRInspection> GetPfrInspections() =>
+            nhibernateService.GetAll<PFRInspection>().Where(inspection => !string.IsNullOrEmpty(inspection.UpfrCode))
+                             .GroupBy(inspection => inspection.UpfrCode, StringComparer.OrdinalIgnoreCase)
+                             .ToDictionary(group => group.Key, group => group.First(), StringComparer.OrdinalIgnoreCase);
+    }
+}

@@ -27,7 +27,11 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 ECSNotifications,
                 Event_UserAction,
                 Event_PfrMigration,
-                Event_RequestPackagesForPeriodMetricsSender
+                Event_RequestPackagesForPeriodMetricsSender,
+                UsersAndOrganizationsWindow,
+                AddOrganizationWindow,
+                EditOrganizationWindow,
+                KELiteWebEditor
             }
 
             public enum Action
@@ -45,7 +49,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 MassiveRequestFnsNewsForPeriodButtonClick,
                 OpenPfrMigrationForm,
                 MigrationFormShowed,
-                PfrMigrationFormButtonClickByUser
+                PfrMigrationFormButtonClickByUser,
+                DoubleClick,
+                Change
             }
 
             public enum Label
@@ -72,7 +78,14 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Abort,
                 Close,
                 Begin,
-                End
+                End,
+                AddNewOrgButton,
+                AddButton,
+                CloseButton,
+                ChangeOrgButton,
+                EditWarrantForOrgCertificateLink,
+                EditWarrantForPersonCertificateLink,
+                WebEditor
             }
 
             public enum View
