@@ -46,6 +46,7 @@ namespace ReportingServer
         private readonly ConcurrentDictionary<string, (byte[] Key, string Thumbprint)> signIns = new ConcurrentDictionary<string, (byte[], string)>();
         private readonly ConcurrentDictionary<string, string> sessions = new ConcurrentDictionary<string, string>();
         private readonly object sync = new object();
+        private readonly List<string> requests = new List<string>();
 
         /// <summary>Listens on 127.0.0.1 at the port (none: the settings' port; 0: a free one).</summary>
         public ReportingServer(JObject settings, int? port = null)
@@ -68,6 +69,19 @@ namespace ReportingServer
         }
 
         public Uri Root { get; }
+
+        /// <summary>The settings it answers from; a change is answered from at once.</summary>
+        public JObject Settings => settings;
+
+        /// <summary>Every request it got ("METHOD path"), in order.</summary>
+        public IList<string> Requests
+        {
+            get
+            {
+                lock (requests)
+                    return requests.ToList();
+            }
+        }
 
         /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor" (each an array).</summary>
         public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray()};
@@ -462,6 +476,8 @@ namespace ReportingServer
             try
             {
                 var path = context.Request.Url.AbsolutePath;
+                lock (requests)
+                    requests.Add(context.Request.HttpMethod + " " + path);
                 var route = routes.Select(r => (r.Method, Match: r.Path.Match(path), r.Answer))
                                   .FirstOrDefault(r => r.Method == context.Request.HttpMethod && r.Match.Success);
                 response = route.Answer == null
