@@ -8,6 +8,7 @@ using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
+using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 
 namespace TelnoVik.LIT.KELite.Core
 {
@@ -22,6 +23,9 @@ namespace TelnoVik.LIT.KELite.Core
         IDCCommonCore DCCommonCore { get; }
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
+
+        /// <summary>The descriptors of the docflows the program's lists hold.</summary>
+        IDCsStorage DCsStorage { get; }
 
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
@@ -45,7 +49,7 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IDCCore[] dcCores;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage)
         {
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
@@ -53,6 +57,7 @@ namespace TelnoVik.LIT.KELite.Core
             AccountCore = accountCore ?? throw new ArgumentNullException(nameof(accountCore));
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
+            DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
             ClientVersion = CoreVersion;
         }
 
@@ -66,6 +71,8 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IDCsStorage DCsStorage { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {

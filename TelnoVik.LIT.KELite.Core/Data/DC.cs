@@ -35,6 +35,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual bool IsRead { get; set; }
         public virtual DateTime CreateTime { get; set; }
         public virtual DateTime? SendTime { get; set; }
+        public virtual string OperatorName { get; set; }
         public virtual Organization Organization { get; set; }
         public virtual IList<Document> Documents { get; protected set; }
 

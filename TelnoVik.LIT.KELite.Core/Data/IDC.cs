@@ -19,6 +19,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         DateTime CreateTime { get; }
         /// <summary>When it was sent; null while not sent.</summary>
         DateTime? SendTime { get; }
+        /// <summary>The operator (of the program's operators settings) who added it; null when none was named.</summary>
+        string OperatorName { get; }
         IOrganization Organization { get; }
         IAccount Account { get; }
 

@@ -50,6 +50,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             Property(x => x.IsRead, m => m.NotNullable(true));
             Property(x => x.CreateTime, m => m.NotNullable(true));
             Property(x => x.SendTime);
+            Property(x => x.OperatorName);
             ManyToOne(x => x.Organization, m => m.Column("OrganizationId"));
             Bag(x => x.Documents, OwnedCollection.Keyed<DC, Document>("DCId", true), r => r.OneToMany());
         }
