@@ -3,8 +3,11 @@ using System.Linq;
 
 namespace TelnoVik.LIT.KELite.Core.Data
 {
-    /// <summary>A docflow's status as the lists show it: a code and the text the user reads. Equal when the codes are.</summary>
-    public sealed class DCUIStatus : IEquatable<DCUIStatus>
+    /// <summary>
+    /// A docflow's status as the lists show it: a code and the text the user reads. Equal when the codes are; the lists
+    /// sort statuses by their text.
+    /// </summary>
+    public sealed class DCUIStatus : IEquatable<DCUIStatus>, IComparable<DCUIStatus>, IComparable
     {
         public DCUIStatus(string code, string userText)
         {
@@ -21,6 +24,9 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public static bool operator ==(DCUIStatus a, DCUIStatus b) => a?.Equals(b) ?? ReferenceEquals(b, null);
         public static bool operator !=(DCUIStatus a, DCUIStatus b) => !(a == b);
         public override string ToString() => UserText;
+
+        public int CompareTo(DCUIStatus other) => other == null ? 1 : string.Compare(UserText, other.UserText, StringComparison.CurrentCulture);
+        public int CompareTo(object obj) => CompareTo(obj as DCUIStatus);
     }
 }
 

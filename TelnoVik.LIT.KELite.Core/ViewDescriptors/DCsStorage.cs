@@ -1,11 +1,19 @@
-// TelnoVik.LIT.KELite.Core.ViewDescriptors: the descriptors of the docflows the program's lists hold.
+// TelnoVik.LIT.KELite.Core.ViewDescriptors: the descriptors of the docflows the program's lists hold, kept up to date
+// with what the core tells of the docflows on the bus.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TelnoVik.LIT.KELite.Core.Service.Notification;
+using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Tools.EventsNotifier;
 
 namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
 {
-    /// <summary>The descriptors of the docflows the lists hold, one a docflow, safe to use from any thread.</summary>
+    /// <summary>
+    /// The descriptors of the docflows the lists hold, one a docflow, safe to use from any thread. What the core tells
+    /// of the docflows (created, removed, read, archived, sent again) changes them, and the storage tells of it on the
+    /// thread that told it; what the lists put in themselves it does not tell of.
+    /// </summary>
     public interface IDCsStorage
     {
         IList<IDCViewDescriptor> GetAll();
@@ -16,16 +24,36 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
         /// <summary>Puts the descriptors in place of those of the same docflows; returns those of docflows it did not hold.</summary>
         IList<IDCViewDescriptor> AddOrUpdate(IEnumerable<IDCViewDescriptor> descriptors);
 
-        /// <summary>Takes out the descriptors of the docflows; returns those it held.</summary>
-        IList<IDCViewDescriptor> Remove(IEnumerable<Guid> dcIds);
-
         /// <summary>Holds these descriptors only.</summary>
         void Reset(IEnumerable<IDCViewDescriptor> descriptors);
+
+        event Action<IList<IDCViewDescriptor>> DCsAdded;
+        event Action<IList<IDCViewDescriptor>> DCsRemoved;
+        event Action<IList<IDCViewDescriptor>, DCChangeInfo> DCsChanged;
     }
 
-    public class DCsStorage : IDCsStorage
+    public class DCsStorage : IDCsStorage,
+                              IEventSubscriber<DCCreatedEvent>,
+                              IEventSubscriber<DCRemovedEvent>,
+                              IEventSubscriber<DCsIsReadUpdatedEvent>,
+                              IEventSubscriber<DCsIsArchivedUpdatedEvent>,
+                              IEventSubscriber<DCSendDateTimeUpdatedEvent>
     {
         private readonly Dictionary<Guid, IDCViewDescriptor> descriptors = new Dictionary<Guid, IDCViewDescriptor>();
+
+        public DCsStorage(INotificationBus notificationBus)
+        {
+            if (notificationBus == null) throw new ArgumentNullException(nameof(notificationBus));
+            notificationBus.ForEvent<DCCreatedEvent>().Subscribe(this);
+            notificationBus.ForEvent<DCRemovedEvent>().Subscribe(this);
+            notificationBus.ForEvent<DCsIsReadUpdatedEvent>().Subscribe(this);
+            notificationBus.ForEvent<DCsIsArchivedUpdatedEvent>().Subscribe(this);
+            notificationBus.ForEvent<DCSendDateTimeUpdatedEvent>().Subscribe(this);
+        }
+
+        public event Action<IList<IDCViewDescriptor>> DCsAdded = delegate { };
+        public event Action<IList<IDCViewDescriptor>> DCsRemoved = delegate { };
+        public event Action<IList<IDCViewDescriptor>, DCChangeInfo> DCsChanged = delegate { };
 
         public IList<IDCViewDescriptor> GetAll()
         {
@@ -55,24 +83,6 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
             return added;
         }
 
-        public IList<IDCViewDescriptor> Remove(IEnumerable<Guid> dcIds)
-        {
-            if (dcIds == null) throw new ArgumentNullException(nameof(dcIds));
-            var removed = new List<IDCViewDescriptor>();
-            lock (descriptors)
-            {
-                foreach (var dcId in dcIds)
-                {
-                    if (descriptors.TryGetValue(dcId, out var descriptor))
-                    {
-                        removed.Add(descriptor);
-                        descriptors.Remove(dcId);
-                    }
-                }
-            }
-            return removed;
-        }
-
         public void Reset(IEnumerable<IDCViewDescriptor> newDescriptors)
         {
             if (newDescriptors == null) throw new ArgumentNullException(nameof(newDescriptors));
@@ -82,6 +92,56 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
                 foreach (var descriptor in newDescriptors)
                     descriptors[descriptor.Id] = descriptor;
             }
+        }
+
+        public void OnEvent(DCCreatedEvent anEvent)
+        {
+            var descriptor = DCViewDescriptorFactory.Create(anEvent.DC);
+            var added = AddOrUpdate(new[] {descriptor});
+            if (added.Count > 0)
+                DCsAdded(added);
+            else
+                DCsChanged(new[] {descriptor}, DCChangeInfo.All);
+        }
+
+        public void OnEvent(DCRemovedEvent anEvent)
+        {
+            IDCViewDescriptor removed;
+            lock (descriptors)
+            {
+                if (!descriptors.TryGetValue(anEvent.DC.Id, out removed))
+                    return;
+                descriptors.Remove(anEvent.DC.Id);
+            }
+            DCsRemoved(new[] {removed});
+        }
+
+        public void OnEvent(DCsIsReadUpdatedEvent anEvent) =>
+            Change(anEvent.EventDCDescriptors.Select(e => Tuple.Create(e.DCId, (Action<IDCViewDescriptor>)(d => d.IsRead = e.IsRead))), DCChangeInfo.IsReadChanged);
+
+        public void OnEvent(DCsIsArchivedUpdatedEvent anEvent) =>
+            Change(anEvent.EventDCDescriptors.Select(e => Tuple.Create(e.DCId, (Action<IDCViewDescriptor>)(d => d.IsArchived = e.IsArchived))), DCChangeInfo.All);
+
+        public void OnEvent(DCSendDateTimeUpdatedEvent anEvent) =>
+            Change(new[] {Tuple.Create(new Guid(anEvent.DCId), (Action<IDCViewDescriptor>)(d => d.SendTime = anEvent.SendDateTime))}, DCChangeInfo.All);
+
+        /// <summary>Changes the descriptors held of the docflows (the docflow's id and the change to its descriptor).</summary>
+        private void Change(IEnumerable<Tuple<Guid, Action<IDCViewDescriptor>>> changes, DCChangeInfo changeInfo)
+        {
+            var changed = new List<IDCViewDescriptor>();
+            lock (descriptors)
+            {
+                foreach (var change in changes)
+                {
+                    if (!descriptors.TryGetValue(change.Item1, out var descriptor))
+                        continue;
+                    change.Item2(descriptor);
+                    if (!changed.Contains(descriptor))
+                        changed.Add(descriptor);
+                }
+            }
+            if (changed.Count > 0)
+                DCsChanged(changed, changeInfo);
         }
     }
 }
