@@ -62,6 +62,15 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
         public bool IsArchivable { get; protected set; }
         public bool IsAutoArchivable { get; protected set; }
 
+        /// <summary>The lists' default order: those not sent yet first, then by the time they were sent; then by id.</summary>
+        public int CompareTo(object obj)
+        {
+            if (!(obj is IDCViewDescriptor other))
+                return 1;
+            var bySendTime = Nullable.Compare(SendTime, other.SendTime);
+            return bySendTime != 0 ? bySendTime : Id.CompareTo(other.Id);
+        }
+
         public override string ToString() => DCType + " " + Id + " (" + DCUIStatus + ")";
     }
 }

@@ -8,9 +8,10 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
     /// <summary>
     /// A docflow as the lists show it: its values as they were when the descriptor was made, and what may be done to
     /// it. The marks the user changes from the list (read, archived, sent) are set on the descriptor until it is made
-    /// again. Each kind of docflow adds its own columns in an interface of its own that derives from this one.
+    /// again. Each kind of docflow adds its own columns in an interface of its own that derives from this one. Descriptors
+    /// compare in the lists' default order.
     /// </summary>
-    public interface IDCViewDescriptor
+    public interface IDCViewDescriptor : IComparable
     {
         Guid Id { get; }
         DCType DCType { get; }

@@ -52,6 +52,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
             {
                 NotificationName_Unknown,
                 OldArchiveAdNotification,
+                SfrRemovalNotification,
+                FssRemovalNotification,
+                LettersRemovalNotification,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
                 StartEditingReportButton,

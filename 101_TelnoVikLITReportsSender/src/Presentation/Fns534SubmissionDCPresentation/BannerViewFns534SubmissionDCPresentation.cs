@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission;
 using TelnoVik.LIT.KELite.Tools.Formats.Data;
-using TelnoVik.LIT.ReportsSender.Views.BannerView;
+using static TelnoVik.LIT.ReportsSender.Views.BannerView;
 
 namespace TelnoVik.LIT.ReportsSender.Presentation.Fns534SubmissionDCPresentation
 {

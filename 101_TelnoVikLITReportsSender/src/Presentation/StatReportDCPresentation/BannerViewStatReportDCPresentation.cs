@@ -1,6 +1,6 @@
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
-using TelnoVik.LIT.ReportsSender.Views.BannerView;
+using static TelnoVik.LIT.ReportsSender.Views.BannerView;
 
 namespace TelnoVik.LIT.ReportsSender.Presentation.StatReportDCPresentation
 {

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
-using TelnoVik.LIT.ReportsSender.Gui;
+using static TelnoVik.LIT.ReportsSender.Gui.OutlookPanelControl;
 
 namespace TelnoVik.LIT.ReportsSender.Views.Search
 {
