@@ -5,10 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Tasks;
 using TelnoVik.LIT.KELite.Core.Utility;
 
 namespace TelnoVik.LIT.KELite.Core
@@ -20,6 +23,32 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>Whether the docflow can be sent now (with errors of its check, when ignoreCheckErrors is set).</summary>
         bool CanSend(IDC dc, bool ignoreCheckErrors);
+
+        /// <summary>Queues the sending of those of the docflows that can be sent.</summary>
+        Job[] CreateSendJobs(IDC[] dcs, bool ignoreCheckErrors);
+
+        /// <summary>Queues the checks of the docflows (of those the kind checks).</summary>
+        Job[] CreateCheckJobs(IDC[] dcs);
+
+        /// <summary>Queues the check of the docflow; null when the kind does not check it.</summary>
+        Job CreateCheckJob(IDC dc);
+
+        /// <summary>Queues the requests of the docflow's printed forms.</summary>
+        IEnumerable<Job> CreateRequestPrintedFormJobs(IDC dc);
+
+        /// <summary>Queues the requests of what the service has for the accounts (automatic ones when the program asks by itself).</summary>
+        void RetrieveLog(IEnumerable<IAccount> accounts, bool isAutomatic);
+
+        void RetrieveLog(IAccount account, bool isAutomatic);
+
+        /// <summary>Queues the request of everything the service has for the account.</summary>
+        void RetrieveAllLog(IAccount account);
+
+        /// <summary>The requests of what the service has for the accounts in the period; not queued.</summary>
+        ICollection<IJob> RequestLogForPeriod(IAccount[] accounts, DateTime from, DateTime to);
+
+        /// <summary>Queues the requests of the results of the accounts' checks.</summary>
+        void RetrieveCheckResults(IAccount[] accounts);
     }
 
     /// <summary>Docflows of any kind.</summary>
@@ -135,15 +164,40 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>Those of the accounts that are not switched off.</summary>
         BadDCInfo[] GetSuitable();
         void Remove(Guid badDCInfoId);
+
+        /// <summary>Queues receiving the docflow again; the metric events of the retry carry the id.</summary>
+        void RetryRequestPackage(BadDCInfo badDCInfo, Guid metricsEventId);
+
+        /// <summary>Queues receiving again the docflow of the transaction.</summary>
+        void RetryRequestPackage(IBadTransactionInfo badTransactionInfo, Guid metricsEventId);
     }
 
     public class BadDCCore : IBadDCCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly IJobQueueManager jobQueueManager;
 
-        public BadDCCore(ISessionContainerFactory sessionContainerFactory)
+        public BadDCCore(ISessionContainerFactory sessionContainerFactory, IJobQueueManager jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+            this.jobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+        }
+
+        public void RetryRequestPackage(BadDCInfo badDCInfo, Guid metricsEventId)
+        {
+            if (badDCInfo == null) throw new ArgumentNullException(nameof(badDCInfo));
+            jobQueueManager.AddJobs(new IJob[] {new RetryRequestKELiteDocflowJob(badDCInfo, metricsEventId)});
+        }
+
+        public void RetryRequestPackage(IBadTransactionInfo badTransactionInfo, Guid metricsEventId)
+        {
+            var badDCInfo = (badTransactionInfo as BadTransactionInfo)?.BadDCInfo;
+            if (badDCInfo == null)
+                throw new ArgumentException("Неизвестен документооборот неполученного документа", nameof(badTransactionInfo));
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+                badDCInfo = sessionContainer.Get<INHibernateService>().Get<BadDCInfo>(badDCInfo.Id).Loaded()
+                            ?? throw new ArgumentException("Неполученный документооборот уже удален", nameof(badTransactionInfo));
+            RetryRequestPackage(badDCInfo, metricsEventId);
         }
 
         public BadDCInfo[] GetSuitable()

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
@@ -22,6 +23,10 @@ namespace TelnoVik.LIT.KELite.Core
         IDCCommonCore DCCommonCore { get; }
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
+
+        /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
+        IJobQueueManager JobQueueManager { get; }
+        IJobBackgroundWorker JobBackgroundWorker { get; }
 
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
@@ -45,8 +50,11 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IDCCore[] dcCores;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IJobQueueManager jobQueueManager,
+                          IJobBackgroundWorker jobBackgroundWorker)
         {
+            JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+            JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
@@ -66,6 +74,10 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IJobQueueManager JobQueueManager { get; }
+
+        public IJobBackgroundWorker JobBackgroundWorker { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {

@@ -56,6 +56,15 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual Guid DocumentCirculationId { get; set; }
         public virtual PackageInfoTypeMark PackageInfoTypeMark { get; set; }
         public virtual IList<BadTransactionInfo> Transactions { get; protected set; }
+        /// <summary>The form versions of the docflow's reports, as kept: the numbers separated by commas.</summary>
+        public virtual string GfvList { get; set; }
+
+        /// <summary>The form versions of the docflow's reports (as its description on the service gave them).</summary>
+        public virtual int[] Gfvs
+        {
+            get => string.IsNullOrEmpty(GfvList) ? new int[0] : GfvList.Split(',').Select(int.Parse).ToArray();
+            set => GfvList = value == null || value.Length == 0 ? null : string.Join(",", value);
+        }
 
         public virtual IList<IBadTransactionInfo> BadTransactionInfos => Transactions.Cast<IBadTransactionInfo>().ToList();
 
@@ -91,7 +100,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
     }
 
     /// <summary>The place of a document of a docflow that has not been received, shown in its docflow.</summary>
-    public class UnreceivedDocument : Document
+    public class UnreceivedDocument : TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.DocumentStub
     {
         public virtual BadTransactionInfo BadTransactionInfo { get; set; }
     }

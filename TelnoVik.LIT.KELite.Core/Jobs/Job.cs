@@ -44,6 +44,12 @@ namespace TelnoVik.LIT.KELite.Core.Jobs
     {
         T Get<T>();
         bool CancellationPending { get; }
+
+        /// <summary>The job got what it asked the service for and now writes it into the docflow.</summary>
+        void BeginProcessing();
+
+        /// <summary>Writes the line to the job's log (kept with the job) and tells the windows.</summary>
+        void WriteLog(string text);
     }
 
     /// <summary>

@@ -27,7 +27,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 ECSNotifications,
                 Event_UserAction,
                 Event_PfrMigration,
-                Event_RequestPackagesForPeriodMetricsSender
+                Event_RequestPackagesForPeriodMetricsSender,
+                DocflowsReceiving,
+                DocflowsAddition
             }
 
             public enum Action
@@ -45,7 +47,10 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 MassiveRequestFnsNewsForPeriodButtonClick,
                 OpenPfrMigrationForm,
                 MigrationFormShowed,
-                PfrMigrationFormButtonClickByUser
+                PfrMigrationFormButtonClickByUser,
+                DocflowsListReceived,
+                DocflowReceived,
+                DocflowNotReceived
             }
 
             public enum Label
@@ -72,7 +77,18 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Abort,
                 Close,
                 Begin,
-                End
+                End,
+                ReceiveForActiveAccountsButton,
+                ReceiveForAccountButton,
+                ReceiveWithSelectPeriodButton,
+                SendAndReceiveButton,
+                CheckAndReceiveButton,
+                DocflowNotReceivedDetails,
+                BadDCInfosForm,
+                RemoveBadDCsButton,
+                RetryBadDCsButton,
+                CopyBadDCsButton,
+                RetryUnreceivedDocumentButton
             }
 
             public enum View

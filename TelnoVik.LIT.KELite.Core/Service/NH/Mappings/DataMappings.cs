@@ -215,6 +215,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             ManyToOne(x => x.Account, m => m.Column("AccountId"));
             Property(x => x.OrgId);
             Property(x => x.DocumentCirculationId);
+            Property(x => x.GfvList);
             Component(x => x.PackageInfoTypeMark, c =>
                 {
                     c.Property(x => x.DCType, m => m.Column("PackageDCType"));
@@ -247,7 +248,11 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         public UnreceivedDocumentMapping()
         {
             DiscriminatorValue(nameof(UnreceivedDocument));
-            ManyToOne(x => x.BadTransactionInfo, m => m.Column("BadTransactionInfoId"));
+            ManyToOne(x => x.BadTransactionInfo, m =>
+                {
+                    m.Column("BadTransactionInfoId");
+                    m.Lazy(LazyRelation.NoLazy);
+                });
         }
     }
 
