@@ -17,15 +17,18 @@ namespace TelnoVik.LIT.KELite.Tools.Data
 
 namespace TelnoVik.LIT.KELite.Tools.Formats.Data
 {
-    /// <summary>Result of a format check, of the operator's check and of the warrant's.</summary>
+    /// <summary>
+    /// Result of a format check, of the operator's check and of the warrant's, from the best to the worst. The check's
+    /// names (CheckOk, ...) are the same results.
+    /// </summary>
     public enum KELiteCheckResult
     {
         Ok,
         Warning,
         Error,
-        CheckOk,
-        CheckWarning,
-        CheckError
+        CheckOk = Ok,
+        CheckWarning = Warning,
+        CheckError = Error
     }
 
     public class KELiteDatePeriod
