@@ -9,6 +9,7 @@ using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
+using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 
 namespace TelnoVik.LIT.KELite.Core
 {
@@ -27,6 +28,9 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
         IJobQueueManager JobQueueManager { get; }
         IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        /// <summary>The descriptors of the docflows the program's lists hold.</summary>
+        IDCsStorage DCsStorage { get; }
 
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
@@ -50,7 +54,7 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IDCCore[] dcCores;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IJobQueueManager jobQueueManager,
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage, IJobQueueManager jobQueueManager,
                           IJobBackgroundWorker jobBackgroundWorker)
         {
             JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
@@ -61,6 +65,7 @@ namespace TelnoVik.LIT.KELite.Core
             AccountCore = accountCore ?? throw new ArgumentNullException(nameof(accountCore));
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
+            DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
             ClientVersion = CoreVersion;
         }
 
@@ -78,6 +83,8 @@ namespace TelnoVik.LIT.KELite.Core
         public IJobQueueManager JobQueueManager { get; }
 
         public IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        public IDCsStorage DCsStorage { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {
