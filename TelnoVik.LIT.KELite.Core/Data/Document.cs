@@ -80,11 +80,14 @@ namespace TelnoVik.LIT.KELite.Core.Data
         }
     }
 
-    /// <summary>The result of checking a report: how many errors and warnings the check found.</summary>
-    public class CheckDocument : Document
+    /// <summary>
+    /// The result of checking a report (or a bunch of it, its ParentDocument): how many errors and warnings the check
+    /// found; null counts when the check's protocol came without them.
+    /// </summary>
+    public class CheckDocument : Document, DocumentCirculations.Fss.ICheckDocument
     {
-        public virtual int Errors { get; set; }
-        public virtual int Warnings { get; set; }
+        public virtual int? Errors { get; set; }
+        public virtual int? Warnings { get; set; }
 
         public virtual bool IsOK() => Errors == 0 && Warnings == 0;
     }

@@ -2,13 +2,14 @@ using System;
 using System.IO;
 using TelnoVik.LIT.KELite.Tools.Data;
 using CoreFile = TelnoVik.LIT.Core.File;
+using BunchDocumentProxy = TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport.PfrBunchesGrouping.IDocumentProxy;
 
 namespace TelnoVik.LIT.KELite.Core.Data
 {
     /// <summary>A file given to the program to become a document: its name, where it is, its size and content.</summary>
-    public interface IFileDocumentProxy : IDocumentProxy
+    public interface IFileDocumentProxy : BunchDocumentProxy
     {
-        string FileName { get; }
+        new string FileName { get; }
         string LocalFileFullPath { get; }
         long Size { get; }
     }
@@ -29,6 +30,27 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public override string ToString() => LocalFileFullPath;
     }
 
+    /// <summary>A document's content held in memory (a copy of a document already in the database): it has no local file.</summary>
+    public class MemoryDocumentProxy : IFileDocumentProxy
+    {
+        private readonly byte[] content;
+
+        public MemoryDocumentProxy(Guid id, byte[] content, string fileName)
+        {
+            Id = id;
+            this.content = content ?? throw new ArgumentNullException(nameof(content));
+            FileName = fileName;
+        }
+
+        public Guid Id { get; }
+        public string FileName { get; }
+        public string LocalFileFullPath => null;
+        public long Size => content.LongLength;
+        public IDataWithSize Data => new ByteArrayData(content);
+
+        public override string ToString() => FileName;
+    }
+
     public static class DocumentProxyFactory
     {
         public static IFileDocumentProxy Create(CoreFile file)
@@ -36,5 +58,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
             if (file == null) throw new ArgumentNullException(nameof(file));
             return new FileDocumentProxy(file.FullPath);
         }
+
+        public static IFileDocumentProxy Create(Guid id, byte[] content, string fileName) => new MemoryDocumentProxy(id, content, fileName);
     }
 }

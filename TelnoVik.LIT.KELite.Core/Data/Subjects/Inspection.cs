@@ -32,8 +32,8 @@ namespace TelnoVik.LIT.KELite.Core.Data.Subjects.PFR
         public static readonly Field UpfrCodeField = new Field(typeof(PFRInspection), nameof(UpfrCode), typeof(string));
 
         public virtual string UpfrCode { get; set; }
-        /// <summary>The id the reporting service gives the office.</summary>
-        public virtual Guid SubjectId { get; set; }
+        /// <summary>The office's code as the reporting service knows it (its contact's id, "087-101").</summary>
+        public virtual string SubjectId { get; set; }
     }
 }
 
