@@ -133,8 +133,13 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss
         }
 
         public virtual string RegNumber { get; set; }
+        /// <summary>The insurer's subordination code (код подчиненности).</summary>
+        public virtual string SubordinateCode { get; set; }
+        /// <summary>The correction's number; "0" for the first report of the period.</summary>
+        public virtual string NumCorr { get; set; }
         public virtual System.DateTime? BeginPeriod { get; set; }
         public virtual System.DateTime? EndPeriod { get; set; }
+        public virtual string PeriodDescription { get; set; }
     }
 
     /// <summary>The fund gateway's confirmation that the report is delivered.</summary>
@@ -186,6 +191,9 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss
             Property(x => x.RegNumber, m => m.Column("FssRegNumber"));
             Property(x => x.BeginPeriod, m => m.Column("FssBeginPeriod"));
             Property(x => x.EndPeriod, m => m.Column("FssEndPeriod"));
+            Property(x => x.SubordinateCode, m => m.Column("FssSubordinateCode"));
+            Property(x => x.NumCorr, m => m.Column("FssNumCorr"));
+            Property(x => x.PeriodDescription, m => m.Column("FssPeriodDescription"));
         }
     }
 

@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NHibernate.Mapping.ByCode;
 using NHibernate.Mapping.ByCode.Conformist;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.UIStatuses;
+using TelnoVik.LIT.KELite.Core.Data.Subjects.Sfr;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Tools.EnumDescription;
 using TelnoVik.LIT.KELite.Tools.Formats.Data;
@@ -44,6 +46,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
     public interface ISfrReportDC : IDC
     {
         new SfrReportDCStatus Status { get; }
+        SfrInspection SfrInspection { get; }
         /// <summary>The report itself; throws when the docflow has none.</summary>
         SfrReportDocument GetReport();
         SfrReportAttachmentDocument[] Attachments { get; }
@@ -70,6 +73,9 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
             };
 
         public override DCType DCType => DCType.Sfr;
+
+        /// <summary>The fund's office the report goes to.</summary>
+        public virtual SfrInspection SfrInspection { get; set; }
 
         public virtual SfrReportDCStatus StatusEnum
         {
@@ -138,6 +144,8 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
         public virtual string PfrRegistrationNumber { get; set; }
         public virtual DateTime? BeginPeriod { get; set; }
         public virtual DateTime? EndPeriod { get; set; }
+        /// <summary>"initial" for the first report of the period, "corrective" for a correction.</summary>
+        public virtual string CorrectionType { get; set; }
 
         /// <summary>The registration number under the fund's new name.</summary>
         public virtual string SfrRegistrationNumber => PfrRegistrationNumber;
@@ -202,7 +210,15 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
 
     public class SfrReportDCMapping : SubclassMapping<SfrReportDC>
     {
-        public SfrReportDCMapping() => DiscriminatorValue(nameof(SfrReportDC));
+        public SfrReportDCMapping()
+        {
+            DiscriminatorValue(nameof(SfrReportDC));
+            ManyToOne(x => x.SfrInspection, m =>
+                {
+                    m.Column("SfrInspectionId");
+                    m.Lazy(LazyRelation.NoLazy);
+                });
+        }
     }
 
     public class SfrReportDocumentMapping : SubclassMapping<SfrReportDocument>
@@ -213,6 +229,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
             Property(x => x.PfrRegistrationNumber, m => m.Column("SfrRegistrationNumber"));
             Property(x => x.BeginPeriod, m => m.Column("SfrBeginPeriod"));
             Property(x => x.EndPeriod, m => m.Column("SfrEndPeriod"));
+            Property(x => x.CorrectionType, m => m.Column("SfrCorrectionType"));
         }
     }
 
