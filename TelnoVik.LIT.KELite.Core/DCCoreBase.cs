@@ -104,6 +104,36 @@ namespace TelnoVik.LIT.KELite.Core
         }
     }
 
+    /// <summary>
+    /// The jobs of a kind's core as its callers ask for them on IDCCore: the core of a kind that gives the queue jobs
+    /// derives from DCCoreBase, the others make none.
+    /// </summary>
+    public static class DCCoreJobs
+    {
+        public static Job[] CreateSendJobs(this IDCCore core, IDC[] dcs, bool ignoreCheckErrors) => JobsOf(core).CreateSendJobs(dcs, ignoreCheckErrors);
+
+        public static Job[] CreateCheckJobs(this IDCCore core, IDC[] dcs) => JobsOf(core).CreateCheckJobs(dcs);
+
+        public static Job CreateCheckJob(this IDCCore core, IDC dc) => JobsOf(core).CreateCheckJob(dc);
+
+        public static IEnumerable<Job> CreateRequestPrintedFormJobs(this IDCCore core, IDC dc) => JobsOf(core).CreateRequestPrintedFormJobs(dc);
+
+        public static void RetrieveLog(this IDCCore core, IEnumerable<IAccount> accounts, bool isAutomatic) => JobsOf(core).RetrieveLog(accounts, isAutomatic);
+
+        public static void RetrieveLog(this IDCCore core, IAccount account, bool isAutomatic) => JobsOf(core).RetrieveLog(account, isAutomatic);
+
+        public static void RetrieveAllLog(this IDCCore core, IAccount account) => JobsOf(core).RetrieveAllLog(account);
+
+        public static ICollection<IJob> RequestLogForPeriod(this IDCCore core, IAccount[] accounts, DateTime from, DateTime to) =>
+            JobsOf(core).RequestLogForPeriod(accounts, from, to);
+
+        public static void RetrieveCheckResults(this IDCCore core, IAccount[] accounts) => JobsOf(core).RetrieveCheckResults(accounts);
+
+        private static DCCoreBase JobsOf(IDCCore core) =>
+            (core ?? throw new ArgumentNullException(nameof(core))) as DCCoreBase
+            ?? throw new InvalidOperationException($"Документообороты вида \"{core.DCType.GetEnumDescription()}\" не отправляются и не получаются через очередь заданий");
+    }
+
     /// <summary>Sends one docflow; its result is the docflow as it is after sending.</summary>
     public class SendDCJob : PersistedDCJob
     {

@@ -23,32 +23,6 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>Whether the docflow can be sent now (with errors of its check, when ignoreCheckErrors is set).</summary>
         bool CanSend(IDC dc, bool ignoreCheckErrors);
-
-        /// <summary>Queues the sending of those of the docflows that can be sent.</summary>
-        Job[] CreateSendJobs(IDC[] dcs, bool ignoreCheckErrors);
-
-        /// <summary>Queues the checks of the docflows (of those the kind checks).</summary>
-        Job[] CreateCheckJobs(IDC[] dcs);
-
-        /// <summary>Queues the check of the docflow; null when the kind does not check it.</summary>
-        Job CreateCheckJob(IDC dc);
-
-        /// <summary>Queues the requests of the docflow's printed forms.</summary>
-        IEnumerable<Job> CreateRequestPrintedFormJobs(IDC dc);
-
-        /// <summary>Queues the requests of what the service has for the accounts (automatic ones when the program asks by itself).</summary>
-        void RetrieveLog(IEnumerable<IAccount> accounts, bool isAutomatic);
-
-        void RetrieveLog(IAccount account, bool isAutomatic);
-
-        /// <summary>Queues the request of everything the service has for the account.</summary>
-        void RetrieveAllLog(IAccount account);
-
-        /// <summary>The requests of what the service has for the accounts in the period; not queued.</summary>
-        ICollection<IJob> RequestLogForPeriod(IAccount[] accounts, DateTime from, DateTime to);
-
-        /// <summary>Queues the requests of the results of the accounts' checks.</summary>
-        void RetrieveCheckResults(IAccount[] accounts);
     }
 
     /// <summary>Docflows of any kind.</summary>
