@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
@@ -26,6 +27,10 @@ namespace TelnoVik.LIT.KELite.Core
         IDCCommonCore DCCommonCore { get; }
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
+
+        /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
+        IJobQueueManager JobQueueManager { get; }
+        IJobBackgroundWorker JobBackgroundWorker { get; }
 
         /// <summary>The descriptors of the docflows the program's lists hold.</summary>
         IDCsStorage DCsStorage { get; }
@@ -66,8 +71,10 @@ namespace TelnoVik.LIT.KELite.Core
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
                           IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
                           IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider,
-                          IDCsStorage dcsStorage)
+                          IDCsStorage dcsStorage, IJobQueueManager jobQueueManager, IJobBackgroundWorker jobBackgroundWorker)
         {
+            JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+            JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
             this.certificatesUpdater = certificatesUpdater ?? throw new ArgumentNullException(nameof(certificatesUpdater));
             this.activeAccountsUpdater = activeAccountsUpdater ?? throw new ArgumentNullException(nameof(activeAccountsUpdater));
             if (licenceInfoProvider == null) throw new ArgumentNullException(nameof(licenceInfoProvider));
@@ -92,6 +99,10 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IJobQueueManager JobQueueManager { get; }
+
+        public IJobBackgroundWorker JobBackgroundWorker { get; }
 
         public IDCsStorage DCsStorage { get; }
 

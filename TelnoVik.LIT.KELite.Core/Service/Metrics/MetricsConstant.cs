@@ -31,7 +31,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 UsersAndOrganizationsWindow,
                 AddOrganizationWindow,
                 EditOrganizationWindow,
-                KELiteWebEditor
+                KELiteWebEditor,
+                DocflowsReceiving,
+                DocflowsAddition
             }
 
             public enum Action
@@ -51,7 +53,10 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 MigrationFormShowed,
                 PfrMigrationFormButtonClickByUser,
                 DoubleClick,
-                Change
+                Change,
+                DocflowsListReceived,
+                DocflowReceived,
+                DocflowNotReceived
             }
 
             public enum Label
@@ -88,7 +93,18 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 ChangeOrgButton,
                 EditWarrantForOrgCertificateLink,
                 EditWarrantForPersonCertificateLink,
-                WebEditor
+                WebEditor,
+                ReceiveForActiveAccountsButton,
+                ReceiveForAccountButton,
+                ReceiveWithSelectPeriodButton,
+                SendAndReceiveButton,
+                CheckAndReceiveButton,
+                DocflowNotReceivedDetails,
+                BadDCInfosForm,
+                RemoveBadDCsButton,
+                RetryBadDCsButton,
+                CopyBadDCsButton,
+                RetryUnreceivedDocumentButton
             }
 
             public enum View
