@@ -23,6 +23,9 @@ namespace TelnoVik.LIT.Cryptography
         {
         }
 
+        /// <summary>The certificate of the X.509 one (null for null).</summary>
+        public static implicit operator Certificate(X509Certificate certificate) => certificate == null ? null : new Certificate(certificate);
+
         private X509Certificate2 X509 => x509 ?? (x509 = new X509Certificate2(rawData));
 
         public byte[] GetRawCertData() => (byte[])rawData.Clone();

@@ -66,6 +66,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 SfrRemovalNotification,
                 FssRemovalNotification,
                 LettersRemovalNotification,
+                DeprecationWarningRibbon,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
                 StartEditingReportButton,

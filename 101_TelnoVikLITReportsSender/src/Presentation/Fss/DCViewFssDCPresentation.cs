@@ -3,6 +3,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Images;
