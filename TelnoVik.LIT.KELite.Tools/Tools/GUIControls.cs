@@ -173,6 +173,7 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
         public const string FAQ_WhySecondRegNumber = "faq/why-second-reg-number";
         public const string WWW_InstallCertificateToRegistry = "install-certificate-to-registry";
         public const string WWW_InstallPersonalCertificate = "install-personal-certificate";
+        public const string WWW_ObtainPersonalCertificate = "obtain-personal-certificate";
         public const string WWW_CertificateInvalid = "certificate-invalid";
 
         /// <summary>The address of the topic (the help site's start page for none); null when no help site is set.</summary>

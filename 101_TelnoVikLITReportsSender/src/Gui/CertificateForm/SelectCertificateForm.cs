@@ -10,6 +10,7 @@ using TelnoVik.LIT.KELite.Core.Tool;
 using TelnoVik.LIT.KELite.Tools.Browsers;
 using TelnoVik.LIT.KELite.Tools.Certificate.Helpers;
 using TelnoVik.LIT.KELite.Tools.GUIControls;
+using UserHelpingControls = TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls;
 using TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting;
 using TelnoVik.LIT.ReportsSender.Settings.ViewSettings;
 
