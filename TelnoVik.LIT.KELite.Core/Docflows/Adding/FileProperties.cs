@@ -20,9 +20,9 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Adding
         Fns2016Report,
         /// <summary>A tax report of the older formats (a report of the tax office's own exchange).</summary>
         MnsReport,
-        /// <summary>A document of a submission to the tax office (its main document).</summary>
+        /// <summary>A document of a submission to the tax office (its inventory or a document it lists).</summary>
         Fns2017Submission,
-        /// <summary>A document that is an attachment of a submission to the tax office.</summary>
+        /// <summary>A submission to the tax office as its files are added together (the kind of the adding of a submission).</summary>
         Fns534Submission,
         /// <summary>A request for information to the tax office (ION).</summary>
         AddressedStatement,
