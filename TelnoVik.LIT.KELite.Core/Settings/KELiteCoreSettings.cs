@@ -4,6 +4,9 @@
 using System;
 using System.Threading;
 using TelnoVik.LIT.KELite.Core.Files;
+using TelnoVik.LIT.KELite.Core.Service.AutoProcessing.AutoExport;
+using TelnoVik.LIT.KELite.Core.Service.AutoProcessing.AutoFns;
+using TelnoVik.LIT.KELite.Core.Service.AutoProcessing.AutoIon;
 using TelnoVik.LIT.KELite.Core.Service.WebTransport;
 using TelnoVik.LIT.KELite.Core.Services;
 using TelnoVik.LIT.KELite.Tools;
@@ -30,6 +33,10 @@ namespace TelnoVik.LIT.KELite.Core.Settings
         bool DeleteFilesAfterAddingInKELite { get; }
         /// <summary>Whether an account may delete documents kept only here; the accounts' opportunities set it.</summary>
         bool KELiteAllowToDeleteLocalDC { get; set; }
+        /// <summary>The watched folders of tax reports and of information requests, and the export folder (each works under its licence only).</summary>
+        AutoFnsSettings AutoFns { get; }
+        AutoIonSettings AutoIon { get; }
+        AutoExportSettings AutoExport { get; }
     }
 
     public class KELiteCoreSettings : IKELiteCoreSettings
@@ -43,6 +50,9 @@ namespace TelnoVik.LIT.KELite.Core.Settings
         public bool FssCertificatesAutoAssignEnabled { get; set; }
         public bool DeleteFilesAfterAddingInKELite { get; set; }
         public bool KELiteAllowToDeleteLocalDC { get; set; }
+        public AutoFnsSettings AutoFns { get; set; }
+        public AutoIonSettings AutoIon { get; set; }
+        public AutoExportSettings AutoExport { get; set; }
     }
 
     public class ProxySettings
@@ -125,6 +135,12 @@ namespace TelnoVik.LIT.KELite.Core.Settings
                 loaded.Proxy = new ProxySettings();
             if (loaded.Advanced == null)
                 loaded.Advanced = new AdvancedConnectionSettings();
+            if (loaded.AutoFns == null)
+                loaded.AutoFns = new AutoFnsSettings();
+            if (loaded.AutoIon == null)
+                loaded.AutoIon = new AutoIonSettings();
+            if (loaded.AutoExport == null)
+                loaded.AutoExport = new AutoExportSettings();
         }
     }
 }
