@@ -29,7 +29,10 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Event_PfrMigration,
                 Event_RequestPackagesForPeriodMetricsSender,
                 DocflowsReceiving,
-                DocflowsAddition
+                UsersAndOrganizationsWindow,
+                AddOrganizationWindow,
+                EditOrganizationWindow,
+                KELiteWebEditor
             }
 
             public enum Action
@@ -50,7 +53,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 PfrMigrationFormButtonClickByUser,
                 DocflowsListReceived,
                 DocflowReceived,
-                DocflowNotReceived
+                DocflowNotReceived,
+                DoubleClick,
+                Change
             }
 
             public enum Label
@@ -88,7 +93,14 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 RemoveBadDCsButton,
                 RetryBadDCsButton,
                 CopyBadDCsButton,
-                RetryUnreceivedDocumentButton
+                RetryUnreceivedDocumentButton,
+                AddNewOrgButton,
+                AddButton,
+                CloseButton,
+                ChangeOrgButton,
+                EditWarrantForOrgCertificateLink,
+                EditWarrantForPersonCertificateLink,
+                WebEditor
             }
 
             public enum View
