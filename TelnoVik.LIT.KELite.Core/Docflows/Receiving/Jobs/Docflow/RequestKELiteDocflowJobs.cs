@@ -43,12 +43,13 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow
 
         protected override object ExecuteInternal(IJobExecutionContext context)
         {
-            var transport = context.Get<IKETransportFactory>().CreateFor(Account);
-            var core = context.Get<IDCCore[]>().OfType<DCCoreBase>().FirstOrDefault(dcCore => dcCore.DCType == DCType)
-                       ?? throw new InvalidOperationException("Нет ядра документооборота " + DCType.GetEnumDescription());
+            DCCoreBase core = null;
             KELiteDocflow docflow = null;
             try
             {
+                var transport = context.Get<IKETransportFactory>().CreateFor(Account);
+                core = context.Get<IDCCore[]>().OfType<DCCoreBase>().FirstOrDefault(dcCore => dcCore.DCType == DCType)
+                       ?? throw new InvalidOperationException($"Документообороты вида \"{DCType.GetEnumDescription()}\" не принимаются программой");
                 var key = new DocflowKey(Account.GetAccountKey(), OrganizationId, new DocflowType(DocflowType), DocflowId);
                 docflow = new KELiteDocflow(transport.KELiteApi.V1.DocflowsClient.GetDocflow(key), DCType);
                 context.BeginProcessing();
@@ -107,7 +108,7 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow
                         badDCInfo.AddTransaction(Failed(transaction.Type, transaction.Id, null, transaction.CreationDate ?? attemptTime, attemptTime, exception));
                 nHibernateService.SaveOrUpdate(badDCInfo);
 
-                var dc = docflow == null ? null : core.FindReceivedDC(nHibernateService, docflow);
+                var dc = docflow == null || core == null ? null : core.FindReceivedDC(nHibernateService, docflow);
                 if (dc != null)
                 {
                     var critical = new CriticalTransactionsMap().GetCriticalTransactions(DCType);
