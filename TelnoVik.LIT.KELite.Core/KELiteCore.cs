@@ -24,6 +24,9 @@ namespace TelnoVik.LIT.KELite.Core
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
 
+        /// <summary>The tax reports of the order before 534.</summary>
+        IOldFnsCore OldFnsCore { get; }
+
         /// <summary>The descriptors of the docflows the program's lists hold.</summary>
         IDCsStorage DCsStorage { get; }
 
@@ -49,7 +52,8 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IDCCore[] dcCores;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage,
+                          IOldFnsCore oldFnsCore)
         {
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
@@ -58,6 +62,7 @@ namespace TelnoVik.LIT.KELite.Core
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
             DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
+            OldFnsCore = oldFnsCore ?? throw new ArgumentNullException(nameof(oldFnsCore));
             ClientVersion = CoreVersion;
         }
 
@@ -71,6 +76,8 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IOldFnsCore OldFnsCore { get; }
 
         public IDCsStorage DCsStorage { get; }
 

@@ -184,6 +184,15 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
 
         public static string JoinStrings(this System.Collections.Generic.IEnumerable<string> values, string separator) =>
             string.Join(separator, values);
+
+        /// <summary>The text, or an empty one for none (a list cell of a value a report may lack).</summary>
+        public static string GetStringSafely(this string value) => value ?? string.Empty;
+    }
+
+    public static class DateTimeExtensions
+    {
+        /// <summary>True for a date that stands for none: the least or the greatest date (a period a report does not state).</summary>
+        public static bool IsInvalid(this DateTime value) => value == DateTime.MinValue || value == DateTime.MaxValue;
     }
 
     public static class EnumerableExtensions

@@ -3,6 +3,7 @@ using System;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
+using TelnoVik.LIT.KELite.Core.Service.ReportContentPreview;
 using NHibernate.Mapping.ByCode.Conformist;
 
 namespace TelnoVik.LIT.KELite.Core.Data.MNSReport
@@ -11,7 +12,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.MNSReport
     /// A tax report as its file states it: the taxpayer, the form (its KND code and the classification's form id), the
     /// reporting period, whether it is primary or corrective, and the inspection it is addressed to.
     /// </summary>
-    public class Report : Document
+    public class Report : Document, IReport
     {
         public static readonly Field innField = new Field(typeof(Report), nameof(Inn), typeof(string));
         public static readonly Field kppField = new Field(typeof(Report), nameof(Kpp), typeof(string));

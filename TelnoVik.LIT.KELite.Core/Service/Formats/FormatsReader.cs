@@ -47,6 +47,10 @@ namespace TelnoVik.LIT.KELite.Core.Service.Formats
                 return new IonDocumentFactory(classificationProvider).Create(stream, null, mode);
         }
 
+        /// <summary>Whether the tax document is a submission of documents (its form's kind of information says so).</summary>
+        public bool IsSubmission(FnsDocument document) =>
+            classificationProvider.Snapshot.ClassificationTrash.IsRepresentation((document ?? throw new ArgumentNullException(nameof(document))).Gfv);
+
         public KELiteDocument TryGet(IDocumentProxy documentProxy)
         {
             if (documentProxy == null) throw new ArgumentNullException(nameof(documentProxy));

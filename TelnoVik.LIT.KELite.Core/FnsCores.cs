@@ -1,0 +1,296 @@
+// TelnoVik.LIT.KELite.Core: tax reports and submissions of documents made from their files, for the organization of
+// the accounts the file names, addressed to the inspection it names; the reports of the earlier order.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TelnoVik.Formats;
+using TelnoVik.Formats.Fns;
+using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.AccountSelectors;
+using TelnoVik.LIT.KELite.Core.Data.AccountSelectors.Exceptions;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission.Documents;
+using TelnoVik.LIT.KELite.Core.Data.MNSReport;
+using TelnoVik.LIT.KELite.Core.Data.Subjects;
+using TelnoVik.LIT.KELite.Core.Service;
+using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Core.Service.Formats;
+using TelnoVik.LIT.KELite.Core.Service.NH;
+using TelnoVik.LIT.KELite.Core.Service.Notification;
+using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
+using TelnoVik.LIT.KELite.Core.Utility;
+using TelnoVik.LIT.KELite.Tools;
+
+namespace TelnoVik.LIT.KELite.Core
+{
+    public class FnsCore : IFnsCore
+    {
+        private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly INotificationBus notificationBus;
+        private readonly FormatsReader formatsReader;
+
+        public FnsCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader)
+        {
+            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+            this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
+            this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
+        }
+
+        public DCType DCType => DCType.Fns;
+
+        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+            dc is IFns534ReportDC report && !report.SendTime.HasValue &&
+            (report.Fns534Status == Fns534ReportDCStatus.ReadyToSend || report.Fns534Status == Fns534ReportDCStatus.ReadyButInvalid ||
+             ignoreCheckErrors && report.Fns534Status == Fns534ReportDCStatus.InvalidFormat);
+
+        public void CreateDCFromFile(FnsDCCreationParams parameters, out IFns534ReportDC dc)
+        {
+            if (parameters == null) throw new ArgumentNullException(nameof(parameters));
+            dc = null;
+            var content = File.ReadAllBytes(parameters.MainFile.LocalFileFullPath);
+            var document = FnsFiles.Read(formatsReader, content, "отчетом в ФНС");
+            if (formatsReader.IsSubmission(document))
+                throw new AddDocumentErrorException("Файл не является отчетом в ФНС.", "Это представление документов: добавьте его как представление.");
+
+            var report = new Report {FileName = parameters.MainFile.FileName, Content = content, ContentType = FnsFiles.ContentTypeOf(parameters.MainFile)};
+            FnsFiles.Describe(report, document);
+            var created = new Fns534ReportDC();
+            created.AddDocument(report);
+            foreach (var attachment in parameters.Attachments)
+                created.AddDocument(new ReportAttachmentDocument
+                    {
+                        FileName = attachment.FileName,
+                        Content = File.ReadAllBytes(attachment.LocalFileFullPath),
+                        ContentType = FnsFiles.ContentTypeOf(attachment),
+                        ParentDocument = report
+                    });
+
+            Organization organization;
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, report.IdPol);
+                organization = FnsSubjects.FindOrganization(nHibernateService, report.Inn, report.Kpp);
+                FnsSubjects.Assign(nHibernateService, created, organization);
+                nHibernateService.SaveOrUpdate(created);
+            }
+            dc = created;
+            notificationBus.Notify(new DCCreatedEvent(created));
+            if (organization == null)
+                throw FnsSubjects.OrganizationNotFound(DCType, report.Inn, report.Kpp);
+        }
+
+        public void ReassignDCOrganization(IFns534ReportDC dc)
+        {
+            if (dc == null) throw new ArgumentNullException(nameof(dc));
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var stored = nHibernateService.Get<Fns534ReportDC>(dc.Id) ?? throw new ArgumentException($"Документооборот {dc.Id} не найден в базе данных", nameof(dc));
+                var report = stored.GetReport();
+                var organization = FnsSubjects.FindOrganization(nHibernateService, report.Inn, report.Kpp) ??
+                                   throw FnsSubjects.OrganizationNotFound(DCType, report.Inn, report.Kpp);
+                FnsSubjects.Assign(nHibernateService, stored, organization);
+                nHibernateService.SaveOrUpdate(stored);
+            }
+        }
+    }
+
+    public class Fns534SubmissionDCCore : IFns534SubmissionDCCore
+    {
+        private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly INotificationBus notificationBus;
+        private readonly FormatsReader formatsReader;
+
+        public Fns534SubmissionDCCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader)
+        {
+            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+            this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
+            this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
+        }
+
+        public DCType DCType => DCType.Fns534Submission;
+
+        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+            dc is IFns534SubmissionDC submission && !submission.SendTime.HasValue &&
+            (submission.Status == Fns534SubmissionDCStatus.CheckDone_Ok || submission.Status == Fns534SubmissionDCStatus.CheckDone_Warning ||
+             ignoreCheckErrors && submission.Status == Fns534SubmissionDCStatus.CheckDone_Error);
+
+        /// <summary>A file that is no submission, or whose organization is not found, comes back as the result's exception.</summary>
+        public DCCreationResult<IFns534SubmissionDC> CreateDCFromFile(Fns534SubmissionDCCreationParams parameters)
+        {
+            if (parameters == null) throw new ArgumentNullException(nameof(parameters));
+            FnsDocument document;
+            byte[] content;
+            try
+            {
+                content = File.ReadAllBytes(parameters.MainFile.LocalFileFullPath);
+                document = FnsFiles.Read(formatsReader, content, "представлением документов в ФНС");
+                if (!formatsReader.IsSubmission(document))
+                    throw new AddDocumentErrorException("Файл не является представлением документов в ФНС.", "Это отчет: добавьте его как отчет в ФНС.");
+            }
+            catch (AddDocumentException exception)
+            {
+                return new DCCreationResult<IFns534SubmissionDC>(null, exception);
+            }
+
+            var submissionDocument = new Fns534SubmissionDocument
+                {
+                    FileName = parameters.MainFile.FileName,
+                    Content = content,
+                    ContentType = FnsFiles.ContentTypeOf(parameters.MainFile),
+                    FormName = document.ShortFormName ?? document.FormName,
+                    Inn = document.TaxPayer?.Inn,
+                    Kpp = document.TaxPayer?.Kpp,
+                    TaxPayerFullName = document.TaxPayer?.FullName,
+                    Knd = document.Knd,
+                    Gfv = document.Gfv,
+                    IfnsCode = FnsFiles.ReceiverCode(document),
+                    KodNo = document.KodNo ?? document.IfnsCode,
+                    PrizVidDoc = document.PrizVidDoc,
+                    ReportingPeriodStart = document.ReportingPeriod?.Begin ?? DateTime.MinValue,
+                    ReportingPeriodFinish = document.ReportingPeriod?.End ?? DateTime.MinValue
+                };
+            var created = new Fns534SubmissionDC();
+            created.AddDocument(submissionDocument);
+            foreach (var attachment in parameters.Attachments)
+                created.AddDocument(new Fns534SubmissionAttachmentDocument
+                    {
+                        FileName = attachment.FileName,
+                        Content = File.ReadAllBytes(attachment.LocalFileFullPath),
+                        ContentType = FnsFiles.ContentTypeOf(attachment),
+                        ParentDocument = submissionDocument
+                    });
+
+            Organization organization;
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, submissionDocument.IfnsCode);
+                organization = FnsSubjects.FindOrganization(nHibernateService, submissionDocument.Inn, submissionDocument.Kpp);
+                FnsSubjects.Assign(nHibernateService, created, organization);
+                nHibernateService.SaveOrUpdate(created);
+            }
+            notificationBus.Notify(new DCCreatedEvent(created));
+            return new DCCreationResult<IFns534SubmissionDC>(
+                created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, submissionDocument.Inn, submissionDocument.Kpp) : null);
+        }
+    }
+
+    public class OldFnsCore : IOldFnsCore
+    {
+        private readonly ISessionContainerFactory sessionContainerFactory;
+
+        public OldFnsCore(ISessionContainerFactory sessionContainerFactory)
+        {
+            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+        }
+
+        public MNSReportDC FindDC(Guid dcId)
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+                return (MNSReportDC)(sessionContainer.Get<INHibernateService>().Get<DC>(dcId) as MNSReportDC).Loaded();
+        }
+    }
+
+    /// <summary>Reading the files of the tax service's docflows.</summary>
+    internal static class FnsFiles
+    {
+        /// <summary>The file read as a tax document; a file of another kind or damaged is refused with the error adding handles.</summary>
+        public static FnsDocument Read(FormatsReader formatsReader, byte[] content, string expectedKind)
+        {
+            try
+            {
+                return formatsReader.ReadFnsDocument(content, new KELiteInputProperties());
+            }
+            catch (DocumentFormatException exception)
+            {
+                throw new AddDocumentErrorException("Файл не является " + expectedKind + ".", exception.Message, exception);
+            }
+        }
+
+        /// <summary>The report's values as its file states them.</summary>
+        public static void Describe(Report report, FnsDocument document)
+        {
+            report.FormName = document.ShortFormName ?? document.FormName;
+            report.Knd = document.Knd;
+            report.Gfv = document.Gfv;
+            report.Inn = document.TaxPayer?.Inn;
+            report.Kpp = document.TaxPayer?.Kpp;
+            report.FullName = document.TaxPayer?.FullName ?? document.TaxPayer?.Fio;
+            report.IdPol = ReceiverCode(document);
+            report.KodNo = document.KodNo ?? document.IfnsCode;
+            report.PrizVidDoc = document.PrizVidDoc;
+            report.PeriodOtchStart = document.ReportingPeriod?.Begin ?? DateTime.MinValue;
+            report.PeriodOtchFinish = document.ReportingPeriod?.End ?? DateTime.MinValue;
+        }
+
+        /// <summary>The inspection the file is addressed to: the interregional one when the file names it, else the inspection itself.</summary>
+        public static string ReceiverCode(IFnsDocument document) => string.IsNullOrEmpty(document.MriCode) ? document.IfnsCode : document.MriCode;
+
+        /// <summary>A file in the standard format (XML), or text.</summary>
+        public static ContentType ContentTypeOf(IFileDocumentProxy file) =>
+            string.Equals(Path.GetExtension(file.FileName), ".xml", StringComparison.OrdinalIgnoreCase) ? ContentType.Standard : ContentType.Text;
+    }
+
+    /// <summary>The organization of the accounts a tax document names, and the inspection it is addressed to.</summary>
+    internal static class FnsSubjects
+    {
+        /// <summary>
+        /// The organization with the INN and KPP of an enabled account; null when none has it. Several enabled accounts
+        /// with it, or several such organizations of one account, can't be told apart.
+        /// </summary>
+        public static Organization FindOrganization(INHibernateService nHibernateService, string inn, string kpp)
+        {
+            var innKpp = new InnKpp(inn, kpp);
+            var found = nHibernateService.GetAll<Organization>()
+                                         .Where(organization => organization.Account != null && !organization.Account.Disabled && organization.GetInnKpp().Equals(innKpp))
+                                         .ToList();
+            var criterion = new InnKppCriterionDescription(innKpp);
+            if (found.Select(organization => organization.Account.Id).Distinct().Count() > 1)
+                throw new AmbiguousAccountSelectionException(criterion);
+            if (found.Count > 1)
+                throw new AmbiguousOrganizationSelectionException(criterion, found[0].Account);
+            return found.SingleOrDefault();
+        }
+
+        /// <summary>The tax inspection with the code, added when the database has none.</summary>
+        public static Inspection FindOrAddInspection(INHibernateService nHibernateService, string inspectionCode)
+        {
+            if (string.IsNullOrEmpty(inspectionCode))
+                return null;
+            var inspection = nHibernateService.GetAll<Inspection>().FirstOrDefault(found => found.GetType() == typeof(Inspection) && found.InspectionCode == inspectionCode);
+            if (inspection != null)
+                return inspection;
+            inspection = new Inspection {InspectionCode = inspectionCode};
+            nHibernateService.SaveOrUpdate(inspection);
+            return inspection;
+        }
+
+        /// <summary>Gives the docflow the organization, and the warrant the program keeps for it when its documents need one.</summary>
+        public static void Assign(INHibernateService nHibernateService, DC dc, Organization organization)
+        {
+            dc.Organization = organization;
+            if (organization == null || dc.FindDocument<WarrantDocument>() != null)
+                return;
+            var warrant = nHibernateService.GetAll<WarrantDBCacheItem>().FirstOrDefault(item => item.OrganizationId == organization.Id);
+            if (warrant != null && warrant.NeedWarrantFlag)
+                dc.AddDocument(new WarrantDocument {FileName = "Доверенность.xml", Content = warrant.WarrantContent, ContentType = ContentType.Standard});
+        }
+
+        public static AddDocumentWarningException OrganizationNotFound(DCType dcType, string inn, string kpp)
+        {
+            var innKpp = new InnKpp(inn, kpp);
+            return new AddDocumentWarningException(
+                dcType, AddDocumentWarningType.InvalidOrganization,
+                "Организация с " + new InnKppCriterionDescription(innKpp).GetSearchConditionDescription() + " не найдена.",
+                "Документ добавлен без организации. Добавьте организацию в меню \"Настройки/Пользователи и организации\", и документ будет отнесен к ней.",
+                new Dictionary<AdditionExceptionParams, object> {{AdditionExceptionParams.OrganizationKey, innKpp.ToString()}, {AdditionExceptionParams.OrganizationInnKpp, innKpp}});
+        }
+    }
+}
