@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
@@ -26,6 +27,10 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>The tax reports of the order before 534.</summary>
         IOldFnsCore OldFnsCore { get; }
+
+        /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
+        IJobQueueManager JobQueueManager { get; }
+        IJobBackgroundWorker JobBackgroundWorker { get; }
 
         /// <summary>The descriptors of the docflows the program's lists hold.</summary>
         IDCsStorage DCsStorage { get; }
@@ -52,9 +57,11 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IDCCore[] dcCores;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage,
-                          IOldFnsCore oldFnsCore)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage, IJobQueueManager jobQueueManager,
+                          IJobBackgroundWorker jobBackgroundWorker, IOldFnsCore oldFnsCore)
         {
+            JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+            JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
@@ -78,6 +85,10 @@ namespace TelnoVik.LIT.KELite.Core
         public IBadDCCore BadDCCore { get; }
 
         public IOldFnsCore OldFnsCore { get; }
+
+        public IJobQueueManager JobQueueManager { get; }
+
+        public IJobBackgroundWorker JobBackgroundWorker { get; }
 
         public IDCsStorage DCsStorage { get; }
 
