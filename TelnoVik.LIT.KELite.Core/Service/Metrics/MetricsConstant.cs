@@ -28,6 +28,10 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Event_UserAction,
                 Event_PfrMigration,
                 Event_RequestPackagesForPeriodMetricsSender,
+                UsersAndOrganizationsWindow,
+                AddOrganizationWindow,
+                EditOrganizationWindow,
+                KELiteWebEditor,
                 DocflowsReceiving,
                 DocflowsAddition
             }
@@ -48,6 +52,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 OpenPfrMigrationForm,
                 MigrationFormShowed,
                 PfrMigrationFormButtonClickByUser,
+                DoubleClick,
+                Change,
                 DocflowsListReceived,
                 DocflowReceived,
                 DocflowNotReceived
@@ -57,6 +63,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
             {
                 NotificationName_Unknown,
                 OldArchiveAdNotification,
+                SfrRemovalNotification,
+                FssRemovalNotification,
+                LettersRemovalNotification,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
                 StartEditingReportButton,
@@ -78,6 +87,13 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Close,
                 Begin,
                 End,
+                AddNewOrgButton,
+                AddButton,
+                CloseButton,
+                ChangeOrgButton,
+                EditWarrantForOrgCertificateLink,
+                EditWarrantForPersonCertificateLink,
+                WebEditor,
                 ReceiveForActiveAccountsButton,
                 ReceiveForAccountButton,
                 ReceiveWithSelectPeriodButton,
