@@ -28,6 +28,9 @@ namespace TelnoVik.LIT.KELite.Core
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
 
+        /// <summary>The tax reports of the order before 534.</summary>
+        IOldFnsCore OldFnsCore { get; }
+
         /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
         IJobQueueManager JobQueueManager { get; }
         IJobBackgroundWorker JobBackgroundWorker { get; }
@@ -69,9 +72,9 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly Lazy<ILicenceInfo> licenceInfo;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage, IJobQueueManager jobQueueManager,
-                          IJobBackgroundWorker jobBackgroundWorker, ICertificatesUpdater certificatesUpdater, IActiveAccountsUpdater activeAccountsUpdater,
-                          ILicenceInfoProvider licenceInfoProvider)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
+                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider,
+                          IDCsStorage dcsStorage, IJobQueueManager jobQueueManager, IJobBackgroundWorker jobBackgroundWorker, IOldFnsCore oldFnsCore)
         {
             JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
             JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
@@ -86,6 +89,7 @@ namespace TelnoVik.LIT.KELite.Core
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
             DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
+            OldFnsCore = oldFnsCore ?? throw new ArgumentNullException(nameof(oldFnsCore));
             ClientVersion = CoreVersion;
         }
 
@@ -99,6 +103,8 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IOldFnsCore OldFnsCore { get; }
 
         public IJobQueueManager JobQueueManager { get; }
 
