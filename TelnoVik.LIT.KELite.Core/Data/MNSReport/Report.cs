@@ -51,13 +51,16 @@ namespace TelnoVik.LIT.KELite.Core.Data.MNSReport
     public interface IMNSReportDC : IFnsReportDC
     {
         /// <summary>The receipt of the report; null while there is none.</summary>
-        Confirmation Confirmation { get; }
+        Confirmation FindConfirmation();
     }
 
-    /// <summary>Such docflows are kept as they came; their status is kept with them.</summary>
+    /// <summary>
+    /// Such docflows are kept as they came; their status is kept with them. (The documents it holds are found by methods:
+    /// a property that refers to a document would be taken for a reference by the query builder.)
+    /// </summary>
     public class MNSReportDC : FnsReportDC, IMNSReportDC
     {
-        public virtual Confirmation Confirmation => FindLatestDocument<Confirmation>();
+        public virtual Confirmation FindConfirmation() => FindLatestDocument<Confirmation>();
     }
 
     /// <summary>The receipt of a report of the earlier order, in the standard format (it names the report's file).</summary>

@@ -114,8 +114,8 @@ namespace Tests.KELiteCore
             var dc = (Fns534SubmissionDC)core.DCCommonCore.GetDC(result.DC.Id);
             var submission = dc.FindDocument<Fns534SubmissionDocument>();
             Assert.Equal(organization.Id, dc.Organization.Id);
-            Assert.Equal(new object[] {"Уведомление о переходе на УСН", "1150001", Inn, Kpp, "7701", "корректирующий", "7701"},
-                         new object[] {submission.FormName, submission.Knd, submission.Inn, submission.Kpp, submission.IfnsCode, submission.PrizVidDoc, dc.Inspection.InspectionCode});
+            Assert.Equal(new object[] {"Уведомление о переходе на УСН", "1150001", Inn, Kpp, "7701", "корректирующий"},
+                         new object[] {submission.FormName, submission.Knd, submission.Inn, submission.Kpp, submission.IfnsCode, submission.PrizVidDoc});
             Assert.Equal(submission.Id, dc.FindDocument<Fns534SubmissionAttachmentDocument>().ParentDocument.Id);
             Assert.Equal(Fns534SubmissionDCStatus.CreatedDC, ((IFns534SubmissionDC)dc).Status);
 

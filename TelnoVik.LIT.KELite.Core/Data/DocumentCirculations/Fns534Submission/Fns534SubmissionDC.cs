@@ -2,7 +2,6 @@
 // the 534 order (an inventory of documents with its attachments), whose status follows the documents that come.
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
-using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission.Documents;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.UIStatuses;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
@@ -112,9 +111,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
         public virtual IProviderProtocol ProviderProtocol => this.FindProviderProtocol();
 
         public virtual IProviderProtocol WarrantProviderProtocol => this.FindWarrantProviderProtocol();
-
-        /// <summary>The inventory of the submission; null when the docflow has none.</summary>
-        public virtual Fns534SubmissionDocument SubmissionDocument => FindDocument<Fns534SubmissionDocument>();
 
         public override DCUIStatus UIStatus
         {

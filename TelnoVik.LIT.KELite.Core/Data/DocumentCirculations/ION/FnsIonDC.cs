@@ -124,9 +124,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
 
         public virtual IProviderProtocol WarrantProviderProtocol => this.FindWarrantProviderProtocol();
 
-        /// <summary>The request itself; null when the docflow has none.</summary>
-        public virtual FnsIonRequestDocument Request => FindDocument<FnsIonRequestDocument>();
-
         public override void AddDocument(Document document)
         {
             base.AddDocument(document);
