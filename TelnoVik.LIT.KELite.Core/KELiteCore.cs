@@ -4,11 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
-<<<<<<< HEAD
 using TelnoVik.LIT.KELite.Core.Jobs;
-=======
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
->>>>>>> kelite-services
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
 using TelnoVik.LIT.KELite.Core.Service.Manager.CertificateUpdaters;
@@ -72,21 +69,16 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly Lazy<ILicenceInfo> licenceInfo;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-<<<<<<< HEAD
                           IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, IDCsStorage dcsStorage, IJobQueueManager jobQueueManager,
-                          IJobBackgroundWorker jobBackgroundWorker)
+                          IJobBackgroundWorker jobBackgroundWorker, ICertificatesUpdater certificatesUpdater,
+                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider)
         {
             JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
             JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
-=======
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
-                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider)
-        {
             this.certificatesUpdater = certificatesUpdater ?? throw new ArgumentNullException(nameof(certificatesUpdater));
             this.activeAccountsUpdater = activeAccountsUpdater ?? throw new ArgumentNullException(nameof(activeAccountsUpdater));
             if (licenceInfoProvider == null) throw new ArgumentNullException(nameof(licenceInfoProvider));
             licenceInfo = new Lazy<ILicenceInfo>(licenceInfoProvider.GetLicenceInfo);
->>>>>>> kelite-services
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
