@@ -55,7 +55,16 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH
             foreach (var dcClass in DCClassesOf(dcType))
             {
                 var builder = new HqlConditionBuilder(dcClass, IsEntity);
-                var condition = builder.Build(expression);
+                string condition;
+                try
+                {
+                    condition = builder.Build(expression);
+                }
+                catch (UnrelatedFieldException)
+                {
+                    // A class of the kind without the condition's fields has no docflows that meet it.
+                    continue;
+                }
                 var root = HqlConditionBuilder.RootAlias;
                 var query = Session.CreateQuery($"select {root}.Id, {root}.CreateTime from {dcClass.FullName} {root} where {condition} order by {root}.CreateTime desc");
                 SetParameters(query, builder);

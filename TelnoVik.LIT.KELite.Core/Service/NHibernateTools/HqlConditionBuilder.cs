@@ -118,7 +118,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NHibernateTools
             var alias = "f" + subqueryCount++;
             var link = FindLink(rootType, field.TableType, 2);
             if (link == null)
-                throw new ArgumentException($"Поле {field} не связано с классом {rootType.Name}");
+                throw new UnrelatedFieldException(field, rootType);
             return RootAlias + link.RootPath + " in (select " + alias + link.FieldPath + " from " + field.TableType.FullName + " " + alias +
                    " where " + condition(alias + "." + field.Name) + ")";
         }
@@ -164,5 +164,14 @@ namespace TelnoVik.LIT.KELite.Core.Service.NHibernateTools
         private IEnumerable<PropertyInfo> EntityProperties(Type type) =>
             type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(property => property.PropertyType.IsClass && property.PropertyType != typeof(string) && isEntity(property.PropertyType));
+    }
+
+    /// <summary>A condition names a field of a class that the queried class is not linked with.</summary>
+    public class UnrelatedFieldException : ArgumentException
+    {
+        public UnrelatedFieldException(Field field, Type rootType)
+            : base($"Поле {field} не связано с классом {rootType.Name}")
+        {
+        }
     }
 }

@@ -120,7 +120,7 @@ namespace Tests.KELiteCore
             processor.ValidateGroups(groups);
 
             Assert.Equal(new[] {PfrBunchGroupType.CombinedReport, PfrBunchGroupType.SingleBunch, PfrBunchGroupType.CombinedReportWithBadFileOrFormAttribute},
-                         groups.Select(group => group.GroupType));
+                         groups.Select(group => group.GroupType).ToArray());
             var set = groups[0];
             Assert.Equal(new[] {"РСВ-1", "РСВ-1 (Раздел 6)"}, set.Items.Select(item => item.BunchDescriptorWithFile.PfrBunchDescriptor.FormName));
             Assert.Empty(set.Problems);
