@@ -2,6 +2,7 @@
 // the statistics offices (Росстат): a report file, read with the formats' readers on the program's classification,
 // becomes the report's docflow for the organization it names.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Kontur.FormsClassification.Core;
@@ -16,6 +17,14 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
 using TelnoVik.LIT.KELite.Core.Data.Subjects.Sfr;
+using TelnoVik.LIT.KELite.Core.Docflows.Models;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Transport;
+using KE.API.ExternDocflowServiceV2;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.TransportObjects;
+using KE.API.TransportObjects.Constants.StatReports;
+using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
@@ -25,8 +34,12 @@ using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.KELite.Core
 {
-    /// <summary>What the cores of the fund and statistics reports share: the session, the bus, the classification, the report's sending rule.</summary>
-    public abstract class ReportCoreBase : IDCCore
+    /// <summary>
+    /// What the cores of the fund and statistics reports share: the session, the bus, the classification, the report's
+    /// sending rule; their reports are checked by the service's operator when sent (the queue has no check of its
+    /// own for them) and have no printed forms of their own.
+    /// </summary>
+    public abstract class ReportCoreBase : DCCoreBase
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
@@ -34,7 +47,8 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly Func<IClassificationProvider> classificationProvider;
 
         protected ReportCoreBase(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore,
-                                 Func<IClassificationProvider> classificationProvider)
+                                 Func<IClassificationProvider> classificationProvider, IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
@@ -42,14 +56,18 @@ namespace TelnoVik.LIT.KELite.Core
             this.classificationProvider = classificationProvider ?? throw new ArgumentNullException(nameof(classificationProvider));
         }
 
-        public abstract DCType DCType { get; }
-
         /// <summary>A report not sent yet, not being checked, whose check found no errors unless they are ignored.</summary>
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) =>
             dc != null && dc.DCType == DCType && !dc.SendTime.HasValue && dc.UIStatus != Data.DocumentCirculations.UIStatuses.CommonDCUIStatuses.CheckProcessing &&
             (ignoreCheckErrors || dc.UIStatus != Data.DocumentCirculations.UIStatuses.CommonDCUIStatuses.CheckedErrors);
 
         protected IClassificationProvider Classification => classificationProvider();
+
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
 
         /// <summary>Reads the report file; a file the reader refuses ends in an error of adding with the reader's words.</summary>
         protected static T Read<T>(IFileDocumentProxy file, Func<Stream, T> read, string kindName) where T : class
@@ -106,8 +124,9 @@ namespace TelnoVik.LIT.KELite.Core
 
     public class SfrCore : ReportCoreBase, ISfrCore
     {
-        public SfrCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider)
-            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider)
+        public SfrCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider,
+                       IJobQueueManager jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider, jobQueueManager)
         {
         }
 
@@ -129,6 +148,7 @@ namespace TelnoVik.LIT.KELite.Core
                             FileName = file.FileName,
                             FormName = form?.ShortName,
                             Description = form?.Name,
+                            Gfv = report.Gfv,
                             PfrRegistrationNumber = Property("RegNumber"),
                             CorrectionType = Property("CorrectionType"),
                             BeginPeriod = Ticks(report, "AccountingPeriodBegin"),
@@ -138,6 +158,47 @@ namespace TelnoVik.LIT.KELite.Core
                     return sfrDC;
                 });
             return new SfrReportDCCreationResult((ISfrReportDC)dc, report);
+        }
+
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var sfr = (SfrReportDC)dc;
+            var report = sfr.GetReport();
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.SfrReportServiceApi, ExternDocFlowEnum.SfrReport, "urn:transaction:sfr-report",
+                                document => document is SfrReportDocument ? "urn:document:sfr-report" : "urn:document:sfr-report-attachment",
+                                new SfrReportDocflowDescription(sfr.SfrInspection?.UpfrCode, report.PfrRegistrationNumber, dc.Organization.Inn, report.Gfv.ToString(),
+                                                                report.BeginPeriod?.ToString("yyyy-MM-dd"), report.EndPeriod?.ToString("yyyy-MM-dd"), report.CorrectionType));
+            sfr.StatusEnum = SfrReportDCStatus.SubmitedByOperator;
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<SfrReportDC>(docflow.Id);
+
+        /// <summary>The fund's answers by their transaction: the first document is the answer, the others its attachments.</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (SfrReportDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<SfrReportDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                {
+                    if (first != null)
+                        return new SfrReportAttachmentDocument {ParentDocument = first};
+                    var type = transaction.Type ?? "";
+                    if (type.EndsWith("report", StringComparison.Ordinal))
+                        return new SfrReportDocument {IsInitial = true};
+                    if (type.EndsWith("acknowledgement", StringComparison.Ordinal))
+                        return new SfrReportAcknowledgementDocument();
+                    if (type.EndsWith("refinement-notice-receipt", StringComparison.Ordinal))
+                        return new SfrReportProtocolRefinementNoticeReceiptDocument();
+                    if (type.EndsWith("refinement-notice", StringComparison.Ordinal))
+                        return new SfrReportProtocolRefinementNoticeDocument();
+                    if (type.EndsWith("decline-notice", StringComparison.Ordinal))
+                        return new SfrReportDeclineNoticeDocument();
+                    if (type.EndsWith("impossible-delivery-notice", StringComparison.Ordinal))
+                        return new SfrReportImpossibleDeliveryNoticeDocument();
+                    return type.EndsWith("protocol", StringComparison.Ordinal) ? new SfrReportProtocolCheckDocument() : null;
+                });
+            return dc;
         }
 
         /// <summary>The fund's office of the code, kept as a new office when the program does not know it; null for no code.</summary>
@@ -162,8 +223,9 @@ namespace TelnoVik.LIT.KELite.Core
 
     public class StatCore : ReportCoreBase, IStatCore
     {
-        public StatCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider)
-            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider)
+        public StatCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider,
+                       IJobQueueManager jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider, jobQueueManager)
         {
         }
 
@@ -183,6 +245,8 @@ namespace TelnoVik.LIT.KELite.Core
                             FileName = file.FileName,
                             FormName = report.ShortFormName ?? report.Okud,
                             Description = report.FormName,
+                            Gfv = report.Gfv,
+                            PeriodCode = report.PeriodCode,
                             Okpo = report.Okpo,
                             Okud = report.Okud,
                             BeginPeriod = report.ReportingPeriod?.Begin,
@@ -192,6 +256,55 @@ namespace TelnoVik.LIT.KELite.Core
                         });
                     return dc;
                 });
+        }
+
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var stat = (StatReportDC)dc;
+            var report = stat.GetReport();
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.StatReportServiceApi, ExternDocFlowEnum.StatReport, StatReportsTransactionTypes.Report,
+                                document => DocumentTypes.StatReport.Report,
+                                new StatReportDocflowDescription
+                                    {
+                                        Gfv = report.Gfv, PeriodBegin = report.BeginPeriod ?? DateTime.MinValue, PeriodEnd = report.EndPeriod ?? DateTime.MinValue,
+                                        PeriodCode = report.PeriodCode, Recipient = stat.StatInspection?.TogsCode, Okud = report.Okud
+                                    });
+            stat.StatusEnum = StatReportDCStatus.Sent;
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<StatReportDC>(docflow.Id);
+
+        /// <summary>The office's answers by their transaction (the date confirmation by its document's type).</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (StatReportDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<StatReportDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                {
+                    if (received.Type == StatReportsDocumentTypes.DateConfirmation || received.Type == DocumentTypes.StatReport.DateConfirmation)
+                        return new StatReportDateConfirmationDocument();
+                    switch (transaction.Type)
+                    {
+                    case StatReportsTransactionTypes.ReportReceipt:
+                        return new StatReportDeliveryNotificationDocument();
+                    case StatReportsTransactionTypes.ProtocolPositive:
+                        return new StatReportProtocolPositiveDocument();
+                    case StatReportsTransactionTypes.ProtocolNegative:
+                        return new StatReportProtocolNegativeDocument();
+                    case StatReportsTransactionTypes.ProtocolV2Positive:
+                        return new StatReportProtocolV2PositiveDocument();
+                    case StatReportsTransactionTypes.ProtocolV2Precise:
+                        return new StatReportProtocolV2ConditionalPositiveDocument();
+                    case StatReportsTransactionTypes.ProtocolV2Negative:
+                        return new StatReportProtocolV2NegativeDocument();
+                    case StatReportsTransactionTypes.ProtocolV2Reject:
+                        return new StatReportProtocolV2RejectDocument();
+                    default:
+                        return first == null && (transaction.Type ?? "").EndsWith("report", StringComparison.Ordinal) ? new StatReportDocument {IsInitial = true} : null;
+                    }
+                });
+            return dc;
         }
 
         /// <summary>The office of the code, kept as a new office when the program does not know it; null for no code.</summary>
@@ -216,8 +329,9 @@ namespace TelnoVik.LIT.KELite.Core
 
     public class FssCore : ReportCoreBase, IFssCore
     {
-        public FssCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider)
-            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider)
+        public FssCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore, Func<IClassificationProvider> classificationProvider,
+                       IJobQueueManager jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, dcCommonCore, classificationProvider, jobQueueManager)
         {
         }
 
@@ -236,6 +350,7 @@ namespace TelnoVik.LIT.KELite.Core
                             FileName = file.FileName,
                             FormName = report.ShortFormName,
                             Description = report.FormName,
+                            Gfv = report.Gfv,
                             RegNumber = report.RegNum,
                             SubordinateCode = report.KpsNum,
                             NumCorr = report.NumCorr,
@@ -246,6 +361,42 @@ namespace TelnoVik.LIT.KELite.Core
                         });
                     return dc;
                 });
+        }
+
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var fss = (FssDC)dc;
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.Fss4ReportServiceApi, ExternDocFlowEnum.Fss4Report, TransactionTypes.Fss.Report,
+                                document => DocumentTypes.FssReport.Report, new Fss4ReportDocflowDescription(fss.Report?.Gfv.ToString(), fss.Report?.RegNumber));
+            fss.StatusEnum = FssDCStatus.Sent;
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<FssDC>(docflow.Id);
+
+        /// <summary>The gateway's and the fund's answers by their transaction.</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (FssDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<FssDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                {
+                    switch (transaction.Type)
+                    {
+                    case TransactionTypes.Fss.ReportAcceptanceResult:
+                        return new FssReportConfirmationDocument();
+                    case TransactionTypes.Fss.ReportError:
+                        return new FssErrorDocument();
+                    case TransactionTypes.Fss.ReportProcessingResultPositive:
+                    case TransactionTypes.Fss.ReportProcessingResultSuppositive:
+                        return new FssReceiptDocument();
+                    case TransactionTypes.Fss.ReportProcessingResultNegative:
+                        return new FssErrorReceiptDocument();
+                    default:
+                        return first == null && (transaction.Type ?? "").EndsWith("report", StringComparison.Ordinal) ? new FssReportDocument() : null;
+                    }
+                });
+            return dc;
         }
     }
 

@@ -18,6 +18,13 @@ using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Core.Utility;
+using TelnoVik.LIT.KELite.Core.Docflows.Models;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Transport;
+using KE.API.ExternDocflowServiceV2;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.TransportObjects;
+using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
 using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.KELite.Core
@@ -40,7 +47,7 @@ namespace TelnoVik.LIT.KELite.Core
         void RemoveDC(IPFRReportDC dc);
     }
 
-    public class PfrCore : IPfrCore
+    public class PfrCore : DCCoreBase, IPfrCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
@@ -49,7 +56,8 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly IPfrBunchesValidator bunchesValidator;
 
         public PfrCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IDCCommonCore dcCommonCore,
-                       IPfrBunchDescriptorFactory bunchDescriptorFactory, IPfrBunchesValidator bunchesValidator)
+                       IPfrBunchDescriptorFactory bunchDescriptorFactory, IPfrBunchesValidator bunchesValidator, IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
@@ -58,10 +66,10 @@ namespace TelnoVik.LIT.KELite.Core
             this.bunchesValidator = bunchesValidator ?? throw new ArgumentNullException(nameof(bunchesValidator));
         }
 
-        public DCType DCType => DCType.Pfr;
+        public override DCType DCType => DCType.Pfr;
 
         /// <summary>A report not sent yet that is not being checked, and whose check found no errors unless they are ignored.</summary>
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) =>
             dc is IPFRReportDC report && !report.SendTime.HasValue && report.StatusEnum != PFRReportDCStatus.IsChecking &&
             (ignoreCheckErrors || report.StatusEnum != PFRReportDCStatus.HasErrors);
 
@@ -118,6 +126,62 @@ namespace TelnoVik.LIT.KELite.Core
         }
 
         public void RemoveDC(IPFRReportDC dc) => dcCommonCore.RemoveDC(dc);
+
+        /// <summary>Sends the bunches and attachments to the insurer's office under its registration number.</summary>
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var report = (PFRReportDC)dc;
+            report.StatusEnum = PFRReportDCStatus.IsSending;
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.PfrReportServiceApi, ExternDocFlowEnum.PfrReport, TransactionTypes.Pfr.Report,
+                                document => document is PFRBunchDocument ? DocumentTypes.PfrReport.Report
+                                            : document is PFRReportDescriptionDocument ? DocumentTypes.PfrReport.Description
+                                            : DocumentTypes.PfrReport.Attachment,
+                                new PfrReportDocflowDescription(report.PfrInspection?.UpfrCode, report.PfrRegistrationNumber));
+            report.StatusEnum = PFRReportDCStatus.Sent;
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<PFRReportDC>(docflow.Id);
+
+        /// <summary>
+        /// The fund's answers by their transaction: the acknowledgement, the protocol (taken in or not) with its
+        /// appendices, the error of sending; the bunches and attachments of a report sent from elsewhere.
+        /// </summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (PFRReportDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<PFRReportDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                {
+                    if (received.Type == DocumentTypes.PfrReport.ProtocolAppendix)
+                        return new PFRReportProtocolAppendixDocument {ParentDocument = first};
+                    switch (transaction.Type)
+                    {
+                    case TransactionTypes.Pfr.ReportAcknowledgement:
+                        return new PFRReportAcknowledgementDocument();
+                    case TransactionTypes.Pfr.ProtocolPositive:
+                    case TransactionTypes.Pfr.ProtocolNegative:
+                        return new PFRReportProtocolDocument {Accepted = transaction.Type == TransactionTypes.Pfr.ProtocolPositive};
+                    case TransactionTypes.Pfr.ReportSendError:
+                    case TransactionTypes.Pfr.UpfrError:
+                        return new PFRSendErrorDocument();
+                    default:
+                        if (!(transaction.Type ?? "").EndsWith("report", StringComparison.Ordinal))
+                            return null;
+                        return received.Type == DocumentTypes.PfrReport.Attachment ? new PFRAttachmentDocument()
+                               : received.Type == DocumentTypes.PfrReport.Description ? new PFRReportDescriptionDocument()
+                               : (Document)new PFRBunchDocument();
+                    }
+                });
+            return dc;
+        }
+
+        /// <summary>The bunches are checked by the fund's office when the report comes (the queue has no check of its own for them).</summary>
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
 
         private IPFRReportDC Create(IEnumerable<IDocumentProxy> bunchFiles, IFileDocumentProxy[] protocols, IFileDocumentProxy[] attachments)
         {

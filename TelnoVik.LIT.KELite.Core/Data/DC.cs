@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
             Documents = new List<Document>();
         }
 
-        public virtual Guid Id { get; protected set; }
+        public virtual Guid Id { get; protected internal set; }
         public abstract DCType DCType { get; }
         public virtual int Status { get; set; }
         public abstract DCUIStatus UIStatus { get; }

@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
             SignatureList = new List<Signature>();
         }
 
-        public virtual Guid Id { get; protected set; }
+        public virtual Guid Id { get; protected internal set; }
         public virtual DC DC { get; set; }
         public virtual Document ParentDocument { get; set; }
         public virtual string FileName { get; set; }

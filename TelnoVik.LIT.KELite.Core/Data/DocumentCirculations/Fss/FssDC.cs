@@ -132,6 +132,8 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss
             UserType = "Отчет";
         }
 
+        /// <summary>The version of the report's form (its id in the classification).</summary>
+        public virtual int Gfv { get; set; }
         public virtual string RegNumber { get; set; }
         /// <summary>The insurer's subordination code (код подчиненности).</summary>
         public virtual string SubordinateCode { get; set; }
@@ -194,6 +196,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss
             Property(x => x.SubordinateCode, m => m.Column("FssSubordinateCode"));
             Property(x => x.NumCorr, m => m.Column("FssNumCorr"));
             Property(x => x.PeriodDescription, m => m.Column("FssPeriodDescription"));
+            Property(x => x.Gfv, m => m.Column("FssGfv"));
         }
     }
 

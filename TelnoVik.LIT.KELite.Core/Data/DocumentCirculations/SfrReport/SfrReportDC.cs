@@ -140,6 +140,8 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
             UserType = "Отчет";
         }
 
+        /// <summary>The version of the report's form (its id in the classification).</summary>
+        public virtual int Gfv { get; set; }
         /// <summary>The insurer's registration number in the fund.</summary>
         public virtual string PfrRegistrationNumber { get; set; }
         public virtual DateTime? BeginPeriod { get; set; }
@@ -230,6 +232,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport
             Property(x => x.BeginPeriod, m => m.Column("SfrBeginPeriod"));
             Property(x => x.EndPeriod, m => m.Column("SfrEndPeriod"));
             Property(x => x.CorrectionType, m => m.Column("SfrCorrectionType"));
+            Property(x => x.Gfv, m => m.Column("SfrGfv"));
         }
     }
 

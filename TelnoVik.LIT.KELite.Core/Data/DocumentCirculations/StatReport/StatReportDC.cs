@@ -162,6 +162,10 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport
             UserType = "Отчет";
         }
 
+        /// <summary>The version of the report's form (its id in the classification; 0 when it was not recognised).</summary>
+        public virtual int Gfv { get; set; }
+        /// <summary>The period's code in the report.</summary>
+        public virtual int PeriodCode { get; set; }
         public virtual string Okpo { get; set; }
         public virtual string Okud { get; set; }
         public virtual DateTime? BeginPeriod { get; set; }
@@ -274,6 +278,8 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport
             Property(x => x.BeginPeriod, m => m.Column("StatBeginPeriod"));
             Property(x => x.EndPeriod, m => m.Column("StatEndPeriod"));
             Property(x => x.PeriodDescription, m => m.Column("StatPeriodDescription"));
+            Property(x => x.Gfv, m => m.Column("StatGfv"));
+            Property(x => x.PeriodCode, m => m.Column("StatPeriodCode"));
         }
     }
 
