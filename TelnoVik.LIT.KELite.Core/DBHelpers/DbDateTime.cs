@@ -9,4 +9,10 @@ namespace TelnoVik.LIT.KELite.Core.DBHelpers
 
         public static bool IsMinimum(DateTime value) => value <= MinValue;
     }
+
+    public static class DbDateTimeExtensions
+    {
+        /// <summary>The date is the database's "no date" (<see cref="DbDateTime.MinValue"/> or earlier).</summary>
+        public static bool IsMinimunDb(this DateTime value) => DbDateTime.IsMinimum(value);
+    }
 }

@@ -40,6 +40,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual bool IsInitial { get; set; }
         public virtual bool IsVisible { get; set; }
         public virtual bool IsExportable { get; set; }
+        public virtual bool IsPrintable => IsVisible && HasContent();
         public virtual byte[] Content { get; set; }
         public virtual IList<Signature> SignatureList { get; protected set; }
 

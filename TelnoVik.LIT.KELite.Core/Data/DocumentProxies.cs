@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using TelnoVik.LIT.KELite.Tools.Data;
-using CoreFile = TelnoVik.LIT.Core.File;
+using IFile = TelnoVik.LIT.Core.IFile;
 using BunchDocumentProxy = TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport.PfrBunchesGrouping.IDocumentProxy;
 
 namespace TelnoVik.LIT.KELite.Core.Data
@@ -53,7 +53,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
 
     public static class DocumentProxyFactory
     {
-        public static IFileDocumentProxy Create(CoreFile file)
+        public static IFileDocumentProxy Create(IFile file)
         {
             if (file == null) throw new ArgumentNullException(nameof(file));
             return new FileDocumentProxy(file.FullPath);

@@ -22,6 +22,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         bool IsInitial { get; }
         bool IsVisible { get; }
         bool IsExportable { get; }
+        /// <summary>It can be offered for printing: it is shown and its content is here (how it prints is its view's).</summary>
+        bool IsPrintable { get; }
         IList<ISignature> Signatures { get; }
 
         bool HasContent();

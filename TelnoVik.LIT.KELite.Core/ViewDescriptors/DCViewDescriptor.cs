@@ -1,5 +1,6 @@
 // TelnoVik.LIT.KELite.Core.ViewDescriptors: the values every kind of docflow shows, and the rules of what may be done.
 using System;
+using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.UIStatuses;
@@ -30,6 +31,8 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
             OrganizationTitle = organization?.Title ?? string.Empty;
             OrganizationInn = organization?.Inn ?? string.Empty;
             OrganizationKpp = organization?.Kpp ?? string.Empty;
+            var printedForm = dc.GetDocuments().OfType<PrintedFormDocument>().LastOrDefault();
+            PrintStatus = printedForm?.Status ?? PrintFormStatus.None;
 
             var sent = dc.SendTime.HasValue;
             var beingChecked = DCUIStatus == CommonDCUIStatuses.CheckProcessing;
@@ -59,6 +62,7 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
         public bool CanSendWithErrors { get; protected set; }
         public bool CanRemove { get; protected set; }
         public bool CanPrint { get; protected set; }
+        public PrintFormStatus PrintStatus { get; }
         public bool IsArchivable { get; protected set; }
         public bool IsAutoArchivable { get; protected set; }
 

@@ -33,6 +33,8 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors
         bool CanRemove { get; }
         /// <summary>Whether its printed form can be asked for.</summary>
         bool CanPrint { get; }
+        /// <summary>Where the docflow's printed form is (its latest one); None when none was asked for.</summary>
+        PrintFormStatus PrintStatus { get; }
         bool IsArchivable { get; }
         /// <summary>Whether the automatic archiving may move it (its exchange is over).</summary>
         bool IsAutoArchivable { get; }

@@ -20,6 +20,9 @@ namespace TelnoVik.LIT.DocumentCirculationsDescription
 
         public static bool operator ==(SignatureType left, SignatureType right) => ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
         public static bool operator !=(SignatureType left, SignatureType right) => !(left == right);
+
+        /// <summary>The type a signature keeps by name (its stored name, as ISignature.SignatureTypeObsolete); none for none.</summary>
+        public static implicit operator SignatureType(string name) => name == null ? null : new SignatureType(name);
     }
 
     /// <summary>The signers a docflow knows.</summary>

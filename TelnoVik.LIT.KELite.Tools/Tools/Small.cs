@@ -189,6 +189,24 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
         public static string GetStringSafely(this string value) => value ?? string.Empty;
     }
 
+    public static class ObjectExtensions
+    {
+        /// <summary>The value's text, or an empty one for none.</summary>
+        public static string ToStringSafely(this object value) => value?.ToString() ?? string.Empty;
+    }
+
+    public static class ExceptionExtensions
+    {
+        /// <summary>The help page of the failure: the first HelpLink set along the inner exceptions; null when none is.</summary>
+        public static string GetHelpLink(this Exception exception)
+        {
+            for (var current = exception; current != null; current = current.InnerException)
+                if (!string.IsNullOrEmpty(current.HelpLink))
+                    return current.HelpLink;
+            return null;
+        }
+    }
+
     public static class DateTimeExtensions
     {
         /// <summary>True for a date that stands for none: the least or the greatest date (a period a report does not state).</summary>
@@ -204,6 +222,22 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
         public static void ForEach<T>(this System.Collections.Generic.IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items) action(item);
+        }
+
+        /// <summary>
+        /// The items by their keys where a key may repeat: the first item of a key is kept and a null key is skipped
+        /// (where ToDictionary would throw).
+        /// </summary>
+        public static System.Collections.Generic.IDictionary<TKey, TValue> ToDictionarySafely<TValue, TKey>(this System.Collections.Generic.IEnumerable<TValue> items, Func<TValue, TKey> getKey)
+        {
+            var result = new System.Collections.Generic.Dictionary<TKey, TValue>();
+            foreach (var item in items)
+            {
+                var key = getKey(item);
+                if (key != null && !result.ContainsKey(key))
+                    result.Add(key, item);
+            }
+            return result;
         }
 
         /// <summary>The items that are not null.</summary>
@@ -227,6 +261,22 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
 
         /// <summary>The rest of the stream as a data piece.</summary>
         public static Data.IDataWithSize ReadData(this Stream stream) => new Data.MemoryData(Data.DataExtensions.ReadFully(stream));
+
+        /// <summary>Writes the rest of the stream into the file, replacing what it held.</summary>
+        public static void WriteToFile(this Stream stream, string fileName)
+        {
+            using (var file = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                stream.CopyTo(file);
+        }
+    }
+
+    public static class BytesExtensions
+    {
+        /// <summary>A stream that reads the bytes.</summary>
+        public static Stream GetStream(this byte[] bytes) => new MemoryStream(bytes, false);
+
+        /// <summary>Writes the bytes into the file, replacing what it held.</summary>
+        public static void WriteToFile(this byte[] bytes, TelnoVik.LIT.Core.File file) => file.WriteAllBytes(bytes);
     }
 
     public static class WebRequestExtensions

@@ -25,7 +25,7 @@ namespace TelnoVik.LIT.ReportsSender.Applications
                     form = CreateForm(licenceInfo.MainWindowTitlePostFix, version);
                     form.Shown += (sender, args) => created.Set();
                     form.HandleCreated += (sender, args) => owner = new Owner(form.Handle);
-                    Application.Run(form);
+                    System.Windows.Forms.Application.Run(form);
                 }) {IsBackground = true, Name = "LoadingForm"};
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();

@@ -79,6 +79,7 @@ namespace TelnoVik.LIT.ReportsSender.Automation
         /// skipped.
         /// </summary>
         private IEnumerable<IAccount> Accounts => accountUtility.GetAccounts()
+                                                                .OfType<IServerAccount>()
                                                                 .Where(x => x.PortalUserId != Guid.Empty)
                                                                 .Where(x => x.AbonentId != Guid.Empty)
                                                                 .Where(x => x.UserId != Guid.Empty);

@@ -292,6 +292,15 @@ namespace TelnoVik.LIT.ReportsSender.Data
             rootDataProvider.ReloadActiveDCs(nHibernateService, presentationFactory, dataProviderFilterFactory);
         }
 
+        /// <summary>
+        /// Every docflow given can be removed: none is sent yet (its view's rule) and none is the one the queue's job
+        /// works on now. With no docflows this returns false.
+        /// </summary>
+        internal bool CanRemove(params DC[] dcs)
+        {
+            return CanDo(dc => DCViewDescriptorFactory.Create(dc).CanRemove && !DCIsOnProcessing(dc), dcs);
+        }
+
         internal void Remove(DC[] dcs)
         {
             // The whole batch is checked before anything is removed. If any DC is not removable,

@@ -571,7 +571,7 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
 
         private void errorListBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            showDetailsButton.Enabled = errorListBox.SelectedItems.Any();
+            showDetailsButton.Enabled = errorListBox.SelectedItems.Count > 0;
         }
 
         /// <summary>

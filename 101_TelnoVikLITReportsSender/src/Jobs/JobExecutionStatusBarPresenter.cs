@@ -29,7 +29,7 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
             // the view is only touched there.
             jobController.WorkStarted += (args => uiContext.Send(new MethodInvoker(OnWorkStarted)));
             jobController.WorkCompleted +=
-                (args => uiContext.Send(new MethodInvoker(() => OnWorkCompleted(args.UserCancelled))));
+                (args => uiContext.Send(new MethodInvoker(() => OnWorkCompleted(args.Cancelled))));
             jobController.CancellationRequested += (() => uiContext.Send(new MethodInvoker(OnCancellationRequested)));
             jobController.ProgressChanged +=
                 (args => uiContext.Send(new MethodInvoker(() => OnProgressChanged(args))));

@@ -271,7 +271,7 @@ namespace TelnoVik.LIT.ReportsSender.PfrMigrationForm
                         continue;
                     }
 
-                    var orgId = dc.PfrOrganization.GetOrganizationId();
+                    var orgId = dc.PfrOrganization.OrganizationId;
                     // Organizations excluded from decrypted-content sending are treated as done,
                     // not failed, for the same reason.
                     if (decryptedContentsOpportunity.DecryptedContentsDisabledFor.Contains(orgId))

@@ -14,9 +14,9 @@ namespace TelnoVik.LIT.ReportsSender.Tools
     {
         public static IList<OrgsPair> GetOrganizationsJoined(IAccount account)
         {
-            var pfrOrgs = account.PfrOrganizations.GetAll();
+            IPFROrganization[] pfrOrgs = account.PfrOrganizations.GetAll();
             var guidsToPfrOrgs = pfrOrgs.ToDictionarySafely(prfOrg => prfOrg.OrganizationId);
-            var innKppsToPfrOrgs = pfrOrgs.ToDictionarySafely(pfrOrg => pfrOrg.GetInnKpp());
+            var innKppsToPfrOrgs = pfrOrgs.ToDictionarySafely(pfrOrg => new InnKpp(pfrOrg.Inn, pfrOrg.Kpp));
             return account.FnsOrganizations.GetAll().Select(org => new OrgsPair(org, FindPfrOrg(guidsToPfrOrgs, innKppsToPfrOrgs, org))).ToList();
         }
 

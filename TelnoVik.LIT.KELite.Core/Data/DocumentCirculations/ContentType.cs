@@ -118,6 +118,12 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations
             where TDocument : IDocument =>
             new DocumentMatch(typeof(TDocument), document => condition((TDocument)document), displayRegion);
 
+        /// <summary>The documents of a class that belong to a document of another class (a printed form of a report).</summary>
+        public static DocumentMatch Create<TDocument, TParentDocument>(DocumentDisplayRegion displayRegion = DocumentDisplayRegion.Anywhere)
+            where TDocument : IDocument
+            where TParentDocument : IDocument =>
+            new DocumentMatch(typeof(TDocument), document => document.ParentDocument is TParentDocument, displayRegion);
+
         public Type DocumentType { get; }
         public Func<IDocument, bool> Condition { get; }
         public DocumentDisplayRegion DisplayRegion { get; }

@@ -134,11 +134,24 @@ namespace TelnoVik.LIT.ReportsSender.Actions.ExportDC
 
         private static string GetGroupDirectoryFor<Org>([CanBeNull] Org organization, [NotNull] string defaultOrganizationName, Func<Org, string> getOrgPrefix) where Org : IOrganization
         {
+            if(organization != null)
+                return GetGroupDirectoryName(getOrgPrefix(organization), organization.Title);
+            return defaultOrganizationName;
+        }
+
+        /// <summary>The pension fund's insurer: its folder is named as an organization's.</summary>
+        private static string GetGroupDirectoryFor([CanBeNull] IPFROrganization organization, [NotNull] string defaultOrganizationName, Func<IPFROrganization, string> getOrgPrefix)
+        {
+            if(organization != null)
+                return GetGroupDirectoryName(getOrgPrefix(organization), organization.Title);
+            return defaultOrganizationName;
+        }
+
+        private static string GetGroupDirectoryName([CanBeNull] string prefix, string title)
+        {
             // A null prefix becomes empty and Trim removes the leading space, so the folder name
             // is then just the sanitized title.
-            if(organization != null)
-                return ((getOrgPrefix(organization) ?? string.Empty) + " " + GetStringSafely(organization.Title, 30)).Trim();
-            return defaultOrganizationName;
+            return ((prefix ?? string.Empty) + " " + GetStringSafely(title, 30)).Trim();
         }
 
         [NotNull] private readonly IGUIRepresentationsFactory guiRepresentationsFactory;

@@ -19,10 +19,8 @@ using TelnoVik.LIT.KELite.Tools.Formats;
 using TelnoVik.LIT.ReportsSender.Actions.ReportGrouping;
 using TelnoVik.LIT.ReportsSender.AddReports.Commands.SubmissionAddition;
 using TelnoVik.LIT.ReportsSender.AddReports.ExceptionHandlers;
-using TelnoVik.LIT.ReportsSender.AddReports.Services;
 using TelnoVik.LIT.ReportsSender.AddReports.Tools;
 using TelnoVik.LIT.ReportsSender.AddReports.Tools.Pfr;
-using TelnoVik.LIT.ReportsSender.Commands;
 using TelnoVik.LIT.ReportsSender.Data;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.Commands

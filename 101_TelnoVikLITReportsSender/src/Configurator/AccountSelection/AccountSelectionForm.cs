@@ -1,18 +1,52 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 using JetBrains.Annotations;
+using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Tools;
 
 namespace TelnoVik.LIT.ReportsSender.Configurator.AccountSelection
 {
     public partial class AccountSelectionForm : Form
     {
         private AccountSelectionPresentation chosenAccountSelectionPresentation;
+        private readonly Dictionary<AccountSelectionPresentation, IAccount> accountsByPresentation;
 
         public AccountSelectionForm()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The choice of one of the program's accounts, each shown by its head organization (the account's title when
+        /// it has none); the dialog ends with OK once one is chosen, and <see cref="SelectedAccount"/> holds it.
+        /// </summary>
+        public AccountSelectionForm([NotNull] IAccount[] accounts)
+            : this()
+        {
+            if (accounts == null)
+                throw new ArgumentNullException(nameof(accounts));
+            Text = "Выбор учетной записи";
+            accountsByPresentation = accounts.ToDictionary(CreatePresentation);
+            SetAccountsToSelect(accountsByPresentation.Keys.ToArray());
+        }
+
+        /// <summary>The account chosen among those the form was made with; null until one is chosen.</summary>
+        [CanBeNull]
+        public IAccount SelectedAccount =>
+            chosenAccountSelectionPresentation != null && accountsByPresentation != null
+                ? accountsByPresentation[chosenAccountSelectionPresentation]
+                : null;
+
+        private static AccountSelectionPresentation CreatePresentation(IAccount account)
+        {
+            var head = account.FindHeadOrganization();
+            var serverAccount = account as IServerAccount;
+            return new AccountSelectionPresentation(serverAccount?.PortalUserId ?? Guid.Empty, serverAccount?.AbonentId ?? Guid.Empty,
+                                                    serverAccount?.UserId ?? Guid.Empty, account.GroupName, head?.OrganizationId ?? Guid.Empty,
+                                                    head?.Title ?? account.Title ?? string.Empty, head?.GetInnKpp() ?? new InnKpp(string.Empty, string.Empty));
         }
 
         // ReSharper disable MemberHidesStaticFromOuterClass
@@ -94,6 +128,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AccountSelection
         {
             // Tag holds the presentation set in SetAccountsToSelect.
             chosenAccountSelectionPresentation = item.Tag as AccountSelectionPresentation;
+            DialogResult = DialogResult.OK;
             Close();
         }
 

@@ -192,7 +192,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.EditOrganization
                     // The existing pension organization is looked up by account and the pension
                     // info's organization id, then updated and put back into the account's
                     // collection.
-                    IPFROrganization pfrOrganization = pfrSubjectManager.FindPfrOrganization(apiAccount, pfrInfo.OrganizationId);
+                    PFROrganization pfrOrganization = pfrSubjectManager.FindPfrOrganization(apiAccount, pfrInfo.OrganizationId);
                     pfrSubjectManager.UpdatePfrOrganization(pfrOrganization, newOrganization);
                     INHibernateService nhibernateService = sessionContainer.Get<INHibernateService>();
                     apiAccount.PfrOrganizations.AddOrUpdate(nhibernateService, apiAccount, pfrOrganization);

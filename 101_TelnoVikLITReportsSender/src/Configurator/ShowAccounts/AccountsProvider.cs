@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TelnoVik.LIT.KELite.Core.Data;
-using TelnoVik.LIT.KELite.Core.Service.Container.Facade;
 using TelnoVik.LIT.KELite.Core.Service.GlobalSettingsService;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.ReportsSender.Tools;

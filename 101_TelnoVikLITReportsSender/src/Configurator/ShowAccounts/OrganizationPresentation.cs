@@ -3,6 +3,7 @@ using System.Linq;
 
 using TelnoVik.LIT.Cryptography;
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.KELite.Tools.Extensions;
 
 namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
@@ -72,6 +73,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
 
         public string Inn { get; private set; }
         public string Kpp { get; private set; }
+        public InnKpp GetInnKpp() => new InnKpp(Inn, Kpp);
         public bool IsHead { get; private set; }
         public IAccount Account { get; private set; }
         public Guid OrgInternalId { get; private set; }

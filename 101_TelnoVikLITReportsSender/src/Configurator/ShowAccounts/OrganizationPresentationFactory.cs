@@ -3,9 +3,9 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
     using System;
 
     using TelnoVik.LIT.KELite.Core.Data;
+    using TelnoVik.LIT.KELite.Core.DBHelpers;
     using TelnoVik.LIT.KELite.Core.Data.Subjects;
     using TelnoVik.LIT.KELite.Core.Data.Subjects.PFR;
-    using TelnoVik.LIT.KELite.Core.Service.Container.Facade;
     using TelnoVik.LIT.KELite.Core.Service.Organizations;
     using TelnoVik.LIT.KELite.Tools.Extensions;
 

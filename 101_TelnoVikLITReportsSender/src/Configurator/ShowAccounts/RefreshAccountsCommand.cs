@@ -4,7 +4,6 @@ using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
-using TelnoVik.LIT.KELite.Core.Service.Container.Facade;
 using TelnoVik.LIT.KELite.Core.Service.GlobalSettingsService;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Tools.Commands;

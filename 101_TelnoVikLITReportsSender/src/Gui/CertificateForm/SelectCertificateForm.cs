@@ -169,7 +169,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.CertificateForm
 
         private void SelectListviewCertificate(Certificate certificate)
         {
-            if(certificate != null && listView.ItemsModel.Any(c => Equals(c.Value.Certificate, certificate)))
+            if(certificate != null && listView.ItemsModel.Any(c => Equals(c.Certificate, certificate)))
                 listView.Select(new[] {certificate.SerialNumber});
             else
                 listView.SelectFirstItem();

@@ -183,12 +183,12 @@ namespace TelnoVik.LIT.ReportsSender.Gui.KELiteWebEditor
 
         private void HandleCancelledStatus()
         {
-            metricsSender.SubmitOpenWebEditorEvent(eventId, dc, OpenEditorOperationStatus.UserRefused);
+            metricsSender.SubmitOpenWebEditorEvent(eventId, dc, OpenEditorOperationStatus.UserRefused, null);
         }
 
         private void HandleUnknownStatus()
         {
-            metricsSender.SubmitOpenWebEditorEvent(eventId, dc, OpenEditorOperationStatus.Unknown);
+            metricsSender.SubmitOpenWebEditorEvent(eventId, dc, OpenEditorOperationStatus.Unknown, null);
         }
 
         private void CloseWithoutXButton()

@@ -29,7 +29,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.Letters
                 throw new ArgumentNullException("organization");
             // The organization is known to be non-null here. Its account, and that account's
             // server name, may still be null and are passed on as they are.
-            var currentAccount = organization?.Account;
+            var currentAccount = organization?.GetAccount();
             var keLiteApiClient = keLiteApiClientProvider.GetOrCreate(currentAccount?.ServerName);
             var additionalContacts = GetAdditionalContacts(organization);
             return new SearchContactsController(searchContactsViewFactory,

@@ -20,28 +20,28 @@ namespace TelnoVik.LIT.ReportsSender.Presentation.DCDocumentsOrders
             // Bunches are sorted among themselves by the comparer; printed forms attach to a bunch
             // and check documents follow in the same group.
             orderedList.AddDocumentsGroup(new DocumentsGroupByBunchComparer(),
-                                          DocumentMatch.Create<PFRBunchDocument>(int.MaxValue),
-                                          DocumentMatch.Create<PrintedFormDocument, PFRBunchDocument>(int.MaxValue),
-                                          DocumentMatch.Create<CheckDocument>(int.MaxValue));
-            orderedList.AddDocument<PFRAttachmentDocument>(int.MaxValue);
-            orderedList.AddDocument<PFRReportDescriptionDocument>(int.MaxValue);
-            orderedList.AddDocument<PFRChecksSummaryDocumentStub>(int.MaxValue);
-            orderedList.AddDocument<PFRSendErrorDocument>(int.MaxValue);
-            orderedList.AddDocument<PFRReportAcknowledgementDocument>(int.MaxValue);
+                                          DocumentMatch.Create<PFRBunchDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PrintedFormDocument, PFRBunchDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<CheckDocument>(DocumentDisplayRegion.All));
+            orderedList.AddDocument<PFRAttachmentDocument>(DocumentDisplayRegion.All);
+            orderedList.AddDocument<PFRReportDescriptionDocument>(DocumentDisplayRegion.All);
+            orderedList.AddDocument<PFRChecksSummaryDocumentStub>(DocumentDisplayRegion.All);
+            orderedList.AddDocument<PFRSendErrorDocument>(DocumentDisplayRegion.All);
+            orderedList.AddDocument<PFRReportAcknowledgementDocument>(DocumentDisplayRegion.All);
             // Each protocol-like document forms its own group with its appendices. The same
             // appendix type is matched separately under each parent type, so an appendix stays
             // next to the document it belongs to.
-            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolDocument>(int.MaxValue),
-                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolDocument>(int.MaxValue));
-            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportAcknowledgementDocumentV2>(int.MaxValue),
-                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportAcknowledgementDocumentV2>(int.MaxValue));
-            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolCheckDocument>(int.MaxValue),
-                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolCheckDocument>(int.MaxValue));
-            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolRefinementNoticeDocument>(int.MaxValue),
-                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolRefinementNoticeDocument>(int.MaxValue));
-            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportDeclineNoticeDocument>(int.MaxValue),
-                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportDeclineNoticeDocument>(int.MaxValue));
-            orderedList.AddDocument<PFRReportProtocolRefinementNoticeReceiptDocument>(int.MaxValue);
+            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolDocument>(DocumentDisplayRegion.All));
+            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportAcknowledgementDocumentV2>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportAcknowledgementDocumentV2>(DocumentDisplayRegion.All));
+            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolCheckDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolCheckDocument>(DocumentDisplayRegion.All));
+            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportProtocolRefinementNoticeDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportProtocolRefinementNoticeDocument>(DocumentDisplayRegion.All));
+            orderedList.AddDocumentsGroup(DocumentMatch.Create<PFRReportDeclineNoticeDocument>(DocumentDisplayRegion.All),
+                                          DocumentMatch.Create<PFRReportProtocolAppendixDocument, PFRReportDeclineNoticeDocument>(DocumentDisplayRegion.All));
+            orderedList.AddDocument<PFRReportProtocolRefinementNoticeReceiptDocument>(DocumentDisplayRegion.All);
 
             AddOrderedList(orderedList);
         }

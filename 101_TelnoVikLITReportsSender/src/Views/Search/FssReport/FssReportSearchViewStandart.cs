@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using TelnoVik.LIT.KELite.Core.Authentication;
 using TelnoVik.LIT.KELite.Core.Collections;
-using TelnoVik.LIT.KELite.Core.Data.Directories;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.ReportsSender.Data;
