@@ -381,16 +381,20 @@ namespace ReportingServer
                 return Received["docflows"].Concat(settings["docflows"]).OfType<JObject>().FirstOrDefault(d => (Guid)d["id"] == id);
         }
 
-        /// <summary>The account's docflows of the kind that changed in the period asked, the oldest first.</summary>
+        /// <summary>The account's docflows of the kind that changed in the period asked (or after the timestamp given), the oldest first.</summary>
         private Response DocflowsList(JObject account, Request request)
         {
             DateTime? Date(string name) => request.Query[name] == null ? (DateTime?)null : DateTime.Parse(request.Query[name], null, System.Globalization.DateTimeStyles.RoundtripKind).ToUniversalTime();
             var from = Date("last-change-date-time-utc-from");
             var to = Date("last-change-date-time-utc-to");
+            var timestampFrom = long.TryParse(request.Query["timestamp-from"], out var after) ? after : (long?)null;
+            var timestampTo = long.TryParse(request.Query["timestamp-to"], out var upTo) ? upTo : (long?)null;
             var docflows = Received["docflows"].Concat(settings["docflows"]).OfType<JObject>()
                                                .Where(d => (Guid)d["abonent-id"] == (Guid)account["abonentId"] && (string)d["kelite-type"] == request.Groups["type"])
                                                .Select(ToDocflowDto)
                                                .Where(d => (from == null || (DateTime)d["lastChangeDateTimeUTC"] >= from) && (to == null || (DateTime)d["lastChangeDateTimeUTC"] <= to))
+                                               .Where(d => (timestampFrom == null || long.Parse((string)d["timestamp"]) > timestampFrom) &&
+                                                           (timestampTo == null || long.Parse((string)d["timestamp"]) <= timestampTo))
                                                .OrderBy(d => (DateTime)d["lastChangeDateTimeUTC"])
                                                .ToList();
             var skip = int.TryParse(request.Query["skip"], out var s) ? s : 0;

@@ -48,10 +48,10 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow
             try
             {
                 var transport = context.Get<IKETransportFactory>().CreateFor(Account);
-                core = context.Get<IDCCore[]>().OfType<DCCoreBase>().FirstOrDefault(dcCore => dcCore.DCType == DCType)
-                       ?? throw new InvalidOperationException($"Документообороты вида \"{DCType.GetEnumDescription()}\" не принимаются программой");
                 var key = new DocflowKey(Account.GetAccountKey(), OrganizationId, new DocflowType(DocflowType), DocflowId);
                 docflow = new KELiteDocflow(transport.KELiteApi.V1.DocflowsClient.GetDocflow(key), DCType);
+                core = context.Get<IDCCore[]>().OfType<DCCoreBase>().FirstOrDefault(dcCore => dcCore.DCType == DCType)
+                       ?? throw new InvalidOperationException($"Документообороты вида \"{DCType.GetEnumDescription()}\" не принимаются программой");
                 context.BeginProcessing();
                 DC dc;
                 using (var sessionContainer = context.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
