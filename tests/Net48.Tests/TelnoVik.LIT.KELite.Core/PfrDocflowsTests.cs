@@ -27,16 +27,15 @@ using CoreFile = TelnoVik.LIT.Core.File;
 namespace Tests.KELiteCore
 {
     /// <summary>
-    /// The pension fund's reports through the core as the Reports sender builds it (the program's container on a
-    /// temporary SQLite file): bunch files made by hand in the PFR format the DOM reads.
+    /// The core as the Reports sender builds it (the program's container set up on its folders and settings), on a
+    /// temporary SQLite file prepared first; the docflows' tests run through it.
     /// </summary>
-    public class PfrDocflowsTests : IDisposable
+    public abstract class DocflowsCoreTestBase : IDisposable
     {
-        private const string RegNumber = "087-101-000001";
-        private readonly string root = Path.Combine(Path.GetTempPath(), "kelite-pfr-" + Guid.NewGuid().ToString("N"));
-        private readonly Container container;
+        protected readonly string root = Path.Combine(Path.GetTempPath(), "kelite-docflows-" + Guid.NewGuid().ToString("N"));
+        protected readonly Container container;
 
-        public PfrDocflowsTests()
+        protected DocflowsCoreTestBase()
         {
             var configuration = new ApplicationConfigurationLocation(Path.Combine(root, "Config"));
             var data = new ApplicationDataLocation(Path.Combine(root, "Data"));
@@ -55,34 +54,60 @@ namespace Tests.KELiteCore
                 Directory.Delete(root, true);
         }
 
-        private IKELiteCore Core => container.Get<Func<IKELiteCore>>()();
+        protected IKELiteCore Core => container.Get<Func<IKELiteCore>>()();
 
-        private void SaveInsurer(string inn, string regNumber)
+        /// <summary>An account with its head organization "Ромашка" and the organization's pension fund record of the registration number.</summary>
+        protected Account SaveAccount(string inn, string regNumber)
         {
             var account = new Account {Title = "Бухгалтер", Login = "buh-" + inn, ServerName = "kelite.local"};
             var organizationId = Guid.NewGuid();
-            account.AddOrganization(new Organization {OrganizationId = organizationId, Inn = inn, Kpp = "770101001", Title = "Ромашка", IsHead = true});
+            account.AddOrganization(new Organization
+                {
+                    OrganizationId = organizationId, Inn = inn, Kpp = "770101001", Title = "Ромашка", IsHead = true, Okpo = "12345678", StatInspection = "4500",
+                    FssRegNumber = "7701000001"
+                });
             account.PfrOrganizationList.Add(new PFROrganization
                 {
                     Account = account, OrganizationId = organizationId, Inn = inn, Kpp = "770101001", Title = "Ромашка", RegNumbers = new[] {regNumber}, UpfrCode = "087-101"
                 });
             using (var session = container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
                 session.Get<INHibernateService>().SaveOrUpdate(account);
+            return account;
         }
+
+        protected string WriteFile(string name, string content, Encoding encoding)
+        {
+            var path = Path.Combine(root, name);
+            File.WriteAllBytes(path, encoding.GetBytes(content));
+            return path;
+        }
+
+        /// <summary>Changes the docflow in a committed session container, as the program's jobs do when the service's answers come.</summary>
+        protected void Change<T>(Guid id, Action<T> change) where T : DC
+        {
+            using (var session = container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
+                change(session.Get<INHibernateService>().Get<T>(id));
+        }
+    }
+
+    /// <summary>The pension fund's reports through the core: bunch files made by hand in the PFR format the DOM reads.</summary>
+    public class PfrDocflowsTests : DocflowsCoreTestBase
+    {
+        private const string RegNumber = "087-101-000001";
+
 
         /// <summary>A bunch of the 7th PFR format: the batch's inventory of one document of the type, its insurer and period (2nd quarter of 2014).</summary>
         private string Bunch(string name, string documentType, int number, string regNumber = RegNumber, string inn = "7701234567")
         {
-            var path = Path.Combine(root, name);
-            File.WriteAllBytes(path, Encoding.GetEncoding(1251).GetBytes(
+            return WriteFile(name,
                 "<?xml version=\"1.0\" encoding=\"windows-1251\"?><ФайлПФР>" +
                 $"<ИмяФайла>PFR-700-Y-2014-ORG-{regNumber}-DCK-{number:00000}-DPT-000000-DCK-00000.XML</ИмяФайла>" +
                 $"<ПачкаВходящихДокументов><ВХОДЯЩАЯ_ОПИСЬ><СоставительПачки><НалоговыйНомер><ИНН>{inn}</ИНН><КПП>770101001</КПП></НалоговыйНомер>" +
                 $"<НаименованиеОрганизации>ООО Ромашка</НаименованиеОрганизации><РегистрационныйНомер>{regNumber}</РегистрационныйНомер></СоставительПачки>" +
                 $"<НомерПачки><Основной>{number:00000}</Основной></НомерПачки><СоставДокументов><Количество>1</Количество><НаличиеДокументов>" +
                 $"<ТипДокумента>{documentType}</ТипДокумента><Количество>1</Количество></НаличиеДокументов></СоставДокументов>" +
-                "<ОтчетныйПериод><Квартал>2</Квартал><Год>2014</Год></ОтчетныйПериод></ВХОДЯЩАЯ_ОПИСЬ></ПачкаВходящихДокументов></ФайлПФР>"));
-            return path;
+                "<ОтчетныйПериод><Квартал>2</Квартал><Год>2014</Год></ОтчетныйПериод></ВХОДЯЩАЯ_ОПИСЬ></ПачкаВходящихДокументов></ФайлПФР>",
+                Encoding.GetEncoding(1251));
         }
 
         private string Rsv1(int number, string regNumber = RegNumber, string inn = "7701234567") =>
@@ -92,27 +117,12 @@ namespace Tests.KELiteCore
 
         private string Adv1(int number) => Bunch($"adv1-{number}.xml", "АНКЕТА_ЗЛ", number);
 
-        private string NotABunch()
-        {
-            var path = Path.Combine(root, "letter.txt");
-            File.WriteAllText(path, "не пачка");
-            return path;
-        }
-
-        private static T Change<T>(ISessionContainerFactory factory, Guid id, Action<T> change) where T : DC
-        {
-            using (var session = factory.GetSessionCommitedContainer())
-            {
-                var dc = session.Get<INHibernateService>().Get<T>(id);
-                change(dc);
-                return dc;
-            }
-        }
+        private string NotABunch() => WriteFile("letter.txt", "не пачка", Encoding.UTF8);
 
         [Fact]
         public void BunchFilesBecomeAReportOfTheirSetWhoseStatusMovesAsTheFundAnswers()
         {
-            SaveInsurer("7701234567", RegNumber);
+            SaveAccount("7701234567", RegNumber);
             var files = new[] {Rsv1(1), Rsv1Section6(2), Adv1(3), NotABunch()}.Select(path => new CoreFile(path)).ToList();
 
             var processor = container.Get<IPfrBunchGroupProcessor>();
@@ -139,17 +149,16 @@ namespace Tests.KELiteCore
             Assert.Equal("letter.txt", dc.Attachments.Single().FileName);
             Assert.Equal(CommonDCUIStatuses.New, dc.UIStatus);
 
-            var factory = container.Get<ISessionContainerFactory>();
-            Change<PFRReportDC>(factory, dc.Id, report => report.AddDocument(new CheckDocument {Errors = 0, Warnings = 1, ParentDocument = report.Documents.OfType<PFRBunchDocument>().First()}));
+            Change<PFRReportDC>(dc.Id, report => report.AddDocument(new CheckDocument {Errors = 0, Warnings = 1, ParentDocument = report.Documents.OfType<PFRBunchDocument>().First()}));
             Assert.Equal(PFRReportDCStatus.HasWarnings, ((IPFRReportDC)Core.DCCommonCore.GetDC(dc.Id)).StatusEnum);
-            Change<PFRReportDC>(factory, dc.Id, report =>
+            Change<PFRReportDC>(dc.Id, report =>
                 {
                     report.SendTime = DateTime.UtcNow;
                     report.StatusEnum = PFRReportDCStatus.Sent;
                 });
-            Change<PFRReportDC>(factory, dc.Id, report => report.AddDocument(new PFRReportAcknowledgementDocument()));
+            Change<PFRReportDC>(dc.Id, report => report.AddDocument(new PFRReportAcknowledgementDocument()));
             Assert.Equal(CommonDCUIStatuses.Delivered, Core.DCCommonCore.GetDC(dc.Id).UIStatus);
-            Change<PFRReportDC>(factory, dc.Id, report => report.AddDocument(new PFRReportProtocolDocument {Accepted = true}));
+            Change<PFRReportDC>(dc.Id, report => report.AddDocument(new PFRReportProtocolDocument {Accepted = true}));
 
             var answered = (IPFRReportDC)Core.DCCommonCore.GetDC(dc.Id);
             Assert.Equal(PFRReportDCStatus.Recognized, answered.StatusEnum);
@@ -178,7 +187,7 @@ namespace Tests.KELiteCore
             Assert.Equal("7707654321-770101001", warning.FindParam<string>(AdditionExceptionParams.OrganizationInnKpp));
             Assert.Throws<AddDocumentErrorException>(() => pfrCore.ReassignDCOrganization(dc, true));
 
-            SaveInsurer("7707654321", RegNumber);
+            SaveAccount("7707654321", RegNumber);
             pfrCore.ReassignDCOrganization(dc, true);
             Assert.Equal("7707654321", ((IPFRReportDC)Core.DCCommonCore.GetDC(dc.Id)).PfrOrganization.Inn);
         }
@@ -186,7 +195,7 @@ namespace Tests.KELiteCore
         [Fact]
         public void ReportsAreListedByTheFiltersOfTheirSearch()
         {
-            SaveInsurer("7701234567", RegNumber);
+            SaveAccount("7701234567", RegNumber);
             var pfrCore = Core.GetDCCore<PfrCore>();
             var proxy = (Func<string, IDocumentProxy>)(path => DocumentProxyFactory.Create(new CoreFile(path)));
             var set = pfrCore.CreateDCFromFiles(new[] {proxy(Rsv1(1)), proxy(Rsv1Section6(2))}, new IFileDocumentProxy[0]);
