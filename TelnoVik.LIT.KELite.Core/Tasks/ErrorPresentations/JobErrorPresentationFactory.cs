@@ -36,7 +36,8 @@ namespace TelnoVik.LIT.KELite.Core.Tasks.ErrorPresentations
                     return new JobErrorPresentation(exception, "Сервер отказал в доступе.",
                                                     "Проверьте, что сертификат пользователя действителен и пользователь подключен к сервису, в меню \"Настройки/Пользователи и организации\".");
                 case HttpStatusCode.NotFound:
-                    return new JobErrorPresentation(exception, "Документооборот не найден на сервере.", null);
+                    return new JobErrorPresentation(exception, "Сервер не нашел запрошенного: пользователя, организации или документооборота.",
+                                                    "Проверьте пользователя в меню \"Настройки/Пользователи и организации\".");
                 default:
                     return (int)apiException.StatusCode >= 500
                                ? new JobErrorPresentation(exception, "Сервер временно недоступен.", "Повторите задание позже.")

@@ -146,6 +146,27 @@ namespace Tests.KELiteCore
         }
 
         [Fact]
+        public void FailureLeftUndecidedStopsTheWorkUntilTheUserStartsItAgainAndASkippedJobLetsTheNextOnesRun()
+        {
+            var stranger = new Account {Title = "Чужой", ServerName = service.Root.ToString(), CertificateData = account.CertificateData, AbonentId = Guid.NewGuid()};
+            var refused = new RequestDocflowsListJob(stranger, new[] {new RequestDocflowsListJobParameters(DCType.Stat)}, false, Guid.NewGuid());
+            var next = new RequestDocflowsListJob(account, new[] {new RequestDocflowsListJobParameters(DCType.Stat)}, false, Guid.NewGuid());
+
+            var stopped = Run(JobProcessDecision.Undefined, refused, next);
+
+            Assert.True(stopped.Completion.Cancelled);
+            Assert.Equal(new[] {JobState.FailedUserCorrections, JobState.Unexecuted}, new[] {refused.State, next.State});
+            Assert.True(core.JobQueueManager.HaveNotFinishedJobs);
+            Assert.StartsWith("Сервер не нашел запрошенного", container.Get<IJobErrorPresentationFactory>().Create(stopped.Errors[refused]).TitleMessage);
+
+            var again = Run(JobProcessDecision.Skip);
+
+            Assert.False(again.Completion.Cancelled);
+            Assert.Equal(new[] {JobState.Skipped, JobState.ExecutedOK}, new[] {refused.State, next.State});
+            Assert.False(core.JobQueueManager.HaveNotFinishedJobs);
+        }
+
+        [Fact]
         public void DocflowThatFailsToBeReceivedIsKeptAsABadDocflowUntilItIsRemoved()
         {
             var missing = new KELiteDocflow(new DocflowDTO {Id = Guid.NewGuid(), OrganizationId = organizationId, Type = "stat-report", SendDateTime = DateTime.UtcNow}, DCType.Stat);
@@ -154,7 +175,7 @@ namespace Tests.KELiteCore
             var run = Run(JobProcessDecision.Skip, job);
 
             Assert.Equal(JobState.Skipped, job.State);
-            Assert.Equal("Документооборот не найден на сервере.", container.Get<IJobErrorPresentationFactory>().Create(run.Errors[job]).TitleMessage);
+            Assert.StartsWith("Сервер не нашел запрошенного", container.Get<IJobErrorPresentationFactory>().Create(run.Errors[job]).TitleMessage);
             var badDC = core.BadDCCore.GetSuitable().Single();
             Assert.Equal(new object[] {missing.Id, organizationId, "stat-report", account.Id},
                          new object[] {badDC.DocumentCirculationId, badDC.OrgId, badDC.PackageInfoTypeMark.DCType, badDC.Account.Id});
@@ -167,26 +188,57 @@ namespace Tests.KELiteCore
         }
 
         [Fact]
-        public void DocflowJobIsKeptWithItsStateAndLogAndTheWindowsHearOfEachChange()
+        public void SendJobSendsTheDocflowToTheServiceAndReceiveJobsBringItsAnswerBackWithTheStatusMovingAndTheJobKept()
         {
             var dc = new StatReportDC {Organization = account.Organizations.Single()};
+            dc.AddDocument(new StatReportDocument
+                {
+                    FileName = "stat.xml", Content = Encoding.UTF8.GetBytes("<Отчет />"), Gfv = 461001, Okud = "0601013", PeriodCode = 1,
+                    BeginPeriod = new DateTime(2024, 1, 1), EndPeriod = new DateTime(2024, 1, 31)
+                });
             using (var session = container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
                 session.Get<INHibernateService>().SaveOrUpdate(dc);
             var changes = new JobChanges();
             container.Get<INotificationBus>().ForEvent<JobChangedEvent>().Subscribe(changes);
-            var job = new SendDCJob(dc, false);
+            var statCore = core.GetDCCore(DCType.Stat);
 
-            var run = Run(JobProcessDecision.Cancel, job);
+            var send = statCore.CreateSendJobs(new IDC[] {dc}, false).Single();
+            Run(JobProcessDecision.Cancel);
 
-            Assert.StartsWith("Нет ядра документооборота", run.Errors[job].Message);
+            Assert.Equal(StatReportDCStatus.Sent, ((StatReportDC)core.DCCommonCore.GetDC(dc.Id)).StatusEnum);
+            Assert.Equal("stat-report", (string)service.Received["docflows"].Single(sent => (Guid)sent["id"] == dc.Id)["kelite-type"]);
             Job kept;
             using (var session = container.Get<ISessionContainerFactory>().GetSessionContainer())
-                kept = session.Get<INHibernateService>().Get<Job>(job.Id);
-            Assert.Equal(JobState.ExecutedFailed, kept.State);
-            Assert.Equal(new[] {"Добавлено в очередь", "Выполняется", "Ошибка: " + run.Errors[job].Message, "Отменено"},
-                         kept.GetLog().Select(line => line.Substring(20)));
-            Assert.Equal(new List<JobState> {JobState.Executing, JobState.FailedUserDecision, JobState.ExecutedFailed}, changes.States);
-            Assert.Empty(container.Get<IJobManager>().GetJobs());
+                kept = session.Get<INHibernateService>().Get<Job>(send.Id);
+            Assert.Equal(JobState.ExecutedOK, kept.State);
+            Assert.Equal(new[] {"Добавлено в очередь", "Выполняется", "Обработка полученного", "Отправлено", "Выполнено"}, kept.GetLog().Select(line => line.Substring(20)).ToArray());
+            Assert.Equal(new List<JobState> {JobState.Executing, JobState.Processing, JobState.ExecutedOK}, changes.States);
+
+            var protocolId = Guid.NewGuid();
+            Post("PUT", "api/contents/" + protocolId.ToString("N"), Encoding.UTF8.GetBytes("Протокол: отчет принят"));
+            Post("POST", $"api/v2/stat/docflows/{abonentId:N}-{dc.Id:N}/transactions", Encoding.UTF8.GetBytes(new JObject
+                {
+                    ["id"] = Guid.NewGuid(), ["type"] = "urn:transaction:statreport-protocol-positive",
+                    ["documents"] = new JArray(new JObject
+                        {
+                            ["id"] = protocolId, ["type"] = "urn:document:statreport-protocol-positive", ["filename"] = "protocol.txt", ["content-type"] = "text/plain",
+                            ["content-link"] = new JObject {["href"] = new Uri(service.Root, "api/contents/" + protocolId.ToString("N")).ToString()}
+                        })
+                }.ToString()));
+            statCore.RetrieveLog(account, false);
+            var list = (RequestDocflowsListJobBase)core.JobQueueManager.GetJobs().Single(job => job is RequestDocflowsListJobBase);
+            var listed = (IList<KELiteDocflow>)Run(JobProcessDecision.Cancel).Results[list];
+            var receive = listed.Select(docflow => container.Get<IRequestKELiteDocflowJobFactory>().CreateJob(account, docflow, list.MetricsEventId)).ToArray();
+            var received = Run(JobProcessDecision.Cancel, receive);
+
+            using (var session = container.Get<ISessionContainerFactory>().GetSessionContainer())
+            {
+                var answered = session.Get<INHibernateService>().Get<StatReportDC>(dc.Id);
+                Assert.Equal(StatReportDCStatus.Processed, answered.StatusEnum);
+                Assert.Equal("Протокол: отчет принят", Encoding.UTF8.GetString(answered.FindDocument<StatReportProtocolPositiveDocument>().GetContent()));
+            }
+            Assert.Equal(dc.Id, ((DC)received.Results[receive.Single()]).Id);
+            Assert.Equal(JobState.ExecutedOK, receive.Single().State);
         }
 
         [Fact]
@@ -231,6 +283,18 @@ namespace Tests.KELiteCore
             Assert.Equal(new object[] {"Не удалось добавить отчет в Росстат.", typeof(FileNotFoundException)}, new object[] {noFile.Message, noFile.InnerException.GetType()});
         }
 
+        private void Post(string method, string path, byte[] body)
+        {
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(new Uri(service.Root, path));
+            request.Method = method;
+            request.ContentType = "application/json";
+            using (var stream = request.GetRequestStream())
+                stream.Write(body, 0, body.Length);
+            using (request.GetResponse())
+            {
+            }
+        }
+
         private static FnsDCCreationParams Params(string path) => new FnsDCCreationParams(new FileDocumentProxy(path), null, new IFileDocumentProxy[0]);
 
         private Guid SeedDocflow(string kind, DateTime sent)
@@ -245,15 +309,20 @@ namespace Tests.KELiteCore
             return id;
         }
 
-        private (Dictionary<IJob, object> Results, Dictionary<IJob, Exception> Errors) Run(JobProcessDecision decision, params IJob[] jobs)
+        private (Dictionary<IJob, object> Results, Dictionary<IJob, Exception> Errors, WorkCompletionEventArgs Completion) Run(JobProcessDecision decision, params IJob[] jobs)
         {
+            WorkCompletionEventArgs completion = null;
             var worker = core.JobBackgroundWorker;
             var results = new Dictionary<IJob, object>();
             var errors = new Dictionary<IJob, Exception>();
             var done = new ManualResetEventSlim();
             Action<IJob, JobIndexCount, object> completed = (job, indexCount, result) => results[job] = result;
             Action<IJob, Exception, JobProcessDecision> failed = (job, error, made) => errors[job] = error;
-            Action<WorkCompletionEventArgs> workCompleted = args => done.Set();
+            Action<WorkCompletionEventArgs> workCompleted = args =>
+                {
+                    completion = args;
+                    done.Set();
+                };
             worker.JobExecutionCompleted += completed;
             worker.JobFailedAndUserMadeDecision += failed;
             worker.WorkCompleted += workCompleted;
@@ -269,7 +338,7 @@ namespace Tests.KELiteCore
                 worker.JobFailedAndUserMadeDecision -= failed;
                 worker.WorkCompleted -= workCompleted;
             }
-            return (results, errors);
+            return (results, errors, completion);
         }
 
         private string WriteFile(string name, string text)
