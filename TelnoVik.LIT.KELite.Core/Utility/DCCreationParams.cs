@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TelnoVik.LIT.Core;
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Tool.ReportAttachments;
 
 namespace TelnoVik.LIT.KELite.Core.Utility
 {
@@ -28,6 +30,14 @@ namespace TelnoVik.LIT.KELite.Core.Utility
             : base(mainFile, documentFile, attachments)
         {
         }
+
+        /// <summary>The files of a report as they were grouped: the report and the attachments it names, each with its kind.</summary>
+        public FnsDCCreationParams(IFile mainFile, IFile documentFile, IEnumerable<KeyValuePair<ReportAttachmentType, IFile>> attachments)
+            : base(ProxyOf(mainFile), documentFile == null ? null : ProxyOf(documentFile), attachments?.Select(attachment => ProxyOf(attachment.Value)))
+        {
+        }
+
+        private static IFileDocumentProxy ProxyOf(IFile file) => new FileDocumentProxy((file ?? throw new ArgumentNullException(nameof(file))).FullPath);
     }
 
     public class Fns534SubmissionDCCreationParams : DCCreationParams

@@ -19,6 +19,8 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.Fns534Submission
         string TaxPayerFullName { get; }
         /// <summary>The code of the inspection the submission is addressed to.</summary>
         string InspectionCode { get; }
+        /// <summary>Where the printed form is.</summary>
+        PrintFormStatus PrintStatus { get; }
         /// <summary>The code of the inspection it is for, when it is not the one it is addressed to; empty otherwise.</summary>
         string TerritorialInspectionCode { get; }
     }
@@ -38,6 +40,7 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.Fns534Submission
             SubmissionKpp = document.Kpp;
             TaxPayerFullName = document.TaxPayerFullName;
             InspectionCode = document.IfnsCode;
+            PrintStatus = (dc as Fns534SubmissionDC)?.PrintStatus ?? PrintFormStatus.None;
             TerritorialInspectionCode = string.IsNullOrEmpty(document.KodNo) || document.KodNo == document.IfnsCode ? string.Empty : document.KodNo;
         }
 
@@ -50,6 +53,7 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.Fns534Submission
         public string SubmissionKpp { get; }
         public string TaxPayerFullName { get; }
         public string InspectionCode { get; }
+        public PrintFormStatus PrintStatus { get; }
         public string TerritorialInspectionCode { get; }
     }
 

@@ -19,6 +19,8 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport
         string ReportFullName { get; }
         /// <summary>The code of the inspection the report is addressed to.</summary>
         string InspectionCode { get; }
+        /// <summary>Where the printed form is.</summary>
+        PrintFormStatus PrintStatus { get; }
         /// <summary>The code of the inspection the report is for, when it is not the one it is addressed to; empty otherwise.</summary>
         string TerritorialInspCode { get; }
     }
@@ -38,6 +40,7 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport
             ReportKpp = report.Kpp;
             ReportFullName = report.FullName;
             InspectionCode = report.IdPol;
+            PrintStatus = (dc as FnsReportDC)?.PrintStatus ?? PrintFormStatus.None;
             TerritorialInspCode = string.IsNullOrEmpty(report.KodNo) || report.KodNo == report.IdPol ? string.Empty : report.KodNo;
         }
 
@@ -50,6 +53,7 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport
         public string ReportKpp { get; }
         public string ReportFullName { get; }
         public string InspectionCode { get; }
+        public PrintFormStatus PrintStatus { get; }
         public string TerritorialInspCode { get; }
     }
 

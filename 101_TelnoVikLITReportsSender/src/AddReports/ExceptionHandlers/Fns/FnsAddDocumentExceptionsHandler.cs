@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
-using TelnoVik.LIT.KELite.Core.SubmissionFileNames;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 
 namespace TelnoVik.LIT.ReportsSender.AddReports.ExceptionHandlers.Fns
