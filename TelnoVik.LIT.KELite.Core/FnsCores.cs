@@ -62,23 +62,13 @@ namespace TelnoVik.LIT.KELite.Core
             var created = new Fns534ReportDC();
             created.AddDocument(report);
             foreach (var attachment in parameters.Attachments)
-                created.AddDocument(new ReportAttachmentDocument
-                    {
-                        FileName = attachment.FileName,
-                        Content = File.ReadAllBytes(attachment.LocalFileFullPath),
-                        ContentType = FnsFiles.ContentTypeOf(attachment),
-                        ParentDocument = report
-                    });
+                created.AddDocument(FnsFiles.AttachmentOf<ReportAttachmentDocument>(attachment, report));
 
-            Organization organization;
-            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
-            {
-                var nHibernateService = sessionContainer.Get<INHibernateService>();
-                created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, report.IdPol);
-                organization = FnsSubjects.FindOrganization(nHibernateService, report.Inn, report.Kpp);
-                FnsSubjects.Assign(nHibernateService, created, organization);
-                nHibernateService.SaveOrUpdate(created);
-            }
+            var organization = FnsSubjects.SaveNew(sessionContainerFactory, created, nHibernateService =>
+                {
+                    created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, report.IdPol);
+                    return FnsSubjects.FindOrganization(nHibernateService, report.Inn, report.Kpp);
+                });
             dc = created;
             notificationBus.Notify(new DCCreatedEvent(created));
             if (organization == null)
@@ -159,23 +149,13 @@ namespace TelnoVik.LIT.KELite.Core
             var created = new Fns534SubmissionDC();
             created.AddDocument(submissionDocument);
             foreach (var attachment in parameters.Attachments)
-                created.AddDocument(new Fns534SubmissionAttachmentDocument
-                    {
-                        FileName = attachment.FileName,
-                        Content = File.ReadAllBytes(attachment.LocalFileFullPath),
-                        ContentType = FnsFiles.ContentTypeOf(attachment),
-                        ParentDocument = submissionDocument
-                    });
+                created.AddDocument(FnsFiles.AttachmentOf<Fns534SubmissionAttachmentDocument>(attachment, submissionDocument));
 
-            Organization organization;
-            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
-            {
-                var nHibernateService = sessionContainer.Get<INHibernateService>();
-                created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, submissionDocument.IfnsCode);
-                organization = FnsSubjects.FindOrganization(nHibernateService, submissionDocument.Inn, submissionDocument.Kpp);
-                FnsSubjects.Assign(nHibernateService, created, organization);
-                nHibernateService.SaveOrUpdate(created);
-            }
+            var organization = FnsSubjects.SaveNew(sessionContainerFactory, created, nHibernateService =>
+                {
+                    created.Inspection = FnsSubjects.FindOrAddInspection(nHibernateService, submissionDocument.IfnsCode);
+                    return FnsSubjects.FindOrganization(nHibernateService, submissionDocument.Inn, submissionDocument.Kpp);
+                });
             notificationBus.Notify(new DCCreatedEvent(created));
             return new DCCreationResult<IFns534SubmissionDC>(
                 created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, submissionDocument.Inn, submissionDocument.Kpp) : null);
@@ -233,6 +213,16 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>The inspection the file is addressed to: the interregional one when the file names it, else the inspection itself.</summary>
         public static string ReceiverCode(IFnsDocument document) => string.IsNullOrEmpty(document.MriCode) ? document.IfnsCode : document.MriCode;
 
+        /// <summary>An attachment of the main document, with the file's content.</summary>
+        public static TDocument AttachmentOf<TDocument>(IFileDocumentProxy attachment, Document mainDocument) where TDocument : Document, new() =>
+            new TDocument
+                {
+                    FileName = attachment.FileName,
+                    Content = File.ReadAllBytes(attachment.LocalFileFullPath),
+                    ContentType = ContentTypeOf(attachment),
+                    ParentDocument = mainDocument
+                };
+
         /// <summary>A file in the standard format (XML), or text.</summary>
         public static ContentType ContentTypeOf(IFileDocumentProxy file) =>
             string.Equals(Path.GetExtension(file.FileName), ".xml", StringComparison.OrdinalIgnoreCase) ? ContentType.Standard : ContentType.Text;
@@ -257,6 +247,22 @@ namespace TelnoVik.LIT.KELite.Core
             if (found.Count > 1)
                 throw new AmbiguousOrganizationSelectionException(criterion, found[0].Account);
             return found.SingleOrDefault();
+        }
+
+        /// <summary>
+        /// Writes the docflow just made, for the organization the lookup finds in the session (with its warrant); returns
+        /// the organization, null when none was found.
+        /// </summary>
+        public static Organization SaveNew(ISessionContainerFactory sessionContainerFactory, DC dc, Func<INHibernateService, Organization> findOrganization)
+        {
+            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var organization = findOrganization(nHibernateService);
+                Assign(nHibernateService, dc, organization);
+                nHibernateService.SaveOrUpdate(dc);
+                return organization;
+            }
         }
 
         /// <summary>The tax inspection with the code, added when the database has none.</summary>

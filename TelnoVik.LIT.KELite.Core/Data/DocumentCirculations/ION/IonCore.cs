@@ -76,15 +76,9 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
             var created = new FnsIonDC {InspCode = ion.IfnsCode};
             created.AddDocument(request);
 
-            Organization organization;
-            using (var sessionContainer = sessionContainerFactory.GetSessionCommitedContainer())
-            {
-                var nHibernateService = sessionContainer.Get<INHibernateService>();
-                organization = FnsSubjects.FindOrganization(nHibernateService, ion.Sender?.Inn, ion.Sender?.Kpp) ??
-                               FnsSubjects.FindOrganization(nHibernateService, request.Inn, request.Kpp);
-                FnsSubjects.Assign(nHibernateService, created, organization);
-                nHibernateService.SaveOrUpdate(created);
-            }
+            var organization = FnsSubjects.SaveNew(sessionContainerFactory, created, nHibernateService =>
+                FnsSubjects.FindOrganization(nHibernateService, ion.Sender?.Inn, ion.Sender?.Kpp) ??
+                FnsSubjects.FindOrganization(nHibernateService, request.Inn, request.Kpp));
             notificationBus.Notify(new DCCreatedEvent(created));
             return new DCCreationResult<IFnsIonDC>(
                 created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, ion.Sender?.Inn ?? request.Inn, ion.Sender?.Kpp ?? request.Kpp) : null);
