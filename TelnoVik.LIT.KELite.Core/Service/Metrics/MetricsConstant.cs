@@ -28,12 +28,12 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Event_UserAction,
                 Event_PfrMigration,
                 Event_RequestPackagesForPeriodMetricsSender,
-                DocflowsReceiving,
-                DocflowsAddition,
                 UsersAndOrganizationsWindow,
                 AddOrganizationWindow,
                 EditOrganizationWindow,
-                KELiteWebEditor
+                KELiteWebEditor,
+                DocflowsReceiving,
+                DocflowsAddition
             }
 
             public enum Action
@@ -52,17 +52,20 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 OpenPfrMigrationForm,
                 MigrationFormShowed,
                 PfrMigrationFormButtonClickByUser,
+                DoubleClick,
+                Change,
                 DocflowsListReceived,
                 DocflowReceived,
-                DocflowNotReceived,
-                DoubleClick,
-                Change
+                DocflowNotReceived
             }
 
             public enum Label
             {
                 NotificationName_Unknown,
                 OldArchiveAdNotification,
+                SfrRemovalNotification,
+                FssRemovalNotification,
+                LettersRemovalNotification,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
                 StartEditingReportButton,
@@ -84,6 +87,13 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Close,
                 Begin,
                 End,
+                AddNewOrgButton,
+                AddButton,
+                CloseButton,
+                ChangeOrgButton,
+                EditWarrantForOrgCertificateLink,
+                EditWarrantForPersonCertificateLink,
+                WebEditor,
                 ReceiveForActiveAccountsButton,
                 ReceiveForAccountButton,
                 ReceiveWithSelectPeriodButton,
@@ -94,14 +104,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 RemoveBadDCsButton,
                 RetryBadDCsButton,
                 CopyBadDCsButton,
-                RetryUnreceivedDocumentButton,
-                AddNewOrgButton,
-                AddButton,
-                CloseButton,
-                ChangeOrgButton,
-                EditWarrantForOrgCertificateLink,
-                EditWarrantForPersonCertificateLink,
-                WebEditor
+                RetryUnreceivedDocumentButton
             }
 
             public enum View

@@ -2,7 +2,6 @@
 // the 534 order (an inventory of documents with its attachments), whose status follows the documents that come.
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
-using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission.Documents;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.UIStatuses;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
@@ -109,12 +108,12 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
         /// <summary>The inspection the submission goes to.</summary>
         public virtual Inspection Inspection { get; set; }
 
+        /// <summary>Where the submission's printed form is, as the jobs that ask the service for it leave it.</summary>
+        public virtual PrintFormStatus PrintStatus { get; set; }
+
         public virtual IProviderProtocol ProviderProtocol => this.FindProviderProtocol();
 
         public virtual IProviderProtocol WarrantProviderProtocol => this.FindWarrantProviderProtocol();
-
-        /// <summary>The inventory of the submission; null when the docflow has none.</summary>
-        public virtual Fns534SubmissionDocument SubmissionDocument => FindDocument<Fns534SubmissionDocument>();
 
         public override DCUIStatus UIStatus
         {
@@ -193,6 +192,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
         {
             DiscriminatorValue(nameof(Fns534SubmissionDC));
             ManyToOne(x => x.Inspection, m => m.Column("InspectionId"));
+            Property(x => x.PrintStatus);
         }
     }
 }
