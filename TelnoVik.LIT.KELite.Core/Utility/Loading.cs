@@ -15,11 +15,16 @@ namespace TelnoVik.LIT.KELite.Core.Utility
             return account;
         }
 
-        /// <summary>Reads what the docflow's callers reach (its documents, organization and account) while the session is still open.</summary>
+        /// <summary>
+        /// Reads what the docflow's callers reach (its documents with their content, organization and account) while the
+        /// session is still open.
+        /// </summary>
         public static DC Loaded(this DC dc)
         {
             if (dc == null) return null;
             NHibernateUtil.Initialize(dc.Documents);
+            foreach (var document in dc.Documents)
+                document.HasContent();
             NHibernateUtil.Initialize(dc.Organization);
             (dc.Organization?.Account as Account).Loaded();
             return dc;
