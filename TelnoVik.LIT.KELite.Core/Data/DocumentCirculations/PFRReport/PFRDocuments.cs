@@ -1,6 +1,7 @@
 // TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport: the documents of a report to the pension fund (its
 // bunches and attachments, the fund's acknowledgements, protocols and notices), each mapped beside its class.
 using NHibernate.Mapping.ByCode.Conformist;
+using TelnoVik.LIT.KELite.Core.Service.KELiteApi;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 
 namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
@@ -63,6 +64,12 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
         }
     }
 
+    /// <summary>A document the fund sent (encrypted for the insurer); its decrypted content is given to the service once.</summary>
+    public abstract class PFRFundDocument : Document, IHasDecryptedContentSentSign
+    {
+        public virtual bool HasDecryptedContentSent { get; set; }
+    }
+
     /// <summary>The error the set could not be sent with.</summary>
     public class PFRSendErrorDocument : Document
     {
@@ -74,7 +81,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's acknowledgement that the set has come (квитанция о получении).</summary>
-    public class PFRReportAcknowledgementDocument : Document
+    public class PFRReportAcknowledgementDocument : PFRFundDocument
     {
         public PFRReportAcknowledgementDocument()
         {
@@ -83,7 +90,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's acknowledgement of the set in the later format (подтверждение получения).</summary>
-    public class PFRReportAcknowledgementDocumentV2 : Document
+    public class PFRReportAcknowledgementDocumentV2 : PFRFundDocument
     {
         public PFRReportAcknowledgementDocumentV2()
         {
@@ -92,7 +99,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's protocol of the set's control: whether it was taken in.</summary>
-    public class PFRReportProtocolDocument : Document
+    public class PFRReportProtocolDocument : PFRFundDocument
     {
         public PFRReportProtocolDocument()
         {
@@ -103,7 +110,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's protocol of the set's check in the later format: whether it was taken in.</summary>
-    public class PFRReportProtocolCheckDocument : Document
+    public class PFRReportProtocolCheckDocument : PFRFundDocument
     {
         public PFRReportProtocolCheckDocument()
         {
@@ -114,7 +121,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>An appendix of a protocol or notice (its ParentDocument).</summary>
-    public class PFRReportProtocolAppendixDocument : Document
+    public class PFRReportProtocolAppendixDocument : PFRFundDocument
     {
         public PFRReportProtocolAppendixDocument()
         {
@@ -123,7 +130,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's notice that errors are to be put right (уведомление об устранении ошибок).</summary>
-    public class PFRReportProtocolRefinementNoticeDocument : Document
+    public class PFRReportProtocolRefinementNoticeDocument : PFRFundDocument
     {
         public PFRReportProtocolRefinementNoticeDocument()
         {
@@ -141,11 +148,20 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
     }
 
     /// <summary>The fund's notice that it refuses the set.</summary>
-    public class PFRReportDeclineNoticeDocument : Document
+    public class PFRReportDeclineNoticeDocument : PFRFundDocument
     {
         public PFRReportDeclineNoticeDocument()
         {
             UserType = "Уведомление об отказе в приеме";
+        }
+    }
+
+    public class PFRFundDocumentMapping : SubclassMapping<PFRFundDocument>
+    {
+        public PFRFundDocumentMapping()
+        {
+            Abstract(true);
+            Property(x => x.HasDecryptedContentSent);
         }
     }
 

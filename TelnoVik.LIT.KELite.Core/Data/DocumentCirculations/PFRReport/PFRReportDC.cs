@@ -175,3 +175,13 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
         }
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
+{
+    public static class PfrOrganizationExtensions
+    {
+        /// <summary>The id the reporting service gives the insurer's organization (the one its docflows are kept under).</summary>
+        public static Guid GetOrganizationId(this IPFROrganization pfrOrganization) =>
+            (pfrOrganization ?? throw new ArgumentNullException(nameof(pfrOrganization))).OrganizationId;
+    }
+}
