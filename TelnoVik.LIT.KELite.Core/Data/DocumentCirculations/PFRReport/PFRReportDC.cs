@@ -185,3 +185,20 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
             (pfrOrganization ?? throw new ArgumentNullException(nameof(pfrOrganization))).OrganizationId;
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
+{
+    /// <summary>What the adding window does with an error of adding a report to the pension fund (the program's window says).</summary>
+    public interface IPfrAddDocumentErrorHandler
+    {
+        /// <returns>True when the error is dealt with.</returns>
+        bool Handle(IPFRReportDC pfrReportDc, Tool.AddDocumentWrapping.AddDocumentException exception, bool isFirstAttempt, IPfrCore pfrCore);
+    }
+
+    /// <summary>What the adding window does with a warning of adding a report to the pension fund (the program's window says).</summary>
+    public interface IPfrAddDocumentWarningHandler
+    {
+        /// <returns>True when the warning is dealt with.</returns>
+        bool Handle(IPFRReportDC pfrReportDc, Tool.AddDocumentWrapping.AddDocumentException exception, bool isFirstAttempt, IPfrCore pfrCore);
+    }
+}
