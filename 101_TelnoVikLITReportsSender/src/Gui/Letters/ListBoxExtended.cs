@@ -1,11 +1,14 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace TelnoVik.LIT.ReportsSender.Gui
+namespace TelnoVik.LIT.ReportsSender.Gui.Letters
 {
-    /// <summary>A list box that, while it has no items, shows a message in grey in its middle.</summary>
+    /// <summary>A list that tells, in its middle, what it would hold while it holds nothing.</summary>
     public class ListBoxExtended : ListBox
     {
+        private const int WM_PAINT = 0x000F;
+        private string emptyListMessage = string.Empty;
+
         public ListBoxExtended()
         {
             SetStyle(ControlStyles.ResizeRedraw, true);
@@ -24,15 +27,10 @@ namespace TelnoVik.LIT.ReportsSender.Gui
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            if (m.Msg == WmPaint && Items.Count == 0 && emptyListMessage.Length > 0)
-            {
+            if (m.Msg == WM_PAINT && Items.Count == 0 && emptyListMessage.Length > 0)
                 using (var graphics = CreateGraphics())
                     TextRenderer.DrawText(graphics, emptyListMessage, Font, ClientRectangle, SystemColors.GrayText,
                                           TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
-            }
         }
-
-        private const int WmPaint = 0x000F;
-        private string emptyListMessage = string.Empty;
     }
 }
