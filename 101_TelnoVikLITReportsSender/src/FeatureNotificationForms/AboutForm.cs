@@ -8,6 +8,7 @@ using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Tools.Browsers;
 using TelnoVik.LIT.KELite.Tools.LocalInformation;
 using TelnoVik.LIT.ReportsSender.Fonts;
+using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Support;
 
 namespace TelnoVik.LIT.ReportsSender.FeatureNotificationForms
@@ -16,21 +17,16 @@ namespace TelnoVik.LIT.ReportsSender.FeatureNotificationForms
     /// About the program: its version and the core's, the active accounts (their server and head organization), the
     /// help site of this installation, and the button that opens the support page.
     /// </summary>
-    public class AboutForm : Form
+    public class AboutForm : FixedDialogForm
     {
         public AboutForm([NotNull] IAccount[] activeAccounts, [NotNull] LocalInformationSettings localInformation, [NotNull] IModernFontApplier modernFontApplier,
                          [NotNull] IOpenSupportPageActionFactory openSupportPageActionFactory, [NotNull] IBrowser browser)
+            : base("О программе", new Size(480, 320))
         {
             if (activeAccounts == null) throw new ArgumentNullException(nameof(activeAccounts));
             if (localInformation == null) throw new ArgumentNullException(nameof(localInformation));
             if (openSupportPageActionFactory == null) throw new ArgumentNullException(nameof(openSupportPageActionFactory));
             if (browser == null) throw new ArgumentNullException(nameof(browser));
-            Text = "О программе";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(480, 320);
 
             var layout = new TableLayoutPanel {Dock = DockStyle.Fill, ColumnCount = 1, Padding = new Padding(12)};
             var titleLabel = new Label {AutoSize = true, Text = "Отправка отчетности"};
@@ -49,12 +45,10 @@ namespace TelnoVik.LIT.ReportsSender.FeatureNotificationForms
                 helpLink.LinkClicked += (sender, args) => browser.TryOpen(helpUrl);
                 layout.Controls.Add(helpLink);
             }
-            var buttons = new FlowLayoutPanel {AutoSize = true, Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft};
             var okButton = new Button {Text = "OK", DialogResult = DialogResult.OK};
             var supportButton = new Button {Text = "Техподдержка", AutoSize = true};
             supportButton.Click += (sender, args) => openSupportPageActionFactory.Create(this).Execute();
-            buttons.Controls.Add(okButton);
-            buttons.Controls.Add(supportButton);
+            var buttons = CreateButtonsRow(okButton, supportButton);
             Controls.Add(layout);
             Controls.Add(buttons);
             AcceptButton = okButton;

@@ -8,17 +8,12 @@ using TelnoVik.LIT.KELite.Core.Service.Accounts;
 namespace TelnoVik.LIT.ReportsSender.Gui
 {
     /// <summary>The accounts whose data could not be brought up to date from the service at the start.</summary>
-    public class ShowNotUpdatedAccountsForm : Form
+    public class ShowNotUpdatedAccountsForm : FixedDialogForm
     {
         public ShowNotUpdatedAccountsForm([NotNull] IList<AccountUI> accounts)
+            : base("Учетные записи не обновлены", new Size(520, 260))
         {
             if (accounts == null) throw new ArgumentNullException(nameof(accounts));
-            Text = "Учетные записи не обновлены";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(520, 260);
             var captionLabel = new Label
                 {
                     Dock = DockStyle.Top,

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TelnoVik.LIT.KELite.Core.Settings;
+using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Images;
 
 namespace TelnoVik.LIT.ReportsSender.Operators
@@ -12,19 +13,14 @@ namespace TelnoVik.LIT.ReportsSender.Operators
     /// The operators who work in the program: their list (added and removed here), the one working now, and whether
     /// the lists show only the docflows that operator added. The settings it was given are changed as the user edits.
     /// </summary>
-    public class SelectOperatorForm : Form
+    public class SelectOperatorForm : FixedDialogForm
     {
         public SelectOperatorForm([NotNull] OperatorsSettings operatorsSettings)
+            : base("Операторы", new Size(380, 300))
         {
             OperatorsSettings = operatorsSettings ?? throw new ArgumentNullException(nameof(operatorsSettings));
             if (OperatorsSettings.Operators == null)
                 OperatorsSettings.Operators = new List<string>();
-            Text = "Операторы";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(380, 300);
 
             operatorsList = new ListBox {Dock = DockStyle.Fill, IntegralHeight = false};
             newOperatorTextBox = new TextBox {Dock = DockStyle.Fill};

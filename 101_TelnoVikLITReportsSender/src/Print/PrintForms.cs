@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using log4net;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Presentation;
 
 namespace TelnoVik.LIT.ReportsSender.Print
@@ -28,8 +29,21 @@ namespace TelnoVik.LIT.ReportsSender.Print
             Controls.Add(copiesUpDown, 1, 1);
         }
 
-        /// <summary>Fills the list of the installed printers; false (with the reason shown) when there are none.</summary>
-        public bool LoadPrinters(IWin32Window owner)
+        /// <summary>
+        /// Fills the list of the installed printers as the dialog loads; with none (the reason shown) there is nothing to
+        /// choose, and the dialog ends as cancelled.
+        /// </summary>
+        public void LoadPrinters(Form dialog)
+        {
+            if (!TryLoadPrinters(dialog.Owner))
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        dialog.DialogResult = DialogResult.Cancel;
+                        dialog.Close();
+                    }));
+        }
+
+        private bool TryLoadPrinters(IWin32Window owner)
         {
             var printersProvider = new PrintersProvider(log);
             List<string> printers;
@@ -63,21 +77,15 @@ namespace TelnoVik.LIT.ReportsSender.Print
     }
 
     /// <summary>The printing of one document: on which printer and how many copies.</summary>
-    public class PrintOneDocumentForm : Form
+    public class PrintOneDocumentForm : FixedDialogForm
     {
         public PrintOneDocumentForm()
+            : base("Печать документа", new Size(380, 110))
         {
-            Text = "Печать документа";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(380, 110);
             printerChoice = new PrinterChoicePanel {Dock = DockStyle.Top};
-            var buttons = new FlowLayoutPanel {Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft};
             var cancelButton = new Button {Text = "Отмена", DialogResult = DialogResult.Cancel};
             var okButton = new Button {Text = "Печать", DialogResult = DialogResult.OK};
-            buttons.Controls.AddRange(new Control[] {cancelButton, okButton});
+            var buttons = CreateButtonsRow(cancelButton, okButton);
             Controls.Add(printerChoice);
             Controls.Add(buttons);
             AcceptButton = okButton;
@@ -90,13 +98,7 @@ namespace TelnoVik.LIT.ReportsSender.Print
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            // With no printer there is nothing to choose: the dialog ends as cancelled.
-            if (!printerChoice.LoadPrinters(Owner))
-                BeginInvoke(new MethodInvoker(() =>
-                    {
-                        DialogResult = DialogResult.Cancel;
-                        Close();
-                    }));
+            printerChoice.LoadPrinters(this);
         }
 
         private readonly PrinterChoicePanel printerChoice;
@@ -107,24 +109,18 @@ namespace TelnoVik.LIT.ReportsSender.Print
     /// settings last kept them; a kind of document met for the first time is printed), whether the docflows go
     /// grouped by organization, the printer and copies. The choice is kept for the kind when the dialog ends with OK.
     /// </summary>
-    public class PrintManyDocumentsForm : Form
+    public class PrintManyDocumentsForm : FixedDialogForm
     {
         public PrintManyDocumentsForm([NotNull] IPrintDCSettingsProvider printDCSettingsProvider)
+            : base("Печать документов", new Size(420, 360))
         {
             this.printDCSettingsProvider = printDCSettingsProvider ?? throw new ArgumentNullException(nameof(printDCSettingsProvider));
-            Text = "Печать документов";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(420, 360);
             documentTypesListBox = new CheckedListBox {Dock = DockStyle.Fill, CheckOnClick = true, IntegralHeight = false};
             groupByOrgsCheckBox = new CheckBox {Text = "Группировать по организациям", Dock = DockStyle.Bottom, AutoSize = true, Padding = new Padding(6, 3, 0, 3)};
             printerChoice = new PrinterChoicePanel {Dock = DockStyle.Bottom};
-            var buttons = new FlowLayoutPanel {Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft};
             var cancelButton = new Button {Text = "Отмена", DialogResult = DialogResult.Cancel};
             okButton = new Button {Text = "Печать", DialogResult = DialogResult.OK};
-            buttons.Controls.AddRange(new Control[] {cancelButton, okButton});
+            var buttons = CreateButtonsRow(cancelButton, okButton);
             Controls.Add(documentTypesListBox);
             Controls.Add(new Label {Text = "Печатать документы:", Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(6, 6, 0, 3)});
             Controls.Add(groupByOrgsCheckBox);
@@ -164,12 +160,7 @@ namespace TelnoVik.LIT.ReportsSender.Print
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (!printerChoice.LoadPrinters(Owner))
-                BeginInvoke(new MethodInvoker(() =>
-                    {
-                        DialogResult = DialogResult.Cancel;
-                        Close();
-                    }));
+            printerChoice.LoadPrinters(this);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
@@ -217,27 +208,21 @@ namespace TelnoVik.LIT.ReportsSender.Print
     /// Prints the docflows one after another once shown, with the progress and a button that stops after the docflow
     /// being printed; a docflow that fails is told at the end and the others are printed.
     /// </summary>
-    public class PrintProgressForm : Form
+    public class PrintProgressForm : FixedDialogForm
     {
         public PrintProgressForm()
+            : base("Печать документов", new Size(380, 100))
         {
-            Text = "Печать документов";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
             ControlBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(380, 100);
             stateLabel = new Label {Dock = DockStyle.Top, AutoSize = false, Height = 24, Padding = new Padding(6, 6, 0, 0)};
             progressBar = new ProgressBar {Dock = DockStyle.Top, Height = 20};
-            var buttons = new FlowLayoutPanel {Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft};
             stopButton = new Button {Text = "Остановить"};
             stopButton.Click += (sender, args) =>
                 {
                     stopRequested = true;
                     stopButton.Enabled = false;
                 };
-            buttons.Controls.Add(stopButton);
+            var buttons = CreateButtonsRow(stopButton);
             Controls.Add(progressBar);
             Controls.Add(stateLabel);
             Controls.Add(buttons);

@@ -58,17 +58,12 @@ namespace TelnoVik.LIT.ReportsSender.Gui.EDOKConnection
     /// Tells how to connect to the electronic docflow with the pension fund (enter the organization's registration with
     /// the fund); its button runs the action that opens the organizations, its box turns the offer off.
     /// </summary>
-    public class EDOKConnectionForm : Form, IEDOKConnectionForm
+    public class EDOKConnectionForm : FixedDialogForm, IEDOKConnectionForm
     {
         public EDOKConnectionForm([NotNull] MainFormAction action, [NotNull] IReportsSenderSettingsProvider settingsProvider)
+            : base("Документооборот с ПФР", new Size(460, 170))
         {
             this.settingsProvider = settingsProvider ?? throw new ArgumentNullException(nameof(settingsProvider));
-            Text = "Документооборот с ПФР";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(460, 170);
             var textLabel = new Label
                 {
                     Dock = DockStyle.Fill,
@@ -76,10 +71,9 @@ namespace TelnoVik.LIT.ReportsSender.Gui.EDOKConnection
                     Text = "Чтобы отправлять сведения в ПФР, укажите для организации регистрационный номер в ПФР и код управления ПФР в настройках организации."
                 };
             hideCheckBox = new CheckBox {Dock = DockStyle.Bottom, Text = "Больше не показывать", Padding = new Padding(10, 0, 0, 0)};
-            var buttons = new FlowLayoutPanel {Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft};
             var closeButton = new Button {Text = "Закрыть", DialogResult = DialogResult.Cancel};
             var connectButton = new Button {Text = "Указать данные ПФР", AutoSize = true, DialogResult = DialogResult.OK};
-            buttons.Controls.AddRange(new Control[] {closeButton, connectButton});
+            var buttons = CreateButtonsRow(closeButton, connectButton);
             Controls.Add(textLabel);
             Controls.Add(hideCheckBox);
             Controls.Add(buttons);

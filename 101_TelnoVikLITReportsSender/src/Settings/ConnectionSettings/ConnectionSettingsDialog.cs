@@ -15,16 +15,11 @@ namespace TelnoVik.LIT.ReportsSender.Settings.ConnectionSettings
     /// (address, port, local addresses past it, its user and password), and how long a request may take; the
     /// connection can be tried with what is entered.
     /// </summary>
-    public class ConnectionSettingsDialog : Form
+    public class ConnectionSettingsDialog : FixedDialogForm
     {
         public ConnectionSettingsDialog()
+            : base("Параметры сетевого подключения", new Size(420, 330))
         {
-            Text = "Параметры сетевого подключения";
-            StartPosition = FormStartPosition.CenterParent;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(420, 330);
 
             var layout = new TableLayoutPanel {Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(10), AutoSize = true};
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
@@ -56,12 +51,11 @@ namespace TelnoVik.LIT.ReportsSender.Settings.ConnectionSettings
             foreach (var control in new Control[] {noProxyRadio, systemProxyRadio, manualProxyRadio, authenticationCheckBox})
                 control.Click += (sender, args) => UpdateEnabled();
 
-            var buttons = new FlowLayoutPanel {Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft};
             var cancelButton = new Button {Text = "Отмена", DialogResult = DialogResult.Cancel};
             var okButton = new Button {Text = "OK", DialogResult = DialogResult.OK};
             var checkButton = new Button {Text = "Проверить подключение", AutoSize = true};
             checkButton.Click += (sender, args) => CheckConnection();
-            buttons.Controls.AddRange(new Control[] {cancelButton, okButton, checkButton});
+            var buttons = CreateButtonsRow(cancelButton, okButton, checkButton);
             Controls.Add(layout);
             Controls.Add(buttons);
             AcceptButton = okButton;
