@@ -175,3 +175,30 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
         }
     }
 }
+
+namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
+{
+    public static class PfrOrganizationExtensions
+    {
+        /// <summary>The id the reporting service gives the insurer's organization (the one its docflows are kept under).</summary>
+        public static Guid GetOrganizationId(this IPFROrganization pfrOrganization) =>
+            (pfrOrganization ?? throw new ArgumentNullException(nameof(pfrOrganization))).OrganizationId;
+    }
+}
+
+namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
+{
+    /// <summary>What the adding window does with an error of adding a report to the pension fund (the program's window says).</summary>
+    public interface IPfrAddDocumentErrorHandler
+    {
+        /// <returns>True when the error is dealt with.</returns>
+        bool Handle(IPFRReportDC pfrReportDc, Tool.AddDocumentWrapping.AddDocumentException exception, bool isFirstAttempt, IPfrCore pfrCore);
+    }
+
+    /// <summary>What the adding window does with a warning of adding a report to the pension fund (the program's window says).</summary>
+    public interface IPfrAddDocumentWarningHandler
+    {
+        /// <returns>True when the warning is dealt with.</returns>
+        bool Handle(IPFRReportDC pfrReportDc, Tool.AddDocumentWrapping.AddDocumentException exception, bool isFirstAttempt, IPfrCore pfrCore);
+    }
+}
