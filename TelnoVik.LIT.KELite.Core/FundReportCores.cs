@@ -16,6 +16,7 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.SfrReport;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
+using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.Subjects.Sfr;
 using TelnoVik.LIT.KELite.Core.Docflows.Models;
 using TelnoVik.LIT.KELite.Core.Jobs;
@@ -99,6 +100,19 @@ namespace TelnoVik.LIT.KELite.Core
             return created;
         }
 
+        /// <summary>The office of the code, kept as a new office when the program does not know it; null for no code.</summary>
+        protected static T FindOrAddOffice<T>(INHibernateService nhibernateService, string code, Func<T, string> codeOf, Func<string, T> create) where T : Inspection
+        {
+            if (string.IsNullOrWhiteSpace(code))
+                return null;
+            var office = nhibernateService.GetAll<T>().FirstOrDefault(known => codeOf(known) == code);
+            if (office != null)
+                return office;
+            office = create(code);
+            nhibernateService.SaveOrUpdate(office);
+            return office;
+        }
+
         protected static DateTime? Ticks(SfrDocument document, string name) =>
             long.TryParse(document.AdditionalProperties.FirstOrDefault(entry => entry.Key == name)?.Value, out var ticks) ? new DateTime(ticks) : (DateTime?)null;
     }
@@ -142,7 +156,8 @@ namespace TelnoVik.LIT.KELite.Core
             var dc = Create((nhibernateService, selector) =>
                 {
                     var organization = selector.SelectByInnKpp(new InnKpp(Property("INN"), Property("KPP")));
-                    var sfrDC = new SfrReportDC {Organization = organization, SfrInspection = FindOrAddSfrInspection(nhibernateService, organization.FindSuitablePfrOrganization()?.UpfrCode)};
+                    var sfrDC = new SfrReportDC {Organization = organization, SfrInspection = FindOrAddOffice(nhibernateService, organization.FindSuitablePfrOrganization()?.UpfrCode, office => office.UpfrCode,
+                                                                                                               code => new SfrInspection {UpfrCode = code, InspectionCode = code})};
                     sfrDC.AddDocument(new SfrReportDocument
                         {
                             FileName = file.FileName,
@@ -201,18 +216,6 @@ namespace TelnoVik.LIT.KELite.Core
             return dc;
         }
 
-        /// <summary>The fund's office of the code, kept as a new office when the program does not know it; null for no code.</summary>
-        private static SfrInspection FindOrAddSfrInspection(INHibernateService nhibernateService, string upfrCode)
-        {
-            if (string.IsNullOrWhiteSpace(upfrCode))
-                return null;
-            var inspection = nhibernateService.GetAll<SfrInspection>().FirstOrDefault(known => known.UpfrCode == upfrCode);
-            if (inspection != null)
-                return inspection;
-            inspection = new SfrInspection {UpfrCode = upfrCode, InspectionCode = upfrCode};
-            nhibernateService.SaveOrUpdate(inspection);
-            return inspection;
-        }
     }
 
     public interface IStatCore : IDCCore
@@ -239,7 +242,8 @@ namespace TelnoVik.LIT.KELite.Core
             return (IStatReportDC)Create((nhibernateService, selector) =>
                 {
                     var organization = selector.SelectByOkpo(report.Okpo);
-                    var dc = new StatReportDC {Organization = organization, StatInspection = FindOrAddStatInspection(nhibernateService, organization.StatInspection)};
+                    var dc = new StatReportDC {Organization = organization, StatInspection = FindOrAddOffice(nhibernateService, organization.StatInspection, office => office.TogsCode,
+                                                                                                                    code => new StatInspection {TogsCode = code, InspectionCode = code})};
                     dc.AddDocument(new StatReportDocument
                         {
                             FileName = file.FileName,
@@ -307,18 +311,6 @@ namespace TelnoVik.LIT.KELite.Core
             return dc;
         }
 
-        /// <summary>The office of the code, kept as a new office when the program does not know it; null for no code.</summary>
-        private static StatInspection FindOrAddStatInspection(INHibernateService nhibernateService, string togsCode)
-        {
-            if (string.IsNullOrWhiteSpace(togsCode))
-                return null;
-            var inspection = nhibernateService.GetAll<StatInspection>().FirstOrDefault(known => known.TogsCode == togsCode);
-            if (inspection != null)
-                return inspection;
-            inspection = new StatInspection {TogsCode = togsCode, InspectionCode = togsCode};
-            nhibernateService.SaveOrUpdate(inspection);
-            return inspection;
-        }
     }
 
     public interface IFssCore : IDCCore
