@@ -5,10 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Tasks;
 using TelnoVik.LIT.KELite.Core.Utility;
 
 namespace TelnoVik.LIT.KELite.Core
@@ -135,15 +138,40 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>Those of the accounts that are not switched off.</summary>
         BadDCInfo[] GetSuitable();
         void Remove(Guid badDCInfoId);
+
+        /// <summary>Queues receiving the docflow again; the metric events of the retry carry the id.</summary>
+        void RetryRequestPackage(BadDCInfo badDCInfo, Guid metricsEventId);
+
+        /// <summary>Queues receiving again the docflow of the transaction.</summary>
+        void RetryRequestPackage(IBadTransactionInfo badTransactionInfo, Guid metricsEventId);
     }
 
     public class BadDCCore : IBadDCCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly IJobQueueManager jobQueueManager;
 
-        public BadDCCore(ISessionContainerFactory sessionContainerFactory)
+        public BadDCCore(ISessionContainerFactory sessionContainerFactory, IJobQueueManager jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
+            this.jobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+        }
+
+        public void RetryRequestPackage(BadDCInfo badDCInfo, Guid metricsEventId)
+        {
+            if (badDCInfo == null) throw new ArgumentNullException(nameof(badDCInfo));
+            jobQueueManager.AddJobs(new IJob[] {new RetryRequestKELiteDocflowJob(badDCInfo, metricsEventId)});
+        }
+
+        public void RetryRequestPackage(IBadTransactionInfo badTransactionInfo, Guid metricsEventId)
+        {
+            var badDCInfo = (badTransactionInfo as BadTransactionInfo)?.BadDCInfo;
+            if (badDCInfo == null)
+                throw new ArgumentException("Неизвестен документооборот неполученного документа", nameof(badTransactionInfo));
+            using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
+                badDCInfo = sessionContainer.Get<INHibernateService>().Get<BadDCInfo>(badDCInfo.Id).Loaded()
+                            ?? throw new ArgumentException("Неполученный документооборот уже удален", nameof(badTransactionInfo));
+            RetryRequestPackage(badDCInfo, metricsEventId);
         }
 
         public BadDCInfo[] GetSuitable()

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
@@ -11,6 +12,7 @@ using TelnoVik.LIT.KELite.Core.Service.Manager.CertificateUpdaters;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
+using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 
 namespace TelnoVik.LIT.KELite.Core
 {
@@ -25,6 +27,16 @@ namespace TelnoVik.LIT.KELite.Core
         IDCCommonCore DCCommonCore { get; }
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
+
+        /// <summary>The tax reports of the order before 534.</summary>
+        IOldFnsCore OldFnsCore { get; }
+
+        /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
+        IJobQueueManager JobQueueManager { get; }
+        IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        /// <summary>The descriptors of the docflows the program's lists hold.</summary>
+        IDCsStorage DCsStorage { get; }
 
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
@@ -61,8 +73,11 @@ namespace TelnoVik.LIT.KELite.Core
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
                           IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
-                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider)
+                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider,
+                          IDCsStorage dcsStorage, IJobQueueManager jobQueueManager, IJobBackgroundWorker jobBackgroundWorker, IOldFnsCore oldFnsCore)
         {
+            JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+            JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
             this.certificatesUpdater = certificatesUpdater ?? throw new ArgumentNullException(nameof(certificatesUpdater));
             this.activeAccountsUpdater = activeAccountsUpdater ?? throw new ArgumentNullException(nameof(activeAccountsUpdater));
             if (licenceInfoProvider == null) throw new ArgumentNullException(nameof(licenceInfoProvider));
@@ -73,6 +88,8 @@ namespace TelnoVik.LIT.KELite.Core
             AccountCore = accountCore ?? throw new ArgumentNullException(nameof(accountCore));
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
+            DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
+            OldFnsCore = oldFnsCore ?? throw new ArgumentNullException(nameof(oldFnsCore));
             ClientVersion = CoreVersion;
         }
 
@@ -86,6 +103,14 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IOldFnsCore OldFnsCore { get; }
+
+        public IJobQueueManager JobQueueManager { get; }
+
+        public IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        public IDCsStorage DCsStorage { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {

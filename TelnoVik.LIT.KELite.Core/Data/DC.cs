@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
             Documents = new List<Document>();
         }
 
-        public virtual Guid Id { get; protected set; }
+        public virtual Guid Id { get; protected internal set; }
         public abstract DCType DCType { get; }
         public virtual int Status { get; set; }
         public abstract DCUIStatus UIStatus { get; }
@@ -35,6 +35,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual bool IsRead { get; set; }
         public virtual DateTime CreateTime { get; set; }
         public virtual DateTime? SendTime { get; set; }
+        public virtual string OperatorName { get; set; }
         public virtual Organization Organization { get; set; }
         public virtual IList<Document> Documents { get; protected set; }
 

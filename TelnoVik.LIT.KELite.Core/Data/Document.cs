@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
             SignatureList = new List<Signature>();
         }
 
-        public virtual Guid Id { get; protected set; }
+        public virtual Guid Id { get; protected internal set; }
         public virtual DC DC { get; set; }
         public virtual Document ParentDocument { get; set; }
         public virtual string FileName { get; set; }
@@ -40,6 +40,7 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual bool IsInitial { get; set; }
         public virtual bool IsVisible { get; set; }
         public virtual bool IsExportable { get; set; }
+        public virtual bool IsPrintable => IsVisible && HasContent();
         public virtual byte[] Content { get; set; }
         public virtual IList<Signature> SignatureList { get; protected set; }
 
@@ -80,11 +81,14 @@ namespace TelnoVik.LIT.KELite.Core.Data
         }
     }
 
-    /// <summary>The result of checking a report: how many errors and warnings the check found.</summary>
-    public class CheckDocument : Document
+    /// <summary>
+    /// The result of checking a report (or a bunch of it, its ParentDocument): how many errors and warnings the check
+    /// found; null counts when the check's protocol came without them.
+    /// </summary>
+    public class CheckDocument : Document, DocumentCirculations.Fss.ICheckDocument
     {
-        public virtual int Errors { get; set; }
-        public virtual int Warnings { get; set; }
+        public virtual int? Errors { get; set; }
+        public virtual int? Warnings { get; set; }
 
         public virtual bool IsOK() => Errors == 0 && Warnings == 0;
     }

@@ -31,7 +31,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 UsersAndOrganizationsWindow,
                 AddOrganizationWindow,
                 EditOrganizationWindow,
-                KELiteWebEditor
+                KELiteWebEditor,
+                DocflowsReceiving,
+                DocflowsAddition
             }
 
             public enum Action
@@ -51,13 +53,20 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 MigrationFormShowed,
                 PfrMigrationFormButtonClickByUser,
                 DoubleClick,
-                Change
+                Change,
+                DocflowsListReceived,
+                DocflowReceived,
+                DocflowNotReceived
             }
 
             public enum Label
             {
                 NotificationName_Unknown,
                 OldArchiveAdNotification,
+                SfrRemovalNotification,
+                FssRemovalNotification,
+                LettersRemovalNotification,
+                DeprecationWarningRibbon,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
                 StartEditingReportButton,
@@ -85,7 +94,18 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 ChangeOrgButton,
                 EditWarrantForOrgCertificateLink,
                 EditWarrantForPersonCertificateLink,
-                WebEditor
+                WebEditor,
+                ReceiveForActiveAccountsButton,
+                ReceiveForAccountButton,
+                ReceiveWithSelectPeriodButton,
+                SendAndReceiveButton,
+                CheckAndReceiveButton,
+                DocflowNotReceivedDetails,
+                BadDCInfosForm,
+                RemoveBadDCsButton,
+                RetryBadDCsButton,
+                CopyBadDCsButton,
+                RetryUnreceivedDocumentButton
             }
 
             public enum View
