@@ -49,6 +49,32 @@ namespace TelnoVik.LIT.KELite.Core.Service.Manager
 
         /// <summary>The pension fund offices the program knows, by their UPFR code.</summary>
         IDictionary<string, PFRInspection> GetPfrInspections();
+
+        /// <summary>Writes the organization's registration (its name, INN, KPP and agreement) into its pension-fund record.</summary>
+        void UpdatePfrOrganization(PFROrganization pfrOrganization, Data.DocumentCirculations.PFRReport.Registration.Organization registration);
+    }
+
+    public interface IWarrantManager
+    {
+        /// <summary>The record of the organization's warrant kept here; null when the program keeps none (the service's holds).</summary>
+        Data.DocumentCirculations.Fns534.WarrantDBCacheItem FindWarrantInfoLocal(IOrganization organization);
+
+        /// <summary>Keeps the record in place of the organization's earlier one.</summary>
+        void SaveWarrantInfoLocal(Data.DocumentCirculations.Fns534.WarrantDBCacheItem warrantInfo);
+
+        void RemoveIfExists(IOrganization organization);
+    }
+
+    public interface IKELiteDocumentsCreator
+    {
+        /// <summary>The tax document the file's content is, read with the properties the program knows of it.</summary>
+        TelnoVik.Formats.Fns.FnsDocument GetKELiteFnsDocument(byte[] content, KELiteInputProperties inputProperties);
+    }
+
+    public interface IFnsReportConstraintsChecker
+    {
+        /// <summary>Throws AddDocumentErrorException, telling the problems, when the report's files have any.</summary>
+        void CheckReportFilesGroupProblems(Data.DocumentCirculations.Fns534.ReportFilesGroup group);
     }
 }
 
@@ -133,10 +159,109 @@ namespace TelnoVik.LIT.KELite.Core.Service.Manager
             return account.PfrOrganizations.Find(organizationId) ?? new PFROrganization {OrganizationId = organizationId};
         }
 
+        public void UpdatePfrOrganization(PFROrganization pfrOrganization, Data.DocumentCirculations.PFRReport.Registration.Organization registration)
+        {
+            if (registration == null) throw new ArgumentNullException(nameof(registration));
+            registration.ApplyTo(pfrOrganization);
+        }
+
         /// <summary>An office listed twice under one code is taken once.</summary>
         public IDictionary<string, PFRInspection> GetPfrInspections() =>
             nhibernateService.GetAll<PFRInspection>().Where(inspection => !string.IsNullOrEmpty(inspection.UpfrCode))
                              .GroupBy(inspection => inspection.UpfrCode, StringComparer.OrdinalIgnoreCase)
                              .ToDictionary(group => group.Key, group => group.First(), StringComparer.OrdinalIgnoreCase);
+    }
+}
+
+namespace TelnoVik.LIT.KELite.Core.Service.Manager
+{
+    using System.Linq;
+    using TelnoVik.Formats.Fns;
+    using TelnoVik.LIT.KELite.Core.Data.AccountSelectors.Exceptions;
+    using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
+    using TelnoVik.LIT.KELite.Core.Service.Formats;
+    using TelnoVik.LIT.KELite.Core.Service.NH;
+    using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
+    using TelnoVik.LIT.KELite.Core.Tool.ReportAttachments;
+    using TelnoVik.LIT.KELite.Tools.Certificate.Helpers;
+
+    /// <summary>Works in the session of the session container it is taken from.</summary>
+    public class WarrantManager : IWarrantManager
+    {
+        private readonly INHibernateService nhibernateService;
+        private readonly ICertificateHelper certificateHelper = new CertificateHelper();
+
+        public WarrantManager(INHibernateService nhibernateService)
+        {
+            this.nhibernateService = nhibernateService ?? throw new ArgumentNullException(nameof(nhibernateService));
+        }
+
+        public WarrantDBCacheItem FindWarrantInfoLocal(IOrganization organization) =>
+            Records(organization ?? throw new ArgumentNullException(nameof(organization))).OrderByDescending(record => record.CreateTime).FirstOrDefault();
+
+        /// <summary>
+        /// A warrant's file is no use to an organization whose signing certificate is a person's (OrgWithPersonSignCertificateWarrantSavingException):
+        /// such an organization needs the electronic warrant.
+        /// </summary>
+        public void SaveWarrantInfoLocal(WarrantDBCacheItem warrantInfo)
+        {
+            if (warrantInfo == null) throw new ArgumentNullException(nameof(warrantInfo));
+            var organization = nhibernateService.Get<Organization>(warrantInfo.OrganizationId) ??
+                               throw new KeyNotFoundException($"Организация {warrantInfo.OrganizationId} не найдена в базе данных");
+            if (warrantInfo.NeedWarrantFlag && organization.SignCertificate != null && !certificateHelper.IsLegalEntityOrIndividualBusinessman(organization.SignCertificate))
+                throw new OrgWithPersonSignCertificateWarrantSavingException(organization);
+            RemoveIfExists(organization);
+            nhibernateService.SaveOrUpdate(warrantInfo);
+        }
+
+        public void RemoveIfExists(IOrganization organization)
+        {
+            foreach (var record in Records(organization ?? throw new ArgumentNullException(nameof(organization))))
+                nhibernateService.Delete(record);
+        }
+
+        private IEnumerable<WarrantDBCacheItem> Records(IOrganization organization) =>
+            nhibernateService.GetAll<WarrantDBCacheItem>().Where(record => record.OrganizationId == organization.Id).ToList();
+    }
+
+    public class KELiteDocumentsCreator : IKELiteDocumentsCreator
+    {
+        private readonly FormatsReader formatsReader;
+
+        public KELiteDocumentsCreator(FormatsReader formatsReader)
+        {
+            this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
+        }
+
+        public FnsDocument GetKELiteFnsDocument(byte[] content, KELiteInputProperties inputProperties) => formatsReader.ReadFnsDocument(content, inputProperties);
+    }
+
+    public class FnsReportConstraintsChecker : IFnsReportConstraintsChecker
+    {
+        public void CheckReportFilesGroupProblems(ReportFilesGroup group)
+        {
+            if (group == null) throw new ArgumentNullException(nameof(group));
+            if (group.FileProblems.Count == 0)
+                return;
+            throw new AddDocumentErrorException($"Отчёт {group.ReportFormname} не добавлен: с файлами отчёта есть ошибки.",
+                                                string.Join(Environment.NewLine, group.FileProblems.Select(Describe)));
+        }
+
+        private static string Describe(ReportFilesProblem problem)
+        {
+            switch (problem.ProblemType)
+            {
+                case ReportFilesProblemType.NotFoundAttachment:
+                    return $"Не найдено приложение ({problem.AttachmentType}) {problem.FileName}.";
+                case ReportFilesProblemType.NeedsAttention:
+                    return $"Приложению ({problem.AttachmentType}) {problem.FileName} соответствует несколько файлов.";
+                case ReportFilesProblemType.NotAReportAttachment:
+                    return $"Файл {problem.FileName} не указан в отчёте как приложение.";
+                case ReportFilesProblemType.NoXmlReportForNdsAttachment:
+                    return $"Для файла {problem.FileName} нет отчёта в формате XML.";
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(problem), problem.ProblemType, null);
+            }
+        }
     }
 }

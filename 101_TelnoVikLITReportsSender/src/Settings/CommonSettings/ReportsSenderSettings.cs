@@ -85,6 +85,10 @@ namespace TelnoVik.LIT.ReportsSender.Settings.CommonSettings
         
         [XmlElement("PfrMigrationSettings")]
         public PfrMigrationSettings PfrMigrationSettings { get; set; }
+
+        /// <summary>The version of the program the user chose not to be offered again; none offers every update.</summary>
+        [XmlElement("SkippedUpdateVersion")]
+        public string SkippedUpdateVersion { get; set; }
     }
 
     public class ReportsSenderSettingsProvider : SettingsProvider<ReportsSenderSettings>, IReportsSenderSettingsProvider
