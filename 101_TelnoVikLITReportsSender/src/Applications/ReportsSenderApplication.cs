@@ -18,7 +18,6 @@ using TelnoVik.LIT.KELite.Core.Service.AutoProcessing.AutoExport;
 using TelnoVik.LIT.KELite.Core.Service.AutoUpdate;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
-using TelnoVik.LIT.KELite.Core.Service.Metrics.Fns705;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.KELiteWebEditor;
@@ -99,7 +98,6 @@ namespace TelnoVik.LIT.ReportsSender.Applications
             [NotNull] IDocumentsPrinter documentsPrinter,
             [NotNull] IJobErrorPresentationFactory jobErrorPresentationFactory,
             [NotNull] IUserEnvironment userEnvironment,
-            [NotNull] IFns705MetricsSender fns705MetricsSender,
             [NotNull] IQuestionnaireFormDisplayDetector questionnaireFormDisplayDetector,
             [NotNull] IQuestionnaireFormSingleton questionnaireFormSingleton,
             [NotNull] IKELiteWebEditorExportFormFactory keLiteWebEditorExportFormFactory,
@@ -196,7 +194,7 @@ namespace TelnoVik.LIT.ReportsSender.Applications
                     var jobsExecutionStuff = JobExecutionStuffInitializer.Setup(dcUtility, core.JobQueueManager, core.JobBackgroundWorker, rootDataProvider,
                                                                                 mainForm, synchronizationContext, notificationBus,
                                                                                 autoUpdateController, jobErrorPresentationFactory,
-                                                                                reportsSenderSettingsProvider, fns705MetricsSender, questionnaireFormDisplayDetector,
+                                                                                reportsSenderSettingsProvider, questionnaireFormDisplayDetector,
                                                                                 questionnaireFormSingleton, requestDocflowsMetricsSender, requestKELiteDocflowJobFactory,
                                                                                 accountPackageMarkService, browser);
                     var reportSenderCore = new ReportSenderCore(

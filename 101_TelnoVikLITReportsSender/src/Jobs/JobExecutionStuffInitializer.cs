@@ -7,7 +7,6 @@ using TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow.JobCreation;
 using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Metrics.DCs.Receiving;
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
-using TelnoVik.LIT.KELite.Core.Service.Metrics.Fns705;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.Job;
 using TelnoVik.LIT.KELite.Core.Tasks;
@@ -39,7 +38,6 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
                                                [NotNull] IAutoUpdateController autoUpdateController,
                                                [NotNull] IJobErrorPresentationFactory jobErrorPresentationFactory,
                                                [NotNull] IReportsSenderSettingsProvider reportsSenderSettingsProvider,
-                                               [NotNull] IFns705MetricsSender fns705MetricsSender,
                                                [NotNull] IQuestionnaireFormDisplayDetector questionnaireFormDisplayDetector,
                                                [NotNull] IQuestionnaireFormSingleton questionnaireFormSingleton,
                                                [NotNull] IRequestDocflowsMetricsSender requestDocflowsMetricsSender,
@@ -56,7 +54,6 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
             var jobForm = new JobBackgroundWorkerForm(jobController, mainForm, questionnaireFormDisplayDetector, questionnaireFormSingleton, requestDocflowsMetricsSender, browser);
             var jobResultProcessor = CreateJobResultProcessor(jobForm, 
                                                               jobQueueManager, 
-                                                              fns705MetricsSender, 
                                                               requestKELiteDocflowJobFactory, 
                                                               accountPackageMarkService);
             // The job window must be the controller's owner before any handlers are attached, so
@@ -78,7 +75,6 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
 
         private static IJobResultProcessor CreateJobResultProcessor(JobBackgroundWorkerForm owner,
                                                                     IJobQueueManager jobQueueManager, 
-                                                                    IFns705MetricsSender fns705MetricsSender, 
                                                                     IRequestKELiteDocflowJobFactory requestKELiteDocflowJobFactory,
                                                                     IAccountPackageMarkService accountPackageMarkService)
         {

@@ -6,7 +6,6 @@ using RoboCore.V2.ObjectFactory;
 using TelnoVik.LIT.KELite.Core;
 using static TelnoVik.LIT.KELite.Core.Service.Metrics.MetricsConstant;
 using TelnoVik.LIT.KELite.Core.Tool;
-using TelnoVik.LIT.KELite.Core.Tool.Preceding;
 using TelnoVik.LIT.KELite.Tools.Browsers;
 using TelnoVik.LIT.ReportsSender.Fonts;
 using TelnoVik.LIT.ReportsSender.Gui;

@@ -9,7 +9,6 @@ using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using static TelnoVik.LIT.KELite.Core.Service.Metrics.MetricsConstant;
 using TelnoVik.LIT.KELite.Core.Tool;
-using TelnoVik.LIT.KELite.Core.Tool.Preceding;
 using TelnoVik.LIT.KELite.Tools.Browsers;
 using TelnoVik.LIT.ReportsSender.Fonts;
 using TelnoVik.LIT.ReportsSender.Gui;
