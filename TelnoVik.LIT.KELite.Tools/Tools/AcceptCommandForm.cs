@@ -152,7 +152,10 @@ namespace TelnoVik.LIT.KELite.Tools.AcceptCommandForm
         }
     }
 
-    /// <summary>Brings a window of this process to the front (restoring it when minimized).</summary>
+    /// <summary>
+    /// Brings a window of this process to the front (restoring it when minimized); a window not shown yet is left to the
+    /// code that shows it (a modal window must not be shown before).
+    /// </summary>
     public class WindowActivator
     {
         private readonly IntPtr handle;
@@ -164,9 +167,8 @@ namespace TelnoVik.LIT.KELite.Tools.AcceptCommandForm
 
         public void ActivateWindow()
         {
-            if (!(Control.FromHandle(handle) is Form form)) return;
+            if (!(Control.FromHandle(handle) is Form form) || !form.Visible) return;
             if (form.WindowState == FormWindowState.Minimized) form.WindowState = FormWindowState.Normal;
-            if (!form.Visible) form.Show();
             form.BringToFront();
             form.Activate();
         }

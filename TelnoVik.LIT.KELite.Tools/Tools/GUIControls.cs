@@ -175,6 +175,7 @@ namespace TelnoVik.LIT.KELite.Tools.GUIControls.UserHelpingControls
         public const string WWW_InstallPersonalCertificate = "install-personal-certificate";
         public const string WWW_ObtainPersonalCertificate = "obtain-personal-certificate";
         public const string WWW_CertificateInvalid = "certificate-invalid";
+        public const string WWW_Questionnaire = "questionnaire";
 
         /// <summary>The address of the topic (the help site's start page for none); null when no help site is set.</summary>
         public static string GetUrl(string topic)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
@@ -11,38 +10,34 @@ namespace TelnoVik.LIT.ReportsSender.Applications
 {
     /// <summary>
     /// The window shown while the program starts: the program's picture, its version and licence, and the step it is
-    /// at. It runs on a thread of its own, so it stays drawn while the start works; the dialogs and messages of the
-    /// start are shown over it, from any thread.
+    /// at, drawn anew at each step. It belongs to the thread that starts the program (Mono's windows serve one thread:
+    /// another one's message loop would touch the main window's handle); the dialogs and messages of the start are
+    /// shown over it, from any thread.
     /// </summary>
     public sealed class LoadingFormThreadSafeWrapper : IDisposable
     {
         public LoadingFormThreadSafeWrapper([NotNull] ILicenceInfo licenceInfo, [NotNull] string version)
         {
             if (licenceInfo == null) throw new ArgumentNullException(nameof(licenceInfo));
-            var created = new ManualResetEvent(false);
-            thread = new Thread(() =>
-                {
-                    form = CreateForm(licenceInfo.MainWindowTitlePostFix, version);
-                    form.Shown += (sender, args) => created.Set();
-                    form.HandleCreated += (sender, args) => owner = new Owner(form.Handle);
-                    System.Windows.Forms.Application.Run(form);
-                }) {IsBackground = true, Name = "LoadingForm"};
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            created.WaitOne(TimeSpan.FromSeconds(30));
+            form = CreateForm(licenceInfo.MainWindowTitlePostFix, version);
+            form.Show();
+            form.Refresh();
         }
 
         /// <summary>Shows what the start is doing now.</summary>
         public void AnnotateOperation(string text)
         {
-            if (operationLabel != null)
-                OnFormThread(() => operationLabel.Text = text ?? string.Empty);
+            OnFormThread(() =>
+                {
+                    operationLabel.Text = text ?? string.Empty;
+                    form.Refresh();
+                });
         }
 
         /// <summary>Runs the work with the loading window as the owner of what it shows.</summary>
         public void ShowDialog([NotNull] Action<IWin32Window> work)
         {
-            work(owner);
+            work(form);
         }
 
         /// <summary>Shows the dialog over the loading window.</summary>
@@ -67,9 +62,8 @@ namespace TelnoVik.LIT.ReportsSender.Applications
 
         public void Dispose()
         {
-            if (form != null && !form.IsDisposed)
+            if (!form.IsDisposed)
                 OnFormThread(() => form.Close());
-            thread.Join(TimeSpan.FromSeconds(10));
         }
 
         private Form CreateForm(string licencePostFix, string version)
@@ -94,7 +88,7 @@ namespace TelnoVik.LIT.ReportsSender.Applications
 
         private void OnFormThread(Action action)
         {
-            if (form == null || form.IsDisposed || !form.IsHandleCreated)
+            if (form.IsDisposed || !form.IsHandleCreated)
                 action();
             else if (form.InvokeRequired)
                 form.Invoke(action);
@@ -102,20 +96,7 @@ namespace TelnoVik.LIT.ReportsSender.Applications
                 action();
         }
 
-        /// <summary>The loading window as the owner of windows of other threads.</summary>
-        private class Owner : IWin32Window
-        {
-            public Owner(IntPtr handle)
-            {
-                Handle = handle;
-            }
-
-            public IntPtr Handle { get; }
-        }
-
         private Label operationLabel;
-        private readonly Thread thread;
-        private Form form;
-        private IWin32Window owner;
+        private readonly Form form;
     }
 }

@@ -6,6 +6,7 @@ using TelnoVik.LIT.KELite.Tools.Assemblies.Resolving;
 using TelnoVik.LIT.KELite.Tools.Log4Net;
 using TelnoVik.LIT.ReportsSender.Applications.Configurator;
 using TelnoVik.LIT.ReportsSender.Applications.Detectors;
+using TelnoVik.LIT.ReportsSender.Views.DCList.Notifications.Metrics;
 
 namespace TelnoVik.LIT.ReportsSender.Applications
 {
@@ -27,6 +28,8 @@ namespace TelnoVik.LIT.ReportsSender.Applications
         {
             AssemblyResolver.Initialize();
             new Log4netInitializer(typeof(KELiteCore).Assembly);
+            // The notices' designer constructor has a metrics sender of its own that sends nothing; the program sends.
+            KEContainer.Instance.Register<INotificationUserControlMetricsSender, NotificationUserControlMetricsSender>();
             // One configurator runner is shared by the configurator and the account-setup
             // applications.
             var configuratorRunner = KEContainer.Instance.Get<IConfiguratorRunner>();

@@ -69,6 +69,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 DeprecationWarningRibbon,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
+                QuestionnaireAnswerButton,
+                QuestionnaireLaterButton,
                 StartEditingReportButton,
                 CancelEditingReportButton,
                 CloseEditingReportFormButton,

@@ -15,13 +15,8 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
     public class GuiRepresentationTypeProvider : IGuiRepresentationTypeProvider
     {
         public GuiRepresentationTypeProvider()
-            : this(typeof(GuiRepresentationTypeProvider).Assembly)
         {
-        }
-
-        public GuiRepresentationTypeProvider(Assembly assembly)
-        {
-            declarations = assembly.GetTypes()
+            declarations = typeof(GuiRepresentationTypeProvider).Assembly.GetTypes()
                                    .Where(type => typeof(IDocumentGuiRepresentation).IsAssignableFrom(type) && !type.IsAbstract)
                                    .SelectMany(type => type.GetCustomAttributes<RepresentationForAttribute>(false).Select(attribute => Tuple.Create(attribute, type)))
                                    .ToList();

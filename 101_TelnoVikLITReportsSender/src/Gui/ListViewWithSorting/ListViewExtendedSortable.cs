@@ -130,7 +130,11 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting
 
         private void ClearItems()
         {
-            Items.Clear();
+            // A virtual list holds no items of its own (Mono refuses to clear them): it is emptied by its size.
+            if (VirtualMode)
+                VirtualListSize = 0;
+            else
+                Items.Clear();
         }
 
         private void SortItems()

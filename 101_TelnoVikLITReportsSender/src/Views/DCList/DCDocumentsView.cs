@@ -110,7 +110,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.DCList
 
         private void ShowRepresentation([CanBeNull] IDocumentGuiRepresentation newRepresentation)
         {
-            representation = newRepresentation;
+            // With nothing selected the view holds the empty document, which the signatures' view reads too.
+            representation = newRepresentation ?? new EmptyDocumentGuiRepresentation(null);
             var alternativeView = newRepresentation?.GetAlternativeViewInfo();
             alternativeViewControl.SetViewInfo(alternativeView);
             alternativeViewControl.Visible = alternativeView != null;
