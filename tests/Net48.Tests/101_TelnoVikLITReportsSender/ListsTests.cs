@@ -1,23 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using RoboCore.V2.ObjectFactory;
-using TelnoVik.LIT.KELite.Core;
-using TelnoVik.LIT.KELite.Core.ContainerResolversConfigurators;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fss;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
-using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.Fss;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.Stat;
-using TelnoVik.LIT.KELite.Tools.ApplicationLocations;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Views;
 using TelnoVik.LIT.ReportsSender.Views.Search.FssReport;
 using TelnoVik.LIT.ReportsSender.Views.StatusFilter;
+using Tests.KELiteCore;
 using Xunit;
 
 namespace Tests.ReportsSender
@@ -28,30 +24,18 @@ namespace Tests.ReportsSender
     /// </summary>
     public class ListsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "reports-sender-lists-" + Guid.NewGuid().ToString("N"));
+        private readonly TemporaryCore core = new TemporaryCore();
         private readonly Container container;
 
         public ListsTests()
         {
             TestDisplay.Ensure();
-            var configuration = new ApplicationConfigurationLocation(Path.Combine(root, "Config"));
-            var data = new ApplicationDataLocation(Path.Combine(root, "Data"));
-            File.WriteAllText(configuration.CoreSettingFile.GetPath(),
-                              $@"<?xml version=""1.0"" encoding=""utf-8""?>
-<KELiteCoreSettings>
-  <MsSqlDbSetting><ServerType>MsSqlce</ServerType><DataSource>{Path.Combine(root, "Data", "KELite.sdf")}</DataSource></MsSqlDbSetting>
-  <Proxy><Mode>NoProxy</Mode></Proxy>
-</KELiteCoreSettings>");
-            var settingsProvider = new KELiteCoreSettingsProvider(configuration, data);
-            container = KELiteContainerConfigurator.Create(settingsProvider, configuration, data, new ApplicationLogsLocation(Path.Combine(root, "Logs")));
-            UpdatesRunner.Run(null, true, settingsProvider.Settings.MsSqlDbSetting);
+            container = core.Container;
         }
 
         public void Dispose()
         {
-            container.Dispose();
-            if (Directory.Exists(root))
-                Directory.Delete(root, true);
+            core.Dispose();
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using RoboCore.V2.ObjectFactory;
 using TelnoVik.LIT.KELite.Core;
-using TelnoVik.LIT.KELite.Core.ContainerResolversConfigurators;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
@@ -15,10 +14,8 @@ using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
-using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.Stat;
-using TelnoVik.LIT.KELite.Tools.ApplicationLocations;
 using Tests.KonturKELiteApiClientV1;
 using Xunit;
 
@@ -31,35 +28,22 @@ namespace Tests.KELiteCore
     /// </summary>
     public class ReportsSenderViewsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "kelite-views-" + Guid.NewGuid().ToString("N"));
         private readonly LoopbackServer reportingService = new LoopbackServer();
-        private readonly KELiteCoreSettingsProvider settingsProvider;
+        private readonly TemporaryCore core;
         private readonly Container container;
 
         public ReportsSenderViewsTests()
         {
-            var configuration = new ApplicationConfigurationLocation(Path.Combine(root, "Config"));
-            var data = new ApplicationDataLocation(Path.Combine(root, "Data"));
-            File.WriteAllText(configuration.CoreSettingFile.GetPath(),
-                              $@"<?xml version=""1.0"" encoding=""utf-8""?>
-<KELiteCoreSettings>
-  <MsSqlDbSetting><ServerType>MsSqlce</ServerType><DataSource>{DatabaseFile}</DataSource></MsSqlDbSetting>
-  <Services><ReportingUrl>{reportingService.Root}</ReportingUrl></Services>
-  <Proxy><Mode>NoProxy</Mode></Proxy>
-</KELiteCoreSettings>");
-            settingsProvider = new KELiteCoreSettingsProvider(configuration, data);
-            container = KELiteContainerConfigurator.Create(settingsProvider, configuration, data, new ApplicationLogsLocation(Path.Combine(root, "Logs")));
-            UpdatesRunner.Run(null, true, settingsProvider.Settings.MsSqlDbSetting);
+            core = new TemporaryCore(reportingService.Root);
+            container = core.Container;
         }
 
-        private string DatabaseFile => Path.Combine(root, "Data", "KELite.sdf");
+        private string DatabaseFile => core.DatabaseFile;
 
         public void Dispose()
         {
-            container.Dispose();
+            core.Dispose();
             reportingService.Dispose();
-            if (Directory.Exists(root))
-                Directory.Delete(root, true);
         }
 
         [Fact]
@@ -131,18 +115,18 @@ namespace Tests.KELiteCore
         [Fact]
         public void EmbargoHoldsWhileTheDatabaseIsFullAsLastMeasuredWithinAMinute()
         {
-            var embargo = new EmbargoDetector(new DBStateDetector(settingsProvider));
+            var embargo = new EmbargoDetector(new DBStateDetector(core.SettingsProvider));
             Assert.False(embargo.InEmbargoMode);
 
             // Grown past the limit: the embargo measured a moment ago stays as it was; a new measure sees it full.
             Grow((long)(DBStateDetector.LocalFileLimitInBytes * 0.96));
             Assert.False(embargo.InEmbargoMode);
-            var measuredNow = new EmbargoDetector(new DBStateDetector(settingsProvider));
+            var measuredNow = new EmbargoDetector(new DBStateDetector(core.SettingsProvider));
             Assert.True(measuredNow.InEmbargoMode);
 
             // Near the limit only: the program still adds, receives and sends.
             Grow((long)(DBStateDetector.LocalFileLimitInBytes * 0.9));
-            Assert.False(new EmbargoDetector(new DBStateDetector(settingsProvider)).InEmbargoMode);
+            Assert.False(new EmbargoDetector(new DBStateDetector(core.SettingsProvider)).InEmbargoMode);
             Assert.True(measuredNow.InEmbargoMode);
         }
 
