@@ -4,10 +4,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Core.Service.Licencing;
+using TelnoVik.LIT.KELite.Core.Service.Manager.CertificateUpdaters;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Core.Service.RichReporting;
+using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 
 namespace TelnoVik.LIT.KELite.Core
 {
@@ -23,6 +28,16 @@ namespace TelnoVik.LIT.KELite.Core
         IAccountCore AccountCore { get; }
         IBadDCCore BadDCCore { get; }
 
+        /// <summary>The tax reports of the order before 534.</summary>
+        IOldFnsCore OldFnsCore { get; }
+
+        /// <summary>The queue of jobs (sending, receiving, checking) and the worker that runs it.</summary>
+        IJobQueueManager JobQueueManager { get; }
+        IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        /// <summary>The descriptors of the docflows the program's lists hold.</summary>
+        IDCsStorage DCsStorage { get; }
+
         /// <summary>The core of the kind of docflow; throws when the program has none for it.</summary>
         IDCCore GetDCCore(DCType dcType);
 
@@ -36,6 +51,15 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>The ids of at most maxResults docflows of the kind that meet the condition, the latest first.</summary>
         IList<Guid> Find(DCType dcType, int maxResults, DbExpression expression);
+
+        /// <summary>The program's licence, read once from the reporting service.</summary>
+        ILicenceInfo LicenceInfo { get; }
+
+        /// <summary>Replaces the certificates the accounts keep that the user's store has a renewal of; those replaced.</summary>
+        IList<IUpdatedCertificateInfo> UpdateCertificates();
+
+        /// <summary>Updates the active accounts from the reporting service; how each went.</summary>
+        IList<AccountUpdateInfo> UpdateActiveAccounts();
     }
 
     public class KELiteCore : IKELiteCore
@@ -43,16 +67,29 @@ namespace TelnoVik.LIT.KELite.Core
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly IReportingApiClientHolder reportingApiClientHolder;
         private readonly IDCCore[] dcCores;
+        private readonly ICertificatesUpdater certificatesUpdater;
+        private readonly IActiveAccountsUpdater activeAccountsUpdater;
+        private readonly Lazy<ILicenceInfo> licenceInfo;
 
         public KELiteCore(ISessionContainerFactory sessionContainerFactory, IDCCommonCore dcCommonCore, IAccountCore accountCore, IBadDCCore badDCCore,
-                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder)
+                          IDCCore[] dcCores, IReportingApiClientHolder reportingApiClientHolder, ICertificatesUpdater certificatesUpdater,
+                          IActiveAccountsUpdater activeAccountsUpdater, ILicenceInfoProvider licenceInfoProvider,
+                          IDCsStorage dcsStorage, IJobQueueManager jobQueueManager, IJobBackgroundWorker jobBackgroundWorker, IOldFnsCore oldFnsCore)
         {
+            JobQueueManager = jobQueueManager ?? throw new ArgumentNullException(nameof(jobQueueManager));
+            JobBackgroundWorker = jobBackgroundWorker ?? throw new ArgumentNullException(nameof(jobBackgroundWorker));
+            this.certificatesUpdater = certificatesUpdater ?? throw new ArgumentNullException(nameof(certificatesUpdater));
+            this.activeAccountsUpdater = activeAccountsUpdater ?? throw new ArgumentNullException(nameof(activeAccountsUpdater));
+            if (licenceInfoProvider == null) throw new ArgumentNullException(nameof(licenceInfoProvider));
+            licenceInfo = new Lazy<ILicenceInfo>(licenceInfoProvider.GetLicenceInfo);
             BadDCCore = badDCCore ?? throw new ArgumentNullException(nameof(badDCCore));
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             DCCommonCore = dcCommonCore ?? throw new ArgumentNullException(nameof(dcCommonCore));
             AccountCore = accountCore ?? throw new ArgumentNullException(nameof(accountCore));
             this.dcCores = dcCores ?? throw new ArgumentNullException(nameof(dcCores));
             this.reportingApiClientHolder = reportingApiClientHolder ?? throw new ArgumentNullException(nameof(reportingApiClientHolder));
+            DCsStorage = dcsStorage ?? throw new ArgumentNullException(nameof(dcsStorage));
+            OldFnsCore = oldFnsCore ?? throw new ArgumentNullException(nameof(oldFnsCore));
             ClientVersion = CoreVersion;
         }
 
@@ -66,6 +103,14 @@ namespace TelnoVik.LIT.KELite.Core
         public IAccountCore AccountCore { get; }
 
         public IBadDCCore BadDCCore { get; }
+
+        public IOldFnsCore OldFnsCore { get; }
+
+        public IJobQueueManager JobQueueManager { get; }
+
+        public IJobBackgroundWorker JobBackgroundWorker { get; }
+
+        public IDCsStorage DCsStorage { get; }
 
         public void AssignClientInfo(string clientName, string clientVersion)
         {
@@ -91,6 +136,12 @@ namespace TelnoVik.LIT.KELite.Core
             using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
                 return sessionContainer.Get<INHibernateService>().SelectCount(selectFields, persistentObjectType, whereExpression, distinct);
         }
+
+        public ILicenceInfo LicenceInfo => licenceInfo.Value;
+
+        public IList<IUpdatedCertificateInfo> UpdateCertificates() => certificatesUpdater.UpdateCertificates();
+
+        public IList<AccountUpdateInfo> UpdateActiveAccounts() => activeAccountsUpdater.UpdateActiveAccounts();
 
         public IList<Guid> Find(DCType dcType, int maxResults, DbExpression expression)
         {

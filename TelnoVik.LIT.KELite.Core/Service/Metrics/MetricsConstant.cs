@@ -27,7 +27,13 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 ECSNotifications,
                 Event_UserAction,
                 Event_PfrMigration,
-                Event_RequestPackagesForPeriodMetricsSender
+                Event_RequestPackagesForPeriodMetricsSender,
+                UsersAndOrganizationsWindow,
+                AddOrganizationWindow,
+                EditOrganizationWindow,
+                KELiteWebEditor,
+                DocflowsReceiving,
+                DocflowsAddition
             }
 
             public enum Action
@@ -45,15 +51,26 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 MassiveRequestFnsNewsForPeriodButtonClick,
                 OpenPfrMigrationForm,
                 MigrationFormShowed,
-                PfrMigrationFormButtonClickByUser
+                PfrMigrationFormButtonClickByUser,
+                DoubleClick,
+                Change,
+                DocflowsListReceived,
+                DocflowReceived,
+                DocflowNotReceived
             }
 
             public enum Label
             {
                 NotificationName_Unknown,
                 OldArchiveAdNotification,
+                SfrRemovalNotification,
+                FssRemovalNotification,
+                LettersRemovalNotification,
+                DeprecationWarningRibbon,
                 KewebMassOperationsNotification,
                 ProposeRecommendationToAnswerAtJobWindowClose,
+                QuestionnaireAnswerButton,
+                QuestionnaireLaterButton,
                 StartEditingReportButton,
                 CancelEditingReportButton,
                 CloseEditingReportFormButton,
@@ -72,7 +89,25 @@ namespace TelnoVik.LIT.KELite.Core.Service.Metrics
                 Abort,
                 Close,
                 Begin,
-                End
+                End,
+                AddNewOrgButton,
+                AddButton,
+                CloseButton,
+                ChangeOrgButton,
+                EditWarrantForOrgCertificateLink,
+                EditWarrantForPersonCertificateLink,
+                WebEditor,
+                ReceiveForActiveAccountsButton,
+                ReceiveForAccountButton,
+                ReceiveWithSelectPeriodButton,
+                SendAndReceiveButton,
+                CheckAndReceiveButton,
+                DocflowNotReceivedDetails,
+                BadDCInfosForm,
+                RemoveBadDCsButton,
+                RetryBadDCsButton,
+                CopyBadDCsButton,
+                RetryUnreceivedDocumentButton
             }
 
             public enum View

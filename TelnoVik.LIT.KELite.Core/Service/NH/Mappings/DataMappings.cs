@@ -50,6 +50,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             Property(x => x.IsRead, m => m.NotNullable(true));
             Property(x => x.CreateTime, m => m.NotNullable(true));
             Property(x => x.SendTime);
+            Property(x => x.OperatorName);
             ManyToOne(x => x.Organization, m => m.Column("OrganizationId"));
             Bag(x => x.Documents, OwnedCollection.Keyed<DC, Document>("DCId", true), r => r.OneToMany());
         }
@@ -215,6 +216,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
             ManyToOne(x => x.Account, m => m.Column("AccountId"));
             Property(x => x.OrgId);
             Property(x => x.DocumentCirculationId);
+            Property(x => x.GfvList);
             Component(x => x.PackageInfoTypeMark, c =>
                 {
                     c.Property(x => x.DCType, m => m.Column("PackageDCType"));
@@ -247,7 +249,11 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH.Mappings
         public UnreceivedDocumentMapping()
         {
             DiscriminatorValue(nameof(UnreceivedDocument));
-            ManyToOne(x => x.BadTransactionInfo, m => m.Column("BadTransactionInfoId"));
+            ManyToOne(x => x.BadTransactionInfo, m =>
+                {
+                    m.Column("BadTransactionInfoId");
+                    m.Lazy(LazyRelation.NoLazy);
+                });
         }
     }
 
