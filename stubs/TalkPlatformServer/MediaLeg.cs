@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using Concentus.Enums;
 using Concentus.Structs;
+using SIPSorcery.Media;
+using SIPSorcery.Net;
 
 namespace TalkPlatformServer;
 
@@ -85,26 +87,16 @@ public sealed class MediaLeg : IDisposable
             }
             else
             {
-                payload = pcm.Select(MuLaw).ToArray();
+                payload = pcm.Select(AudioEncoder.LinearToMuLaw).ToArray();
             }
 
-            var packet = new byte[12 + payload.Length];
-            packet[0] = 0x80;
-            packet[1] = (byte)PayloadType;
-            packet[2] = (byte)(_sequence >> 8);
-            packet[3] = (byte)_sequence;
-            packet[4] = (byte)(_timestamp >> 24);
-            packet[5] = (byte)(_timestamp >> 16);
-            packet[6] = (byte)(_timestamp >> 8);
-            packet[7] = (byte)_timestamp;
-            packet[8] = (byte)(_ssrc >> 24);
-            packet[9] = (byte)(_ssrc >> 16);
-            packet[10] = (byte)(_ssrc >> 8);
-            packet[11] = (byte)_ssrc;
-            payload.CopyTo(packet, 12);
-            _sequence++;
+            var packet = new RTPPacket { Payload = payload };
+            packet.Header.PayloadType = PayloadType;
+            packet.Header.SequenceNumber = _sequence++;
+            packet.Header.Timestamp = _timestamp;
+            packet.Header.SyncSource = _ssrc;
             _timestamp += (uint)samplesPerChannel;
-            _socket.SendTo(packet, Destination);
+            _socket.SendTo(packet.GetBytes(), Destination);
             Interlocked.Increment(ref _packetsSent);
         }
         catch (Exception e) when (e is SocketException or ObjectDisposedException)
@@ -114,19 +106,6 @@ public sealed class MediaLeg : IDisposable
         {
             Monitor.Exit(_cts);
         }
-    }
-
-    /// <summary>G.711 mu-law (ITU-T G.711) of one linear sample.</summary>
-    private static byte MuLaw(short sample)
-    {
-        const int bias = 0x84;
-        var sign = sample < 0 ? 0x80 : 0;
-        var magnitude = Math.Min(Math.Abs((int)sample), 32635) + bias;
-        var exponent = 7;
-        for (var mask = 0x4000; (magnitude & mask) == 0 && exponent > 0; mask >>= 1)
-            exponent--;
-        var mantissa = (magnitude >> (exponent + 3)) & 0x0f;
-        return (byte)~(sign | (exponent << 4) | mantissa);
     }
 
     private async Task ReceiveLoop()

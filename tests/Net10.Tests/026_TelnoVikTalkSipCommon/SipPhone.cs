@@ -2,22 +2,21 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Channels;
+using TalkPlatformServer;
 
 namespace Tests.TelnoVikTalkSipCommon;
 
 /// <summary>
-/// A phone or PBX on loopback UDP for the program tests: plain SIP messages of one call, and PCMU RTP sent every 20 ms
-/// to the address the other side's SDP names once the call is answered, counting the RTP it receives.
+/// A phone or PBX on loopback UDP for the program tests: plain SIP messages of one call, and its audio on a media leg of
+/// the Talk platform stand-in: PCMU sent every 20 ms to the address the other side's SDP names once the call is answered,
+/// the RTP it receives counted.
 /// </summary>
 public sealed class SipPhone : IDisposable
 {
     private readonly UdpClient _sip = new(new IPEndPoint(IPAddress.Loopback, 0));
-    private readonly UdpClient _rtp = new(new IPEndPoint(IPAddress.Loopback, 0));
+    private readonly MediaLeg _rtp = new("PCMU", 0, 0x12);
     private readonly Channel<(string Message, IPEndPoint From)> _messages = Channel.CreateUnbounded<(string, IPEndPoint)>();
     private readonly string _localTag = "phone" + Random.Shared.Next(1000, 9999);
-    private Timer? _sender;
-    private int _rtpSent;
-    private int _rtpReceived;
     private int _cseq = 1;
     private string _callId = Guid.NewGuid().ToString("N");
     private string _local = "", _remote = "", _remoteTarget = "";
@@ -26,12 +25,10 @@ public sealed class SipPhone : IDisposable
     public SipPhone()
     {
         _ = Task.Run(ReceiveSip);
-        _ = Task.Run(ReceiveRtp);
     }
 
     public int SipPort => ((IPEndPoint)_sip.Client.LocalEndPoint!).Port;
-    public int RtpReceived => Volatile.Read(ref _rtpReceived);
-    public int RtpSent => Volatile.Read(ref _rtpSent);
+    public int RtpReceived => _rtp.PacketsReceived;
 
     /// <summary>Calls number at the server's SIP port with a PCMU offer.</summary>
     public Task Invite(int serverPort, string number, params string[] headers)
@@ -118,7 +115,7 @@ public sealed class SipPhone : IDisposable
 
     private string Offer() =>
         $"v=0\r\no=- 1 1 IN IP4 127.0.0.1\r\ns=phone\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\n" +
-        $"m=audio {((IPEndPoint)_rtp.Client.LocalEndPoint!).Port} RTP/AVP 0\r\na=rtpmap:0 PCMU/8000\r\na=sendrecv\r\n";
+        $"m=audio {_rtp.Port} RTP/AVP 0\r\na=rtpmap:0 PCMU/8000\r\na=sendrecv\r\n";
 
     private Task Send(string message) => _sip.SendAsync(Encoding.UTF8.GetBytes(message), _peer).AsTask();
 
@@ -127,27 +124,7 @@ public sealed class SipPhone : IDisposable
     {
         var sdp = message.Substring(message.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4).Split("\r\n");
         var address = IPAddress.Parse(sdp.First(l => l.StartsWith("c=")).Split(' ')[2]);
-        var destination = new IPEndPoint(address, int.Parse(sdp.First(l => l.StartsWith("m=audio")).Split(' ')[1]));
-        ushort sequence = 0;
-        _sender = new Timer(_ =>
-        {
-            var packet = new byte[12 + 160];
-            packet[0] = 0x80;
-            packet[2] = (byte)(sequence >> 8);
-            packet[3] = (byte)sequence;
-            BitConverter.GetBytes(sequence * 160).Reverse().ToArray().CopyTo(packet, 4);
-            packet[8] = 0x12;
-            Array.Fill(packet, (byte)(sequence % 2 == 0 ? 0x80 : 0x00), 12, 160);
-            sequence++;
-            try
-            {
-                _rtp.Send(packet, destination);
-                Interlocked.Increment(ref _rtpSent);
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }, null, 0, 20);
+        _rtp.SendTo(new IPEndPoint(address, int.Parse(sdp.First(l => l.StartsWith("m=audio")).Split(' ')[1])));
     }
 
     private async Task ReceiveSip()
@@ -165,25 +142,8 @@ public sealed class SipPhone : IDisposable
         }
     }
 
-    private async Task ReceiveRtp()
-    {
-        try
-        {
-            while (true)
-            {
-                var result = await _rtp.ReceiveAsync();
-                if (result.Buffer.Length > 12 && result.Buffer[0] >> 6 == 2 && result.Buffer[1] is < 200 or > 206)
-                    Interlocked.Increment(ref _rtpReceived);
-            }
-        }
-        catch (Exception e) when (e is ObjectDisposedException or SocketException)
-        {
-        }
-    }
-
     public void Dispose()
     {
-        _sender?.Dispose();
         _sip.Dispose();
         _rtp.Dispose();
     }
