@@ -30,14 +30,10 @@ public sealed class ConferenceSession : IDisposable
     private bool _authenticated;
     private string _nick;
 
-    public ConferenceSession(string conferenceId, ILogger logger)
+    public ConferenceSession(ILogger logger)
     {
-        ConferenceId = conferenceId;
         _logger = logger;
     }
-
-    /// <summary>The room query parameter of the connection.</summary>
-    public string ConferenceId { get; }
 
     /// <summary>The MUC room the focus was asked for ("conference@muc.meet.jitsi").</summary>
     public string Room { get; private set; }

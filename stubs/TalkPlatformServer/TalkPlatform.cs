@@ -178,7 +178,7 @@ public sealed class TalkPlatform : IAsyncDisposable
                 return;
             }
 
-            var session = new ConferenceSession(context.Request.Query["room"], _logger);
+            var session = new ConferenceSession(_logger);
             Conferences.Enqueue(session);
             await session.RunAsync(await context.WebSockets.AcceptWebSocketAsync("xmpp"), context.RequestAborted);
         });
