@@ -22,6 +22,7 @@ using TelnoVik.LIT.KELite.Core.Service.Formats;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Tools;
@@ -259,6 +260,7 @@ namespace TelnoVik.LIT.KELite.Core
             {
                 var nHibernateService = sessionContainer.Get<INHibernateService>();
                 var organization = findOrganization(nHibernateService);
+                dc.OperatorName = sessionContainer.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator;
                 Assign(nHibernateService, dc, organization);
                 nHibernateService.SaveOrUpdate(dc);
                 return organization;

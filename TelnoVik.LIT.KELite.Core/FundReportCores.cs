@@ -30,6 +30,7 @@ using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Tools;
 
@@ -92,6 +93,7 @@ namespace TelnoVik.LIT.KELite.Core
             {
                 var nhibernateService = sessionContainer.Get<INHibernateService>();
                 var dc = create(nhibernateService, new ReportOrganizationSelector(nhibernateService));
+                dc.OperatorName = sessionContainer.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator;
                 nhibernateService.SaveOrUpdate(dc);
                 dcId = dc.Id;
             }

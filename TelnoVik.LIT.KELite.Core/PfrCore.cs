@@ -16,6 +16,7 @@ using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Core.Docflows.Models;
@@ -236,6 +237,7 @@ namespace TelnoVik.LIT.KELite.Core
                             Content = protocol.Data.ReadAllBytes(),
                             ParentDocument = bunchDocuments.FirstOrDefault(bunch => ProtocolIsOf(protocol.FileName, bunch.FileName))
                         });
+                dc.OperatorName = sessionContainer.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator;
                 nhibernateService.SaveOrUpdate(dc);
                 dcId = dc.Id;
             }

@@ -12,6 +12,7 @@ using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
+using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Utility;
 
 namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter
@@ -111,6 +112,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter
                 dc.AddDocument(letterDocument);
                 foreach (var attachment in letterData.Attachments)
                     dc.AddDocument(new LetterAttachmentDocument {FileName = attachment.FileName, Content = attachment.Data.ReadAllBytes(), IsInitial = true});
+                dc.OperatorName = sessionContainer.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator;
                 nhibernateService.SaveOrUpdate(dc);
                 dcId = dc.Id;
             }

@@ -14,6 +14,7 @@ using TelnoVik.LIT.KELite.Core.Docflows.Models;
 using TelnoVik.LIT.KELite.Core.Docflows.Models.Types;
 using TelnoVik.LIT.KELite.Core.Jobs;
 using TelnoVik.LIT.KELite.Core.Metrics.DCs.Receiving;
+using TelnoVik.LIT.KELite.Core.Service;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Service.Transport;
@@ -130,7 +131,7 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Receiving.Jobs.Docflow
                     AttemptTime = attemptTime,
                     ExceptionType = exception.GetType().Name,
                     ExceptionMessage = exception.Message,
-                    ExceptionData = exception.ToString()
+                    ExceptionData = ExceptionParamSerializationInfos.SerializeException(exception)
                 };
 
         /// <summary>The document's content as it came, downloaded when given by its address, decrypted and unpacked.</summary>
