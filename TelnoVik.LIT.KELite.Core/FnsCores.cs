@@ -26,25 +26,35 @@ using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Tools;
+using KE.API.ExternDocflowServiceV2;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.TransportObjects;
+using KE.API.TransportObjects.Constants.Ion534;
+using KE.API.TransportObjects.Constants.Report534;
+using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
+using TelnoVik.LIT.KELite.Core.Docflows.Models;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Transport;
 
 namespace TelnoVik.LIT.KELite.Core
 {
-    public class FnsCore : IFnsCore
+    public class FnsCore : DCCoreBase, IFnsCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
         private readonly FormatsReader formatsReader;
 
-        public FnsCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader)
+        public FnsCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
             this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
-        public DCType DCType => DCType.Fns;
+        public override DCType DCType => DCType.Fns;
 
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) =>
             dc is IFns534ReportDC report && !report.SendTime.HasValue &&
             (report.Fns534Status == Fns534ReportDCStatus.ReadyToSend || report.Fns534Status == Fns534ReportDCStatus.ReadyButInvalid ||
              ignoreCheckErrors && report.Fns534Status == Fns534ReportDCStatus.InvalidFormat);
@@ -90,24 +100,68 @@ namespace TelnoVik.LIT.KELite.Core
                 nHibernateService.SaveOrUpdate(stored);
             }
         }
+
+        /// <summary>Sends the report with its attachments and warrant to the inspection it names.</summary>
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var fnsDC = (Fns534ReportDC)dc;
+            var report = fnsDC.GetReport();
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.Fns534ReportServiceApi, ExternDocFlowEnum.FnsReport534, Report534TransactionTypes.Report,
+                                document => document is Report ? DocumentTypes.Fns534Report.Report
+                                            : document is WarrantDocument ? DocumentTypes.Fns534Report.Warrant
+                                            : DocumentTypes.Fns534Report.Attachment,
+                                new Fns534ReportDocflowDescription
+                                    {
+                                        Gfv = report.Gfv, PeriodBegin = report.PeriodOtchStart, PeriodEnd = report.PeriodOtchFinish, Recipient = report.IdPol,
+                                        FinalRecipient = report.KodNo, PayerInn = report.Inn
+                                    });
+            fnsDC.UpdateStatus();
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<Fns534ReportDC>(docflow.Id);
+
+        /// <summary>The operator's and the inspection's answers; the report of a docflow sent from elsewhere is described from its file.</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (Fns534ReportDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<Fns534ReportDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                received.Type == DocumentTypes.Fns534Report.Report || received.Type == Report534DocumentTypes.Report ? new Report()
+                : received.Type == DocumentTypes.Fns534Report.Attachment || received.Type == Report534DocumentTypes.ReportAttachment ? new ReportAttachmentDocument()
+                : FnsExchange.DocumentOf(received));
+            var report = dc.FindDocument<Report>();
+            if (report != null && report.Knd == null && report.HasContent())
+                FnsFiles.Describe(report, FnsFiles.Read(formatsReader, report.GetContent(), "отчетом в ФНС"));
+            return dc;
+        }
+
+        /// <summary>The operator's check is not asked for from here: a report is sent once its protocol is in the docflow.</summary>
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }
 
-    public class Fns534SubmissionDCCore : IFns534SubmissionDCCore
+    public class Fns534SubmissionDCCore : DCCoreBase, IFns534SubmissionDCCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
         private readonly FormatsReader formatsReader;
 
-        public Fns534SubmissionDCCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader)
+        public Fns534SubmissionDCCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader,
+                                      IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
             this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
-        public DCType DCType => DCType.Fns534Submission;
+        public override DCType DCType => DCType.Fns534Submission;
 
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) =>
             dc is IFns534SubmissionDC submission && !submission.SendTime.HasValue &&
             (submission.Status == Fns534SubmissionDCStatus.CheckDone_Ok || submission.Status == Fns534SubmissionDCStatus.CheckDone_Warning ||
              ignoreCheckErrors && submission.Status == Fns534SubmissionDCStatus.CheckDone_Error);
@@ -161,6 +215,42 @@ namespace TelnoVik.LIT.KELite.Core
             return new DCCreationResult<IFns534SubmissionDC>(
                 created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, submissionDocument.Inn, submissionDocument.Kpp) : null);
         }
+
+        /// <summary>Sends the inventory with the documents it lists (the kind's URNs named as 096 names the other kinds').</summary>
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var submissionDC = (Fns534SubmissionDC)dc;
+            var inventory = submissionDC.FindDocument<Fns534SubmissionDocument>() ?? throw new InvalidOperationException($"В документообороте {dc.Id} нет описи");
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.Fns534SubmissionServiceApi, ExternDocFlowEnum.Fns534Submission, "urn:transaction:fns534-submission",
+                                document => document is Fns534SubmissionDocument ? "urn:document:fns534-submission"
+                                            : document is WarrantDocument ? "urn:document:fns534-submission-warrant"
+                                            : "urn:document:fns534-submission-attachment",
+                                new Fns534SubmissionDocflowDescription
+                                    {
+                                        Gfv = inventory.Gfv, Recipient = inventory.IfnsCode, FinalRecipient = inventory.KodNo, PeriodBegin = inventory.ReportingPeriodStart,
+                                        PeriodEnd = inventory.ReportingPeriodFinish, Filename = inventory.FileName
+                                    });
+            submissionDC.UpdateStatus();
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<Fns534SubmissionDC>(docflow.Id);
+
+        /// <summary>The operator's and the inspection's answers; a submission sent from elsewhere gets none of its own documents.</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (Fns534SubmissionDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<Fns534SubmissionDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) => FnsExchange.DocumentOf(received));
+            return dc;
+        }
+
+        /// <summary>The operator's check is not asked for from here: a submission is sent once its protocol is in the docflow.</summary>
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }
 
     public class OldFnsCore : IOldFnsCore
@@ -176,6 +266,49 @@ namespace TelnoVik.LIT.KELite.Core
         {
             using (var sessionContainer = sessionContainerFactory.GetSessionContainer())
                 return (MNSReportDC)(sessionContainer.Get<INHibernateService>().Get<DC>(dcId) as MNSReportDC).Loaded();
+        }
+    }
+
+    /// <summary>The documents the operator and the inspection send in the docflows of the 534 order, by their types (of either version of the docflows API).</summary>
+    internal static class FnsExchange
+    {
+        /// <summary>The document the received one is; null for one the docflows keep none of.</summary>
+        public static Document DocumentOf(DocumentDTO received)
+        {
+            switch (received.Type)
+            {
+            case Report534DocumentTypes.DateConfirmation:
+            case Ion534DocumentTypes.DateConfirmation:
+                return new DateConfirmationDocument();
+            case Report534DocumentTypes.Receipt:
+            case Ion534DocumentTypes.Receipt:
+                return new DeliveryNotificationDocument();
+            case Report534DocumentTypes.AcceptanceResultPositive:
+            case Ion534DocumentTypes.AcceptanceResultPositive:
+                return new AcceptanceResultPositiveDocument();
+            case Report534DocumentTypes.AcceptanceResultNegative:
+            case Ion534DocumentTypes.AcceptanceResultNegative:
+                return new AcceptanceResultNegativeDocument();
+            case Report534DocumentTypes.ProcessingResultOK:
+                return new ProcessingResultPositiveDocument();
+            case Report534DocumentTypes.ProcessingResultPrecise:
+                return new ProcessingResultNegativeDocument();
+            case Report534DocumentTypes.AcceptanceResult2NdflProtocol:
+                return new AcceptanceResult2NdflProtocolDocument();
+            case Report534DocumentTypes.AcceptanceResult2NdflRegistry:
+                return new AcceptanceResult2NdflRegistryDocument();
+            case Report534DocumentTypes.Error:
+                return new ErrorMessageDocument();
+            case Report534DocumentTypes.ErrorNotification:
+                return new ErrorNotificationDocument();
+            case Report534DocumentTypes.Warrant:
+            case Ion534DocumentTypes.Warrant:
+            case DocumentTypes.Fns534Report.Warrant:
+            case DocumentTypes.Fns534Ion.Warrant:
+                return new WarrantDocument();
+            default:
+                return null;
+            }
         }
     }
 

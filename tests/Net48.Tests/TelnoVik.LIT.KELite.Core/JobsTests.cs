@@ -13,6 +13,9 @@ using TelnoVik.LIT.KELite.Core.ContainerResolversConfigurators;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
+using TelnoVik.LIT.KELite.Core.Data.MNSReport;
+using TelnoVik.LIT.KELite.Tools.Formats.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Docflows.Adding;
@@ -214,21 +217,8 @@ namespace Tests.KELiteCore
             Assert.Equal(new[] {"Добавлено в очередь", "Выполняется", "Обработка полученного", "Отправлено", "Выполнено"}, kept.GetLog().Select(line => line.Substring(20)).ToArray());
             Assert.Equal(new List<JobState> {JobState.Executing, JobState.Processing, JobState.ExecutedOK}, changes.States);
 
-            var protocolId = Guid.NewGuid();
-            Post("PUT", "api/contents/" + protocolId.ToString("N"), Encoding.UTF8.GetBytes("Протокол: отчет принят"));
-            Post("POST", $"api/v2/stat/docflows/{abonentId:N}-{dc.Id:N}/transactions", Encoding.UTF8.GetBytes(new JObject
-                {
-                    ["id"] = Guid.NewGuid(), ["type"] = "urn:transaction:statreport-protocol-positive",
-                    ["documents"] = new JArray(new JObject
-                        {
-                            ["id"] = protocolId, ["type"] = "urn:document:statreport-protocol-positive", ["filename"] = "protocol.txt", ["content-type"] = "text/plain",
-                            ["content-link"] = new JObject {["href"] = new Uri(service.Root, "api/contents/" + protocolId.ToString("N")).ToString()}
-                        })
-                }.ToString()));
-            statCore.RetrieveLog(account, false);
-            var list = (RequestDocflowsListJobBase)core.JobQueueManager.GetJobs().Single(job => job is RequestDocflowsListJobBase);
-            var listed = (IList<KELiteDocflow>)Run(JobProcessDecision.Cancel).Results[list];
-            var receive = listed.Select(docflow => container.Get<IRequestKELiteDocflowJobFactory>().CreateJob(account, docflow, list.MetricsEventId)).ToArray();
+            Answer("stat", dc.Id, "urn:transaction:statreport-protocol-positive", "urn:document:statreport-protocol-positive", "Протокол: отчет принят");
+            var receive = ReceiveJobs(statCore);
             var received = Run(JobProcessDecision.Cancel, receive);
 
             using (var session = container.Get<ISessionContainerFactory>().GetSessionContainer())
@@ -239,6 +229,36 @@ namespace Tests.KELiteCore
             }
             Assert.Equal(dc.Id, ((DC)received.Results[receive.Single()]).Id);
             Assert.Equal(JobState.ExecutedOK, receive.Single().State);
+        }
+
+        [Fact]
+        public void FnsReportCheckedByTheOperatorIsSentThroughTheQueueAndTheInspectionsReceiptIsReceived()
+        {
+            container.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator = "Иванова";
+            core.GetDCCore<IFnsCore>().CreateDCFromFile(Params(WriteFile("NO_NDS_7701_7702_7701234567770101001_20240420_A1B2.xml", FnsReport(Inn, Kpp))), out var added);
+            using (var session = container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
+            {
+                var stored = session.Get<INHibernateService>().Get<Fns534ReportDC>(added.Id);
+                stored.AddDocument(new ProviderProtocol {CheckResult = KELiteCheckResult.Ok, FileName = "protocol.xml"});
+                session.Get<INHibernateService>().SaveOrUpdate(stored);
+            }
+            var fnsCore = core.GetDCCore(DCType.Fns);
+
+            fnsCore.CreateSendJobs(new[] {core.DCCommonCore.GetDC(added.Id)}, false);
+            Run(JobProcessDecision.Cancel);
+
+            var sent = (IFns534ReportDC)core.DCCommonCore.GetDC(added.Id);
+            Assert.Equal(new object[] {Fns534ReportDCStatus.Sending, "Иванова"}, new object[] {sent.Fns534Status, sent.OperatorName});
+            var docflow = service.Received["docflows"].Single(d => (Guid)d["id"] == added.Id);
+            Assert.Equal(new[] {"urn:document:fns534-report"}, docflow["transactions"][0]["documents"].Select(d => (string)d["type"]).ToArray());
+            Answer("fns", added.Id, "urn:transaction:report534-receipt-report-cu", "urn:document:report534-receipt", "Извещение о получении");
+            var receive = ReceiveJobs(fnsCore);
+            Run(JobProcessDecision.Cancel, receive);
+
+            var delivered = (Fns534ReportDC)core.DCCommonCore.GetDC(added.Id);
+            Assert.Equal(Fns534ReportDCStatus.Sent_WorkingOut, delivered.Fns534Status);
+            Assert.Equal("Извещение о получении", Encoding.UTF8.GetString(delivered.FindDocument<DeliveryNotificationDocument>().GetContent()));
+            Assert.Single(delivered.Documents.OfType<Report>());
         }
 
         [Fact]
@@ -281,6 +301,31 @@ namespace Tests.KELiteCore
             Assert.Equal("Файл не является отчетом в ФНС.", error.Message);
             var noFile = Assert.Throws<AddDocumentErrorException>(() => container.Get<IAddStatDCWrapper>().CreateSafely(() => File.ReadAllBytes(Path.Combine(root, "absent.xml"))));
             Assert.Equal(new object[] {"Не удалось добавить отчет в Росстат.", typeof(FileNotFoundException)}, new object[] {noFile.Message, noFile.InnerException.GetType()});
+        }
+
+        /// <summary>The answer the service's regulator gives in the docflow: a transaction with one document of the text.</summary>
+        private void Answer(string rel, Guid docflowId, string transactionType, string documentType, string text)
+        {
+            var contentId = Guid.NewGuid();
+            Post("PUT", "api/contents/" + contentId.ToString("N"), Encoding.UTF8.GetBytes(text));
+            Post("POST", $"api/v2/{rel}/docflows/{abonentId:N}-{docflowId:N}/transactions", Encoding.UTF8.GetBytes(new JObject
+                {
+                    ["id"] = Guid.NewGuid(), ["type"] = transactionType,
+                    ["documents"] = new JArray(new JObject
+                        {
+                            ["id"] = Guid.NewGuid(), ["type"] = documentType, ["filename"] = "answer.txt", ["content-type"] = "text/plain",
+                            ["content-link"] = new JObject {["href"] = new Uri(service.Root, "api/contents/" + contentId.ToString("N")).ToString()}
+                        })
+                }.ToString()));
+        }
+
+        /// <summary>The jobs that receive each docflow of the kind the account's list names (the list asked for through the queue).</summary>
+        private IJob[] ReceiveJobs(IDCCore dcCore)
+        {
+            dcCore.RetrieveLog(account, false);
+            var list = (RequestDocflowsListJobBase)core.JobQueueManager.GetJobs().Single(job => job is RequestDocflowsListJobBase);
+            var listed = (IList<KELiteDocflow>)Run(JobProcessDecision.Cancel).Results[list];
+            return listed.Select(docflow => (IJob)container.Get<IRequestKELiteDocflowJobFactory>().CreateJob(account, docflow, list.MetricsEventId)).ToArray();
         }
 
         private void Post(string method, string path, byte[] body)

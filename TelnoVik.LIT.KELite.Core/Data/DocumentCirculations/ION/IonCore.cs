@@ -17,25 +17,35 @@ using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
 using TelnoVik.LIT.KELite.Core.Tool.AddDocumentWrapping;
 using TelnoVik.LIT.KELite.Tools;
+using KE.API.ExternDocflowServiceV2;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.TransportObjects;
+using KE.API.TransportObjects.Constants.Ion534;
+using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
+using TelnoVik.LIT.KELite.Core.Docflows.Models;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Transport;
 
 namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
 {
-    public class IonCore : IIonCore
+    public class IonCore : DCCoreBase, IIonCore
     {
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
         private readonly FormatsReader formatsReader;
 
-        public IonCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader)
+        public IonCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
             this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
-        public DCType DCType => DCType.FnsIon;
+        public override DCType DCType => DCType.FnsIon;
 
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) =>
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) =>
             dc is IFnsIonDC request && !request.SendTime.HasValue &&
             (request.Status == FnsIonDCStatus.Checked || request.Status == FnsIonDCStatus.Checking || ignoreCheckErrors && request.Status == FnsIonDCStatus.Error);
 
@@ -83,6 +93,41 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
             return new DCCreationResult<IFnsIonDC>(
                 created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, ion.Sender?.Inn ?? request.Inn, ion.Sender?.Kpp ?? request.Kpp) : null);
         }
+
+        /// <summary>Sends the request (with the warrant) to the inspection it is addressed to.</summary>
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var ionDC = (FnsIonDC)dc;
+            var request = ionDC.FindDocument<FnsIonRequestDocument>() ?? throw new InvalidOperationException($"В документообороте {dc.Id} нет запроса");
+            ReportExchange.Send(dc, transport, transport.DocflowsApi.FnsIonReportServiceApi, ExternDocFlowEnum.FnsIon534, Ion534TransactionTypes.IonRequest,
+                                document => document is WarrantDocument ? DocumentTypes.Fns534Ion.Warrant : DocumentTypes.Fns534Ion.Request,
+                                new FnsIonReportDocflowDescription {Recipient = request.IfnsCode, FinalRecipient = ionDC.InspCode, ServiceCode = request.ServiceId});
+            ionDC.UpdateStatus();
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<FnsIonDC>(docflow.Id);
+
+        /// <summary>The operator's and the inspection's answers: its receipt, its protocols and the answers to the request.</summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var dc = (FnsIonDC)FindReceivedDC(nHibernateService, docflow) ?? ReportExchange.NewReceived<FnsIonDC>(nHibernateService, docflow, account);
+            if (dc == null)
+                return null;
+            ReportExchange.Receive(dc, docflow, readContent, (transaction, received, first) =>
+                received.Type == Ion534DocumentTypes.Request || received.Type == DocumentTypes.Fns534Ion.Request ? new FnsIonRequestDocument()
+                : received.Type == Ion534DocumentTypes.Receipt ? new FnsIonRequestAcknowledgementDocument()
+                : received.Type == Ion534DocumentTypes.AcceptanceResultPositive || received.Type == Ion534DocumentTypes.AcceptanceResultNegative ? new FnsIonProtocolDocument()
+                : received.Type == Ion534DocumentTypes.Response ? new FnsIonResponseDocument()
+                : FnsExchange.DocumentOf(received));
+            return dc;
+        }
+
+        /// <summary>The operator's check is not asked for from here: a request is sent once its protocol is in the docflow.</summary>
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
 
         /// <summary>The service by its code, in the words of the request kinds (1 to 5); another code is named by its number.</summary>
         private static string DescribeService(int serviceId)
