@@ -70,10 +70,15 @@ namespace TelnoVik.LIT.KELite.Core
         /// kept, so each comes once), each as the document the kind makes of it, with its signatures; a transaction of a
         /// kind the report does not know brings nothing. The report's status moves with the documents.
         /// </summary>
-        public static void Receive(DC dc, KELiteDocflow docflow, Func<DocumentDTO, byte[]> readContent, Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf)
+        public static void Receive(DC dc, KELiteDocflow docflow, Func<DocumentDTO, byte[]> readContent, Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf) =>
+            Receive(dc, docflow.AllTransactions(), readContent, documentOf);
+
+        /// <summary>Writes into the docflow the documents of the transactions it has not got yet, as <see cref="Receive(DC, KELiteDocflow, Func{DocumentDTO, byte[]}, Func{KELiteTransaction, DocumentDTO, Document, Document})"/> does.</summary>
+        public static void Receive(DC dc, IEnumerable<KELiteTransaction> transactions, Func<DocumentDTO, byte[]> readContent,
+                                   Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf)
         {
             var known = new HashSet<Guid>(dc.Documents.Select(document => document.Id));
-            foreach (var transaction in docflow.AllTransactions())
+            foreach (var transaction in transactions)
             {
                 Document first = null;
                 foreach (var received in transaction.Documents.Where(received => !known.Contains(received.Id)))

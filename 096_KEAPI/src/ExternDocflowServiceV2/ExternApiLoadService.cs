@@ -77,7 +77,7 @@ namespace KE.API.ExternDocflowServiceV2
     /// <summary>
     /// Uploads a package document's content and gives the document of API v2 that links to it.
     /// </summary>
-    internal class ExternPackageDocumentUploader : IExternPackageDocumentUploader
+    public class ExternPackageDocumentUploader : IExternPackageDocumentUploader
     {
         public ExternPackageDocumentUploader(IExternApiUploadService uploadService)
         {

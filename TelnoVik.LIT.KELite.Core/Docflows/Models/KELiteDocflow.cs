@@ -107,7 +107,8 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Models
                 {DCType.Fss, "fss-report"},
                 {DCType.Stat, "stat-report"},
                 {DCType.Pfr, "pfr-report"},
-                {DCType.Sfr, "sfr-report"}
+                {DCType.Sfr, "sfr-report"},
+                {DCType.Letter, "letter"}
             };
 
         /// <summary>The name of the kind; null when the API lists no docflows of it.</summary>

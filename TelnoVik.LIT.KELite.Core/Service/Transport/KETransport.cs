@@ -9,6 +9,7 @@ using KE.API.Auth.Tools;
 using KE.API.ExternApiService;
 using KE.API.ExternDocflowServiceV2;
 using KE.API.Tools.Http;
+using KE.API.Tools.Http.Json;
 using KE.API.Tools.Http.Xml;
 using KE.API.TransportObjects;
 using Kontur.KELite.Api.Client;
@@ -20,6 +21,7 @@ using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Service.KELiteApi;
 using TelnoVik.LIT.KELite.Core.Service.WebTransport.Http;
 using TelnoVik.LIT.KELite.Core.Settings;
+using TelnoVik.LIT.KELite.Tools.Json;
 
 namespace TelnoVik.LIT.KELite.Core.Service.Transport
 {
@@ -49,7 +51,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
     {
         private readonly IHttpConnectorBase connector;
         private readonly IApiKeyProvider apiKeyProvider = new ExternApiKeyProvider();
-        private readonly Lazy<IExternDocflowsApiV2Service> docflowsApi;
+        private readonly Lazy<ExternDocflowsApiV2Service> docflowsApi;
+        private readonly Lazy<IApiDocflowService<LetterDocflowDescription>> lettersApi;
         private readonly Lazy<IExternApiService> externApi;
 
         public KETransport(IAccount account, IKELiteApiClient keLiteApi, IHttpConnectorBase connector)
@@ -57,8 +60,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
             Account = account ?? throw new ArgumentNullException(nameof(account));
             KELiteApi = keLiteApi ?? throw new ArgumentNullException(nameof(keLiteApi));
             this.connector = connector ?? throw new ArgumentNullException(nameof(connector));
-            docflowsApi = new Lazy<IExternDocflowsApiV2Service>(() =>
+            docflowsApi = new Lazy<ExternDocflowsApiV2Service>(() =>
                 new ExternDocflowsApiV2Service(apiKeyProvider, ServiceUri(ExternalServiceName.DCApiV2), connector, new CheckTaskResponseHeadersExtractor(), log));
+            lettersApi = new Lazy<IApiDocflowService<LetterDocflowDescription>>(CreateLettersApi);
             externApi = new Lazy<IExternApiService>(() => KEWebService.Call(() =>
                 new ExternApiService(apiKeyProvider, connector,
                                      new XmlServiceDescriptionRetriever(connector).Get<ExternApiServiceDescription>(ServiceUri(ExternalServiceName.DCApiV1)), log)));
@@ -69,6 +73,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
         public IKELiteApiClient KELiteApi { get; }
 
         public IExternDocflowsApiV2Service DocflowsApi => docflowsApi.Value;
+
+        public IApiDocflowService<LetterDocflowDescription> LettersApi => lettersApi.Value;
 
         public IExternApiService ExternApi => externApi.Value;
 
@@ -90,8 +96,22 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
             }
         }
 
+        /// <summary>The docflows API's service of the "letter" rel, its contents uploaded as those of the other kinds are.</summary>
+        private IApiDocflowService<LetterDocflowDescription> CreateLettersApi()
+        {
+            var serializer = new JsonSerializerWrapper(ApiV2JsonSerializerSettingsProvider.Settings);
+            var descriptions = new JsonServiceDescriptionRetriever(connector, serializer);
+            var apiV2 = KEWebService.Call(() => descriptions.Get<JsonServiceDescription>(
+                                              new RootServiceDescription(descriptions.Get<JsonServiceDescription>(ServiceUri(ExternalServiceName.DCApiV2))).DocflowUri));
+            var documents = new UploadedDocumentProvider(new ExternPackageDocumentUploader(docflowsApi.Value.UploadService));
+            var signatures = new UploadedExternSignatureProvider(new ExternPackageSignatureUploader(docflowsApi.Value.UploadService));
+            return new ApiDocflowService<LetterDocflowDescription>(apiKeyProvider, new DocflowServiceDescription(LetterRel, apiV2), connector,
+                                                                   new DocflowBuilder(documents, signatures, log), new TransactionBuilder(documents, signatures, log), serializer, log);
+        }
+
         private Uri ServiceUri(ExternalServiceName service) => KEWebService.Call(() => KELiteApi.V1.ExternalServicesClient.GetUriFor(service));
 
+        private const string LetterRel = "letter";
         private static readonly ILog log = LogManager.GetLogger("Core");
     }
 

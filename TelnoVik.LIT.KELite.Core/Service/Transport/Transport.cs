@@ -6,6 +6,7 @@ using System.Net;
 using KE.API;
 using KE.API.ExternApiService;
 using KE.API.ExternDocflowServiceV2;
+using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
 using Kontur.KELite.Api.Client;
 using TelnoVik.LIT.KELite.Core.Data;
 
@@ -21,6 +22,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
         /// <summary>The docflows API (version 2): sending docflows and transactions, reading them and their documents.</summary>
         IExternDocflowsApiV2Service DocflowsApi { get; }
 
+        /// <summary>The letters of the docflows API (version 2): its docflows of the kind "letter".</summary>
+        IApiDocflowService<LetterDocflowDescription> LettersApi { get; }
+
         /// <summary>The docflows API of version 1 (XML).</summary>
         IExternApiService ExternApi { get; }
 
@@ -29,6 +33,15 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
 
         /// <summary>Content the service encrypted for the account's certificate, decrypted with its private key.</summary>
         byte[] Decrypt(byte[] encryptedContent);
+    }
+
+    /// <summary>The description of a letter's docflow: the contact it goes to, the insurer's registration number of a letter to the pension fund, its topic, the letter it answers.</summary>
+    public class LetterDocflowDescription : IDocflowDescription
+    {
+        public string Recipient { get; set; }
+        public string RegistrationNumber { get; set; }
+        public string Subject { get; set; }
+        public Guid? ParentDocflowId { get; set; }
     }
 
     public interface IKETransportFactory

@@ -14,6 +14,8 @@ using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter;
+using KE.API.Contacts.Model;
 using TelnoVik.LIT.KELite.Core.Data.MNSReport;
 using TelnoVik.LIT.KELite.Tools.Formats.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
@@ -262,6 +264,28 @@ namespace Tests.KELiteCore
         }
 
         [Fact]
+        public void LetterWithAnAttachmentIsSentThroughTheQueueAndTheOfficesAnswerComesAsAnIncomingLetterAnsweringIt()
+        {
+            var office = new LetterContact("7701", "ИФНС России № 1 по г. Москве", ContactCapability.Enabled);
+            var scan = DocumentProxyFactory.Create(Guid.NewGuid(), Encoding.UTF8.GetBytes("%PDF-1.4 скан"), "scan.pdf");
+            var letter = core.GetDCCore<LetterCore>().CreateDC(new FnsLetterData(null, office, null, "Сверка", "Прошу провести сверку", new[] {scan}, account.Organizations.Single()));
+            var letterCore = core.GetDCCore(DCType.Letter);
+
+            letterCore.CreateSendJobs(new IDC[] {letter}, false);
+            Run(JobProcessDecision.Cancel);
+
+            Assert.Equal(LetterDCStatuses.Sended, core.DCCommonCore.GetDC(letter.Id).UIStatus);
+            var sent = service.Received["docflows"].Single(d => (Guid)d["id"] == letter.Id);
+            Assert.Equal(new[] {"urn:document:letter", "urn:document:letter-attachment"}, sent["transactions"][0]["documents"].Select(d => (string)d["type"]).ToArray());
+            var answerId = Answer("letter", letter.Id, "urn:transaction:letter", "urn:document:letter", "Сверка проведена");
+            Run(JobProcessDecision.Cancel, ReceiveJobs(letterCore));
+
+            var answer = (LetterDC)core.DCCommonCore.GetDC(answerId);
+            Assert.Equal(new object[] {letter.Id, true, "7701", "Сверка проведена"},
+                         new object[] {answer.ParentDCId, answer.CanReply, answer.Sender.ContactId, answer.LetterDocument.GetText()});
+        }
+
+        [Fact]
         public void AutoExportAutoFnsAndAutoIonStayBehindTheLicence()
         {
             var licence = container.Get<ILicenceInfoProvider>().GetLicenceInfo();
@@ -303,20 +327,22 @@ namespace Tests.KELiteCore
             Assert.Equal(new object[] {"Не удалось добавить отчет в Росстат.", typeof(FileNotFoundException)}, new object[] {noFile.Message, noFile.InnerException.GetType()});
         }
 
-        /// <summary>The answer the service's regulator gives in the docflow: a transaction with one document of the text.</summary>
-        private void Answer(string rel, Guid docflowId, string transactionType, string documentType, string text)
+        /// <summary>The answer the service's regulator gives in the docflow: a transaction (its id returned) with one document of the text.</summary>
+        private Guid Answer(string rel, Guid docflowId, string transactionType, string documentType, string text)
         {
             var contentId = Guid.NewGuid();
+            var transactionId = Guid.NewGuid();
             Post("PUT", "api/contents/" + contentId.ToString("N"), Encoding.UTF8.GetBytes(text));
             Post("POST", $"api/v2/{rel}/docflows/{abonentId:N}-{docflowId:N}/transactions", Encoding.UTF8.GetBytes(new JObject
                 {
-                    ["id"] = Guid.NewGuid(), ["type"] = transactionType,
+                    ["id"] = transactionId, ["type"] = transactionType,
                     ["documents"] = new JArray(new JObject
                         {
                             ["id"] = Guid.NewGuid(), ["type"] = documentType, ["filename"] = "answer.txt", ["content-type"] = "text/plain",
                             ["content-link"] = new JObject {["href"] = new Uri(service.Root, "api/contents/" + contentId.ToString("N")).ToString()}
                         })
                 }.ToString()));
+            return transactionId;
         }
 
         /// <summary>The jobs that receive each docflow of the kind the account's list names (the list asked for through the queue).</summary>

@@ -14,6 +14,11 @@ using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.Service.Notification.Events.DC;
 using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.KELite.Core.Utility;
+using KE.API.TransportObjects;
+using Kontur.KELite.Api.Client.V1.Docflows.POCOs;
+using TelnoVik.LIT.KELite.Core.Docflows.Models;
+using TelnoVik.LIT.KELite.Core.Jobs;
+using TelnoVik.LIT.KELite.Core.Service.Transport;
 
 namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter
 {
@@ -79,21 +84,28 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter
     /// Makes the docflow of a letter the user wrote: a letter to the office of the pension fund under the insurer's
     /// registration number, or a letter to a contact of the tax service, with its text and attachments.
     /// </summary>
-    public class LetterCore : IDCCore
+    public class LetterCore : DCCoreBase
     {
+        /// <summary>The types of a letter's docflow, transaction and documents in the docflows API.</summary>
+        public const string TransactionType = "urn:transaction:letter";
+        public const string LetterDocumentType = "urn:document:letter";
+        public const string AttachmentDocumentType = "urn:document:letter-attachment";
+        public const string ConfirmationDocumentType = "urn:document:letter-confirmation";
+
         private readonly ISessionContainerFactory sessionContainerFactory;
         private readonly INotificationBus notificationBus;
 
-        public LetterCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus)
+        public LetterCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, IJobQueueManager jobQueueManager)
+            : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
         }
 
-        public DCType DCType => DCType.Letter;
+        public override DCType DCType => DCType.Letter;
 
         /// <summary>An outgoing letter that is not sent yet.</summary>
-        public bool CanSend(IDC dc, bool ignoreCheckErrors) => dc is ILetterDCBase letter && !letter.IsIncoming && !letter.IsNewsLetter && !letter.SendTime.HasValue;
+        public override bool CanSend(IDC dc, bool ignoreCheckErrors) => dc is ILetterDCBase letter && !letter.IsIncoming && !letter.IsNewsLetter && !letter.SendTime.HasValue;
 
         public DC CreateDC(LetterData letterData)
         {
@@ -119,6 +131,84 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter
             var created = new DCUtility(sessionContainerFactory).FindDC(dcId);
             notificationBus.Notify(new DCCreatedEvent(created));
             return created;
+        }
+
+        /// <summary>
+        /// Sends the letter's text and attachments, signed, as a docflow of the kind "letter" to its contact (a PFR office
+        /// under the insurer's number). The API's rel names the kind: 096's docflow kinds (ExternDocFlowEnum) have no letter.
+        /// </summary>
+        protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
+        {
+            var letter = (LetterDCBase)dc;
+            var pfrLetter = letter as PfrLetterDC;
+            ReportExchange.Send(dc, transport, transport.LettersApi, default(ExternDocFlowEnum), TransactionType,
+                                document => document is LetterDocument ? LetterDocumentType : AttachmentDocumentType,
+                                new LetterDocflowDescription
+                                    {
+                                        Recipient = pfrLetter?.PfrInspection?.UpfrCode ?? (letter as LetterDC)?.Recipient?.ContactId,
+                                        RegistrationNumber = pfrLetter?.PfrRegistrationNumber, Subject = letter.LetterDocument?.Topic, ParentDocflowId = letter.ParentDCId
+                                    });
+        }
+
+        protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<LetterDCBase>(docflow.Id);
+
+        /// <summary>
+        /// A letter of the service that the program has not got comes in as an incoming letter. In a letter it sent, the
+        /// service's confirmation is written into it, and each answer the contact gives (a transaction with a letter's
+        /// text) becomes an incoming letter of its own that answers it.
+        /// </summary>
+        protected internal override DC ReceiveDocflow(INHibernateService nHibernateService, KELiteDocflow docflow, IAccount account, Func<DocumentDTO, byte[]> readContent)
+        {
+            var letter = (LetterDCBase)FindReceivedDC(nHibernateService, docflow);
+            if (letter == null)
+            {
+                letter = ReportExchange.NewReceived<LetterDC>(nHibernateService, docflow, account);
+                if (letter != null)
+                {
+                    letter.IsIncoming = true;
+                    ReportExchange.Receive(letter, docflow, readContent, (transaction, received, first) => DocumentOf(received));
+                }
+                return letter;
+            }
+            var known = new HashSet<Guid>(letter.Documents.Select(document => document.Id));
+            foreach (var transaction in docflow.AllTransactions().Where(transaction => transaction.Documents.All(received => !known.Contains(received.Id))))
+            {
+                if (transaction.Documents.All(received => received.Type != LetterDocumentType))
+                    ReportExchange.Receive(letter, new[] {transaction}, readContent, (t, received, first) => received.Type == ConfirmationDocumentType ? new LetterConfirmationDocument() : null);
+                else if (nHibernateService.Get<LetterDCBase>(transaction.Id) == null)
+                {
+                    var answer = AnswerTo(letter, transaction.Id);
+                    ReportExchange.Receive(answer, new[] {transaction}, readContent, (t, received, first) => DocumentOf(received));
+                    nHibernateService.SaveOrUpdate(answer);
+                }
+            }
+            return letter;
+        }
+
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
+
+        private static Document DocumentOf(DocumentDTO received) =>
+            received.Type == LetterDocumentType ? new LetterDocument()
+            : received.Type == AttachmentDocumentType ? new LetterAttachmentDocument()
+            : received.Type == ConfirmationDocumentType ? new LetterConfirmationDocument()
+            : (Document)new LetterUnknownDocument();
+
+        /// <summary>The incoming letter of the contact the letter went to, answering it.</summary>
+        private static LetterDCBase AnswerTo(LetterDCBase letter, Guid id)
+        {
+            var pfrLetter = letter as PfrLetterDC;
+            var answer = pfrLetter != null
+                ? new PfrLetterDC {PfrInspection = pfrLetter.PfrInspection, PfrRegistrationNumber = pfrLetter.PfrRegistrationNumber, PfrOrganizationRecord = pfrLetter.PfrOrganizationRecord}
+                : (LetterDCBase)new LetterDC {Sender = (letter as LetterDC)?.Recipient};
+            answer.Id = id;
+            answer.IsIncoming = true;
+            answer.ParentDCId = letter.Id;
+            answer.Organization = letter.Organization;
+            return answer;
         }
 
         private static LetterDCBase CreatePfrLetter(INHibernateService nhibernateService, Organization organization, PfrLetterData data)

@@ -7,7 +7,7 @@ using TelnoVik.LIT.KELite.Tools.Data;
 
 namespace KE.API.ExternDocflowServiceV2
 {
-    internal class ExternPackageSignatureUploader : IExternPackageSignatureUploader
+    public class ExternPackageSignatureUploader : IExternPackageSignatureUploader
     {
         public ExternPackageSignatureUploader(IExternApiUploadService uploadService)
         {
