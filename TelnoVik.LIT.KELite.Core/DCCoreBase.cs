@@ -15,6 +15,7 @@ using TelnoVik.LIT.KELite.Core.Service.Transport;
 using TelnoVik.LIT.KELite.Core.Tasks;
 using TelnoVik.LIT.KELite.Tools.EnumDescription;
 using NHibernate.Mapping.ByCode.Conformist;
+using KE.API.FSprinterV3.TransportObjects;
 
 namespace TelnoVik.LIT.KELite.Core
 {
@@ -90,6 +91,13 @@ namespace TelnoVik.LIT.KELite.Core
 
         /// <summary>The jobs that ask for the results of the account's checks; none when the kind has no checks.</summary>
         protected abstract IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account);
+
+        /// <summary>The job that asks for the printed form of the document of a sent docflow; none while it is not sent, or once the form is downloaded.</summary>
+        protected static IEnumerable<Job> PrintedFormJobs(IDC dc, IDocument document) =>
+            !dc.SendTime.HasValue || document == null ||
+            dc.GetDocuments().OfType<PrintedFormDocument>().Any(form => form.ParentDocument?.Id == document.Id && form.Status == PrintFormStatus.Received)
+                ? new Job[0]
+                : new Job[] {new RequestPrintedFormJob(dc, document)};
 
         /// <summary>The first day the service keeps docflows of.</summary>
         protected static readonly DateTime EarliestDocflowTime = new DateTime(2000, 1, 1);
@@ -172,6 +180,60 @@ namespace TelnoVik.LIT.KELite.Core
                 return dc;
             }
         }
+    }
+
+    /// <summary>
+    /// Asks the print service for the printed form of a document of a sent docflow, and keeps the form beside the document
+    /// with its status as the service answers (made and downloaded, still being made, or failed); its result is that status.
+    /// </summary>
+    public class RequestPrintedFormJob : Job, IDCJob
+    {
+        public RequestPrintedFormJob(IDC dc, IDocument document) : base((dc ?? throw new ArgumentNullException(nameof(dc))).Account, false)
+        {
+            DCId = dc.Id;
+            DocumentId = (document ?? throw new ArgumentNullException(nameof(document))).Id;
+            FileName = document.FileName;
+        }
+
+        public Guid DCId { get; }
+        public Guid DocumentId { get; }
+        public string FileName { get; }
+
+        public override string Text() => $"Получение печатной формы документа \"{FileName}\" пользователя \"{Account?.Title}\"";
+
+        protected override object ExecuteInternal(IJobExecutionContext context)
+        {
+            var printService = context.Get<IKETransportFactory>().CreateFor(Account).PrintService;
+            using (var sessionContainer = context.Get<Service.Container.ISessionContainerFactory>().GetSessionCommitedContainer(false))
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var dc = nHibernateService.Get<DC>(DCId) ?? throw new InvalidOperationException($"Документооборот {DCId} не найден в базе данных");
+                var document = dc.Documents.FirstOrDefault(found => found.Id == DocumentId) ?? throw new InvalidOperationException($"Документ {FileName} не найден в документообороте");
+                var printedForm = dc.Documents.OfType<PrintedFormDocument>().FirstOrDefault(form => form.ParentDocument?.Id == DocumentId);
+                if (printedForm == null)
+                    dc.AddDocument(printedForm = new PrintedFormDocument {ParentDocument = document, FileName = System.IO.Path.ChangeExtension(document.FileName, ".pdf")});
+                var fuf = InputContent.FromBytes(document.GetContent());
+                fuf.FileName = document.FileName;
+                var task = printService.CreateTask(new PrintRequest {SenderApp = "KELite", ResultType = ResultType.Pdf, Fuf = fuf});
+                for (var attempt = 0; task.Status == PrintStatus.Executing && attempt < PollAttempts; attempt++)
+                {
+                    System.Threading.Thread.Sleep(PollInterval);
+                    task = printService.GetTask(task.TaskId);
+                }
+                context.BeginProcessing();
+                if (task.Status == PrintStatus.Success)
+                    using (var client = new System.Net.WebClient {Proxy = System.Net.WebRequest.DefaultWebProxy})
+                        printedForm.Receive(client.DownloadData(task.ResultUri));
+                else
+                    printedForm.Status = task.Status == PrintStatus.Executing ? PrintFormStatus.Pending : PrintFormStatus.PendingErrorUnknown;
+                nHibernateService.SaveOrUpdate(dc);
+                context.WriteLog(task.ErrorInfo?.ToString() ?? "Печатная форма: " + printedForm.Status);
+                return printedForm.Status;
+            }
+        }
+
+        private const int PollAttempts = 10;
+        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(1);
     }
 
     public class SendDCJobMapping : SubclassMapping<SendDCJob>

@@ -139,7 +139,7 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>The operator's check is not asked for from here: a report is sent once its protocol is in the docflow.</summary>
         protected override Job NewCheckJob(IDC dc) => null;
 
-        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => PrintedFormJobs(dc, dc.GetDocuments().OfType<Report>().FirstOrDefault());
 
         protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }
@@ -248,7 +248,7 @@ namespace TelnoVik.LIT.KELite.Core
         /// <summary>The operator's check is not asked for from here: a submission is sent once its protocol is in the docflow.</summary>
         protected override Job NewCheckJob(IDC dc) => null;
 
-        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
+        protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => PrintedFormJobs(dc, dc.GetDocuments().OfType<Fns534SubmissionDocument>().FirstOrDefault());
 
         protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }

@@ -83,8 +83,8 @@ namespace ReportingServer
             }
         }
 
-        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor" (each an array).</summary>
-        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray()};
+        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor", "printTasks" (each an array).</summary>
+        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray(), ["printTasks"] = new JArray()};
 
         public void Dispose()
         {
@@ -112,7 +112,7 @@ namespace ReportingServer
             On("GET", "v1/controllers/docflows", r => Links(("get-docflows-list", "v1/accounts/{accountKey}/docflows/{docflowType}"),
                                                               ("get-docflow", "v1/accounts/{accountKey}/organizations/{organizationId}/docflows/{docflowType}/{docflowId}")));
             On("GET", "v1/external-services", r => Links(("auth", "auth"), ("dc-api-v2", "api"), ("rich-reporting", ""), ("kelite-webeditor", "webeditor"),
-                                                         ("warrant-web-editor", "warrants")));
+                                                         ("warrant-web-editor", "warrants"), ("print-service", "print")));
 
             // The sign-in service: the key is sent encrypted for the certificate; who decrypts it gets a session id.
             On("POST", "auth/authenticate-by-cert", AuthenticateByCertificate);
@@ -170,6 +170,11 @@ namespace ReportingServer
                 Keep("webeditor", new[] {document}, null);
                 return Json(new JObject {["id"] = id, ["editorUri"] = Url("webeditor/documents/" + id.ToString("N"))});
             }));
+
+            // The print service: a document's printed form, a PDF naming the file it was made of (a plain stand-in of the renderer).
+            On("POST", "print", Print);
+            On("GET", "print/(?<id>[^/]+)", r =>
+                Received["printTasks"].FirstOrDefault(t => (Guid)t["taskId"] == Guid.Parse(r.Groups["id"])) is JObject task ? Json(task) : Text(404, "no print task"));
 
             On("GET", "received", r => Json(Received));
         }
@@ -340,6 +345,45 @@ namespace ReportingServer
                     data = plain.ToArray();
                 }
             return new Response(200, "application/octet-stream", data);
+        }
+
+        /// <summary>A print task made at once: the printed form of the file the request carries is kept as a content.</summary>
+        private Response Print(Request request)
+        {
+            var file = JObject.Parse(request.Text)["fuf"];
+            if (file?["bytes"] == null)
+                return Json(new JObject {["errorCode"] = "InvalidPrintRequest", ["message"] = "no content to print"}, 400);
+            var content = Convert.FromBase64String((string)file["bytes"]);
+            var contentId = Guid.NewGuid().ToString("N");
+            Keep("contents", new[] {new JObject {["id"] = contentId, ["gzip"] = false, ["data"] = Pdf($"{(string)file["fileName"]}: {content.Length} bytes")}}, null);
+            var task = new JObject {["taskId"] = Guid.NewGuid(), ["status"] = "Success", ["resultUri"] = Url("api/contents/" + contentId), ["resultMimeType"] = "application/pdf"};
+            return Keep("printTasks", new[] {task}, task);
+        }
+
+        /// <summary>A one-page PDF with the line of text (its characters beyond ASCII as '?').</summary>
+        private static byte[] Pdf(string line)
+        {
+            var text = Regex.Replace(line, @"[^\x20-\x7E]", "?").Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
+            var page = $"BT /F1 12 Tf 72 720 Td ({text}) Tj ET";
+            var objects = new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 612 792] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+                    $"<< /Length {page.Length} >>\nstream\n{page}\nendstream", "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>"
+                };
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            var xref = pdf.Length;
+            pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+            foreach (var offset in offsets)
+                pdf.Append($"{offset:D10} 00000 n \n");
+            pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Encoding.ASCII.GetBytes(pdf.ToString());
         }
 
         /// <summary>Keeps the docflow with its documents as its first transaction, named after its kind.</summary>

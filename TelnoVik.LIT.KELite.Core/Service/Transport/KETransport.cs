@@ -8,6 +8,7 @@ using KE.API.ApiKeyProviders;
 using KE.API.Auth.Tools;
 using KE.API.ExternApiService;
 using KE.API.ExternDocflowServiceV2;
+using KE.API.FSPrinterV3;
 using KE.API.Tools.Http;
 using KE.API.Tools.Http.Json;
 using KE.API.Tools.Http.Xml;
@@ -53,6 +54,7 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
         private readonly IApiKeyProvider apiKeyProvider = new ExternApiKeyProvider();
         private readonly Lazy<ExternDocflowsApiV2Service> docflowsApi;
         private readonly Lazy<IApiDocflowService<LetterDocflowDescription>> lettersApi;
+        private readonly Lazy<IFSPrinterClientV3> printService;
         private readonly Lazy<IExternApiService> externApi;
 
         public KETransport(IAccount account, IKELiteApiClient keLiteApi, IHttpConnectorBase connector)
@@ -63,6 +65,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
             docflowsApi = new Lazy<ExternDocflowsApiV2Service>(() =>
                 new ExternDocflowsApiV2Service(apiKeyProvider, ServiceUri(ExternalServiceName.DCApiV2), connector, new CheckTaskResponseHeadersExtractor(), log));
             lettersApi = new Lazy<IApiDocflowService<LetterDocflowDescription>>(CreateLettersApi);
+            // A task is read at the address of the service's own (the address ends with '/').
+            printService = new Lazy<IFSPrinterClientV3>(() => new FSPrinterClientV3(apiKeyProvider, connector, new Uri(ServiceUri(ExternalServiceName.PrintService).ToString().TrimEnd('/') + "/"),
+                                                                                 new FSPrinterJsonSerializerFactory().Create(), log));
             externApi = new Lazy<IExternApiService>(() => KEWebService.Call(() =>
                 new ExternApiService(apiKeyProvider, connector,
                                      new XmlServiceDescriptionRetriever(connector).Get<ExternApiServiceDescription>(ServiceUri(ExternalServiceName.DCApiV1)), log)));
@@ -75,6 +80,8 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
         public IExternDocflowsApiV2Service DocflowsApi => docflowsApi.Value;
 
         public IApiDocflowService<LetterDocflowDescription> LettersApi => lettersApi.Value;
+
+        public IFSPrinterClientV3 PrintService => printService.Value;
 
         public IExternApiService ExternApi => externApi.Value;
 

@@ -7,6 +7,7 @@ using KE.API;
 using KE.API.ExternApiService;
 using KE.API.ExternDocflowServiceV2;
 using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using KE.API.FSPrinterV3;
 using Kontur.KELite.Api.Client;
 using TelnoVik.LIT.KELite.Core.Data;
 
@@ -24,6 +25,9 @@ namespace TelnoVik.LIT.KELite.Core.Service.Transport
 
         /// <summary>The letters of the docflows API (version 2): its docflows of the kind "letter".</summary>
         IApiDocflowService<LetterDocflowDescription> LettersApi { get; }
+
+        /// <summary>The print service: the printed forms of documents.</summary>
+        IFSPrinterClientV3 PrintService { get; }
 
         /// <summary>The docflows API of version 1 (XML).</summary>
         IExternApiService ExternApi { get; }

@@ -40,7 +40,6 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.Fns534Submission
             SubmissionKpp = document.Kpp;
             TaxPayerFullName = document.TaxPayerFullName;
             InspectionCode = document.IfnsCode;
-            PrintStatus = (dc as Fns534SubmissionDC)?.PrintStatus ?? PrintFormStatus.None;
             TerritorialInspectionCode = string.IsNullOrEmpty(document.KodNo) || document.KodNo == document.IfnsCode ? string.Empty : document.KodNo;
         }
 
@@ -53,7 +52,6 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.Fns534Submission
         public string SubmissionKpp { get; }
         public string TaxPayerFullName { get; }
         public string InspectionCode { get; }
-        public PrintFormStatus PrintStatus { get; }
         public string TerritorialInspectionCode { get; }
     }
 

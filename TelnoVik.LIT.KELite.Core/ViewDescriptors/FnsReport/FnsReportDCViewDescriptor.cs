@@ -40,7 +40,6 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport
             ReportKpp = report.Kpp;
             ReportFullName = report.FullName;
             InspectionCode = report.IdPol;
-            PrintStatus = (dc as FnsReportDC)?.PrintStatus ?? PrintFormStatus.None;
             TerritorialInspCode = string.IsNullOrEmpty(report.KodNo) || report.KodNo == report.IdPol ? string.Empty : report.KodNo;
         }
 
@@ -53,7 +52,6 @@ namespace TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport
         public string ReportKpp { get; }
         public string ReportFullName { get; }
         public string InspectionCode { get; }
-        public PrintFormStatus PrintStatus { get; }
         public string TerritorialInspCode { get; }
     }
 

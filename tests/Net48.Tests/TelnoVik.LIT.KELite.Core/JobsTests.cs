@@ -18,6 +18,7 @@ using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Letter;
 using KE.API.Contacts.Model;
 using TelnoVik.LIT.KELite.Core.Data.MNSReport;
 using TelnoVik.LIT.KELite.Tools.Formats.Data;
+using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Docflows.Adding;
@@ -234,7 +235,7 @@ namespace Tests.KELiteCore
         }
 
         [Fact]
-        public void FnsReportCheckedByTheOperatorIsSentThroughTheQueueAndTheInspectionsReceiptIsReceived()
+        public void FnsReportCheckedByTheOperatorIsSentThroughTheQueueAndTheInspectionsReceiptAndItsPrintedFormAreReceived()
         {
             container.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator = "Иванова";
             core.GetDCCore<IFnsCore>().CreateDCFromFile(Params(WriteFile("NO_NDS_7701_7702_7701234567770101001_20240420_A1B2.xml", FnsReport(Inn, Kpp))), out var added);
@@ -261,6 +262,13 @@ namespace Tests.KELiteCore
             Assert.Equal(Fns534ReportDCStatus.Sent_WorkingOut, delivered.Fns534Status);
             Assert.Equal("Извещение о получении", Encoding.UTF8.GetString(delivered.FindDocument<DeliveryNotificationDocument>().GetContent()));
             Assert.Single(delivered.Documents.OfType<Report>());
+
+            fnsCore.CreateRequestPrintedFormJobs(delivered);
+            Run(JobProcessDecision.Cancel);
+            var printed = core.DCCommonCore.GetDC(added.Id);
+            Assert.Equal(PrintFormStatus.Received, DCViewDescriptorFactory.Create(printed).PrintStatus);
+            Assert.StartsWith("%PDF", Encoding.ASCII.GetString(((DC)printed).FindDocument<PrintedFormDocument>().GetContent()));
+            Assert.Empty(fnsCore.CreateRequestPrintedFormJobs(printed));
         }
 
         [Fact]

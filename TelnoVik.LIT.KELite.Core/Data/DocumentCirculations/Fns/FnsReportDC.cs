@@ -37,9 +37,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns
         /// <summary>The inspection the report goes to; null until the report names one.</summary>
         public virtual Inspection Inspection { get; set; }
 
-        /// <summary>Where the report's printed form is, as the jobs that ask the service for it leave it.</summary>
-        public virtual PrintFormStatus PrintStatus { get; set; }
-
         public virtual IProviderProtocol ProviderProtocol => this.FindProviderProtocol();
 
         public virtual Report GetReport() =>
@@ -90,7 +87,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns
             Abstract(true);
             DiscriminatorValue(nameof(FnsReportDC));
             ManyToOne(x => x.Inspection, m => m.Column("InspectionId"));
-            Property(x => x.PrintStatus);
         }
     }
 }

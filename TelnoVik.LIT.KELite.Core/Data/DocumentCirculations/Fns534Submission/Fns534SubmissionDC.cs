@@ -108,9 +108,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
         /// <summary>The inspection the submission goes to.</summary>
         public virtual Inspection Inspection { get; set; }
 
-        /// <summary>Where the submission's printed form is, as the jobs that ask the service for it leave it.</summary>
-        public virtual PrintFormStatus PrintStatus { get; set; }
-
         public virtual IProviderProtocol ProviderProtocol => this.FindProviderProtocol();
 
         public virtual IProviderProtocol WarrantProviderProtocol => this.FindWarrantProviderProtocol();
@@ -192,7 +189,6 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
         {
             DiscriminatorValue(nameof(Fns534SubmissionDC));
             ManyToOne(x => x.Inspection, m => m.Column("InspectionId"));
-            Property(x => x.PrintStatus);
         }
     }
 }
