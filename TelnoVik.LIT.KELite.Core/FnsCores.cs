@@ -38,18 +38,35 @@ using TelnoVik.LIT.KELite.Core.Service.Transport;
 
 namespace TelnoVik.LIT.KELite.Core
 {
-    public class FnsCore : DCCoreBase, IFnsCore
+    /// <summary>
+    /// What the cores of the tax service's docflows share: the session, the bus, the reader of their files. The
+    /// operator's check is not asked for from here (a docflow is sent once the operator's protocol is in it), nor are the
+    /// results of checks.
+    /// </summary>
+    public abstract class FnsCoreBase : DCCoreBase
     {
-        private readonly ISessionContainerFactory sessionContainerFactory;
-        private readonly INotificationBus notificationBus;
-        private readonly FormatsReader formatsReader;
+        protected readonly ISessionContainerFactory sessionContainerFactory;
+        protected readonly INotificationBus notificationBus;
+        protected readonly FormatsReader formatsReader;
 
-        public FnsCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
+        protected FnsCoreBase(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
             : base(jobQueueManager)
         {
             this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
             this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
             this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
+        }
+
+        protected override Job NewCheckJob(IDC dc) => null;
+
+        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
+    }
+
+    public class FnsCore : FnsCoreBase, IFnsCore
+    {
+        public FnsCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, formatsReader, jobQueueManager)
+        {
         }
 
         public override DCType DCType => DCType.Fns;
@@ -136,27 +153,15 @@ namespace TelnoVik.LIT.KELite.Core
             return dc;
         }
 
-        /// <summary>The operator's check is not asked for from here: a report is sent once its protocol is in the docflow.</summary>
-        protected override Job NewCheckJob(IDC dc) => null;
-
         protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => PrintedFormJobs(dc, dc.GetDocuments().OfType<Report>().FirstOrDefault());
-
-        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }
 
-    public class Fns534SubmissionDCCore : DCCoreBase, IFns534SubmissionDCCore
+    public class Fns534SubmissionDCCore : FnsCoreBase, IFns534SubmissionDCCore
     {
-        private readonly ISessionContainerFactory sessionContainerFactory;
-        private readonly INotificationBus notificationBus;
-        private readonly FormatsReader formatsReader;
-
         public Fns534SubmissionDCCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader,
                                       IJobQueueManager jobQueueManager)
-            : base(jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, formatsReader, jobQueueManager)
         {
-            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
-            this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
-            this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
         public override DCType DCType => DCType.Fns534Submission;
@@ -245,12 +250,7 @@ namespace TelnoVik.LIT.KELite.Core
             return dc;
         }
 
-        /// <summary>The operator's check is not asked for from here: a submission is sent once its protocol is in the docflow.</summary>
-        protected override Job NewCheckJob(IDC dc) => null;
-
         protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => PrintedFormJobs(dc, dc.GetDocuments().OfType<Fns534SubmissionDocument>().FirstOrDefault());
-
-        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
     }
 
     public class OldFnsCore : IOldFnsCore

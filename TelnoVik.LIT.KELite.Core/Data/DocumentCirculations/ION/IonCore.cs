@@ -29,18 +29,11 @@ using TelnoVik.LIT.KELite.Core.Service.Transport;
 
 namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
 {
-    public class IonCore : DCCoreBase, IIonCore
+    public class IonCore : FnsCoreBase, IIonCore
     {
-        private readonly ISessionContainerFactory sessionContainerFactory;
-        private readonly INotificationBus notificationBus;
-        private readonly FormatsReader formatsReader;
-
         public IonCore(ISessionContainerFactory sessionContainerFactory, INotificationBus notificationBus, FormatsReader formatsReader, IJobQueueManager jobQueueManager)
-            : base(jobQueueManager)
+            : base(sessionContainerFactory, notificationBus, formatsReader, jobQueueManager)
         {
-            this.sessionContainerFactory = sessionContainerFactory ?? throw new ArgumentNullException(nameof(sessionContainerFactory));
-            this.notificationBus = notificationBus ?? throw new ArgumentNullException(nameof(notificationBus));
-            this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
         public override DCType DCType => DCType.FnsIon;
@@ -122,12 +115,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
             return dc;
         }
 
-        /// <summary>The operator's check is not asked for from here: a request is sent once its protocol is in the docflow.</summary>
-        protected override Job NewCheckJob(IDC dc) => null;
-
         protected override IEnumerable<Job> NewRequestPrintedFormJobs(IDC dc) => new Job[0];
-
-        protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
 
         /// <summary>The service by its code, in the words of the request kinds (1 to 5); another code is named by its number.</summary>
         private static string DescribeService(int serviceId)
