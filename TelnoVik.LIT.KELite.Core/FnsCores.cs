@@ -28,6 +28,15 @@ using TelnoVik.LIT.KELite.Core.Utility;
 using TelnoVik.LIT.KELite.Tools;
 using KE.API.ExternDocflowServiceV2;
 using KE.API.ExternDocflowServiceV2.DocflowDescriptions;
+using CheckDocument = KE.API.ExternDocflowServiceV2.TransportObjects.CheckDocument;
+using CheckLog = KE.API.ExternDocflowServiceV2.TransportObjects.CheckLog;
+using CheckPatchOption = KE.API.ExternDocflowServiceV2.TransportObjects.CheckPatchOption;
+using CheckProtocol = KE.API.ExternDocflowServiceV2.TransportObjects.CheckProtocol;
+using CheckTask = KE.API.ExternDocflowServiceV2.TransportObjects.CheckTask;
+using CheckWarrantOption = KE.API.ExternDocflowServiceV2.TransportObjects.CheckWarrantOption;
+using CertificateInfo = KE.API.ExternDocflowServiceV2.TransportObjects.CertificateInfo;
+using TelnoVik.LIT.KELite.Tools.EnumDescription;
+using TelnoVik.LIT.KELite.Tools.Formats.Data;
 using KE.API.TransportObjects;
 using KE.API.TransportObjects.Constants.Ion534;
 using KE.API.TransportObjects.Constants.Report534;
@@ -39,9 +48,8 @@ using TelnoVik.LIT.KELite.Core.Service.Transport;
 namespace TelnoVik.LIT.KELite.Core
 {
     /// <summary>
-    /// What the cores of the tax service's docflows share: the session, the bus, the reader of their files. The
-    /// operator's check is not asked for from here (a docflow is sent once the operator's protocol is in it), nor are the
-    /// results of checks.
+    /// What the cores of the tax service's docflows share: the session, the bus, the reader of their files, and the
+    /// operator's check by the checker of their kind (its job waits for the results; none are asked for apart).
     /// </summary>
     public abstract class FnsCoreBase : DCCoreBase
     {
@@ -57,9 +65,101 @@ namespace TelnoVik.LIT.KELite.Core
             this.formatsReader = formatsReader ?? throw new ArgumentNullException(nameof(formatsReader));
         }
 
-        protected override Job NewCheckJob(IDC dc) => null;
+        /// <summary>A docflow not sent yet is checked (again) by the operator.</summary>
+        protected override Job NewCheckJob(IDC dc) => dc.SendTime.HasValue ? null : new CheckDCJob(dc);
 
         protected override IEnumerable<Job> NewRetrieveCheckResultsJobs(IAccount account) => new Job[0];
+
+        /// <summary>The docflow's kind in the docflows API.</summary>
+        protected abstract string DocflowTypeUrn { get; }
+
+        /// <summary>The operator's checker of the kind.</summary>
+        protected internal abstract IExternDocflowApiV2Checker CheckerOf(IKETransport transport);
+
+        /// <summary>The type of the docflow's own document in the docflows API.</summary>
+        protected abstract string DocumentTypeOf(Document document);
+
+        /// <summary>The inspection the docflow goes to, and the one it is for.</summary>
+        protected abstract string[] RecipientsOf(DC dc);
+
+        /// <summary>Starts the operator's check of the docflow's own documents.</summary>
+        protected internal CheckTask StartCheck(DC dc, IKETransport transport)
+        {
+            var organization = dc.Organization ?? throw new InvalidOperationException($"У документооборота {dc} не задана организация");
+            var certificate = organization.SignCertificate ?? transport.Account.Certificate
+                              ?? throw new InvalidOperationException($"У организации {organization.Title} нет сертификата для подписи");
+            var recipients = RecipientsOf(dc);
+            return CheckerOf(transport).StartCheck(((IServerAccount)transport.Account).PortalUserId, transport.GetAuo(organization.OrganizationId), ReportExchange.OwnDocuments(dc, DocumentTypeOf),
+                                                   new CertificateInfo(certificate.GetX509Certificate().Thumbprint, certificate.Serialize()), CheckWarrantOption.Auto,
+                                                   CheckPatchOption.None, recipients[0], recipients[1], DocflowTypeUrn);
+        }
+    }
+
+    /// <summary>
+    /// The operator's check of a docflow of the tax service: its own documents are checked by the checker of its kind,
+    /// and each one's protocol is written into it (its status moves); a check still going on leaves it being checked.
+    /// </summary>
+    public class CheckDCJob : Job, IDCJob
+    {
+        public CheckDCJob(IDC dc) : base((dc ?? throw new ArgumentNullException(nameof(dc))).Account, false)
+        {
+            DCId = dc.Id;
+            DCType = dc.DCType;
+            Description = dc.ToString();
+        }
+
+        public Guid DCId { get; }
+        public DCType DCType { get; }
+        public string Description { get; }
+
+        public override string Text() => $"Проверка документооборота \"{DCType.GetEnumDescription()}\" пользователя \"{Account?.Title}\"";
+
+        protected override object ExecuteInternal(IJobExecutionContext context)
+        {
+            var core = context.Get<IDCCore[]>().OfType<FnsCoreBase>().FirstOrDefault(dcCore => dcCore.DCType == DCType)
+                       ?? throw new InvalidOperationException("Нет ядра документооборота " + DCType.GetEnumDescription());
+            var transport = context.Get<IKETransportFactory>().CreateFor(Account);
+            using (var sessionContainer = context.Get<ISessionContainerFactory>().GetSessionCommitedContainer(false))
+            {
+                var nHibernateService = sessionContainer.Get<INHibernateService>();
+                var dc = nHibernateService.Get<DC>(DCId) ?? throw new InvalidOperationException($"Документооборот {Description} не найден в базе данных");
+                var task = core.StartCheck(dc, transport);
+                for (var attempt = 0; task.IsExecuting && attempt < PollAttempts; attempt++)
+                {
+                    System.Threading.Thread.Sleep(PollInterval);
+                    task = core.CheckerOf(transport).GetCheckTaskByTaskLinkHref(task.TaskLinkHref);
+                }
+                task.ValidateState(true);
+                context.BeginProcessing();
+                if (task.IsExecuting)
+                    dc.AddDocument(new CheckResultsPendingDocument());
+                foreach (var checkedDocument in task.IsExecuting ? new List<CheckDocument>() : task.Result?.Documents ?? new List<CheckDocument>())
+                    dc.AddDocument(ProtocolOf(dc.Documents.FirstOrDefault(document => document.Id == checkedDocument.Id), checkedDocument.Protocols ?? new List<CheckProtocol>()));
+                nHibernateService.SaveOrUpdate(dc);
+                context.WriteLog("Проверено");
+                return dc;
+            }
+        }
+
+        /// <summary>The operator's protocol of the document (of the warrant, of an attachment, or of the main one), with the check's messages as its text.</summary>
+        private static Document ProtocolOf(Document document, IList<CheckProtocol> protocols)
+        {
+            var result = protocols.Any(protocol => protocol.Errors > 0) ? KELiteCheckResult.Error
+                         : protocols.Any(protocol => protocol.Warnings > 0) ? KELiteCheckResult.Warning
+                         : KELiteCheckResult.Ok;
+            Document protocolDocument = document is WarrantDocument ? new WarrantProviderProtocolDocument {CheckResult = result}
+                                        : document is ReportAttachmentDocument ? new ReportAttachmentProviderProtocol {CheckResult = result}
+                                        : (Document)new ProviderProtocol {CheckResult = result};
+            protocolDocument.ParentDocument = document;
+            protocolDocument.FileName = "Протокол проверки.txt";
+            protocolDocument.ContentType = ContentType.TextUtf8;
+            protocolDocument.Content = System.Text.Encoding.UTF8.GetBytes(string.Join(Environment.NewLine,
+                protocols.SelectMany(protocol => protocol.Logs ?? new List<CheckLog>()).Select(log => log.Level + ": " + log.Message).DefaultIfEmpty(result.ToString())));
+            return protocolDocument;
+        }
+
+        private const int PollAttempts = 10;
+        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(1);
     }
 
     public class FnsCore : FnsCoreBase, IFnsCore
@@ -124,9 +224,7 @@ namespace TelnoVik.LIT.KELite.Core
             var fnsDC = (Fns534ReportDC)dc;
             var report = fnsDC.GetReport();
             ReportExchange.Send(dc, transport, transport.DocflowsApi.Fns534ReportServiceApi, ExternDocFlowEnum.FnsReport534, Report534TransactionTypes.Report,
-                                document => document is Report ? DocumentTypes.Fns534Report.Report
-                                            : document is WarrantDocument ? DocumentTypes.Fns534Report.Warrant
-                                            : DocumentTypes.Fns534Report.Attachment,
+                                DocumentTypeOf,
                                 new Fns534ReportDocflowDescription
                                     {
                                         Gfv = report.Gfv, PeriodBegin = report.PeriodOtchStart, PeriodEnd = report.PeriodOtchFinish, Recipient = report.IdPol,
@@ -134,6 +232,18 @@ namespace TelnoVik.LIT.KELite.Core
                                     });
             fnsDC.UpdateStatus();
         }
+
+        protected override string DocflowTypeUrn => DocflowTypes.Fns534Report;
+
+        protected internal override IExternDocflowApiV2Checker CheckerOf(IKETransport transport) =>
+#pragma warning disable 618 // 096 marks the reports' checker as not used by its own code yet
+            transport.DocflowsApi.Fns534ReportDocflowChecker;
+#pragma warning restore 618
+
+        protected override string DocumentTypeOf(Document document) =>
+            document is Report ? DocumentTypes.Fns534Report.Report : document is WarrantDocument ? DocumentTypes.Fns534Report.Warrant : DocumentTypes.Fns534Report.Attachment;
+
+        protected override string[] RecipientsOf(DC dc) => new[] {((Fns534ReportDC)dc).GetReport().IdPol, ((Fns534ReportDC)dc).GetReport().KodNo};
 
         protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<Fns534ReportDC>(docflow.Id);
 
@@ -221,21 +331,35 @@ namespace TelnoVik.LIT.KELite.Core
                 created, organization == null ? FnsSubjects.OrganizationNotFound(DCType, submissionDocument.Inn, submissionDocument.Kpp) : null);
         }
 
-        /// <summary>Sends the inventory with the documents it lists (the kind's URNs named as 096 names the other kinds').</summary>
+        /// <summary>Sends the inventory with the documents it lists.</summary>
         protected internal override void Send(DC dc, IKETransport transport, bool ignoreCheckErrors)
         {
             var submissionDC = (Fns534SubmissionDC)dc;
             var inventory = submissionDC.FindDocument<Fns534SubmissionDocument>() ?? throw new InvalidOperationException($"В документообороте {dc.Id} нет описи");
             ReportExchange.Send(dc, transport, transport.DocflowsApi.Fns534SubmissionServiceApi, ExternDocFlowEnum.Fns534Submission, "urn:transaction:fns534-submission",
-                                document => document is Fns534SubmissionDocument ? "urn:document:fns534-submission"
-                                            : document is WarrantDocument ? "urn:document:fns534-submission-warrant"
-                                            : "urn:document:fns534-submission-attachment",
+                                DocumentTypeOf,
                                 new Fns534SubmissionDocflowDescription
                                     {
                                         Gfv = inventory.Gfv, Recipient = inventory.IfnsCode, FinalRecipient = inventory.KodNo, PeriodBegin = inventory.ReportingPeriodStart,
                                         PeriodEnd = inventory.ReportingPeriodFinish, Filename = inventory.FileName
                                     });
             submissionDC.UpdateStatus();
+        }
+
+        protected override string DocflowTypeUrn => DocflowTypes.Fns534Submission;
+
+        protected internal override IExternDocflowApiV2Checker CheckerOf(IKETransport transport) => transport.DocflowsApi.Fns534SubmissionDocflowChecker;
+
+        /// <summary>The kind's URNs, named as 096 names those of the other kinds.</summary>
+        protected override string DocumentTypeOf(Document document) =>
+            document is Fns534SubmissionDocument ? "urn:document:fns534-submission"
+            : document is WarrantDocument ? "urn:document:fns534-submission-warrant"
+            : "urn:document:fns534-submission-attachment";
+
+        protected override string[] RecipientsOf(DC dc)
+        {
+            var inventory = dc.FindDocument<Fns534SubmissionDocument>();
+            return new[] {inventory?.IfnsCode, inventory?.KodNo};
         }
 
         protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<Fns534SubmissionDC>(docflow.Id);

@@ -49,6 +49,12 @@ namespace TelnoVik.LIT.KELite.Core
             dc.SendTime = sent?.SendDate == null || sent.SendDate == default(DateTime) ? DateTime.Now : sent.SendDate;
         }
 
+        /// <summary>The report's own documents (those the user added) as the documents of a package, of the kind's types.</summary>
+        public static IEnumerable<ExternPackageDocument> OwnDocuments(DC dc, Func<Document, string> documentType) =>
+            dc.Documents.Where(document => document.IsInitial && document.HasContent())
+              .Select(document => new ExternPackageDocument(document.Id, documentType(document), document.FileName, "application/octet-stream",
+                                                            ExternCompressionEnum.None, ExternEncryptionEnum.None, new ByteArrayData(document.GetContent())));
+
         /// <summary>A detached CMS signature of the content with the private key of the certificate found in the user's store.</summary>
         private static byte[] Sign(byte[] content, Certificate certificate)
         {

@@ -52,6 +52,10 @@ namespace ReportingServer
         public ReportingServer(JObject settings, int? port = null)
         {
             this.settings = settings ?? throw new ArgumentNullException(nameof(settings));
+#if NETCOREAPP
+            // The tax service's files are in windows-1251.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
             foreach (var name in new[] {"accounts", "versions", "docflows"})
                 if (!(settings[name] is JArray))
                     settings[name] = new JArray();
@@ -83,8 +87,8 @@ namespace ReportingServer
             }
         }
 
-        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor", "printTasks" (each an array).</summary>
-        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray(), ["printTasks"] = new JArray()};
+        /// <summary>What the server was sent: "events", "docflows", "organizations", "contents", "webeditor", "printTasks", "checkTasks" (each an array).</summary>
+        public JObject Received { get; } = new JObject {["events"] = new JArray(), ["docflows"] = new JArray(), ["organizations"] = new JArray(), ["contents"] = new JArray(), ["webeditor"] = new JArray(), ["printTasks"] = new JArray(), ["checkTasks"] = new JArray()};
 
         public void Dispose()
         {
@@ -147,11 +151,16 @@ namespace ReportingServer
                 {
                     (rel, $"api/v2/{rel}/docflows"),
                     (rel + "-transactions", $"api/v2/{rel}/docflows/{{docflow_key}}/transactions"),
-                    (rel + "-transaction", $"api/v2/{rel}/docflows/{{docflow_key}}/transactions/{{transaction_id}}")
+                    (rel + "-transaction", $"api/v2/{rel}/docflows/{{docflow_key}}/transactions/{{transaction_id}}"),
+                    (rel + "-check-tasks", $"api/v2/{rel}/check-tasks"),
+                    (rel + "-check-task", $"api/v2/{rel}/check-tasks/{{task_id}}")
                 }).ToArray()));
             On("POST", "api/contents", r => Upload(Guid.NewGuid().ToString("N"), r));
             On("PUT", "api/contents/(?<id>[^/]+)", r => Upload(r.Groups["id"], r));
             On("GET", "api/contents/(?<id>[^/]+)", Download);
+            On("POST", "api/v2/(?<rel>[^/]+)/check-tasks", Check);
+            On("GET", "api/v2/(?<rel>[^/]+)/check-tasks/(?<id>[^/]+)", r =>
+                Received["checkTasks"].FirstOrDefault(t => (Guid)t["id"] == Guid.Parse(r.Groups["id"])) is JObject task ? Json(task) : Text(404, "no check task"));
             On("POST", "api/v2/(?<rel>[^/]+)/docflows", SendDocflow);
             On("GET", "api/v2/(?<rel>[^/]+)/docflows/(?<key>[^/]+)", r =>
                 FindDocflow(DocflowId(r.Groups["key"])) is JObject docflow ? Json(docflow) : Text(404, "no docflow"));
@@ -331,11 +340,18 @@ namespace ReportingServer
 
         private Response Download(Request request)
         {
+            var data = ContentOf(request.Groups["id"]);
+            return data == null ? Text(404, "no content " + request.Groups["id"]) : new Response(200, "application/octet-stream", data);
+        }
+
+        /// <summary>The content kept under the id, unpacked; null when there is none.</summary>
+        private byte[] ContentOf(string id)
+        {
             JObject content;
             lock (sync)
-                content = Received["contents"].OfType<JObject>().FirstOrDefault(c => (string)c["id"] == request.Groups["id"]);
+                content = Received["contents"].OfType<JObject>().FirstOrDefault(c => (string)c["id"] == id);
             if (content == null)
-                return Text(404, "no content " + request.Groups["id"]);
+                return null;
             var data = (byte[])content["data"];
             if ((bool)content["gzip"])
                 using (var gzip = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
@@ -344,7 +360,45 @@ namespace ReportingServer
                     gzip.CopyTo(plain);
                     data = plain.ToArray();
                 }
-            return new Response(200, "application/octet-stream", data);
+            return data;
+        }
+
+        /// <summary>
+        /// The operator's check made at once (a plain stand-in of it): each document of XML is checked to be well formed,
+        /// its protocol holding an error where it is not; the others pass.
+        /// </summary>
+        private Response Check(Request request)
+        {
+            var check = JObject.Parse(request.Text);
+            var documents = new JArray((check["documents"] ?? new JArray()).Select(document =>
+                {
+                    string error = null;
+                    if (((string)document["filename"] ?? "").EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                        try
+                        {
+                            using (var reader = System.Xml.XmlReader.Create(new MemoryStream(ContentOf(((string)document["content-link"]?["href"] ?? "").Split('/').Last()) ?? new byte[0])))
+                                while (reader.Read())
+                                {
+                                }
+                        }
+                        catch (System.Xml.XmlException e)
+                        {
+                            error = e.Message;
+                        }
+                    var logs = error == null ? new JArray() : new JArray(new JObject {["level"] = "error", ["message"] = error});
+                    return new JObject
+                        {
+                            ["id"] = document["id"], ["type"] = document["type"], ["filename"] = document["filename"],
+                            ["protocols"] = new JArray(new JObject {["type"] = "urn:protocol:format", ["errors"] = logs.Count, ["warnings"] = 0, ["logs"] = logs})
+                        };
+                }));
+            var id = Guid.NewGuid();
+            var task = new JObject
+                {
+                    ["id"] = id, ["state"] = "urn:check:completed", ["docflow-type"] = check["docflow-type"], ["result"] = new JObject {["documents"] = documents},
+                    ["links"] = new JArray(new JObject {["rel"] = "self", ["href"] = Url($"api/v2/{request.Groups["rel"]}/check-tasks/{id:N}")})
+                };
+            return Keep("checkTasks", new[] {task}, task);
         }
 
         /// <summary>A print task made at once: the printed form of the file the request carries is kept as a content.</summary>

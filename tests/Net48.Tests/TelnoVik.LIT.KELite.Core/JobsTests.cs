@@ -235,17 +235,14 @@ namespace Tests.KELiteCore
         }
 
         [Fact]
-        public void FnsReportCheckedByTheOperatorIsSentThroughTheQueueAndTheInspectionsReceiptAndItsPrintedFormAreReceived()
+        public void FnsReportIsCheckedAndSentThroughTheQueueAndTheInspectionsReceiptAndItsPrintedFormAreReceived()
         {
             container.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator = "Иванова";
             core.GetDCCore<IFnsCore>().CreateDCFromFile(Params(WriteFile("NO_NDS_7701_7702_7701234567770101001_20240420_A1B2.xml", FnsReport(Inn, Kpp))), out var added);
-            using (var session = container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
-            {
-                var stored = session.Get<INHibernateService>().Get<Fns534ReportDC>(added.Id);
-                stored.AddDocument(new ProviderProtocol {CheckResult = KELiteCheckResult.Ok, FileName = "protocol.xml"});
-                session.Get<INHibernateService>().SaveOrUpdate(stored);
-            }
             var fnsCore = core.GetDCCore(DCType.Fns);
+            fnsCore.CreateCheckJob(added);
+            Run(JobProcessDecision.Cancel);
+            Assert.Equal(Fns534ReportDCStatus.ReadyToSend, ((IFns534ReportDC)core.DCCommonCore.GetDC(added.Id)).Fns534Status);
 
             fnsCore.CreateSendJobs(new[] {core.DCCommonCore.GetDC(added.Id)}, false);
             Run(JobProcessDecision.Cancel);

@@ -93,10 +93,18 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
             var ionDC = (FnsIonDC)dc;
             var request = ionDC.FindDocument<FnsIonRequestDocument>() ?? throw new InvalidOperationException($"В документообороте {dc.Id} нет запроса");
             ReportExchange.Send(dc, transport, transport.DocflowsApi.FnsIonReportServiceApi, ExternDocFlowEnum.FnsIon534, Ion534TransactionTypes.IonRequest,
-                                document => document is WarrantDocument ? DocumentTypes.Fns534Ion.Warrant : DocumentTypes.Fns534Ion.Request,
+                                DocumentTypeOf,
                                 new FnsIonReportDocflowDescription {Recipient = request.IfnsCode, FinalRecipient = ionDC.InspCode, ServiceCode = request.ServiceId});
             ionDC.UpdateStatus();
         }
+
+        protected override string DocflowTypeUrn => DocflowTypes.Fns534Ion;
+
+        protected internal override IExternDocflowApiV2Checker CheckerOf(IKETransport transport) => transport.DocflowsApi.Fns534IonDocflowChecker;
+
+        protected override string DocumentTypeOf(Document document) => document is WarrantDocument ? DocumentTypes.Fns534Ion.Warrant : DocumentTypes.Fns534Ion.Request;
+
+        protected override string[] RecipientsOf(DC dc) => new[] {dc.FindDocument<FnsIonRequestDocument>()?.IfnsCode, ((FnsIonDC)dc).InspCode};
 
         protected internal override DC FindReceivedDC(INHibernateService nHibernateService, KELiteDocflow docflow) => nHibernateService.Get<FnsIonDC>(docflow.Id);
 
