@@ -49,6 +49,12 @@ namespace TelnoVik.LIT.KELite.Core
             dc.SendTime = sent?.SendDate == null || sent.SendDate == default(DateTime) ? DateTime.Now : sent.SendDate;
         }
 
+        /// <summary>The report's own documents (those the user added) as the documents of a package, of the kind's types.</summary>
+        public static IEnumerable<ExternPackageDocument> OwnDocuments(DC dc, Func<Document, string> documentType) =>
+            dc.Documents.Where(document => document.IsInitial && document.HasContent())
+              .Select(document => new ExternPackageDocument(document.Id, documentType(document), document.FileName, "application/octet-stream",
+                                                            ExternCompressionEnum.None, ExternEncryptionEnum.None, new ByteArrayData(document.GetContent())));
+
         /// <summary>A detached CMS signature of the content with the private key of the certificate found in the user's store.</summary>
         private static byte[] Sign(byte[] content, Certificate certificate)
         {
@@ -70,10 +76,15 @@ namespace TelnoVik.LIT.KELite.Core
         /// kept, so each comes once), each as the document the kind makes of it, with its signatures; a transaction of a
         /// kind the report does not know brings nothing. The report's status moves with the documents.
         /// </summary>
-        public static void Receive(DC dc, KELiteDocflow docflow, Func<DocumentDTO, byte[]> readContent, Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf)
+        public static void Receive(DC dc, KELiteDocflow docflow, Func<DocumentDTO, byte[]> readContent, Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf) =>
+            Receive(dc, docflow.AllTransactions(), readContent, documentOf);
+
+        /// <summary>Writes into the docflow the documents of the transactions it has not got yet, as <see cref="Receive(DC, KELiteDocflow, Func{DocumentDTO, byte[]}, Func{KELiteTransaction, DocumentDTO, Document, Document})"/> does.</summary>
+        public static void Receive(DC dc, IEnumerable<KELiteTransaction> transactions, Func<DocumentDTO, byte[]> readContent,
+                                   Func<KELiteTransaction, DocumentDTO, Document, Document> documentOf)
         {
             var known = new HashSet<Guid>(dc.Documents.Select(document => document.Id));
-            foreach (var transaction in docflow.AllTransactions())
+            foreach (var transaction in transactions)
             {
                 Document first = null;
                 foreach (var received in transaction.Documents.Where(received => !known.Contains(received.Id)))
