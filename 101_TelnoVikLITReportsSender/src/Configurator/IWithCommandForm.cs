@@ -12,4 +12,16 @@ namespace TelnoVik.LIT.ReportsSender.Configurator
         /// </summary>
         IContinuousProcessControl ContinuousProcessControl { get; }
     }
+
+    /// <summary>
+    ///     Форма, выполняющая команду.
+    ///     Содержит результат выполнения этой команды.
+    /// </summary>
+    public interface IWithCommandForm<TResult> : IWithCommandForm
+    {
+        /// <summary>
+        /// Written by the command when it finishes and read by the caller after the dialog closes.
+        /// </summary>
+        TResult CommandResult { get; set; }
+    }
 }
