@@ -280,13 +280,13 @@ namespace ReportingServer
             return Json(organization);
         }
 
-        /// <summary>The requisites the request sets replace the organization's.</summary>
+        /// <summary>The requisites the request sets replace the organization's; which one is the head organization stays.</summary>
         private Response ChangeOrganization(JObject account, string id, JObject change)
         {
             var organization = FindOrganization(account, id);
             if (organization == null)
                 return Text(404, "no organization " + id);
-            foreach (var property in change.Properties().Where(p => p.Value.Type != JTokenType.Null && p.Name != "id"))
+            foreach (var property in change.Properties().Where(p => p.Value.Type != JTokenType.Null && p.Name != "id" && p.Name != "isMainOrg"))
                 organization[property.Name] = property.Value.DeepClone();
             Keep("organizations", new[] {new JObject {["account"] = AccountKey(account), ["changed"] = change}}, null);
             return new Response(200, "application/json", new byte[0]);

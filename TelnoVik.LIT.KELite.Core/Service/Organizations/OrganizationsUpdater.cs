@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Kontur.KELite.Api.Client.V1.Organizations.POCOs;
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport.PfrSubjectsDetecting;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.Subjects.PFR;
 using TelnoVik.LIT.KELite.Core.DBHelpers;
@@ -32,7 +33,11 @@ namespace TelnoVik.LIT.KELite.Core.Service.Organizations
             {
                 account.FnsOrganizations.AddOrUpdate(nhibernateService, account, Fill(account.FnsOrganizations.Find(dto.Id) ?? new Organization(), dto));
                 if (dto.PfrRequisites != null)
+                {
                     account.PfrOrganizations.AddOrUpdate(nhibernateService, account, Fill(account.PfrOrganizations.Find(dto.Id) ?? new PFROrganization(), dto));
+                    // The office of the organization is one the Configurator offers.
+                    PfrSubjectsDetector.FindOrAddInspection(nhibernateService, dto.PfrRequisites.UpfrCode);
+                }
             }
             if (!allOfAccount)
                 return;

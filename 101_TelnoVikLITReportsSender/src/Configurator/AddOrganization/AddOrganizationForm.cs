@@ -219,8 +219,8 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddOrganization
 		private void innTextBox_TextChanged(object sender, EventArgs e)
 		{
 			// Up to 10 characters, including an empty or partly typed INN, keeps KPP enabled. The
-			// 11th digit disables it.
-			kppTextBox.Enabled = innTextBox.Text.Length <= 10;
+			// 11th digit disables it. While the text changes, Mono gives it with its prompt characters.
+			kppTextBox.Enabled = innTextBox.Text.Trim().Length <= 10;
 		}
 
 		private void numericTextBox_KeyPress(object sender, KeyPressEventArgs e)

@@ -72,15 +72,10 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialo
 
         private ListViewItem CreateItem(IOrganizationPresentation organization)
         {
-            var item = new ListViewItem(string.Empty) {Tag = organization};
-            foreach (ColumnHeader header in listView.Columns)
-            {
-                if (header.Index == 0)
-                    continue;
-                var name = header.Tag as string;
-                item.SubItems.Add(name != null && columnsProvider.Columns.TryGetValue(name, out var column) ? column.GetText(organization) : string.Empty);
-            }
-            return item;
+            // The list has no image column: the first column is a data column too.
+            var texts = listView.Columns.Cast<ColumnHeader>()
+                                .Select(header => header.Tag is string name && columnsProvider.Columns.TryGetValue(name, out var column) ? column.GetText(organization) : string.Empty);
+            return new ListViewItem(texts.ToArray()) {Tag = organization};
         }
 
         private static ColumnsSettingsList CreateColumnsSettings(bool isSimpleOrgs)
