@@ -300,11 +300,12 @@ namespace TelnoVik.LIT.KELite.Tools.Extensions
 
     public static class ControlExtensions
     {
-        /// <summary>Places the control in the middle of the other one (both in the same parent's coordinates).</summary>
+        /// <summary>Places the control on the other one, in its middle.</summary>
         public static void PlaceCenteredOn(this System.Windows.Forms.Control control, System.Windows.Forms.Control other)
         {
-            control.Left = other.Left + (other.Width - control.Width) / 2;
-            control.Top = other.Top + (other.Height - control.Height) / 2;
+            other.Controls.Add(control);
+            control.Left = (other.Width - control.Width) / 2;
+            control.Top = (other.Height - control.Height) / 2;
         }
     }
 }
