@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using TelnoVik.LIT.KELite.Core.Service.DatabaseService;
+using TelnoVik.LIT.KELite.Core.Settings;
+using TelnoVik.LIT.ReportsSender;
+using TelnoVik.LIT.ReportsSender.Applications;
+using TelnoVik.LIT.ReportsSender.Applications.Detectors;
+using TelnoVik.LIT.ReportsSender.Configurator.AddAccount;
+using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialog;
+using TelnoVik.LIT.ReportsSender.Gui;
+using TelnoVik.LIT.ReportsSender.Settings.DbSettings;
+using Tests.KELiteCore;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace Tests.ReportsSender
+{
+    /// <summary>
+    /// The applications other than the main window, each started through <see cref="Runner.Run"/> as the program starts
+    /// it, on the program's own folders (see <see cref="ProgramHome"/>); a window is driven through its own controls.
+    /// </summary>
+    public class ApplicationsTests
+    {
+        public ApplicationsTests()
+        {
+            TestDisplay.Ensure();
+            ProgramHome.Ensure();
+        }
+
+        [Fact]
+        public void UpdateCreatesTheDatabaseTheSettingsName()
+        {
+            var setting = KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting;
+            var before = setting.DataSource;
+            setting.DataSource = Path.Combine(ProgramHome.Root, "Data", Guid.NewGuid().ToString("N") + ".sdf");
+            try
+            {
+                Assert.True(Runner.Run(new[] {"/Update", "-p"}));
+
+                Assert.NotEmpty(Database().Query("select * from ComponentVersions"));
+            }
+            finally
+            {
+                setting.DataSource = before;
+            }
+        }
+
+        [Fact]
+        public void FixDbRemovesTheOrganizationNoAccountHas()
+        {
+            Assert.True(Runner.Run(new[] {"/Update", "-p"}));
+            var orphan = Guid.NewGuid().ToString();
+            Database().Execute("insert into Organizations (Id, IsHead, Inn, Kpp, Title) values (@id, 0, '7701234560', '770199001', 'Сирота')",
+                               new Dictionary<string, object> {{"@id", orphan}});
+
+            Assert.True(Runner.Run(new[] {"/fixdb", "fnsOrgs"}));
+
+            Assert.Empty(Database().Query("select Id from Organizations where Id = @id", new Dictionary<string, object> {{"@id", orphan}}));
+        }
+
+        [Fact]
+        public void AnUnknownNameStartsTheMainWindowAndNoApplicationIsMadeForTheUnknownOne()
+        {
+            Assert.Equal(ApplicationName.ReportsSender, ApplicationNameDetector.DetectFor(new[] {"/NoSuchApplication"}));
+            Assert.Equal(ApplicationName.FixDB, ApplicationNameDetector.DetectFor(new[] {"/FIXDB", "/Update"}));
+            Assert.Throws<ArgumentException>(() => StandartApplicationFactory.CreateApplication(ApplicationName.Unknown));
+        }
+
+        [Fact]
+        public void DbSettingsChecksTheDatabaseChosenAndKeepsIt()
+        {
+            var setting = KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting;
+            var before = new {setting.DataSource, setting.EncodedPassword};
+            var chosen = Path.Combine(ProgramHome.Root, "Data", "Chosen.sdf");
+            try
+            {
+                Drive(() => Assert.True(Runner.Run(new[] {"/DbSettings"})),
+                      () => Shown<DbSettingsDialog>() is DbSettingsDialog dialog && Fill(dialog, "dbFileTextBox", chosen) && Fill(dialog, "passwordTextBox", "пароль") &&
+                            Press(dialog, "buttonSave"));
+
+                Assert.Equal(chosen, setting.DataSource);
+                Assert.NotEmpty(Database().Query("select * from ComponentVersions"));
+            }
+            finally
+            {
+                setting.DataSource = before.DataSource;
+                setting.EncodedPassword = before.EncodedPassword;
+                KELiteCoreSettingsProvider.Instance.Save();
+            }
+        }
+
+        [Fact]
+        public void CreateAccountAddsTheAccountOfTheCertificateAndShowsItsOrganizations()
+        {
+            using (var certificate = new StoredCertificate("Бухгалтер " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddYears(1), "7701234560", "770101001", "7701234560", null))
+            {
+                var name = "ООО \"Ромашка " + Guid.NewGuid().ToString("N").Substring(0, 6) + "\"";
+                ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
+                    {
+                        ["portalUserId"] = Guid.NewGuid(), ["abonentId"] = Guid.NewGuid(), ["userId"] = Guid.NewGuid(),
+                        ["signInCertificates"] = new JArray(certificate.Thumbprint),
+                        ["organizations"] = new JArray(new JObject {["id"] = Guid.NewGuid(), ["inn"] = "7701234560", ["kpp"] = "770101001", ["fullName"] = name, ["isMainOrg"] = true})
+                    });
+                string firstColumn = null;
+
+                Drive(() => Assert.True(Runner.Run(new[] {"/CreateAccount"})),
+                      () =>
+                          {
+                              if (!(Shown<AddAccountForm>() is AddAccountForm form))
+                                  return false;
+                              Find<SelectCertificateMultilineControl>(form).SelectCertificateControl.Certificate = certificate.Certificate;
+                              return Fill(form, "regionListControl", ProgramHome.Service.Root.ToString()) && Press(form, "saveButton");
+                          },
+                      () =>
+                          {
+                              if (!(Shown<AccountsForm>() is AccountsForm form) || Find<OrganizationsListView>(form).VirtualListSize == 0)
+                                  return false;
+                              firstColumn = Find<OrganizationsListView>(form).Items[0].Text;
+                              form.Close();
+                              return true;
+                          });
+
+                Assert.Equal(name, firstColumn);
+            }
+        }
+
+        private static ISqlService Database() =>
+            new DbServiceFactory().CreateSqlService(KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting);
+
+        /// <summary>Runs the application while a timer takes the steps one after another, each until it is done; after a minute the windows are closed.</summary>
+        private static void Drive(Action run, params Func<bool>[] steps)
+        {
+            var step = 0;
+            Exception failure = null;
+            var deadline = DateTime.UtcNow.AddMinutes(1);
+            using (var timer = new Timer {Interval = 200})
+            {
+                timer.Tick += (sender, args) =>
+                    {
+                        try
+                        {
+                            if (step < steps.Length && steps[step]())
+                                step++;
+                        }
+                        catch (Exception exception)
+                        {
+                            failure = exception;
+                        }
+                        if (failure != null || DateTime.UtcNow > deadline)
+                        {
+                            timer.Stop();
+                            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Visible).ToList())
+                                form.Close();
+                        }
+                    };
+                timer.Start();
+                run();
+            }
+            Assert.Null(failure);
+            Assert.Equal(steps.Length, step);
+        }
+
+        private static TForm Shown<TForm>() where TForm : Form =>
+            System.Windows.Forms.Application.OpenForms.OfType<TForm>().FirstOrDefault(form => form.Visible);
+
+        private static TControl Find<TControl>(Control parent) where TControl : Control =>
+            parent.Controls.OfType<TControl>().Concat(parent.Controls.Cast<Control>().Select(Find<TControl>)).FirstOrDefault(control => control != null);
+
+        private static bool Fill(Control form, string name, string text)
+        {
+            form.Controls.Find(name, true).Single(control => control.Visible).Text = text;
+            return true;
+        }
+
+        private static bool Press(Control form, string name)
+        {
+            var button = (Button)form.Controls.Find(name, true).Single();
+            if (!button.Enabled)
+                return false;
+            button.PerformClick();
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// The program's own folders (KELITE_HOME) for the applications, which take the program's container and the core's
+    /// settings from them: made once a test run under the temporary folder, with the core's settings file naming a
+    /// database there and the reporting service's stand-in, started on a free port.
+    /// </summary>
+    public static class ProgramHome
+    {
+        private static readonly Lazy<ReportingServer.ReportingServer> service = new Lazy<ReportingServer.ReportingServer>(Start);
+
+        public static string Root { get; } = Path.Combine(Path.GetTempPath(), "kelite-apps-" + Guid.NewGuid().ToString("N"));
+        public static ReportingServer.ReportingServer Service => service.Value;
+
+        public static void Ensure() => service.Value.ToString();
+
+        private static ReportingServer.ReportingServer Start()
+        {
+            var server = new ReportingServer.ReportingServer(new JObject {["accounts"] = new JArray(), ["minimalVersion"] = "0.0.0.0", ["opportunities"] = new JObject()}, 0);
+            Directory.CreateDirectory(Path.Combine(Root, "Config"));
+            Directory.CreateDirectory(Path.Combine(Root, "Data"));
+            File.WriteAllText(Path.Combine(Root, "Config", "KELiteCore.settings.xml"),
+                              $@"<?xml version=""1.0"" encoding=""utf-8""?>
+<KELiteCoreSettings>
+  <MsSqlDbSetting><ServerType>MsSqlce</ServerType><DataSource>{Path.Combine(Root, "Data", "KELite.sdf")}</DataSource></MsSqlDbSetting>
+  <Services><ReportingUrl>{server.Root}</ReportingUrl><KELiteApiUrl>{server.Root}</KELiteApiUrl></Services>
+  <Proxy><Mode>NoProxy</Mode></Proxy>
+</KELiteCoreSettings>");
+            Environment.SetEnvironmentVariable("KELITE_HOME", Root);
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) =>
+                {
+                    server.Dispose();
+                    try
+                    {
+                        Directory.Delete(Root, true);
+                    }
+                    catch (IOException)
+                    {
+                        // The program's log may still be open.
+                    }
+                };
+            return server;
+        }
+    }
+}
