@@ -4,12 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
+using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Service.DatabaseService;
 using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.ReportsSender;
 using TelnoVik.LIT.ReportsSender.Applications;
 using TelnoVik.LIT.ReportsSender.Applications.Detectors;
 using TelnoVik.LIT.ReportsSender.Configurator.AddAccount;
+using TelnoVik.LIT.ReportsSender.Configurator.EditOrganization;
 using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialog;
 using TelnoVik.LIT.ReportsSender.Gui;
 using TelnoVik.LIT.ReportsSender.Settings.DbSettings;
@@ -52,7 +54,6 @@ namespace Tests.ReportsSender
         [Fact]
         public void FixDbRemovesTheOrganizationNoAccountHas()
         {
-            Assert.True(Runner.Run(new[] {"/Update", "-p"}));
             var orphan = Guid.NewGuid().ToString();
             Database().Execute("insert into Organizations (Id, IsHead, Inn, Kpp, Title) values (@id, 0, '7701234560', '770199001', 'Сирота')",
                                new Dictionary<string, object> {{"@id", orphan}});
@@ -128,10 +129,71 @@ namespace Tests.ReportsSender
             }
         }
 
+        [Fact]
+        public void ConfiguratorAddsTheAccountAndSavesTheRequisitesOfItsPensionFundOrganization()
+        {
+            using (var certificate = new StoredCertificate("Директор " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddYears(1), "7701234560", "770102001", "7701234560", null))
+            {
+                var name = "ООО \"Лютик " + Guid.NewGuid().ToString("N").Substring(0, 6) + "\"";
+                ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
+                    {
+                        ["portalUserId"] = Guid.NewGuid(), ["abonentId"] = Guid.NewGuid(), ["userId"] = Guid.NewGuid(),
+                        ["signInCertificates"] = new JArray(certificate.Thumbprint),
+                        ["organizations"] = new JArray(new JObject
+                            {
+                                ["id"] = Guid.NewGuid(), ["inn"] = "7701234560", ["kpp"] = "770102001", ["fullName"] = name, ["isMainOrg"] = true,
+                                ["pfrRequisites"] = new JObject {["regNumbers"] = new JArray("087-101-000002"), ["upfrCode"] = "087101"}
+                            })
+                    });
+                var asked = false;
+
+                Drive(() => Assert.True(Runner.Run(new[] {"/Configurator"})),
+                      () =>
+                          {
+                              // With accounts kept already, the users and organizations window comes first.
+                              if (Shown<AddAccountForm>() is AddAccountForm form)
+                              {
+                                  Find<SelectCertificateMultilineControl>(form).SelectCertificateControl.Certificate = certificate.Certificate;
+                                  return Fill(form, "regionListControl", ProgramHome.Service.Root.ToString()) && Press(form, "saveButton");
+                              }
+                              if (Shown<AccountsForm>() is AccountsForm accounts && !asked)
+                                  asked = Later(accounts, "addAccountButton");
+                              return false;
+                          },
+                      () =>
+                          {
+                              if (!(Shown<AccountsForm>() is AccountsForm form) || Shown<AddAccountForm>() != null)
+                                  return false;
+                              var list = Find<OrganizationsListView>(form);
+                              var index = Enumerable.Range(0, list.VirtualListSize).Single(i => list.Items[i].Text == name);
+                              Find<OrganizationsListControl>(form).SelectOrganization(list.ItemsModel[index].OrgInternalId);
+                              return form.Controls.Find("buttonEditOrg", true).Single().Enabled && Later(form, "buttonEditOrg");
+                          },
+                      () =>
+                          {
+                              if (!(Shown<EditOrganizationForm>() is EditOrganizationForm form))
+                                  return false;
+                              ((SelectCertificateControl)form.Controls.Find("pfrChiefSelectCertificateControl", true).Single()).Certificate = certificate.Certificate;
+                              return Press(form, "saveButton");
+                          },
+                      () =>
+                          {
+                              if (Shown<EditOrganizationForm>() != null || !(Shown<AccountsForm>() is AccountsForm form))
+                                  return false;
+                              form.Close();
+                              return true;
+                          });
+
+                var saved = Database().Query("select UpfrCode, ChiefCertificateData from PfrOrganizations where Title = @title", new Dictionary<string, object> {{"@title", name}}).Single();
+                Assert.Equal("087101", saved[0]);
+                Assert.Equal(certificate.Certificate.Serialize(), (byte[])saved[1]);
+            }
+        }
+
         private static ISqlService Database() =>
             new DbServiceFactory().CreateSqlService(KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting);
 
-        /// <summary>Runs the application while a timer takes the steps one after another, each until it is done; after a minute the windows are closed.</summary>
+        /// <summary>Runs the application while a timer takes the steps one after another, each until it is done; after a minute (or a step's failure) its windows are closed.</summary>
         private static void Drive(Action run, params Func<bool>[] steps)
         {
             var step = 0;
@@ -150,12 +212,9 @@ namespace Tests.ReportsSender
                         {
                             failure = exception;
                         }
+                        // The window on top is closed at each tick, until the application ends.
                         if (failure != null || DateTime.UtcNow > deadline)
-                        {
-                            timer.Stop();
-                            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Visible).ToList())
-                                form.Close();
-                        }
+                            System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible)?.Close();
                     };
                 timer.Start();
                 run();
@@ -176,6 +235,14 @@ namespace Tests.ReportsSender
             return true;
         }
 
+        /// <summary>Presses the button once the step is over: the window it opens is one the next step drives.</summary>
+        private static bool Later(Control form, string name)
+        {
+            var button = (Button)form.Controls.Find(name, true).Single();
+            form.BeginInvoke((Action)button.PerformClick);
+            return true;
+        }
+
         private static bool Press(Control form, string name)
         {
             var button = (Button)form.Controls.Find(name, true).Single();
@@ -189,7 +256,7 @@ namespace Tests.ReportsSender
     /// <summary>
     /// The program's own folders (KELITE_HOME) for the applications, which take the program's container and the core's
     /// settings from them: made once a test run under the temporary folder, with the core's settings file naming a
-    /// database there and the reporting service's stand-in, started on a free port.
+    /// database there (prepared as /Update does) and the reporting service's stand-in, started on a free port.
     /// </summary>
     public static class ProgramHome
     {
@@ -213,6 +280,7 @@ namespace Tests.ReportsSender
   <Proxy><Mode>NoProxy</Mode></Proxy>
 </KELiteCoreSettings>");
             Environment.SetEnvironmentVariable("KELITE_HOME", Root);
+            UpdatesRunner.Run(null, true, null);
             AppDomain.CurrentDomain.ProcessExit += (sender, args) =>
                 {
                     server.Dispose();
