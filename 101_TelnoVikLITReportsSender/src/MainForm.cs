@@ -1976,6 +1976,7 @@ namespace TelnoVik.LIT.ReportsSender
             documentRightToolBar.Size = new Size(110, 30);
             documentRightToolBar.TabIndex = 0;
             documentRightToolBar.TextAlign = ToolBarTextAlign.Right;
+            documentRightToolBar.Wrappable = false;
             // 
             // complainToolBarButton
             // 
@@ -2068,7 +2069,10 @@ namespace TelnoVik.LIT.ReportsSender
             buttonToolbarTableLayoutPanel.Name = "buttonToolbarTableLayoutPanel";
             buttonToolbarTableLayoutPanel.Padding = new Padding(0, 0, 3, 0);
             buttonToolbarTableLayoutPanel.RowCount = 1;
-            buttonToolbarTableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            // Mono's toolbar takes the height of its buttons whatever height it is given: the row takes the toolbars'
+            // height (a fixed one and the toolbars would set each other's height without end), the right one keeps one row.
+            buttonToolbarTableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+            buttonToolbarTableLayoutPanel.AutoSize = true;
             buttonToolbarTableLayoutPanel.Size = new Size(1008, 30);
             buttonToolbarTableLayoutPanel.TabIndex = 20;
             // 

@@ -34,8 +34,12 @@ namespace TelnoVik.LIT.KELite.Core.Service.Licencing
 {
     using System;
     using System.Linq;
+    using TelnoVik.LIT.KELite.Core.Data;
+    using TelnoVik.LIT.KELite.Core.Service.DatabaseService;
     using TelnoVik.LIT.KELite.Core.Service.KELiteApi.Opportunities;
+    using TelnoVik.LIT.KELite.Core.Settings;
     using TelnoVik.LIT.KELite.Core.Utility;
+    using TelnoVik.LIT.KELite.Updater;
 
     public class LicenceInfo : ILicenceInfo
     {
@@ -51,23 +55,28 @@ namespace TelnoVik.LIT.KELite.Core.Service.Licencing
 
     /// <summary>
     /// The licence the service gives the active accounts (their opportunities "KELiteLicence" and "KELiteLicencedFeatures"):
-    /// a licence it refuses, or none, turns no feature on.
+    /// a licence it refuses, or none, turns no feature on. Before the start has prepared the database (a first start)
+    /// there are no accounts and so no licence.
     /// </summary>
     public class LicenceInfoProvider : ILicenceInfoProvider
     {
         private const string refused = "refused";
         private readonly IAccountUtility accountUtility;
         private readonly IOpportunitiesProvider opportunitiesProvider;
+        private readonly IKELiteCoreSettingsProvider settingsProvider;
 
-        public LicenceInfoProvider(IAccountUtility accountUtility, IOpportunitiesProvider opportunitiesProvider)
+        public LicenceInfoProvider(IAccountUtility accountUtility, IOpportunitiesProvider opportunitiesProvider, IKELiteCoreSettingsProvider settingsProvider)
         {
             this.accountUtility = accountUtility ?? throw new ArgumentNullException(nameof(accountUtility));
             this.opportunitiesProvider = opportunitiesProvider ?? throw new ArgumentNullException(nameof(opportunitiesProvider));
+            this.settingsProvider = settingsProvider ?? throw new ArgumentNullException(nameof(settingsProvider));
         }
 
         public ILicenceInfo GetLicenceInfo()
         {
-            var licences = accountUtility.GetActiveAccounts().Select(opportunitiesProvider.GetOrEmpty)
+            var sqlService = new DbServiceFactory().CreateSqlService(settingsProvider.Settings.MsSqlDbSetting);
+            var prepared = sqlService.HasDatabase() && new DbUpdatesLogic(sqlService).FindDbVersion() != null;
+            var licences = (prepared ? accountUtility.GetActiveAccounts() : new IAccount[0]).Select(opportunitiesProvider.GetOrEmpty)
                                          .Where(opportunities => opportunities.Licence != null && !string.Equals(opportunities.Licence, refused, StringComparison.OrdinalIgnoreCase))
                                          .ToList();
             if (licences.Count == 0)

@@ -47,15 +47,33 @@ namespace TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors
         }
 
         /// <summary>
-        /// Unable maps to null, meaning no panel switch. Report maps to Privilege and Registry maps
-        /// to PFR. A new enum value must be added here or it throws.
+        /// Unable and Unknown map to null, meaning no panel switch. Report maps to Privilege and Registry maps
+        /// to PFR; each kind of report maps to the panel of its docflows.
         /// </summary>
         private DCType? MapToDCType(PossibleDCType possibleDCType)
         {
             switch (possibleDCType)
             {
                 case PossibleDCType.Unable:
+                case PossibleDCType.Unknown:
                     return null;
+                case PossibleDCType.Fns2015Report:
+                case PossibleDCType.Fns2016Report:
+                case PossibleDCType.MnsReport:
+                    return DCType.Fns;
+                case PossibleDCType.Fns2017Submission:
+                case PossibleDCType.Fns534Submission:
+                    return DCType.Fns534Submission;
+                case PossibleDCType.AddressedStatement:
+                    return DCType.FnsIon;
+                case PossibleDCType.PfrReport:
+                    return DCType.Pfr;
+                case PossibleDCType.Fss:
+                    return DCType.Fss;
+                case PossibleDCType.Stat:
+                    return DCType.Stat;
+                case PossibleDCType.Sfr:
+                    return DCType.Sfr;
                 case PossibleDCType.Warrant:
                     return DCType.Warrant;
                 case PossibleDCType.Report:
