@@ -13,6 +13,9 @@ using TelnoVik.LIT.KELite.Tools.Exceptions;
 using TelnoVik.LIT.KELite.Tools.Log4Net;
 using TelnoVik.LIT.ReportsSender.Applications.Detectors;
 
+// The tests drive the main window's lists through their providers.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Net48.Tests")]
+
 namespace TelnoVik.LIT.ReportsSender
 {
     public static class StartPoint

@@ -18,6 +18,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public static readonly Field FormNameField = new Field(typeof(Document), nameof(FormName), typeof(string));
         public static readonly Field CreateTimeField = new Field(typeof(Document), nameof(CreateTime), typeof(DateTime));
 
+        private string description;
+
         public Document()
         {
             Id = Guid.NewGuid();
@@ -31,7 +33,8 @@ namespace TelnoVik.LIT.KELite.Core.Data
         public virtual DC DC { get; set; }
         public virtual Document ParentDocument { get; set; }
         public virtual string FileName { get; set; }
-        public virtual string Description { get; set; }
+        /// <summary>What the documents' tree calls the document: its kind's name (UserType) unless another is given.</summary>
+        public virtual string Description { get => description ?? UserType; set => description = value; }
         public virtual string UserType { get; set; }
         /// <summary>The form (report kind) the document is of, as its format names it.</summary>
         public virtual string FormName { get; set; }

@@ -95,7 +95,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.DCList
             presentation = dcPresentation ?? throw new ArgumentNullException(nameof(dcPresentation));
             DCListView.SetPresentation(dcPresentation);
             DCListView.DataProvider.SetParentDataProvider(dcDataProvider);
-            DCListView.DataProvider.Rebuild();
+            // The provider hands its docflows to the list anew (the list's own rebuild keeps its rows).
+            (dcDataProvider as DCDataProvider)?.Rebuild();
             ShowSelected();
         }
 

@@ -37,6 +37,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.DCList
         internal DCListDataProvider InitDataProvider([NotNull] ISynchronizationContext uiContext)
         {
             DataProvider = new DCListDataProvider(this, uiContext);
+            // The rows are the provider's docflows: it maps the selected rows through them.
+            InitItemsModel(DataProvider.DCs);
             SelectionChanged += DataProvider.FireFocusedChanged;
             return DataProvider;
         }
