@@ -56,9 +56,10 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting
                 return dc.IsArchived ? SystemColors.GrayText : Color.Empty;
             }
 
+            /// <summary>The list turns the order for either direction (as the other lists' columns, whose comparers ignore it).</summary>
             public IComparer<IDCViewDescriptor> CreateComparer(bool isAscending)
             {
-                return new ListItemComparer<IDCViewDescriptor>(new SortValueComparer(getSortValue), isAscending, new Func<IDCViewDescriptor, IComparable>[0]);
+                return new SortValueComparer(getSortValue);
             }
 
             public string Name { get; }
