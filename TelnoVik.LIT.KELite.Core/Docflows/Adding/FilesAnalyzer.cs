@@ -1,5 +1,6 @@
 // TelnoVik.LIT.KELite.Core.Docflows.Adding: what the files given to add are: read with the formats on the program's
-// classification, each file gets its form and the kind of docflow its form goes by; a warrant is told by its XML.
+// classification, each file gets its form and the kind of docflow its form goes by; a warrant is told by its XML, a
+// pension fund's bunch by the fund's own reader.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,7 +8,9 @@ using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.Trash;
 using log4net;
 using TelnoVik.LIT.Core;
+using TelnoVik.LIT.KELite.Core.ConvertersPFR;
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport.PfrBunchesRestrictions;
 using TelnoVik.LIT.KELite.Tools.Formats.Data;
 using TelnoVik.LIT.KELite.Tools.Warrant;
 
@@ -19,9 +22,12 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Adding
         private readonly IFormatsDocumentGetter formatsDocumentGetter;
         private readonly IClassificationProvider classificationProvider;
         private readonly IWarrantTypeDetector warrantTypeDetector;
+        private readonly IPfrBunchDescriptorFactory pfrBunchDescriptorFactory;
 
-        public FilesAnalyzer(IFormatsDocumentGetter formatsDocumentGetter, IClassificationProvider classificationProvider, IWarrantTypeDetector warrantTypeDetector)
+        public FilesAnalyzer(IFormatsDocumentGetter formatsDocumentGetter, IClassificationProvider classificationProvider, IWarrantTypeDetector warrantTypeDetector,
+                             IPfrBunchDescriptorFactory pfrBunchDescriptorFactory)
         {
+            this.pfrBunchDescriptorFactory = pfrBunchDescriptorFactory ?? throw new ArgumentNullException(nameof(pfrBunchDescriptorFactory));
             this.formatsDocumentGetter = formatsDocumentGetter ?? throw new ArgumentNullException(nameof(formatsDocumentGetter));
             this.classificationProvider = classificationProvider ?? throw new ArgumentNullException(nameof(classificationProvider));
             this.warrantTypeDetector = warrantTypeDetector ?? throw new ArgumentNullException(nameof(warrantTypeDetector));
@@ -57,7 +63,7 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Adding
             var snapshot = classificationProvider.Snapshot;
             var gfv = document != null && int.TryParse(document.Gfv, out var read) ? read : Resolve(snapshot, content);
             if (gfv == null)
-                return new FileProperties(file.FullPath, document?.FormName, document == null ? PossibleDCType.Unable : KindOf(document, null), false);
+                return document == null ? BunchOrUnable(file) : new FileProperties(file.FullPath, document.FormName, KindOf(document, null), false);
             var formName = document?.FormName ?? (snapshot.Classification.TryGetForm(gfv.Value, out var form) ? form.Name : null);
             var isWarrant = snapshot.ClassificationTrash.IsSomeWarrant(gfv.Value);
             return new FileProperties(file.FullPath, formName, isWarrant ? PossibleDCType.Warrant : KindOf(document, snapshot.ClassificationTrash, gfv.Value), isWarrant);
@@ -73,6 +79,20 @@ namespace TelnoVik.LIT.KELite.Core.Docflows.Adding
             catch (Exception exception) when (!(exception is OutOfMemoryException))
             {
                 return null;
+            }
+        }
+
+        /// <summary>A file the formats don't read: a pension fund's report when it is a bunch of the fund, otherwise unreadable.</summary>
+        private IFileProperties BunchOrUnable(IFile file)
+        {
+            try
+            {
+                var bunch = pfrBunchDescriptorFactory.Create(DocumentProxyFactory.Create(new TelnoVik.LIT.Core.File(file.FullPath)));
+                return new FileProperties(file.FullPath, bunch.FormName, PossibleDCType.PfrReport, false);
+            }
+            catch (PfrBunchFormatException)
+            {
+                return new FileProperties(file.FullPath, null, PossibleDCType.Unable, false);
             }
         }
 
