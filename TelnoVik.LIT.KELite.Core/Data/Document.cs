@@ -66,7 +66,12 @@ namespace TelnoVik.LIT.KELite.Core.Data
 
         public virtual IDocumentContent GetDocumentContent() => new DocumentContent(this);
 
-        public virtual void SaveContent(string fileName) => File.WriteAllBytes(fileName, GetContent());
+        /// <summary>Writes the content to the file, its folder made when missing (an export's folders are named, not made).</summary>
+        public virtual void SaveContent(string fileName)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
+            File.WriteAllBytes(fileName, GetContent());
+        }
 
         public override string ToString() => GetType().Name + " " + (FileName ?? Id.ToString());
 

@@ -16,7 +16,7 @@ namespace TelnoVik.LIT.KELite.Core.Utility
         }
 
         /// <summary>
-        /// Reads what the docflow's callers reach (its documents with their content, organization and account) while the
+        /// Reads what the docflow's callers reach (its documents with their content and signatures, organization and account) while the
         /// session is still open.
         /// </summary>
         public static DC Loaded(this DC dc)
@@ -24,7 +24,10 @@ namespace TelnoVik.LIT.KELite.Core.Utility
             if (dc == null) return null;
             NHibernateUtil.Initialize(dc.Documents);
             foreach (var document in dc.Documents)
+            {
                 document.HasContent();
+                NHibernateUtil.Initialize(document.SignatureList);
+            }
             NHibernateUtil.Initialize(dc.Organization);
             (dc.Organization?.Account as Account).Loaded();
             return dc;

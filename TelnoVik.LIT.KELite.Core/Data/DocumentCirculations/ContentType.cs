@@ -29,16 +29,16 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations
         private static readonly Dictionary<ContentType, string> extensions = new Dictionary<ContentType, string>
             {
                 {ContentType.Empty, ""},
-                {ContentType.Text, ".txt"},
-                {ContentType.TextUtf8, ".txt"},
-                {ContentType.Flk, ".txt"},
-                {ContentType.ArchiveDcFlk, ".txt"},
-                {ContentType.Html, ".html"},
-                {ContentType.PDF, ".pdf"},
-                {ContentType.Standard, ".xml"}
+                {ContentType.Text, "txt"},
+                {ContentType.TextUtf8, "txt"},
+                {ContentType.Flk, "txt"},
+                {ContentType.ArchiveDcFlk, "txt"},
+                {ContentType.Html, "html"},
+                {ContentType.PDF, "pdf"},
+                {ContentType.Standard, "xml"}
             };
 
-        /// <summary>The file extension (with its dot) for content of this type; empty for no content.</summary>
+        /// <summary>The file extension (without its dot, as the file names' owners add it) for content of this type; empty for no content.</summary>
         public static string FindExtension(this ContentType contentType) =>
             extensions.TryGetValue(contentType, out var extension) ? extension : "";
 

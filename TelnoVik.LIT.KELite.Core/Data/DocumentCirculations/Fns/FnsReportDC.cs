@@ -22,8 +22,10 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns
     }
 
     /// <summary>The root of the tax reports' docflows: the status is kept as the docflow's number (Status).</summary>
-    public abstract class FnsReportDC : DC, IFnsReportDC
+    public abstract class FnsReportDC : DC, IFnsReportDC, IOrganizationInspectionSubjectsProvider
     {
+        IOrganization IOrganizationInspectionSubjectsProvider.Organization => Organization;
+
         public static readonly Field Fns534StatusField = new Field(typeof(FnsReportDC), nameof(Status), typeof(int));
 
         public override DCType DCType => DCType.Fns;

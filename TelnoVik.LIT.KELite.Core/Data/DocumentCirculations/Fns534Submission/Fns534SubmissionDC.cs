@@ -91,8 +91,10 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Submission
     }
 
     /// <summary>The status moves as the documents come (<see cref="AddDocument"/>); the furthest stage they show is the submission's.</summary>
-    public class Fns534SubmissionDC : DC, IFns534SubmissionDC
+    public class Fns534SubmissionDC : DC, IFns534SubmissionDC, IOrganizationInspectionSubjectsProvider
     {
+        IOrganization IOrganizationInspectionSubjectsProvider.Organization => Organization;
+
         public new static readonly Field StatusField = new Field(typeof(Fns534SubmissionDC), nameof(Status), typeof(int));
 
         public override DCType DCType => DCType.Fns534Submission;

@@ -2,6 +2,7 @@
 // a statement of the taxpayer's settlements, with its documents, its statuses and the statuses the lists show.
 using System;
 using System.Linq;
+using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534Base;
 using TelnoVik.LIT.KELite.Core.Service.NHibernateTools;
 using TelnoVik.LIT.KELite.Tools.EnumDescription;
@@ -100,8 +101,10 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
     }
 
     /// <summary>The status moves as the documents come (<see cref="AddDocument"/>); the furthest stage they show is the request's.</summary>
-    public class FnsIonDC : DC, IFnsIonDC
+    public class FnsIonDC : DC, IFnsIonDC, IOrganizationInspectionSubjectsProvider
     {
+        IOrganization IOrganizationInspectionSubjectsProvider.Organization => Organization;
+
         public new static readonly Field StatusField = new Field(typeof(FnsIonDC), nameof(Status), typeof(int));
         public static readonly Field InspCodeField = new Field(typeof(FnsIonDC), nameof(InspCode), typeof(string));
 
