@@ -123,11 +123,10 @@ namespace TelnoVik.LIT.ReportsSender.Views
                 statusPanel.View.DataProvider.SetParentDataProvider(parentDataProvider);
         }
 
-        /// <summary>The list's provider follows the page shown.</summary>
+        /// <summary>The list's provider follows the page shown, from the first page shown on (the list shows a page with its presentation).</summary>
         internal void SetChildProvider([NotNull] DCListDataProvider childProvider)
         {
             this.childProvider = childProvider ?? throw new ArgumentNullException(nameof(childProvider));
-            childProvider.SetParentDataProvider(CurrentDataProvider);
         }
 
         /// <summary>The items of the trees' menu that mark all the docflows shown as read (or unread).</summary>
