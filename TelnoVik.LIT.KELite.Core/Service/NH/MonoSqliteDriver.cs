@@ -1,6 +1,10 @@
 using System;
 using System.Data;
+using System.Data.Common;
+using System.Text.RegularExpressions;
 using NHibernate.Driver;
+using NHibernate.SqlCommand;
+using NHibernate.SqlTypes;
 
 namespace TelnoVik.LIT.KELite.Core.Service.NH
 {
@@ -25,6 +29,27 @@ namespace TelnoVik.LIT.KELite.Core.Service.NH
             var type = Type.GetType(ConnectionTypeName + ", " + AssemblyName, true);
             return (IDbConnection)Activator.CreateInstance(type, connectionString);
         }
+
+        /// <summary>
+        /// The program's own SQL is written for the local database file's T-SQL: on SQLite, a "select top N" becomes a
+        /// select that ends with "limit N" (at the end of the parentheses it stands in).
+        /// </summary>
+        public override DbCommand GenerateCommand(CommandType type, SqlString sqlString, SqlType[] parameterTypes)
+        {
+            var command = base.GenerateCommand(type, sqlString, parameterTypes);
+            for (var top = TopClause.Match(command.CommandText); top.Success; top = TopClause.Match(command.CommandText))
+            {
+                var sql = command.CommandText;
+                var end = top.Index + top.Length;
+                for (var depth = 0; end < sql.Length && (sql[end] != ')' || depth > 0); end++)
+                    depth += sql[end] == '(' ? 1 : sql[end] == ')' ? -1 : 0;
+                command.CommandText = sql.Substring(0, top.Index) + "select " + sql.Substring(top.Index + top.Length, end - top.Index - top.Length)
+                                      + " limit " + top.Groups[1].Value + sql.Substring(end);
+            }
+            return command;
+        }
+
+        private static readonly Regex TopClause = new Regex(@"\bselect\s+top\s+(\d+)\s+", RegexOptions.IgnoreCase);
 
         public override bool UseNamedPrefixInSql => true;
         public override bool UseNamedPrefixInParameter => true;

@@ -216,6 +216,7 @@ namespace Tests.KELiteCore
             var account = SaveAccount(factory, "Бухгалтер", organization);
             var dc = new TestReportDC {Organization = organization};
             dc.AddDocument(new Document {FormName = "СЗВ-М"});
+            dc.AddDocument(new Document {FormName = "ОДВ-1"});
 
             using (var session = factory.GetSessionCommitedContainer())
             {
@@ -228,6 +229,9 @@ namespace Tests.KELiteCore
                 var count = (int)nh.ExecuteSqlQuery("select count(Id) as count from (select distinct DCs.Id as Id from DCs join Documents on DCs.Id = Documents.DCId where Documents.FormName = 'СЗВ-М') as temp",
                                                     new[] {new ScalarReturn(NHibernateUtil.Int32, "count")})[0];
                 Assert.Equal(1, count);
+                var first = (int)nh.ExecuteSqlQuery("select count(Id) as count from (select top 1 DCs.Id as Id from DCs join Documents on DCs.Id = Documents.DCId) as temp",
+                                                    new[] {new ScalarReturn(NHibernateUtil.Int32, "count")})[0];
+                Assert.Equal(1, first);
             }
         }
 
