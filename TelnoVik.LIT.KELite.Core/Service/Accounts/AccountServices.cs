@@ -80,14 +80,17 @@ namespace TelnoVik.LIT.KELite.Core.Service.Accounts
 
         public event Action<string> Operation;
 
-        /// <summary>The account is named after its head organization.</summary>
+        /// <summary>
+        /// The account is named after its head organization. An account given is kept on the object given (the one the
+        /// caller shows and reads its organizations from afterwards).
+        /// </summary>
         public IAccount SaveOrUpdate(AccountDescription accountDescription, IAccount accountInDB)
         {
             if (accountDescription == null) throw new ArgumentNullException(nameof(accountDescription));
             Operation?.Invoke("Сохранение пользователя");
             var account = accountInDB == null
                 ? new Account()
-                : nhibernateService.Get<Account>(accountInDB.Id) ?? throw new ArgumentException($"Учетная запись {accountInDB.Title} не найдена в базе данных", nameof(accountInDB));
+                : accountInDB as Account ?? nhibernateService.Get<Account>(accountInDB.Id) ?? throw new ArgumentException($"Учетная запись {accountInDB.Title} не найдена в базе данных", nameof(accountInDB));
             var onServer = accountDescription.AccountOnServer;
             account.ServerName = accountDescription.ServerName;
             account.Certificate = accountDescription.Certificate;

@@ -11,6 +11,7 @@ using TelnoVik.LIT.ReportsSender;
 using TelnoVik.LIT.ReportsSender.Applications;
 using TelnoVik.LIT.ReportsSender.Applications.Detectors;
 using TelnoVik.LIT.ReportsSender.Configurator.AddAccount;
+using TelnoVik.LIT.ReportsSender.Configurator.AddOrganization;
 using TelnoVik.LIT.ReportsSender.Configurator.EditOrganization;
 using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialog;
 using TelnoVik.LIT.ReportsSender.Gui;
@@ -130,7 +131,7 @@ namespace Tests.ReportsSender
         }
 
         [Fact]
-        public void ConfiguratorAddsTheAccountAndSavesTheRequisitesOfItsPensionFundOrganization()
+        public void ConfiguratorAddsTheAccountSavesTheRequisitesOfItsPensionFundOrganizationAndOpensAnOrganizationAdded()
         {
             using (var certificate = new StoredCertificate("Директор " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddYears(1), "7701234560", "770102001", "7701234560", null))
             {
@@ -146,6 +147,7 @@ namespace Tests.ReportsSender
                             })
                     });
                 var asked = false;
+                string edited = null;
 
                 Drive(() => Assert.True(Runner.Run(new[] {"/Configurator"})),
                       () =>
@@ -176,6 +178,18 @@ namespace Tests.ReportsSender
                               ((SelectCertificateControl)form.Controls.Find("pfrChiefSelectCertificateControl", true).Single()).Certificate = certificate.Certificate;
                               return Press(form, "saveButton");
                           },
+                      () => Shown<EditOrganizationForm>() == null && Shown<AccountsForm>() is AccountsForm form && Later(form, "buttonAddOrg"),
+                      () => Shown<AddOrganizationForm>() is AddOrganizationForm form && Fill(form, "nameTextBox", "Filial " + name) &&
+                            Fill(form, "innTextBox", "7701234560") && Fill(form, "kppTextBox", "770103001") && Press(form, "saveButton"),
+                      () =>
+                          {
+                              // The organization added is opened in its editor.
+                              if (!(Shown<EditOrganizationForm>() is EditOrganizationForm form))
+                                  return false;
+                              edited = form.Controls.Find("organizationNameLabel", true).Single().Text;
+                              form.Close();
+                              return true;
+                          },
                       () =>
                           {
                               if (Shown<EditOrganizationForm>() != null || !(Shown<AccountsForm>() is AccountsForm form))
@@ -184,6 +198,7 @@ namespace Tests.ReportsSender
                               return true;
                           });
 
+                Assert.Equal("Filial " + name, edited);
                 var saved = Database().Query("select UpfrCode, ChiefCertificateData from PfrOrganizations where Title = @title", new Dictionary<string, object> {{"@title", name}}).Single();
                 Assert.Equal("087101", saved[0]);
                 Assert.Equal(certificate.Certificate.Serialize(), (byte[])saved[1]);
