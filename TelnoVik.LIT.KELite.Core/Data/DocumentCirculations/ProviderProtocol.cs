@@ -11,6 +11,11 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations
     /// <summary>The operator's protocol of a docflow's report, with its check result (a document of every kind of report to the tax service and the funds).</summary>
     public class ProviderProtocol : Document, IProviderProtocol
     {
+        public ProviderProtocol()
+        {
+            UserType = "Результат проверки спецоператора";
+        }
+
         public virtual KELiteCheckResult CheckResult { get; set; }
     }
 }

@@ -259,6 +259,7 @@ namespace Tests.KELiteCore
             Assert.Equal(Fns534ReportDCStatus.Sent_WorkingOut, delivered.Fns534Status);
             Assert.Equal("Извещение о получении", Encoding.UTF8.GetString(delivered.FindDocument<DeliveryNotificationDocument>().GetContent()));
             Assert.Single(delivered.Documents.OfType<Report>());
+            Assert.Equal("Результат проверки спецоператора", delivered.FindDocument<ProviderProtocol>().Description);
 
             fnsCore.CreateRequestPrintedFormJobs(delivered);
             Run(JobProcessDecision.Cancel);
