@@ -161,7 +161,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport
         public PFRFundDocumentMapping()
         {
             Abstract(true);
-            Property(x => x.HasDecryptedContentSent);
+            Property(x => x.HasDecryptedContentSent, m => m.Column("Pfr_HasDecryptedContentSent"));
         }
     }
 
