@@ -6,6 +6,7 @@ using NHibernate;
 using NHibernate.Loader.Custom;
 
 using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.PFRReport;
 using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Tools;
@@ -189,6 +190,17 @@ where DCs.OrganizationId is not null
 
     private static readonly string BPIFormNamesClause;
     private static readonly string PfrReportUnsuitableStatusesClause;
+
+    static PfrMigratableDCsProvider()
+    {
+        // The code names no form of a bunch that qualifies without a representative's signature: the list is empty,
+        // written as the accounts' filter writes one.
+        BPIFormNamesClause = "(NULL)";
+        // A report that never reached the fund has nothing there to move.
+        var unsent = new[] { PFRReportDCStatus.NotChecked, PFRReportDCStatus.IsChecking, PFRReportDCStatus.HasErrors, PFRReportDCStatus.HasWarnings,
+                             PFRReportDCStatus.Correct, PFRReportDCStatus.IsSending, PFRReportDCStatus.Error };
+        PfrReportUnsuitableStatusesClause = "(" + string.Join(", ", unsent.Select(status => (int)status)) + ")";
+    }
 
     private readonly ISessionContainerFactory sessionContainerFactory;
 }

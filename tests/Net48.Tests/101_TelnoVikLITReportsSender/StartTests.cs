@@ -1,6 +1,9 @@
 using System.IO;
 using TelnoVik.LIT.KELite.Core;
+using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.Licencing;
+using TelnoVik.LIT.ReportsSender.PfrMigrationForm;
 using Tests.KELiteCore;
 using Xunit;
 
@@ -23,6 +26,17 @@ namespace Tests.ReportsSender
                 Assert.Empty(licence.LicencedFeatures);
                 UpdatesRunner.Run(null, false, core.SettingsProvider.Settings.MsSqlDbSetting);
                 Assert.Empty(provider.GetLicenceInfo().LicencedFeatures);
+            }
+        }
+
+        [Fact]
+        public void TheFundMigrationCheckAtStartRunsItsQueries()
+        {
+            using (var core = new TemporaryCore())
+            {
+                var provider = new PfrMigratableDCsProvider(core.Container.Get<ISessionContainerFactory>());
+
+                Assert.False(provider.HasMigratableLettersFor(new IAccount[0]) || provider.HasMigratableReportsFor(new IAccount[0]));
             }
         }
     }

@@ -167,7 +167,7 @@ namespace TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION
             }
             throw new AddDocumentWarningException(
                 DCType.FnsIon, AddDocumentWarningType.OrganizationIsMissing,
-                "Организации, о которой запрос, нет в Контур-Экстерн Лайт.",
+                "Организации, о которой запрос, нет в программе.",
                 "Запрос добавлен. Добавьте организацию с " + new InnKppCriterionDescription(innKpp).GetSearchConditionDescription() +
                 " в список организаций на обслуживании, чтобы получать ответы по ней.",
                 new Dictionary<AdditionExceptionParams, object> {{AdditionExceptionParams.OrganizationKey, innKpp.ToString()}, {AdditionExceptionParams.OrganizationInnKpp, innKpp}});
