@@ -167,7 +167,10 @@ namespace Tests.ReportsSender
                               if (!(Shown<AccountsForm>() is AccountsForm form) || Shown<AddAccountForm>() != null)
                                   return false;
                               var list = Find<OrganizationsListView>(form);
-                              var index = Enumerable.Range(0, list.VirtualListSize).Single(i => list.Items[i].Text == name);
+                              // The list is filled after the window shows: the organization is waited for.
+                              var index = Enumerable.Range(0, list.VirtualListSize).Where(i => list.Items[i].Text == name).DefaultIfEmpty(-1).Single();
+                              if (index < 0)
+                                  return false;
                               Find<OrganizationsListControl>(form).SelectOrganization(list.ItemsModel[index].OrgInternalId);
                               return form.Controls.Find("buttonEditOrg", true).Single().Enabled && Later(form, "buttonEditOrg");
                           },
