@@ -214,12 +214,8 @@ namespace TelnoVik.LIT.KELite.Core
                     dc.AddDocument(printedForm = new PrintedFormDocument {ParentDocument = document, FileName = System.IO.Path.ChangeExtension(document.FileName, ".pdf")});
                 var fuf = InputContent.FromBytes(document.GetContent());
                 fuf.FileName = document.FileName;
-                var task = printService.CreateTask(new PrintRequest {SenderApp = "KELite", ResultType = ResultType.Pdf, Fuf = fuf});
-                for (var attempt = 0; task.Status == PrintStatus.Executing && attempt < PollAttempts; attempt++)
-                {
-                    System.Threading.Thread.Sleep(PollInterval);
-                    task = printService.GetTask(task.TaskId);
-                }
+                var task = Poll(printService.CreateTask(new PrintRequest {SenderApp = "KELite", ResultType = ResultType.Pdf, Fuf = fuf}),
+                                asked => asked.Status == PrintStatus.Executing, asked => printService.GetTask(asked.TaskId));
                 context.BeginProcessing();
                 if (task.Status == PrintStatus.Success)
                     using (var client = new System.Net.WebClient {Proxy = System.Net.WebRequest.DefaultWebProxy})
@@ -231,9 +227,6 @@ namespace TelnoVik.LIT.KELite.Core
                 return printedForm.Status;
             }
         }
-
-        private const int PollAttempts = 10;
-        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(1);
     }
 
     public class SendDCJobMapping : SubclassMapping<SendDCJob>

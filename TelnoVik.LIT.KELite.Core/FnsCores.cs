@@ -123,12 +123,8 @@ namespace TelnoVik.LIT.KELite.Core
             {
                 var nHibernateService = sessionContainer.Get<INHibernateService>();
                 var dc = nHibernateService.Get<DC>(DCId) ?? throw new InvalidOperationException($"Документооборот {Description} не найден в базе данных");
-                var task = core.StartCheck(dc, transport);
-                for (var attempt = 0; task.IsExecuting && attempt < PollAttempts; attempt++)
-                {
-                    System.Threading.Thread.Sleep(PollInterval);
-                    task = core.CheckerOf(transport).GetCheckTaskByTaskLinkHref(task.TaskLinkHref);
-                }
+                var task = Poll(core.StartCheck(dc, transport), asked => asked.IsExecuting,
+                                asked => core.CheckerOf(transport).GetCheckTaskByTaskLinkHref(asked.TaskLinkHref));
                 task.ValidateState(true);
                 context.BeginProcessing();
                 if (task.IsExecuting)
@@ -157,9 +153,6 @@ namespace TelnoVik.LIT.KELite.Core
                 protocols.SelectMany(protocol => protocol.Logs ?? new List<CheckLog>()).Select(log => log.Level + ": " + log.Message).DefaultIfEmpty(result.ToString())));
             return protocolDocument;
         }
-
-        private const int PollAttempts = 10;
-        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(1);
     }
 
     public class FnsCore : FnsCoreBase, IFnsCore

@@ -119,6 +119,17 @@ namespace TelnoVik.LIT.KELite.Core.Jobs
 
         protected abstract object ExecuteInternal(IJobExecutionContext context);
 
+        /// <summary>A task of a service, asked for again each second while it is executing, ten times at most.</summary>
+        protected static T Poll<T>(T task, Func<T, bool> isExecuting, Func<T, T> askAgain)
+        {
+            for (var attempt = 0; isExecuting(task) && attempt < 10; attempt++)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1));
+                task = askAgain(task);
+            }
+            return task;
+        }
+
         public override bool Equals(object obj) => obj is Job other && other.GetType() == GetType() && other.Id == Id;
 
         public override int GetHashCode() => Id.GetHashCode();
