@@ -261,8 +261,9 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
     public async Task<int> CalculateAvailableMcuCount()
     {
         var activeHosts = await GetActiveHosts();
-        // Integer division truncates, so 80 max, 50 used and 15 per video give 2.
-        return activeHosts.Sum(x => (x.MaxCpuToUse - x.CurrentCpuUsage) / x.ApproximateVideoCpuPercent);
+        // A video call's share in percent, as an allocation takes it; integer division truncates, so 80 max, 50 used and
+        // 15 per video give 2.
+        return activeHosts.Sum(x => (x.MaxCpuToUse - x.CurrentCpuUsage) / x.GetApproximatePercent(true));
     }
 
     public async Task<int> CalculateActiveMcuCount()

@@ -36,13 +36,13 @@ public class HostPoolTests : IClassFixture<MongoServerFixture>, IClassFixture<El
         _elastic = elastic;
     }
 
-    [Fact]
-    public async Task Recording_goes_to_a_push_host_with_room_and_its_load_is_stored()
+    // Each test its own database, so that neither sees the other's hosts.
+    private IHost StartHost()
     {
-        using var host = new HostBuilder()
+        var host = new HostBuilder()
             .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
             {
-                ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
+                ["MongoDb:CommonConnectionString"] = new MongoDB.Driver.MongoUrlBuilder(_mongo.ConnectionString) { DatabaseName = "pool_" + Guid.NewGuid().ToString("N") }.ToString(),
                 ["AuditLogService:Host"] = _elastic.Url,
                 ["AuditLogService:Login"] = "talk",
                 ["AuditLogService:Password"] = "secret",
@@ -51,7 +51,14 @@ public class HostPoolTests : IClassFixture<MongoServerFixture>, IClassFixture<El
             .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration).AddAuditLogSettings(context.Configuration))
             .UseBackyard<HostPoolHostModule>()
             .Build();
-        await host.StartAsync();
+        host.Start();
+        return host;
+    }
+
+    [Fact]
+    public async Task Recording_goes_to_a_push_host_with_room_and_its_load_is_stored()
+    {
+        using var host = StartHost();
         var pool = host.Services.GetRequiredService<IBroadcastingHostPoolService>();
         await pool.CreateHost(new BroadcastingHostInfo("tcp://pull:2375", true, 80, 800, 200, 50, ["pull"], "pull-host"));
         await pool.CreateHost(new BroadcastingHostInfo("tcp://push:2375", true, 80, 800, 200, 50, [], "push-host"));
@@ -60,6 +67,26 @@ public class HostPoolTests : IClassFixture<MongoServerFixture>, IClassFixture<El
 
         Assert.Equal("push-host", picked.HostName);
         Assert.Equal(25, (await pool.GetByHostName("push-host")).CurrentCpuUsage);
+        await host.StopAsync();
+    }
+
+    [Fact]
+    public async Task Available_video_count_is_what_allocations_fit()
+    {
+        using var host = StartHost();
+        var pool = host.Services.GetRequiredService<IBroadcastingHostPoolService>();
+        // 200 on 800 is 25 per video call, so 80 hold three; a weight of 0 takes the default of 200.
+        await pool.CreateHost(new BroadcastingHostInfo("tcp://a:2375", true, 80, 800, 200, 50, [], "a"));
+        await pool.CreateHost(new BroadcastingHostInfo("tcp://b:2375", true, 80, 800, 0, 0, [], "b"));
+
+        var available = await pool.CalculateAvailableMcuCount();
+        var allocated = 0;
+        while (await pool.FindHostToRecord(isVideoCall: true) != null)
+            allocated++;
+
+        Assert.Equal(6, available);
+        Assert.Equal(available, allocated);
+        Assert.Equal(0, await pool.CalculateAvailableMcuCount());
         await host.StopAsync();
     }
 }
