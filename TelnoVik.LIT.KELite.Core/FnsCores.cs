@@ -501,8 +501,8 @@ namespace TelnoVik.LIT.KELite.Core
         }
 
         /// <summary>
-        /// Writes the docflow just made, for the organization the lookup finds in the session (with its warrant); returns
-        /// the organization, null when none was found.
+        /// Writes the docflow just made, for the organization the lookup finds in the session (with its warrant), read as its
+        /// callers reach it after the session; returns the organization, null when none was found.
         /// </summary>
         public static Organization SaveNew(ISessionContainerFactory sessionContainerFactory, DC dc, Func<INHibernateService, Organization> findOrganization)
         {
@@ -513,6 +513,7 @@ namespace TelnoVik.LIT.KELite.Core
                 dc.OperatorName = sessionContainer.Get<IOperatorsSettingsProvider>().Settings.CurrentOperator;
                 Assign(nHibernateService, dc, organization);
                 nHibernateService.SaveOrUpdate(dc);
+                dc.Loaded();
                 return organization;
             }
         }

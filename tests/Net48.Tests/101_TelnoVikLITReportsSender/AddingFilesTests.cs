@@ -1,16 +1,33 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using TelnoVik.LIT.KELite.Core;
+using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations;
+using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.Fns534;
+using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Docflows.Adding;
+using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Core.Service.Manager;
+using TelnoVik.LIT.KELite.Core.Service.NH;
+using TelnoVik.LIT.KELite.Core.Service.RichReporting;
+using TelnoVik.LIT.KELite.Core.Utility;
+using TelnoVik.LIT.ReportsSender.AddReports;
+using TelnoVik.LIT.ReportsSender.AddReports.ExceptionHandlers;
 using TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors;
+using TelnoVik.LIT.ReportsSender.AddReports.Tools;
 using Tests.KELiteCore;
 using Xunit;
 using CoreFile = TelnoVik.LIT.Core.File;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Tests.ReportsSender
 {
-    /// <summary>Report files added to the main window: the panel of their docflows chosen after they are added.</summary>
+    /// <summary>Report files added to the main window: the panel of their docflows chosen after they are added, the events of their adding.</summary>
     public class AddingFilesTests
     {
         [Fact]
@@ -46,6 +63,51 @@ namespace Tests.ReportsSender
 
                 Assert.Equal(new[] {PossibleDCType.PfrReport, PossibleDCType.Unable}, found.Select(properties => properties.PossibleDCType).ToArray());
                 Assert.Equal("РСВ-1", found[0].FormName);
+            }
+        }
+
+        [Fact]
+        public void AReportAddedSendsItsAdditionEventForItsAccount()
+        {
+            TestDisplay.Ensure();
+            using (var service = new ReportingServer.ReportingServer(new JObject {["accounts"] = new JArray()}, 0))
+            using (var core = new TemporaryCore(service.Root))
+            {
+                var account = new Account {Title = "Бухгалтер", Login = "buh", ServerName = service.Root.ToString(), AbonentId = Guid.NewGuid(), UserId = Guid.NewGuid()};
+                account.AddOrganization(new Organization {OrganizationId = Guid.NewGuid(), Inn = "7701234567", Kpp = "770101001", Title = "ООО Ромашка", IsHead = true});
+                using (var session = core.Container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
+                    session.Get<INHibernateService>().SaveOrUpdate(account);
+                var report = Path.Combine(Path.GetDirectoryName(core.DatabaseFile), "NO_NDS_7701_7702_7701234567770101001_20240420_A1B2.xml");
+                File.WriteAllBytes(report, Encoding.GetEncoding(1251).GetBytes(
+                    "<?xml version=\"1.0\" encoding=\"windows-1251\"?><Файл ИдФайл=\"NO_NDS_7701_7702_7701234567770101001_20240420_A1B2\" ВерсПрог=\"1.0\" ВерсФорм=\"5.08\">" +
+                    "<Документ КНД=\"1151001\" ДатаДок=\"20.04.2024\" Период=\"21\" ОтчетГод=\"2024\" КодНО=\"7702\" НомКорр=\"0\">" +
+                    "<СвНП><НПЮЛ НаимОрг=\"ООО Ромашка\" ИННЮЛ=\"7701234567\" КПП=\"770101001\" /></СвНП></Документ></Файл>"));
+                var kelite = core.Container.Get<Func<IKELiteCore>>()();
+                var accounts = core.Container.Get<IAccountUtility>().GetAccounts();
+                var handlers = core.Container.Get<IAddDocumentExceptionHandlerSelectorFactory>().Create(kelite, accounts);
+                var command = new AddFnsReportDCCommand(kelite.GetDCCore<IFnsCore>(), core.Container.Get<IFnsReportConstraintsChecker>(), handlers.SelectFor(DCType.Fns),
+                                                        new ReportFilesGroup(new CoreFile(report), PossibleDCType.Fns2016Report, "НДС"), core.Container.Get<IAddedFilesRemover>());
+                var batchId = Guid.NewGuid();
+
+                using (var form = core.Container.Get<IAddDocumentForm2Factory>().Create(new List<IAddDCCommand> {command}, accounts, handlers, "ФНС", batchId))
+                using (var timer = new Timer {Interval = 200})
+                {
+                    // The window is closed once its adding is over (its close button is enabled then), or after a minute.
+                    var deadline = DateTime.UtcNow.AddMinutes(1);
+                    var close = form.Controls.OfType<Button>().Single();
+                    timer.Tick += (sender, args) =>
+                        {
+                            if (close.Enabled || DateTime.UtcNow > deadline)
+                                form.Close();
+                        };
+                    timer.Start();
+                    form.ShowDialog();
+                }
+
+                core.Container.Get<IReportingApiClientHolder>().Flush();
+                var added = service.Received["events"].Single(sent => (string)sent["Category"] == "ReportsSender" && (string)sent["Action"] == "Addition");
+                Assert.Equal(new object[] {batchId.ToString(), account.AbonentId, "7701234567-770101001"},
+                             new object[] {(string)added["Variables"]["BatchID"]["Value"], (Guid)added["AbonentId"], (string)added["HeadOrganization"]});
             }
         }
 
