@@ -131,6 +131,33 @@ namespace Tests.ReportsSender
         }
 
         [Fact]
+        public void CreateAccountRefusesAWrongServerAndMriCodeWithMessagesAsHighAsTheirLine()
+        {
+            var shown = new List<string>();
+
+            Drive(() => Assert.True(Runner.Run(new[] {"/CreateAccount"})),
+                  () =>
+                      {
+                          if (!(Shown<AddAccountForm>() is AddAccountForm form))
+                              return false;
+                          ((CheckBox)form.Controls.Find("checkBoxMriCode", true).Single()).Checked = true;
+                          return Fill(form, "regionListControl", "not a server") && Fill(form, "textBoxMriCode", "12") && Press(form, "saveButton");
+                      },
+                  () =>
+                      {
+                          var form = Shown<AddAccountForm>();
+                          // Mono draws no text in a label lower than its line.
+                          shown.AddRange(new[] {"labelServer", "labelMriCode"}.Select(name => form.Controls.Find(name, true).Single())
+                                                                              .Where(label => label.Height >= TextRenderer.MeasureText(label.Text, label.Font).Height)
+                                                                              .Select(label => label.Text));
+                          form.Close();
+                          return true;
+                      });
+
+            Assert.Equal(new[] {"Недопустимый адрес сервера", "Код МРИ должен содержать 4 цифры"}, shown);
+        }
+
+        [Fact]
         public void ConfiguratorAddsTheAccountSavesTheRequisitesOfItsPensionFundOrganizationAndOpensAnOrganizationAdded()
         {
             using (var certificate = new StoredCertificate("Директор " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddYears(1), "7701234560", "770102001", "7701234560", null))

@@ -399,7 +399,6 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
             this.parametersPanel.SetColumnSpan(this.labelMriCode, 2);
             this.labelMriCode.ForeColor = System.Drawing.Color.Red;
             this.labelMriCode.Location = new System.Drawing.Point(111, 131);
-            this.labelMriCode.Margin = new System.Windows.Forms.Padding(3, 0, 3, 3);
             this.labelMriCode.Name = "labelMriCode";
             this.labelMriCode.Size = new System.Drawing.Size(68, 13);
             this.labelMriCode.TabIndex = 9;
@@ -411,7 +410,6 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
             this.parametersPanel.SetColumnSpan(this.labelServer, 2);
             this.labelServer.ForeColor = System.Drawing.Color.Red;
             this.labelServer.Location = new System.Drawing.Point(111, 89);
-            this.labelServer.Margin = new System.Windows.Forms.Padding(3, 0, 3, 3);
             this.labelServer.Name = "labelServer";
             this.labelServer.Size = new System.Drawing.Size(60, 13);
             this.labelServer.TabIndex = 8;

@@ -195,10 +195,10 @@ namespace TelnoVik.LIT.ReportsSender.Settings.DbSettings
             tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 37F));
             tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20F));
             tableLayoutPanel1.Controls.Add(label1, 0, 0);
+            tableLayoutPanel1.Controls.Add(buttonOpen, 5, 0);
             tableLayoutPanel1.Controls.Add(passwordTextBox, 1, 1);
             tableLayoutPanel1.Controls.Add(label5, 0, 1);
             tableLayoutPanel1.Controls.Add(dbFileTextBox, 1, 0);
-            tableLayoutPanel1.Controls.Add(buttonOpen, 5, 0);
             tableLayoutPanel1.Dock = DockStyle.Fill;
             tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
             tableLayoutPanel1.Name = "tableLayoutPanel1";
@@ -223,6 +223,7 @@ namespace TelnoVik.LIT.ReportsSender.Settings.DbSettings
             // passwordTextBox
             // 
             passwordTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            tableLayoutPanel1.SetColumnSpan(passwordTextBox, 2);
             passwordTextBox.Location = new System.Drawing.Point(123, 38);
             passwordTextBox.Name = "passwordTextBox";
             passwordTextBox.PasswordChar = '*';
