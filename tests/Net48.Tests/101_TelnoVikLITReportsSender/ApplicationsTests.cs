@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using TelnoVik.LIT.KELite.Core;
@@ -127,6 +128,55 @@ namespace Tests.ReportsSender
                           });
 
                 Assert.Equal(name, firstColumn);
+            }
+        }
+
+        [Fact]
+        public void CreateAccountOfAUserAddedAlreadyShowsItsMessageOverTheWindowThatThenCloses()
+        {
+            using (var certificate = new StoredCertificate("Кассир " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddYears(1), "7701234560", "770104001", "7701234560", null))
+            {
+                ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
+                    {
+                        ["portalUserId"] = Guid.NewGuid(), ["abonentId"] = Guid.NewGuid(), ["userId"] = Guid.NewGuid(),
+                        ["signInCertificates"] = new JArray(certificate.Thumbprint),
+                        ["organizations"] = new JArray(new JObject {["id"] = Guid.NewGuid(), ["inn"] = "7701234560", ["kpp"] = "770104001", ["fullName"] = "ООО \"Василёк\"", ["isMainOrg"] = true})
+                    });
+                Func<bool> save = () =>
+                    {
+                        if (!(Shown<AddAccountForm>() is AddAccountForm form))
+                            return false;
+                        Find<SelectCertificateMultilineControl>(form).SelectCertificateControl.Certificate = certificate.Certificate;
+                        return Fill(form, "regionListControl", ProgramHome.Service.Root.ToString()) && Press(form, "saveButton");
+                    };
+                string message = null;
+                Drive(() => Assert.True(Runner.Run(new[] {"/CreateAccount"})),
+                      save,
+                      () =>
+                          {
+                              if (!(Shown<AccountsForm>() is AccountsForm form))
+                                  return false;
+                              form.Close();
+                              return true;
+                          });
+
+                // The user added, it is added again.
+                Drive(() => Assert.True(Runner.Run(new[] {"/CreateAccount"})),
+                      save,
+                      () =>
+                          {
+                              var box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.Owner is AddAccountForm);
+                              if (box == null)
+                                  return false;
+                              // Mono's message box draws its text: it keeps it in a field.
+                              message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                              Find<Button>(box).PerformClick();
+                              return true;
+                          },
+                      // The window closes once the command has ended: a close while it runs is refused and its dialog result reset.
+                      () => Shown<AddAccountForm>() is AddAccountForm form && Press(form, "cancelButton") && form.DialogResult == DialogResult.Cancel);
+
+                Assert.Equal("Все пользователи уже добавлены.", message);
             }
         }
 

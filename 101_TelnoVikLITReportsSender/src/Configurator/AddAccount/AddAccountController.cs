@@ -42,14 +42,14 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
         public AddAccountController(IAccountsProvider accountsProvider)
             : this(accountsProvider,
                    controller => new AddAccountForm(controller),
-                   (accountBefore, account) => new CreateOrUpdateAccountCommand(accountBefore, account))
+                   (owner, accountBefore, account) => new CreateOrUpdateAccountCommand(owner, accountBefore, account))
         {
         }
 
         public AddAccountController(
             IAccountsProvider accountsProvider,
             Func<AddAccountController, IAddAccountForm> createAddAccountForm,
-            Func<AccountPresentation, CreateOrUpdateAccountParametersFromConfigurator, ICommandWithResult<AccountCommandResult>> createAccountCommand)
+            Func<IWin32Window, AccountPresentation, CreateOrUpdateAccountParametersFromConfigurator, ICommandWithResult<AccountCommandResult>> createAccountCommand)
         {
             this.accountsProvider = accountsProvider;
             this.createAddAccountForm = createAddAccountForm;
@@ -68,7 +68,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
 
         public void CreateOrUpdateAccount(IWithCommandForm<AccountCommandResult> form, AccountPresentation accountBefore, CreateOrUpdateAccountParametersFromConfigurator parameters, Action<AccountCommandResult> postAction)
         {
-            var getCertificateCommand = createAccountCommand(accountBefore, parameters);
+            var getCertificateCommand = createAccountCommand(form, accountBefore, parameters);
             form.RunLongCommand(getCertificateCommand, (enabledInputControls, resultStatus, result) =>
                 {
                     OnResultReceived(form, resultStatus, result);
@@ -117,6 +117,6 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
 
         private readonly IAccountsProvider accountsProvider;
         private readonly Func<AddAccountController, IAddAccountForm> createAddAccountForm;
-        private readonly Func<AccountPresentation, CreateOrUpdateAccountParametersFromConfigurator, ICommandWithResult<AccountCommandResult>> createAccountCommand;
+        private readonly Func<IWin32Window, AccountPresentation, CreateOrUpdateAccountParametersFromConfigurator, ICommandWithResult<AccountCommandResult>> createAccountCommand;
     }
 }

@@ -5,6 +5,7 @@ using TelnoVik.LIT.KELite.Core;
 using TelnoVik.LIT.KELite.Core.Data;
 using TelnoVik.LIT.KELite.Core.Service.Accounts;
 using TelnoVik.LIT.KELite.Core.Service.Container;
+using TelnoVik.LIT.KELite.Tools;
 using TelnoVik.LIT.KELite.Tools.Commands;
 using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts;
 
@@ -27,17 +28,21 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
 
     internal class CreateOrUpdateAccountCommand : CommandWithResult<AccountCommandResult>
     {
-        public CreateOrUpdateAccountCommand([CanBeNull] AccountPresentation accountBefore, [NotNull] CreateOrUpdateAccountParametersFromConfigurator parameters)
-            : this(KEContainer.Instance.Get<ISessionContainerFactory>(), accountBefore, parameters)
+        public CreateOrUpdateAccountCommand([NotNull] IWin32Window owner, [CanBeNull] AccountPresentation accountBefore, [NotNull] CreateOrUpdateAccountParametersFromConfigurator parameters)
+            : this(KEContainer.Instance.Get<ISessionContainerFactory>(), owner, accountBefore, parameters)
         {
         }
 
         public CreateOrUpdateAccountCommand(ISessionContainerFactory sessionContainerFactory,
+                                            [NotNull] IWin32Window owner,
                                             [CanBeNull] AccountPresentation accountBefore,
                                             [NotNull] CreateOrUpdateAccountParametersFromConfigurator parameters)
             : base("Добавление нового пользователя")
         {
             this.sessionContainerFactory = sessionContainerFactory;
+            this.owner = owner;
+            // The command is made on the thread of the owner's window: its messages are shown there.
+            uiContext = new SynchronizationContextWrapper();
             this.accountBefore = accountBefore;
             // Parameters are required, while the account before may be null.
             this.parameters = parameters ?? throw new ArgumentNullException(nameof(parameters));
@@ -97,13 +102,18 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.AddAccount
 
         private void ProcessException(string messageBoxText)
         {
-            var dialogResult = MessageBox.Show(messageBoxText, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            var dialogResult = DialogResult.None;
+            // Shown from the worker on the thread that serves the program's windows, over the owner (a window of
+            // the worker's thread is never drawn under Mono, and its dialog leaves the owner disabled).
+            uiContext.Send(() => dialogResult = MessageBox.Show(owner, messageBoxText, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand));
             // The message box has only an OK button, so after an error this flag is set to true
             // whenever the dialog returns OK.
             OnStopping = (dialogResult == DialogResult.OK);
         }
 
         private readonly ISessionContainerFactory sessionContainerFactory;
+        private readonly IWin32Window owner;
+        private readonly ISynchronizationContext uiContext;
         private readonly AccountPresentation accountBefore;
         private readonly CreateOrUpdateAccountParametersFromConfigurator parameters;
     }
