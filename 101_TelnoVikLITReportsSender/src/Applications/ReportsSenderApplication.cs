@@ -422,6 +422,11 @@ namespace TelnoVik.LIT.ReportsSender.Applications
 
                 // This blocks until the main window is closed.
                 mainForm.ShowDialog();
+                // The windows it owns (the job window, the questionnaire) are only hidden once shown.
+                // They are disposed here, on the UI thread; a finalizer would take them from their
+                // owner on its own thread, which Mono refuses with an unhandled exception.
+                foreach (var ownedForm in mainForm.OwnedForms)
+                    ownedForm.Dispose();
             }
 
             // Runs for every instance. A second instance uses it to hand its arguments to the

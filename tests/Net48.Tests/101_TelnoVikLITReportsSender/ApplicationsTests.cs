@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using TelnoVik.LIT.KELite.Core;
+using TelnoVik.LIT.KELite.Core.Data;
+using TelnoVik.LIT.KELite.Core.Data.Subjects;
+using TelnoVik.LIT.KELite.Core.Service.Container;
 using TelnoVik.LIT.KELite.Core.Service.DatabaseService;
+using TelnoVik.LIT.KELite.Core.Service.NH;
 using TelnoVik.LIT.KELite.Core.Settings;
 using TelnoVik.LIT.ReportsSender;
 using TelnoVik.LIT.ReportsSender.Applications;
@@ -15,6 +20,7 @@ using TelnoVik.LIT.ReportsSender.Configurator.AddOrganization;
 using TelnoVik.LIT.ReportsSender.Configurator.EditOrganization;
 using TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialog;
 using TelnoVik.LIT.ReportsSender.Gui;
+using TelnoVik.LIT.ReportsSender.Jobs;
 using TelnoVik.LIT.ReportsSender.Settings.DbSettings;
 using Tests.KELiteCore;
 using Xunit;
@@ -23,7 +29,7 @@ using Timer = System.Windows.Forms.Timer;
 namespace Tests.ReportsSender
 {
     /// <summary>
-    /// The applications other than the main window, each started through <see cref="Runner.Run"/> as the program starts
+    /// The applications, each started through <see cref="Runner.Run"/> as the program starts
     /// it, on the program's own folders (see <see cref="ProgramHome"/>); a window is driven through its own controls.
     /// </summary>
     public class ApplicationsTests
@@ -205,6 +211,56 @@ namespace Tests.ReportsSender
                 var saved = Database().Query("select UpfrCode, ChiefCertificateData from PfrOrganizations where Title = @title", new Dictionary<string, object> {{"@title", name}}).Single();
                 Assert.Equal("087101", saved[0]);
                 Assert.Equal(certificate.Certificate.Serialize(), (byte[])saved[1]);
+            }
+        }
+
+        [Fact]
+        public void ClosingTheMainWindowAfterAJobEndsTheRunWithTheJobWindowDisposed()
+        {
+            var setting = KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting;
+            var before = setting.DataSource;
+            // A database of its own: its account is the only one whose documents are asked for.
+            setting.DataSource = Path.Combine(ProgramHome.Root, "Data", Guid.NewGuid().ToString("N") + ".sdf");
+            try
+            {
+                UpdatesRunner.Run(null, true, null);
+                var certificate = Convert.FromBase64String(JobsTests.AccountCertificate);
+                var account = new Account
+                    {
+                        Title = "Бухгалтер", ServerName = ProgramHome.Service.Root.ToString(), CertificateData = certificate,
+                        PortalUserId = Guid.NewGuid(), AbonentId = Guid.NewGuid(), UserId = Guid.NewGuid()
+                    };
+                account.AddOrganization(new Organization {OrganizationId = Guid.NewGuid(), Inn = "7701234567", Kpp = "770101001", Title = "ООО Ромашка", IsHead = true});
+                ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
+                    {
+                        ["portalUserId"] = account.PortalUserId, ["abonentId"] = account.AbonentId, ["userId"] = account.UserId,
+                        ["signInCertificates"] = new JArray(new X509Certificate2(certificate).Thumbprint),
+                        ["organizations"] = new JArray(new JObject {["id"] = account.Organizations.Single().OrganizationId, ["inn"] = "7701234567", ["kpp"] = "770101001", ["fullName"] = "ООО Ромашка", ["isMainOrg"] = true})
+                    });
+                using (var session = KEContainer.Instance.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
+                    session.Get<INHibernateService>().SaveOrUpdate(account);
+                JobBackgroundWorkerForm jobWindow = null;
+
+                Drive(() => Assert.True(Runner.Run(new string[0])),
+                      () => Shown<MainForm>() is MainForm main &&
+                            main.BeginInvoke((Action)main.Menu.MenuItems.Cast<MenuItem>().SelectMany(menu => menu.MenuItems.Cast<MenuItem>())
+                                                         .First(item => item.Text == "Отправить и получить").PerformClick) != null,
+                      () =>
+                          {
+                              // The job window is shown over the main window while the documents are asked for, then hidden.
+                              jobWindow = System.Windows.Forms.Application.OpenForms.OfType<JobBackgroundWorkerForm>().SingleOrDefault();
+                              if (jobWindow?.Owner == null || jobWindow.Visible)
+                                  return false;
+                              Shown<MainForm>().Close();
+                              return true;
+                          });
+
+                // Left to the finalizer, it would be taken from its owner on the finalizer's thread: Mono ends the program there.
+                Assert.True(jobWindow.IsDisposed);
+            }
+            finally
+            {
+                setting.DataSource = before;
             }
         }
 

@@ -445,7 +445,7 @@ namespace Tests.KELiteCore
         }
 
         /// <summary>The account's certificate with its private key (a test one, without a password), as the service signs it in by.</summary>
-        private const string AccountCertificate =
+        internal const string AccountCertificate =
             "MIIJWQIBAzCCCR8GCSqGSIb3DQEHAaCCCRAEggkMMIIJCDCCA78GCSqGSIb3DQEHBqCCA7AwggOsAgEAMIIDpQYJKoZIhvcNAQcBMBwGCiqGSIb3DQEMAQMwDgQI7kb2s+OYOJsCAggAgIIDeKZV6y" +
             "Fxip431HbtcSQPGwJneCHKX1U9w+y7bc//LcjPF1eVvU3yuZmp1k/kAi31oBPSwxCtpy2OASWT3cTiVJlGEOL3yAbT1e2CZhXCv26oHlecTYYrSFGBdIq84LTOWZE7gTLMpr657faHB5dI0So4AYWz" +
             "PsJePWSyt4qNofjKGV8DDwDVwQKwM/B29mLja95mGuZd8VXFxNrF0lwPRb/txUQ6DyvHBU+20IXi/OAJ5raXR7vmN682NYxaCIgQs0HGG/ufg7QcxyJjzic3m/vablfM9/ovDeLyBMYLldx9+QENnZ" +
