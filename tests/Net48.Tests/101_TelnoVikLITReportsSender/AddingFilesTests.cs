@@ -23,7 +23,6 @@ using TelnoVik.LIT.ReportsSender.AddReports.Tools;
 using Tests.KELiteCore;
 using Xunit;
 using CoreFile = TelnoVik.LIT.Core.File;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Tests.ReportsSender
 {
@@ -78,10 +77,7 @@ namespace Tests.ReportsSender
                 using (var session = core.Container.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
                     session.Get<INHibernateService>().SaveOrUpdate(account);
                 var report = Path.Combine(Path.GetDirectoryName(core.DatabaseFile), "NO_NDS_7701_7702_7701234567770101001_20240420_A1B2.xml");
-                File.WriteAllBytes(report, Encoding.GetEncoding(1251).GetBytes(
-                    "<?xml version=\"1.0\" encoding=\"windows-1251\"?><Файл ИдФайл=\"NO_NDS_7701_7702_7701234567770101001_20240420_A1B2\" ВерсПрог=\"1.0\" ВерсФорм=\"5.08\">" +
-                    "<Документ КНД=\"1151001\" ДатаДок=\"20.04.2024\" Период=\"21\" ОтчетГод=\"2024\" КодНО=\"7702\" НомКорр=\"0\">" +
-                    "<СвНП><НПЮЛ НаимОрг=\"ООО Ромашка\" ИННЮЛ=\"7701234567\" КПП=\"770101001\" /></СвНП></Документ></Файл>"));
+                File.WriteAllBytes(report, Encoding.GetEncoding(1251).GetBytes(JobsTests.FnsReport("7701234567", "770101001")));
                 var kelite = core.Container.Get<Func<IKELiteCore>>()();
                 var accounts = core.Container.Get<IAccountUtility>().GetAccounts();
                 var handlers = core.Container.Get<IAddDocumentExceptionHandlerSelectorFactory>().Create(kelite, accounts);
@@ -90,18 +86,16 @@ namespace Tests.ReportsSender
                 var batchId = Guid.NewGuid();
 
                 using (var form = core.Container.Get<IAddDocumentForm2Factory>().Create(new List<IAddDCCommand> {command}, accounts, handlers, "ФНС", batchId))
-                using (var timer = new Timer {Interval = 200})
                 {
-                    // The window is closed once its adding is over (its close button is enabled then), or after a minute.
-                    var deadline = DateTime.UtcNow.AddMinutes(1);
+                    // The window is closed once its adding is over: its close button is enabled then.
                     var close = form.Controls.OfType<Button>().Single();
-                    timer.Tick += (sender, args) =>
+                    ApplicationsTests.Drive(() => form.ShowDialog(), () =>
                         {
-                            if (close.Enabled || DateTime.UtcNow > deadline)
-                                form.Close();
-                        };
-                    timer.Start();
-                    form.ShowDialog();
+                            if (!close.Enabled)
+                                return false;
+                            form.Close();
+                            return true;
+                        });
                 }
 
                 core.Container.Get<IReportingApiClientHolder>().Flush();

@@ -44,19 +44,12 @@ namespace Tests.ReportsSender
         [Fact]
         public void UpdateCreatesTheDatabaseTheSettingsName()
         {
-            var setting = KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting;
-            var before = setting.DataSource;
-            setting.DataSource = Path.Combine(ProgramHome.Root, "Data", Guid.NewGuid().ToString("N") + ".sdf");
-            try
-            {
-                Assert.True(Runner.Run(new[] {"/Update", "-p"}));
+            InADatabaseOfItsOwn(() =>
+                {
+                    Assert.True(Runner.Run(new[] {"/Update", "-p"}));
 
-                Assert.NotEmpty(Database().Query("select * from ComponentVersions"));
-            }
-            finally
-            {
-                setting.DataSource = before;
-            }
+                    Assert.NotEmpty(Database().Query("select * from ComponentVersions"));
+                });
         }
 
         [Fact]
@@ -294,46 +287,55 @@ namespace Tests.ReportsSender
         [Fact]
         public void ClosingTheMainWindowAfterAJobEndsTheRunWithTheJobWindowDisposed()
         {
+            // A database of its own: its account is the only one whose documents are asked for.
+            InADatabaseOfItsOwn(() =>
+                {
+                    UpdatesRunner.Run(null, true, null);
+                    var certificate = Convert.FromBase64String(JobsTests.AccountCertificate);
+                    var account = new Account
+                        {
+                            Title = "Бухгалтер", ServerName = ProgramHome.Service.Root.ToString(), CertificateData = certificate,
+                            PortalUserId = Guid.NewGuid(), AbonentId = Guid.NewGuid(), UserId = Guid.NewGuid()
+                        };
+                    account.AddOrganization(new Organization {OrganizationId = Guid.NewGuid(), Inn = "7701234567", Kpp = "770101001", Title = "ООО Ромашка", IsHead = true});
+                    ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
+                        {
+                            ["portalUserId"] = account.PortalUserId, ["abonentId"] = account.AbonentId, ["userId"] = account.UserId,
+                            ["signInCertificates"] = new JArray(new X509Certificate2(certificate).Thumbprint),
+                            ["organizations"] = new JArray(new JObject {["id"] = account.Organizations.Single().OrganizationId, ["inn"] = "7701234567", ["kpp"] = "770101001", ["fullName"] = "ООО Ромашка", ["isMainOrg"] = true})
+                        });
+                    using (var session = KEContainer.Instance.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
+                        session.Get<INHibernateService>().SaveOrUpdate(account);
+                    JobBackgroundWorkerForm jobWindow = null;
+
+                    Drive(() => Assert.True(Runner.Run(new string[0])),
+                          () => Shown<MainForm>() is MainForm main &&
+                                main.BeginInvoke((Action)main.Menu.MenuItems.Cast<MenuItem>().SelectMany(menu => menu.MenuItems.Cast<MenuItem>())
+                                                             .First(item => item.Text == "Отправить и получить").PerformClick) != null,
+                          () =>
+                              {
+                                  // The job window is shown over the main window while the documents are asked for, then hidden.
+                                  jobWindow = System.Windows.Forms.Application.OpenForms.OfType<JobBackgroundWorkerForm>().SingleOrDefault();
+                                  if (jobWindow?.Owner == null || jobWindow.Visible)
+                                      return false;
+                                  Shown<MainForm>().Close();
+                                  return true;
+                              });
+
+                    // Left to the finalizer, it would be taken from its owner on the finalizer's thread: Mono ends the program there.
+                    Assert.True(jobWindow.IsDisposed);
+                });
+        }
+
+        /// <summary>Runs the test on a database file of its own that the settings name, then names the one before again.</summary>
+        private static void InADatabaseOfItsOwn(Action test)
+        {
             var setting = KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting;
             var before = setting.DataSource;
-            // A database of its own: its account is the only one whose documents are asked for.
             setting.DataSource = Path.Combine(ProgramHome.Root, "Data", Guid.NewGuid().ToString("N") + ".sdf");
             try
             {
-                UpdatesRunner.Run(null, true, null);
-                var certificate = Convert.FromBase64String(JobsTests.AccountCertificate);
-                var account = new Account
-                    {
-                        Title = "Бухгалтер", ServerName = ProgramHome.Service.Root.ToString(), CertificateData = certificate,
-                        PortalUserId = Guid.NewGuid(), AbonentId = Guid.NewGuid(), UserId = Guid.NewGuid()
-                    };
-                account.AddOrganization(new Organization {OrganizationId = Guid.NewGuid(), Inn = "7701234567", Kpp = "770101001", Title = "ООО Ромашка", IsHead = true});
-                ((JArray)ProgramHome.Service.Settings["accounts"]).Add(new JObject
-                    {
-                        ["portalUserId"] = account.PortalUserId, ["abonentId"] = account.AbonentId, ["userId"] = account.UserId,
-                        ["signInCertificates"] = new JArray(new X509Certificate2(certificate).Thumbprint),
-                        ["organizations"] = new JArray(new JObject {["id"] = account.Organizations.Single().OrganizationId, ["inn"] = "7701234567", ["kpp"] = "770101001", ["fullName"] = "ООО Ромашка", ["isMainOrg"] = true})
-                    });
-                using (var session = KEContainer.Instance.Get<ISessionContainerFactory>().GetSessionCommitedContainer())
-                    session.Get<INHibernateService>().SaveOrUpdate(account);
-                JobBackgroundWorkerForm jobWindow = null;
-
-                Drive(() => Assert.True(Runner.Run(new string[0])),
-                      () => Shown<MainForm>() is MainForm main &&
-                            main.BeginInvoke((Action)main.Menu.MenuItems.Cast<MenuItem>().SelectMany(menu => menu.MenuItems.Cast<MenuItem>())
-                                                         .First(item => item.Text == "Отправить и получить").PerformClick) != null,
-                      () =>
-                          {
-                              // The job window is shown over the main window while the documents are asked for, then hidden.
-                              jobWindow = System.Windows.Forms.Application.OpenForms.OfType<JobBackgroundWorkerForm>().SingleOrDefault();
-                              if (jobWindow?.Owner == null || jobWindow.Visible)
-                                  return false;
-                              Shown<MainForm>().Close();
-                              return true;
-                          });
-
-                // Left to the finalizer, it would be taken from its owner on the finalizer's thread: Mono ends the program there.
-                Assert.True(jobWindow.IsDisposed);
+                test();
             }
             finally
             {
@@ -345,7 +347,7 @@ namespace Tests.ReportsSender
             new DbServiceFactory().CreateSqlService(KELiteCoreSettingsProvider.Instance.Settings.MsSqlDbSetting);
 
         /// <summary>Runs the application while a timer takes the steps one after another, each until it is done; after a minute (or a step's failure) its windows are closed.</summary>
-        private static void Drive(Action run, params Func<bool>[] steps)
+        internal static void Drive(Action run, params Func<bool>[] steps)
         {
             var step = 0;
             Exception failure = null;

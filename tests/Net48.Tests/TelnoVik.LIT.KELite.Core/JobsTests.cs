@@ -426,7 +426,7 @@ namespace Tests.KELiteCore
             return path;
         }
 
-        private static string FnsReport(string inn, string kpp) =>
+        internal static string FnsReport(string inn, string kpp) =>
             "<?xml version=\"1.0\" encoding=\"windows-1251\"?>" +
             $"<Файл ИдФайл=\"NO_NDS_7701_7702_{inn}{kpp}_20240420_A1B2\" ВерсПрог=\"1.0\" ВерсФорм=\"5.08\">" +
             "<Документ КНД=\"1151001\" ДатаДок=\"20.04.2024\" Период=\"21\" ОтчетГод=\"2024\" КодНО=\"7702\" НомКорр=\"0\">" +
