@@ -25,10 +25,12 @@ namespace Portal.ClientEx.Auth.Mappers
                 return RegisterByCertResult.CreateSuccessful(
                     JsonSerializer.Instance.Deserialize<RegisterByCertResponse>(response.Content.ToString()));
 
-            // Every non-OK accepted code is parsed as the error body, so an empty body here cannot
-            // produce an error result.
+            // Every non-OK accepted code is parsed as the error body; an empty body falls back to
+            // a default error body.
             var errorResponse =
-                JsonSerializer.Instance.Deserialize<RegisterByCertErrorResponse>(response.Content.ToString());
+                (response.HasContent
+                    ? JsonSerializer.Instance.Deserialize<RegisterByCertErrorResponse>(response.Content.ToString())
+                    : null) ?? new RegisterByCertErrorResponse();
             // The chain status reported by the service is kept so callers can see why the
             // certificate was rejected.
             return RegisterByCertResult.CreateError(null, (int)response.Code,
