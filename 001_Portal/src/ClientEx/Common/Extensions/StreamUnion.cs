@@ -72,9 +72,9 @@ namespace Portal.ClientEx.Common.Extensions
                 var bytesNeeds = count - totalBytesRead;
                 var bytesRead = currentStream.Read(buffer, offset + totalBytesRead, count - totalBytesRead);
                 totalBytesRead += bytesRead;
-                // A short read is taken as the end of the current stream, and reading moves on to
+                // A read of zero bytes is taken as the end of the current stream, and reading moves on to
                 // the next one.
-                if (bytesRead < bytesNeeds)
+                if (bytesRead == 0)
                 {
                     var readedAnyThing = streamEnumerator.MoveNext();
                     // No streams left; the total read so far is returned, and 0 means the end of
@@ -100,7 +100,7 @@ namespace Portal.ClientEx.Common.Extensions
                 var bytesReadPerIterarion = await currentStream.ReadAsync(buffer, offset + bytesRead, count - bytesRead, cancellationToken)
                     .ConfigureAwait(false);
                 bytesRead += bytesReadPerIterarion;
-                if (bytesReadPerIterarion < bytesNeeds)
+                if (bytesReadPerIterarion == 0)
                 {
                     var readedAnyThing = streamEnumerator.MoveNext();
                     if (!readedAnyThing)
