@@ -99,7 +99,7 @@ namespace Portal.ClientEx.Enigma.Proxy
             // listed hosts do.
             if (targetHosts == null)
                 return !host.Scheme.Equals("http", StringComparison.CurrentCultureIgnoreCase);
-            return !targetHosts.Contains(host);
+            return !targetHosts.Exists(t => string.Equals(t.Host, host.Host, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
