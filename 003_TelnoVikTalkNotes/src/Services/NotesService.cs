@@ -109,10 +109,10 @@ namespace TelnoVik.Talk.Notes.Services
 
         public async Task<Note[]> GetUserNotes(NotesSearch searchParams, bool includeCreatedByUser, bool includeAvailableForUser)
         {
-            // Unlike the room search, this filter never drops removed notes, whatever the search
-            // parameters say.
+            // Like the room search, this filter drops removed notes unless the search parameters
+            // ask for them.
             var query = _notes.GetAll()
-                .Where(note => note.DomainId == searchParams.DomainId)
+                .Where(note => note.DomainId == searchParams.DomainId && (searchParams.IncludeRemoved || note.IsRemoved == false))
                 .Where(note => includeCreatedByUser && note.CreatedBy.Id == searchParams.UserId || includeAvailableForUser && note.ParticipantsAccessEnabled && note.CreatedBy.Id != searchParams.UserId && note.UserIds.Contains(searchParams.UserId));
             if (!string.IsNullOrEmpty(searchParams.SearchTerm))
                 query = query.Where(note => note.Title.Contains(searchParams.SearchTerm, StringComparison.CurrentCultureIgnoreCase));
