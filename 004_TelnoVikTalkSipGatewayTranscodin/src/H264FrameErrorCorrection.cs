@@ -149,6 +149,7 @@ namespace TelnoVik.Talk.SipGateway.Transcoding
                     }
 
                     currentNalStart = currentNalEnd;
+                    zerosCount = 0;
                 }
                 else
                 {

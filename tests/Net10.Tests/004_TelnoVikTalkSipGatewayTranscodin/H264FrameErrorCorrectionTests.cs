@@ -30,4 +30,16 @@ public class H264FrameErrorCorrectionTests
         Assert.Equal(new[] { 1202, 1202, 102 }, packets.Skip(1).Select(p => p.Payload.Length));
         Assert.Equal(idr.Skip(1), packets.Skip(1).SelectMany(p => p.Payload.Skip(2)));
     }
+
+    [Fact]
+    public void A_nal_whose_header_byte_is_01_keeps_its_header_after_the_start_code()
+    {
+        var sps = new byte[] { 0x67, 1, 2, 3, 4, 5 };
+        var slice = new byte[] { 0x01, 0x9A, 0x02, 0x03 }; // NRI 0, type 1: a non-reference slice
+        var frame = new byte[] { 0, 0, 0, 1 }.Concat(sps).Concat(new byte[] { 0, 0, 0, 1 }).Concat(slice).ToArray();
+
+        var packets = new H264FrameErrorCorrection(NullLogger.Instance, 99, 0xCAFE).GetRtpPacketFromFrame(frame, 90000);
+
+        Assert.Equal(new[] { sps, slice }, packets.Select(p => p.Payload));
+    }
 }
