@@ -111,7 +111,7 @@ internal class SipGatewayApiServer : ISipGatewayApiServer
 
     public void Dispose()
     {
-        _webApplication.StopAsync();
+        _webApplication.StopAsync().GetAwaiter().GetResult();
         _webApplication.Dispose();
     }
 
