@@ -47,7 +47,7 @@ public abstract class PushExecutorService<TTask>
             await RunContainer(task: task, host: host, token: token);
             Logger.LogInformation(message: "Контейнер {taskId} запущен на {broadcastingHostId}", task.Id, host.Id);
         }
-        catch (Exception exception)
+        catch (Exception exception) when (exception is not OperationCanceledException || !token.IsCancellationRequested)
         {
             Logger.LogError(exception: exception, message: "Ошибка при запуске контейнера на хосте {broadcastingHostId}", host.Id);
             // The failed host is locked for five minutes before retrying, so the next
