@@ -70,18 +70,21 @@ public class SipGatewaysPushExecutor : PushExecutorService<SipGatewayTask>, ISip
             $"MAX_DURATION_IN_MINUTES={startParams.MaxDuration.TotalMinutes}"
         };
 
-        // Audio calls get the SIP account, transport settings and a QVGA screen; video calls get
-        // only an HD screen size.
+        // All calls get the SIP account and transport settings; audio calls get a QVGA screen,
+        // video calls an HD screen size.
+        environments.AddRange([
+            $"SIP_GW_NUMBER={startParams.SipNumber}",
+            $"SIP_GW_SERVER={startParams.SipServerAddress}",
+            $"SIP_GW_DOMAIN={startParams.SipDomain}",
+            $"SIP_GW_USER={startParams.SipUsername}",
+            $"SIP_GW_PASSWORD={startParams.SipPassword}",
+            $"SIP_NO_TCP={(startParams.DisableTcp ? "1" : "0")}",
+            $"SIP_USE_SRTP={(startParams.DisableSrtp ? "0" : "1")}"
+        ]);
+
         if (!startParams.IsVideoCall)
         {
             environments.AddRange([
-                $"SIP_GW_NUMBER={startParams.SipNumber}",
-                $"SIP_GW_SERVER={startParams.SipServerAddress}",
-                $"SIP_GW_DOMAIN={startParams.SipDomain}",
-                $"SIP_GW_USER={startParams.SipUsername}",
-                $"SIP_GW_PASSWORD={startParams.SipPassword}",
-                $"SIP_NO_TCP={(startParams.DisableTcp ? "1" : "0")}",
-                $"SIP_USE_SRTP={(startParams.DisableSrtp ? "0" : "1")}",
                 $"SCREEN_SIZE={DisplayResolutions.Qvga}",
                 "SIP_ONLY_AUDIO=1"
             ]);
