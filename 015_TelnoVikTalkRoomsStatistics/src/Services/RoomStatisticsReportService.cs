@@ -174,6 +174,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
             .Select(x =>
             {
                 var first = x.First();
+                var duration = x.Aggregate(TimeSpan.Zero, (current, log) => current + ((log.ExitTime ?? to.DateTime) - log.EntryTime));
 
                 return new ParticipantTotalDurationModel
                 {
@@ -182,7 +183,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
                     IsGuest = first.IsGuest,
                     Participant = first.IsGuest ? _translationService.GetLocalizedString("Statistics.Guest", domain.GetLanguage()) : _translationService.GetLocalizedString("Statistics.RegisteredUser", domain.GetLanguage()),
                     SessionHall = first.SessionHall,
-                    Duration = x.Aggregate(TimeSpan.Zero, (current, log) => current + ((log.ExitTime ?? to.DateTime) - log.EntryTime)).ToString(@"hh\:mm\:ss"),
+                    Duration = $"{(int)duration.TotalHours:00}:{duration.ToString(@"mm\:ss")}",
                 };
             }).OrderBy(x => x.ParticipantName);
 

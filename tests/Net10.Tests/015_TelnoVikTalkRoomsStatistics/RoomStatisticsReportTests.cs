@@ -136,6 +136,18 @@ public class RoomStatisticsReportTests : IClassFixture<MongoServerFixture>, ICla
     }
 
     [Fact]
+    public async Task A_participants_total_time_over_a_multi_day_range_keeps_the_hours_past_a_day()
+    {
+        var domain = NewDomain();
+        await Visit(domain, "daily", "", "guest-1", "Пётр", enteredMinutesAgo: 3000, lastSeenMinutesAgo: 2160);
+        await Visit(domain, "daily", "", "guest-1", "Пётр", enteredMinutesAgo: 1500, lastSeenMinutesAgo: 660);
+
+        var report = await Get<IRoomStatisticsReportService>().GetRoomReportAsync(domain, "daily", new DateTimeOffset(_now.AddDays(-3)), new DateTimeOffset(_now));
+
+        Assert.Equal("28:00:00", Assert.Single(report.ParticipantTotalDurations!).Duration);
+    }
+
+    [Fact]
     public async Task A_session_halls_visit_counts_for_its_room_under_the_halls_title_and_a_room_with_a_longer_name_does_not()
     {
         var domain = NewDomain();
