@@ -24,13 +24,15 @@ public class PolymorphicFromSystemTextJsonConverter : Newtonsoft.Json.JsonConver
 
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
-        var discriminator = objectType.GetCustomAttribute<JsonPolymorphicAttribute>()!.TypeDiscriminatorPropertyName;
+        var discriminator = objectType.GetCustomAttribute<JsonPolymorphicAttribute>()!.TypeDiscriminatorPropertyName ?? "$type";
         // Attributes without a discriminator are left out; two attributes with the same
         // discriminator text make ToDictionary throw.
         var derivations = objectType
                           .GetCustomAttributes<JsonDerivedTypeAttribute>()
                           .Where(a => a.TypeDiscriminator != null)
                           .ToDictionary(a => a.TypeDiscriminator!.ToString()!, a => a.DerivedType);
+        if (reader.TokenType == JsonToken.Null)
+            return null;
         var jObject = JObject.Load(reader);
         var value = jObject.GetValue(discriminator).Value<string>();
         // The discriminator value is matched as a string against each attribute's discriminator
