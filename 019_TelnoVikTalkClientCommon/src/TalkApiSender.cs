@@ -97,8 +97,19 @@ namespace TelnoVik.Talk.Client.Common
                         // For streams, SendAsync returns once the headers arrive, so the body is
                         // not buffered in memory.
                         var httpCompletionOption = asStream ? HttpCompletionOption.ResponseHeadersRead : HttpCompletionOption.ResponseContentRead;
-                        using var response = await client.SendAsync(message, httpCompletionOption, cancellationToken);
-                        return await HandleResponse<TResponse>(response, requestRef, asStream, requestSerializerOptions);
+                        var response = await client.SendAsync(message, httpCompletionOption, cancellationToken);
+                        TalkApiResponse<TResponse> handled = null;
+                        try
+                        {
+                            handled = await HandleResponse<TResponse>(response, requestRef, asStream, requestSerializerOptions);
+                            return handled;
+                        }
+                        finally
+                        {
+                            // A returned stream belongs to the caller, so the response stays open for it.
+                            if (handled?.ResponseStream == null)
+                                response.Dispose();
+                        }
                     }
                     catch (HttpRequestException e) when (e.HttpRequestError == HttpRequestError.NameResolutionError)
                     {
