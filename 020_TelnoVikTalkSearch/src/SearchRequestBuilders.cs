@@ -19,8 +19,8 @@ namespace TelnoVik.Talk.Search
             if (string.IsNullOrWhiteSpace(searchRequest.SearchTerm))
                 return Builders<T>.Filter.Empty;
 
-            // Only Contains ignores case, so a term lowered here can miss mixed-case values under
-            // StartWith and Equal.
+            // Every compare behaviour ignores case, so the term lowered here still matches
+            // mixed-case values.
             var lowerCaseSearchTerm = searchRequest.SearchTerm.Trim().ToLowerInvariant();
             // Aggregate without a seed is safe here because the check above guarantees at least
             // one field.
@@ -54,8 +54,8 @@ namespace TelnoVik.Talk.Search
             return compareBehavior switch
                 {
                     CompareBehavior.Contains => Builders<T>.Filter.Regex(comparand, new BsonRegularExpression(Regex.Escape(searchTerm), "i")),
-                    CompareBehavior.StartWith => Builders<T>.Filter.Regex(comparand, new BsonRegularExpression("^" + Regex.Escape(searchTerm))),
-                    CompareBehavior.Equal => Builders<T>.Filter.Eq(comparand, searchTerm),
+                    CompareBehavior.StartWith => Builders<T>.Filter.Regex(comparand, new BsonRegularExpression("^" + Regex.Escape(searchTerm), "i")),
+                    CompareBehavior.Equal => Builders<T>.Filter.Regex(comparand, new BsonRegularExpression("^" + Regex.Escape(searchTerm) + "\\z", "i")),
                     _ => throw new ArgumentOutOfRangeException(nameof(compareBehavior), compareBehavior, null)
                 };
         }
