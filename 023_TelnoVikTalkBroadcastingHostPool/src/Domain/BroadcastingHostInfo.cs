@@ -116,7 +116,7 @@ public class BroadcastingHostInfo : IHasVersion<string>, IHasPrimaryKey<string>
 
     public void UpdateStress(int stress)
     {
-        if (CurrentCpuUsage < 0 || CurrentCpuUsage > 100)
+        if (stress < 0 || stress > 100)
             throw new ArgumentOutOfRangeException(nameof(stress));
         CurrentCpuUsage = stress;
     }
