@@ -164,6 +164,10 @@ namespace TelnoVik.Talk.Platform.UserDomains.Configuration.Calendar
             var ewsSettings = (EwsCalendarIntegrationSettings)integrationSettings;
             EnableSyncPhoto = ewsSettings.EnableSyncPhoto;
             Version = ewsSettings.Version;
+            AuthenticateType = ewsSettings.AuthenticateType;
+            TenantId = ewsSettings.TenantId;
+            ClientId = ewsSettings.ClientId;
+            ClientSecret = ewsSettings.ClientSecret;
             base.SetIntegrationSettings(integrationSettings);
         }
 
