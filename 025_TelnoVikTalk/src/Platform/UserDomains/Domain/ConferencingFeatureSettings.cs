@@ -26,9 +26,9 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
             DisableStreamAdvertisement = disableStreamAdvertisement;
             FeedbackWhenLeaving = feedbackWhenLeaving;
             EnableAnonymousRoomAccessExpiresReminder = enableAnonymousRoomAccessExpiresReminder;
-            // The null-forgiving operator hides that ExternalStreaming can be left null here,
-            // though the property is declared non-nullable.
-            ExternalStreaming = externalStreaming!;
+            // With no external streaming options given, external streaming is turned off rather
+            // than left null.
+            ExternalStreaming = externalStreaming ?? new FeatureOptions(false);
         }
 
         /// <summary>
@@ -383,8 +383,8 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
         public ConferencingFeatureLimit CreateLimit()
         {
             // Rebuilds the tariff side; NumberLimit.FromNumber is the inverse of the
-            // null-for-unlimited mapping in Create. MaxConferenceDurationMinutes is not carried
-            // back.
+            // null-for-unlimited mapping in Create. MaxConferenceDurationMinutes is carried
+            // back as is.
             var conferencingFeatureLimit = new ConferencingFeatureLimit()
             {
                 Available = Available,
@@ -401,7 +401,8 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
                 Enable4K = Enable4K,
                 Enable4KScreenSharing = Enable4KScreenSharing,
                 EnableRemoteControl = EnableRemoteControl,
-                EnableP2P = EnableP2P
+                EnableP2P = EnableP2P,
+                MaxConferenceDurationMinutes = MaxConferenceDurationMinutes
             };
             return conferencingFeatureLimit;
         }
