@@ -91,23 +91,23 @@ public class DomainFeaturesComparer
 
     /// <summary>
     /// Cluster lists are compared as sets with equal length. For example, ["a","b"] matches
-    /// ["b","a"]. The first side also merges in its single PrivateClusterId, but the second side
-    /// uses PrivateClustersIds alone.
+    /// ["b","a"]. Each side also merges in its single PrivateClusterId.
     /// </summary>
     private static bool IsPrivateClusterIdsEquals(RoutingFeatureSettings firstRouting, RoutingFeatureSettings secondRouting)
     {
         var oldClusterIds = GetRoutingClusterIds(firstRouting);
+        var newClusterIds = GetRoutingClusterIds(secondRouting);
 
         if (oldClusterIds == null)
-            return secondRouting.PrivateClustersIds == null;
+            return newClusterIds == null;
 
-        if (secondRouting.PrivateClustersIds == null)
+        if (newClusterIds == null)
             return false;
 
-        if (oldClusterIds.Length != secondRouting.PrivateClustersIds.Length)
+        if (oldClusterIds.Length != newClusterIds.Length)
             return false;
 
-        return oldClusterIds.All(oldId => secondRouting.PrivateClustersIds.Contains(oldId));
+        return oldClusterIds.All(oldId => newClusterIds.Contains(oldId));
     }
 
     /// <summary>
