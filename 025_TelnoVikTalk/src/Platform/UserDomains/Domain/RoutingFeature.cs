@@ -79,8 +79,10 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
         /// still route.
         /// </summary>
         [Obsolete("Поле оставленно для обратной совместимости, Необходимо использовать массив PrivateClustersIds")]
+        [JsonInclude]
         public string? PrivateClusterId { get; private set; }
 
+        [JsonInclude]
         public string[]? PrivateClustersIds { get; private set; }
 
         public static RoutingFeatureSettings CreateDefault()
