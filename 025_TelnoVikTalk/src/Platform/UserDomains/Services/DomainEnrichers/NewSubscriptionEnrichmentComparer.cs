@@ -371,6 +371,7 @@ public class NewSubscriptionEnrichmentComparer : INewDomainFeaturesEnricher
         firstDomainFeatureLimits.Kiosk = firstDomainFeatureLimits.Kiosk.Summarize(secondDomainFeatureSettings.Kiosk);
         firstDomainFeatureLimits.Messenger = firstDomainFeatureLimits.Messenger.Summarize(secondDomainFeatureSettings.Messenger);
         firstDomainFeatureLimits.NativeMobileConferencing = firstDomainFeatureLimits.NativeMobileConferencing.Summarize(secondDomainFeatureSettings.NativeMobileConferencing);
+        firstDomainFeatureLimits.NativeMobileChats = firstDomainFeatureLimits.NativeMobileChats.Summarize(secondDomainFeatureSettings.NativeMobileChats);
         firstDomainFeatureLimits.Notes = firstDomainFeatureLimits.Notes.Summarize(secondDomainFeatureSettings.Notes);
         firstDomainFeatureLimits.PersonalCustomVirtualBackgrounds = firstDomainFeatureLimits.PersonalCustomVirtualBackgrounds.Summarize(secondDomainFeatureSettings.PersonalCustomVirtualBackgrounds);
         firstDomainFeatureLimits.PrivateFileStorage = firstDomainFeatureLimits.PrivateFileStorage.Summarize(secondDomainFeatureSettings.PrivateFileStorage);
