@@ -17,6 +17,7 @@ using TelnoVik.Talk.Platform.UserDomains;
 using TelnoVik.Talk.Platform.UserDomains.Domain;
 using TelnoVik.Talk.Platform.UserDomains.Extensions;
 using TelnoVik.Talk.Platform.UserDomains.Services;
+using TelnoVik.Talk.Platform.UserDomains.Services.DomainEnrichers;
 using Tests.TelnoVikTalkAuditLog;
 using Tests.TelnoVikTalkMongoDbExtensions;
 using Xunit;
@@ -130,5 +131,16 @@ public class UserDomainsTests : IClassFixture<MongoServerFixture>, IClassFixture
         await _service.Create(second, $"other-{_run}.talk.localhost");
         await Assert.ThrowsAsync<EntityAlreadyExistsException>(() => _service.AddOrUpdatePrimaryAddress(second, url, setExpirationDate: false));
         Assert.Null(await _service.FindDomainId(url.Replace("taken", "free"), defaultIfEmpty: false));
+    }
+
+    [Fact]
+    public void The_presentations_total_is_written_when_a_webinar_has_no_presentations_section()
+    {
+        var features = new DomainFeatures();
+        features.Stream.Webinar!.Presentations = null!;
+
+        PresentationsStorageSizeDomainEnricher.UpdateTotalPresentationsSize(features);
+
+        Assert.Equal(0, features.Presentations.TotalStorageSizeMb);
     }
 }

@@ -29,10 +29,11 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services.DomainEnrichers
             var totalPresentationsStorageSize = GetIntSum(presentationsStorageSize, webinarPresentationsStorageSize, broadcastPresentationsStorageSize);
 
             // The same total is written to every section so each one reports the combined storage.
-            domainFeatures.Presentations.TotalStorageSizeMb = totalPresentationsStorageSize;
-            if (domainFeatures.Stream?.Webinar != null)
+            if (domainFeatures.Presentations != null)
+                domainFeatures.Presentations.TotalStorageSizeMb = totalPresentationsStorageSize;
+            if (domainFeatures.Stream?.Webinar?.Presentations != null)
                 domainFeatures.Stream.Webinar.Presentations.TotalStorageSizeMb = totalPresentationsStorageSize;
-            if (domainFeatures.Stream?.Broadcast != null)
+            if (domainFeatures.Stream?.Broadcast?.Presentations != null)
                 domainFeatures.Stream.Broadcast.Presentations.TotalStorageSizeMb = totalPresentationsStorageSize;
         }
 
