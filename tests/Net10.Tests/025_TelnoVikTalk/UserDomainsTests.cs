@@ -4,6 +4,7 @@ using Backyard.Modules;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using MongoDB.Bson;
 using TelnoVik.Talk.AuditLog;
 using TelnoVik.Talk.AuditLog.Extensions;
 using TelnoVik.Talk.Common;
@@ -142,5 +143,29 @@ public class UserDomainsTests : IClassFixture<MongoServerFixture>, IClassFixture
         PresentationsStorageSizeDomainEnricher.UpdateTotalPresentationsSize(features);
 
         Assert.Equal(0, features.Presentations.TotalStorageSizeMb);
+    }
+
+    [Fact]
+    public async Task A_domain_address_read_alone_and_in_a_batch_through_the_cache_is_its_primary_address()
+    {
+        var domain = NewDomain();
+        var url = $"cached-{_run}.talk.localhost";
+        await _service.Create(domain, url);
+
+        Assert.Equal(url, (await _service.EnsurePublicDomainAddress(domain.Id, useCache: true)).Url);
+        Assert.Equal(url, (await _service.GetPublicDomainAddresses([domain.Id]))[domain.Id].Url);
+        Assert.Equal(url, (await _service.EnsurePublicDomainAddress(domain.Id, useCache: true)).Url);
+    }
+
+    [Fact]
+    public async Task Domain_search_pages_follow_the_order_of_ids()
+    {
+        var ids = Enumerable.Range(0, 3).Select(_ => ObjectId.GenerateNewId().ToString()).ToArray();
+        for (var i = ids.Length - 1; i >= 0; i--)
+            await _service.Create(UserDomain.Create(ids[i], $"page-{_run}-{i}", "Page " + _run, UserDomainAuthInfo.Empty),
+                                  $"page-{_run}-{i}.talk.localhost");
+
+        var page = await _service.SearchDomains(new AdminDomainSearchParams($"page-{_run}", null, false, false, Skip: 1, Take: 2));
+        Assert.Equal(ids[1..], page.Select(d => d.Id));
     }
 }

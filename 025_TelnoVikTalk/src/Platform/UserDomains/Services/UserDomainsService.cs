@@ -123,8 +123,8 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
         /// <summary>
         /// Rejects the registry host url, an existing address and a taken friendly name before
         /// writing. The domain document is written before its primary address. If the address
-        /// insert fails with a MongoException, the domain is deleted again and the error is logged
-        /// but not rethrown, so the caller sees no exception.
+        /// insert fails with a MongoException, the domain is deleted again, the error is logged
+        /// and rethrown to the caller.
         /// </summary>
         public async Task Create(UserDomain createDomain, string url)
         {
@@ -147,6 +147,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
                     createDomain.Id,
                     url,
                     e.Message);
+                throw;
             }
         }
 
@@ -243,7 +244,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
 
         /// <summary>
         /// Returns the domain's single primary address and throws when there is none. With
-        /// useCache, the result is cached under the "domainId." key for cacheDomainsPeriod.
+        /// useCache, the domain's address array is cached under the "domainId." key for cacheDomainsPeriod.
         /// </summary>
         public async Task<UserDomainAddress> EnsurePublicDomainAddress(string domainId, bool useCache = false)
         {
@@ -251,12 +252,13 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             if (useCache)
             {
                 var key = CreateDomainAddressesCacheKey(domainId);
-                result = await cache.GetOrCreate(
+                var cachedAddresses = await cache.GetOrCreate(
                     key,
                     async t => await domainAddresses.GetAll()
-                                                    .Where(x => x.DomainId == domainId && x.Primary)
-                                                    .FirstOrDefaultAsync(t),
+                                                    .Where(x => x.DomainId == domainId)
+                                                    .ToArrayAsync(t),
                     cacheDomainsPeriod);
+                result = cachedAddresses?.FirstOrDefault(x => x.Primary);
             }
             else
             {
@@ -285,7 +287,7 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             domain.SetFeatures(modifyFeatures);
             domain.SetFeatureOptions(modifiedFeatureOptions);
             await UpdateFeatures(domain);
-            await NotifyFeatureChanged(modifyDomain.Id, featureType, currentFeatures, modifyDomain.Features);
+            await NotifyFeatureChanged(modifyDomain.Id, featureType, currentFeatures, modifyFeatures);
             LogAuditFeatureChange(modifyDomain.Id, featureType, changedProperties);
         }
 
@@ -688,11 +690,11 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
             if (!searchParams.IncludeRemoved)
                 query = query.Where(x => !x.IsRemoved);
 
-            // Skip is applied before OrderBy, so paging runs over the unordered query.
+            // Skip is applied after OrderBy, so paging runs over the ordered query.
+            query = query.OrderBy(x => x.Id);
             if (searchParams.Skip.HasValue)
                 query = query.Skip(searchParams.Skip.Value);
 
-            query = query.OrderBy(x => x.Id);
             return await query.Take(searchParams.Take).ToArrayAsync();
         }
 
@@ -707,10 +709,10 @@ namespace TelnoVik.Talk.Platform.UserDomains.Services
                             : query.Where(x => x.Url.ToLower().Contains(searchParams.Url!.ToLower()));
             }
 
+            query = query.OrderBy(x => x.Id);
+
             if (searchParams.Skip.HasValue)
                 query = query.Skip(searchParams.Skip.Value);
-
-            query = query.OrderBy(x => x.Id);
 
             return await query.Take(searchParams.Take).ToArrayAsync();
         }
