@@ -32,8 +32,8 @@ namespace TelnoVik.Talk.UserDomains.Domain
         }
 
         /// <summary>
-        /// Only the host and API key are copied from the source, then the base fields.
-        /// EnableFallback keeps its current value.
+        /// The host and API key are copied from the source, then the base fields.
+        /// EnableFallback is copied from the source as well.
         /// </summary>
         public override void SystemModify(FeatureSettings settings)
         {
@@ -42,6 +42,7 @@ namespace TelnoVik.Talk.UserDomains.Domain
             var privateFileStorageSettings = (PrivateFileStorageFeatureSettings)settings;
             Host = privateFileStorageSettings.Host;
             ApiKey = privateFileStorageSettings.ApiKey;
+            EnableFallback = privateFileStorageSettings.EnableFallback;
             base.SystemModify(settings);
         }
 
