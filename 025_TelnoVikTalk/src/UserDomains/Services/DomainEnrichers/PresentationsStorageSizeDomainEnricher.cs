@@ -31,14 +31,17 @@ public class PresentationsStorageSizeDomainEnricher : IDomainEnricher
 
         // The same combined total is written to every presentations block, so each of them reports
         // the whole domain's storage.
-        domain.Features.Presentations.TotalStorageSizeMb = totalPresentationsSizeMb;
+        if (domain.Features.Presentations != null)
+        {
+            domain.Features.Presentations.TotalStorageSizeMb = totalPresentationsSizeMb;
+        }
 
-        if (domain.Features.Stream?.Webinar != null)
+        if (domain.Features.Stream?.Webinar?.Presentations != null)
         {
             domain.Features.Stream.Webinar.Presentations.TotalStorageSizeMb = totalPresentationsSizeMb;
         }
 
-        if (domain.Features.Stream?.Broadcast != null)
+        if (domain.Features.Stream?.Broadcast?.Presentations != null)
         {
             domain.Features.Stream.Broadcast.Presentations.TotalStorageSizeMb = totalPresentationsSizeMb;
         }
