@@ -119,6 +119,7 @@ namespace TelnoVik.Talk.UserDomains.Services
             {
                 await _domains.DeleteAsync(createDomain);
                 _logger.LogError(e, "Не удалось создать пространство {domainId}, url = {domainUrl}, error = {errorMessage}", createDomain.Id, url, e.Message);
+                throw;
             }
         }
 
@@ -329,9 +330,9 @@ namespace TelnoVik.Talk.UserDomains.Services
             domain.SetFeatures(modifyFeatures);
             await UpdateFeatures(domain);
 
-            // The new features are taken from modifyDomain.Features, not modifyFeatures. The event
-            // check compares against that object.
-            await NotifyFeatureChanged(domain.Id, featureType, currentFeatures, modifyDomain.Features);
+            // The new features are taken from modifyFeatures. The event check compares against
+            // that object.
+            await NotifyFeatureChanged(domain.Id, featureType, currentFeatures, modifyFeatures);
 
             LogAuditFeatureChange(domain.Id, featureType, changedProperties);
         }
@@ -711,14 +712,13 @@ namespace TelnoVik.Talk.UserDomains.Services
                 query = query.Where(x => !x.IsRemoved);
             }
 
-            // Skip is applied before OrderBy, so paging depends on the order in which the database
-            // returns documents and not on Id.
+            // OrderBy is applied before Skip, so paging follows the order by Id.
+            query = query.OrderBy(x => x.Id);
+
             if (searchParams.Skip.HasValue)
             {
                 query = query.Skip(searchParams.Skip.Value);
             }
-
-            query = query.OrderBy(x => x.Id);
 
             return await query.Take(searchParams.Take).ToArrayAsync();
         }
