@@ -73,12 +73,12 @@ namespace TelnoVik.Talk.Sip.Common.Codecs
         }
 
         /// <summary>
-        /// Groups formats by their rtpmap string with exact, case-sensitive keys, so "h264/90000"
-        /// and "H264/90000" land in separate lists.
+        /// Groups formats by their rtpmap string with case-insensitive keys, so "h264/90000"
+        /// and "H264/90000" land in the same list.
         /// </summary>
         private static Dictionary<string, List<SDPAudioVideoMediaFormat>> CreateMediaFormatsHashMap([NotNull] List<SDPAudioVideoMediaFormat> mediaFormat)
         {
-            var result = new Dictionary<string, List<SDPAudioVideoMediaFormat>>();
+            var result = new Dictionary<string, List<SDPAudioVideoMediaFormat>>(StringComparer.InvariantCultureIgnoreCase);
             foreach (var sdpAudioVideoMediaFormat in mediaFormat)
             {
                 if (result.ContainsKey(sdpAudioVideoMediaFormat.Rtpmap))
