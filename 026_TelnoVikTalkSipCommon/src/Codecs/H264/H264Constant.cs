@@ -163,6 +163,12 @@ public class H264ProfileLevelId
             return "42e0"; // special case, not in specs, but in common use
         }
 
+        if (Profile == H264Profile.ConstrainedHigh)
+        {
+            // profile-iop 0x0C, matching the "00001100" pattern for ConstrainedHigh.
+            return "640c";
+        }
+
         // Writes profile_idc with a zero profile-iop, for example High becomes "6400". Any
         // constraint flags that were parsed are not written back.
         var profileIop = ProfilePatterns.FirstOrDefault(x => x.Item3 == Profile).Item1.ToString("X2").PadRight(4, '0');
