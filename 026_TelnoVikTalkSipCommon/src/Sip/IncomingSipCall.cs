@@ -145,7 +145,7 @@ public class IncomingSipCall : ChannelBase, IIncomingSipCall
         SipCodecsInformation.SlidesVideoFormat = reInviteSipCodecs.SlidesVideoFormat;
         var slidesVideoFormat = reInviteSipCodecs.SlidesVideoFormat.Value;
 
-        var slidesTrack = new MediaStreamTrack(slidesVideoFormat.VideoFormat, SDPMediaContentTypeEnum.slides, BfcpSession.StreamLabel)
+        var slidesTrack = new MediaStreamTrack(slidesVideoFormat.VideoFormat, SDPMediaContentTypeEnum.slides, BfcpSession?.StreamLabel ?? slidesVideoFormat.StreamLabel)
         {
             MaximumBandwidth = MaxBandwidth
         };
