@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Net;
 using Microsoft.Extensions.Logging;
 
@@ -32,14 +33,14 @@ internal class TcpSpamDetectionService
             return false;
         }
 
-        _newConnections.TryAdd(endPoint.Address, _object);
+        _newConnections.TryAdd(endPoint.Address, endPoint);
 
         return true;
     }
 
     public void Disconnected(IPEndPoint endPoint)
     {
-        if (_newConnections.TryRemove(endPoint.Address, out _))
+        if (_newConnections.TryRemove(new KeyValuePair<IPAddress, object>(endPoint.Address, endPoint)))
         {
             // Reaching here means the connection closed while still idle, so the address is
             // stamped with the current time and banned until that time plus the ban period.
