@@ -212,9 +212,9 @@ namespace TelnoVik.Talk.Rooms.Online
                 return await _members.CountRoomUsersAndRoomsBySubsystem(domainId, isStream);
             }
 
-            // The cache key holds only the domain, so the isStream flag does not change which
-            // cached entry is read.
-            var cacheKey = "room_users_stats_" + domainId;
+            // The cache key holds the domain and the isStream flag, so each subsystem reads its
+            // own cached entry.
+            var cacheKey = "room_users_stats_" + domainId + "_" + (isStream ? "stream" : "rooms");
 
             var result = await _cache.Get<TelnoVik.Talk.Rooms.Online.Entities.RoomUsersAndRoomsCount>(cacheKey, default);
             if (result is not null)
