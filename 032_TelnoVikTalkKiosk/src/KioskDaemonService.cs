@@ -741,6 +741,8 @@ namespace TelnoVik.Talk.Kiosk
         public async Task<bool> SaveKioskRecurrenceEventCancellation(string domainId, string kioskToken, string eventId, string recurrenceEventId)
         {
             var kiosk = await EnsureByToken(domainId, kioskToken);
+            if (kiosk.DomainId != domainId)
+                throw new KioskDaemonNotFoundException(kioskToken, $"Киоск с токеном {kioskToken} не принадлежит пространству");
             LogTopLevelContextScope.Context.Set("kioskId", kiosk.Id);
 
             if (kiosk.Configuration.CheckIn is {IsEnabled: true, RecurrenceEventRemoveEnabled: true})
@@ -805,6 +807,8 @@ namespace TelnoVik.Talk.Kiosk
         public async Task DeleteKioskRecurrenceEventCancellation(string domainId, string kioskToken, string recurrenceEventId)
         {
             var kiosk = await EnsureByToken(domainId, kioskToken);
+            if (kiosk.DomainId != domainId)
+                throw new KioskDaemonNotFoundException(kioskToken, $"Киоск с токеном {kioskToken} не принадлежит пространству");
             await DeleteKioskRecurrenceEventCancellation(kiosk.Id, recurrenceEventId);
         }
 
