@@ -13,7 +13,7 @@ public class PortalRequisitesService : IPortalRequisitesService
 
     /// <summary>
     /// Matches the exact login field; success means at least one user was found, and a failed call
-    /// is not checked before reading the count.
+    /// throws an exception.
     /// </summary>
     public async Task<bool> ContainsUserWithEmail(string email)
     {
@@ -30,6 +30,7 @@ public class PortalRequisitesService : IPortalRequisitesService
                            .Requisites
                            .Users
                            .SearchAsync(searchRequest);
+        result.EnsureSuccess();
         return result!.Response!.TotalCount != 0;
     }
 
