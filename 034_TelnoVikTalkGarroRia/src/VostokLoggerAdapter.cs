@@ -63,7 +63,7 @@ public class VostokLoggerAdapter : ILog
 
     private OutputTemplate GetTemplate(string template)
     {
-        return _templates.GetOrAdd(template, _ => OutputTemplate.Parse(template));
+        return _templates.GetOrAdd(template ?? string.Empty, key => OutputTemplate.Parse(key));
     }
 
     private Microsoft.Extensions.Logging.LogLevel MapLogLevel(Vostok.Logging.Abstractions.LogLevel logLevel)

@@ -79,5 +79,24 @@ namespace Tests.TelnoVikTalkGarroRia
             Assert.StartsWith("POST /auth/v5.19/authenticate-by-pass?login=robot%40talk", signIn);
             Assert.EndsWith(" key=talk-key pass", signIn);
         }
+
+        [Fact]
+        public void An_exception_logged_alone_through_the_vostok_log_reaches_the_logger()
+        {
+            var logger = new ErrorsLogger();
+            var failure = new InvalidOperationException("portal down");
+
+            VostokLoggerAdapter.Wrap(logger).Log(new Vostok.Logging.Abstractions.LogEvent(Vostok.Logging.Abstractions.LogLevel.Error, DateTimeOffset.Now, null, null, failure));
+
+            Assert.Same(failure, Assert.Single(logger.Errors));
+        }
+
+        private class ErrorsLogger : Microsoft.Extensions.Logging.ILogger
+        {
+            public readonly List<Exception> Errors = new List<Exception>();
+            public IDisposable BeginScope<TState>(TState state) => null;
+            public bool IsEnabled(Microsoft.Extensions.Logging.LogLevel logLevel) => true;
+            public void Log<TState>(Microsoft.Extensions.Logging.LogLevel logLevel, Microsoft.Extensions.Logging.EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) => Errors.Add(exception);
+        }
     }
 }
