@@ -87,11 +87,12 @@ public class NackPliAnalyzer : IRtpNackAnalyzer
             Interlocked.Add(ref errorCounter.ErrorCount, (int)packetLoss);
         }
 
-        // Frame totals are added to the running count only when this packet opened a new frame.
+        // Losses before the packet that opened a new frame are moved into the running count at
+        // once; the frame's later losses are added when it is replaced.
         if (!isNew)
             return;
 
-        Interlocked.Add(ref _currentErrorCount, errorCounter!.ErrorCount);
+        Interlocked.Add(ref _currentErrorCount, Interlocked.Exchange(ref errorCounter!.ErrorCount, 0));
         if (_currentErrorCount < ErrorCountThreshold)
             return;
 
@@ -137,6 +138,7 @@ public class NackPliAnalyzer : IRtpNackAnalyzer
                 if (errorCounter.ErrorCount > 0 && Interlocked.Add(ref _currentErrorCount, errorCounter.ErrorCount) >= ErrorCountThreshold)
                     SendPliInternal(timeStamp);
 
+                errorCounter = newErrorCounter;
                 break;
             }
 

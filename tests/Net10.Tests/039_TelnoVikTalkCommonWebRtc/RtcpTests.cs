@@ -52,6 +52,21 @@ public class RtcpTests
         Assert.Equal(1, channel.Requests);
     }
 
+    [Fact]
+    public void Two_lost_video_packets_in_two_frames_are_counted_once_and_ask_for_no_key_frame()
+    {
+        var channel = new KeyFrameCounter();
+        var analyzer = new NackPliAnalyzer(NullLogger.Instance, channel);
+
+        analyzer.Analyze(0, SDPMediaTypesEnum.video, Packet(1, 100));
+        analyzer.Analyze(0, SDPMediaTypesEnum.video, Packet(3, 100));
+        analyzer.Analyze(0, SDPMediaTypesEnum.video, Packet(5, 200));
+        analyzer.Analyze(0, SDPMediaTypesEnum.video, Packet(6, 300));
+        analyzer.Analyze(0, SDPMediaTypesEnum.video, Packet(7, 400));
+
+        Assert.Equal(0, channel.Requests);
+    }
+
     private static RTPPacket Packet(ushort sequenceNumber, uint timestamp) =>
         new() { Header = { SequenceNumber = sequenceNumber, Timestamp = timestamp }, Payload = new byte[10] };
 
