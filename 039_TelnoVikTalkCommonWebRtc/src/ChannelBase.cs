@@ -444,15 +444,14 @@ public abstract class ChannelBase : IChannel
         var       newSize = currentBitRatePerTrack;
         if (avgLeft < 2)
         {
-            // The clamp uses the all-track totals while the value is per track, so with several
-            // streams these bounds are looser than the per-track limits.
-            newSize = Math.Min((uint)(currentBitRatePerTrack * 1.1), MaxBitrate);
-            newSize = Math.Max(newSize, MinBitrate);
+            // The clamp uses the per-track limits, since the value is per track.
+            newSize = Math.Min((uint)(currentBitRatePerTrack * 1.1), maxBitRatePerTrack);
+            newSize = Math.Max(newSize, minBitRatePerTrack);
         }
         else if (avgLeft >= 8)
         {
-            newSize = Math.Min((uint)(currentBitRatePerTrack * 0.9), MaxBitrate);
-            newSize = Math.Max(newSize, MinBitrate);
+            newSize = Math.Min((uint)(currentBitRatePerTrack * 0.9), maxBitRatePerTrack);
+            newSize = Math.Max(newSize, minBitRatePerTrack);
         }
 
         // The interval timer is reset only when the rate actually changes, so stable periods
