@@ -534,9 +534,9 @@ namespace TelnoVik.Talk.Rooms.Services
             if (createdConcurrentlyRoom is null)
                 throw new RoomNotFoundException($"Комната {room.RoomName} не найдена");
 
-            // The patch is applied by the in-memory room's Id, not by the Id of the room read back
-            // above; the re-read only proves that some room with this name now exists.
-            return await FindAndUpdate(room.Id, resultUpdateDefinition);
+            // The patch is applied by the Id of the room read back above, since the in-memory
+            // room was never stored.
+            return await FindAndUpdate(createdConcurrentlyRoom.Id, resultUpdateDefinition);
         }
 
         private async Task<Room> FindAndUpdate(string roomId, IEnumerable<KeyValuePair<Expression<Func<Room, object>>, object>> resultUpdateDefinition)

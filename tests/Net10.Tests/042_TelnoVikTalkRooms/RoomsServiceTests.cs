@@ -145,6 +145,20 @@ public class RoomsServiceTests : IClassFixture<MongoServerFixture>, IClassFixtur
     }
 
     [Fact]
+    public async Task A_moderator_added_to_a_new_room_that_another_caller_stored_first_lands_on_the_stored_room()
+    {
+        var rooms = _host.Services.GetRequiredService<IRoomsService>();
+        var owner = Owner.Create("user-1", OwnerType.User);
+        var domainId = "domain-" + _run;
+        await rooms.CreateOrUpdate(owner, Room.CreateNew(domainId, "daily", "Daily"));
+
+        var updated = await rooms.AppendModerators(owner, Room.CreateNew(domainId, "daily", "Daily"), RoomModerator.CreateByUserKey("user-2"));
+
+        Assert.Equal("user-2", Assert.Single(updated.Moderators!).UserKey);
+        Assert.Equal("user-2", Assert.Single((await rooms.EnsureRoom(domainId, "daily")).Moderators!).UserKey);
+    }
+
+    [Fact]
     public async Task The_stored_template_stays_as_stored_after_a_domain_without_incoming_sip_read_it()
     {
         var templates = _host.Services.GetRequiredService<IRoomTemplateService>();
