@@ -42,6 +42,9 @@ namespace TelnoVik.Talk.ConferenceTools.Session.Handlers
             var messageJsonSources = SDPConverter.EnrichFromMessageJson(jingle);
 
             _rtcPeerConnectionManager.ProcessAddSources(sourceInfos, messageJsonSources);
+            var result = element.Reply();
+            result.RemoveNodes();
+            sender.Send(result);
 
             // Only media kinds with at least one ssrc line or ssrc group are logged.
             var contentNames = sourceInfos
