@@ -221,6 +221,7 @@ public class RTCPeerConnectionManager : IAsyncDisposable
                     _logger.LogDebug("Внешний SDP:{sdp}", _pc.remoteDescription.sdp.ToString());
             };
 
+            var pc = _pc;
             _pc.onconnectionstatechange += state =>
             {
                 _logger.LogDebug("WebRtc соедиенение сменилос статус на {state}.", state);
@@ -230,7 +231,7 @@ public class RTCPeerConnectionManager : IAsyncDisposable
                 {
                     _logger.LogInformation("Закрытие WebRtc. state = failed");
                     OnDisconnected?.Invoke();
-                    _pc.Close("Закрытие соединения");
+                    pc.Close("Закрытие соединения");
                 }
 
                 if (state == RTCPeerConnectionState.disconnected)
