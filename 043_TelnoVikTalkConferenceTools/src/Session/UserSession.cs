@@ -77,6 +77,7 @@ public class UserSession : IUserWebRtcSession, IAsyncDisposable
     private readonly int _maxReconnectingCount = 3;
 
     private bool _isEnded = false;
+    private bool _rtcEventsSubscribed;
 
     /// <summary>
     /// Commands are blocked after close, before sign-in and while a resume is in progress.
@@ -211,21 +212,25 @@ public class UserSession : IUserWebRtcSession, IAsyncDisposable
         try
         {
             _xmppVariables.SignInJid = e.Jid!;
-            // Runs on every sign-in, so each one adds another forwarding subscription.
-            _rtcPeerConnectionManager.OnAccepted += async () =>
-                {
-                    if (OnAccepted != null)
+            // Subscribed once; later sign-ins (stream resume) keep the existing forwarding.
+            if (!_rtcEventsSubscribed)
+            {
+                _rtcEventsSubscribed = true;
+                _rtcPeerConnectionManager.OnAccepted += async () =>
                     {
-                        await OnAccepted();
-                    }
-                };
-            _rtcPeerConnectionManager.OnDisconnected += async () =>
-                {
-                    if (OnDisconnected != null)
+                        if (OnAccepted != null)
+                        {
+                            await OnAccepted();
+                        }
+                    };
+                _rtcPeerConnectionManager.OnDisconnected += async () =>
                     {
-                        await OnDisconnected();
-                    }
-                };
+                        if (OnDisconnected != null)
+                        {
+                            await OnDisconnected();
+                        }
+                    };
+            }
 
             await SignIn();
             if (OnSignIn != null)
