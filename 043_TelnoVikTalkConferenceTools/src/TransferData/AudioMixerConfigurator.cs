@@ -28,6 +28,7 @@ public class AudioMixerConfigurator
         _jitterBufferMixer = new JitterBufferMixer(_clockRate, defaultJitterBuffer, decoderFactory, _logger);
 
         // RTP duration of one frame in clock-rate units: at 48000 Hz, 48 * 20 = 960.
+        _opusFrameSize = (clockRate / 1000) * _frameDurationMs;
         _opusDurationRtpUnits = (uint)((clockRate / 1000) * _frameDurationMs);
 
         Init();
@@ -61,8 +62,8 @@ public class AudioMixerConfigurator
                                                        return;
 
                                                    var shorts = AudioUtils.BytesToShorts(mixedSamples);
-                                                   // Always encodes _opusFrameSize samples per channel,
-                                                   // whatever the clock rate, so the mix must hold at
+                                                   // Encodes _opusFrameSize samples per channel (one
+                                                   // 20 ms frame at the clock rate), so the mix must hold at
                                                    // least that many samples.
                                                    var bytes = _encoder.Encode(shorts, 0, _opusFrameSize, resultBuffer, 0, resultBuffer.Length);
                                                    var shortsBytes = resultBuffer.SubArray(0, bytes);
@@ -83,7 +84,7 @@ public class AudioMixerConfigurator
     private readonly ILogger _logger;
     private readonly int _frameDurationMs = 20;
     /// <summary>
-    /// Samples per channel in one 20 ms frame at 48000 Hz (48 * 20).
+    /// Samples per channel in one 20 ms frame at the clock rate (48 * 20 at 48000 Hz).
     /// </summary>
     private readonly int _opusFrameSize = 960;
     private readonly Concentus.Structs.OpusEncoder _encoder;
