@@ -82,7 +82,8 @@ public class AudioProxy : IDisposable
 
     private Task<RTCPeerConnection> CreatePeerConnection(X509Certificate2? cert)
     {
-        _pc = new RTCPeerConnection(null);
+        var pc = new RTCPeerConnection(null);
+        _pc = pc;
 
         // Offered formats: PCMU at 8000 Hz mono with payload type 0, and Opus at 48000 Hz stereo
         // with payload type 111.
@@ -102,7 +103,7 @@ public class AudioProxy : IDisposable
 
                                            // A failed connection is closed here.
                                            if (state == RTCPeerConnectionState.failed)
-                                               _pc?.Close("ice disconnection");
+                                               pc.Close("ice disconnection");
                                        };
         _pc.OnRtpPacketReceivedByIndex += (Index, ipEndPoint, mediaType, rtpPacket) =>
                                           {
