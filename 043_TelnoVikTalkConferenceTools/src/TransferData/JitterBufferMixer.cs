@@ -103,7 +103,14 @@ public class JitterBufferMixer : IDisposable
                 SyncSource = x.Key,
                 MediaData = x.Value.GetTrackOpusBytes(previewTimeStamp, _generatedTimeStamp)
             }).Select(x => (x.SyncSource, x.MediaData!)).ToList();
-            OnMediaReady?.Invoke(media);
+            try
+            {
+                OnMediaReady?.Invoke(media);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "OnMediaReady handler failed");
+            }
         }
     }
 
@@ -137,9 +144,9 @@ public class JitterBufferMixer : IDisposable
             _startingJitterBuffer = startingJitterBuffer;
             _minJitterBuffer = minJitterBuffer;
             ClockRate = clockRate;
-            // Integer ratio of the mixer rate to the track rate, e.g. 48000 / 16000 = 3; a
-            // non-integer ratio truncates.
-            _clockRateMultiplier = originalTrackClockRate / clockRate;
+            // Ratio of the track rate to the mixer rate, e.g. 16000 / 48000 = 1/3, which maps
+            // mixer ticks onto this track's timestamps.
+            _clockRateMultiplier = (double)clockRate / originalTrackClockRate;
             _jitterBufferTimestampRange = (uint)(ClockRate / 1000 * _startingJitterBuffer.TotalMilliseconds);
             _minJitterBufferTimestampRange = (uint)(ClockRate / 1000 * minJitterBuffer.TotalMilliseconds);
             _decoder = decoder;
