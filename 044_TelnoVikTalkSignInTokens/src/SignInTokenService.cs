@@ -99,9 +99,13 @@ namespace TelnoVik.Talk.SignInTokens
         /// </summary>
         public async Task<SignInToken?> GetTokenByOtp(string otp)
         {
-            var tokenWithOtp = await _tokens.GetAll()
-                                            .FirstOrDefaultAsync(x => x.OneTimePassword != null
-                                                                      && x.OneTimePassword.Password == otp);
+            var tokensWithOtp = await _tokens.GetAll()
+                                             .Where(x => x.OneTimePassword != null
+                                                         && x.OneTimePassword.Password == otp)
+                                             .ToListAsync(CancellationToken.None);
+            var tokenWithOtp = tokensWithOtp.FirstOrDefault(x => !x.IsExpired
+                                                                 && !x.OneTimePassword!.IsExpired
+                                                                 && !x.OneTimePassword.IsUsed);
             if (tokenWithOtp == null
                 || tokenWithOtp.IsExpired
                 || tokenWithOtp.OneTimePassword!.IsExpired
