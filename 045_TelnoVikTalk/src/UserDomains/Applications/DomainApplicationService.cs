@@ -99,7 +99,7 @@ namespace TelnoVik.Talk.UserDomains.Applications
         {
             // The expiry check uses UtcNow, so ExpiredAt is compared as UTC; an application whose
             // ExpiredAt is exactly now is excluded.
-            return await _repository.GetAll().Where(x => !x.IsRemoved && x.TargetApiType == TargetApiType.InternalApi && x.InternalApiName == internalApiName && x.ExpiredAt > DateTime.UtcNow)
+            return await _repository.GetAll().Where(x => !x.IsRemoved && x.TargetApiType == TargetApiType.Internal && x.InternalApiName == internalApiName && x.ExpiredAt > DateTime.UtcNow)
                                               .ToArrayAsync();
         }
 
