@@ -22,7 +22,9 @@ public static class Base64Helper
         var buffer = ArrayPool<byte>.Shared.Rent((int)data.Length);
         try
         {
-            var read = await data.ReadAsync(buffer, ct).ConfigureAwait(false);
+            int read = 0, n;
+            while (read < data.Length && (n = await data.ReadAsync(buffer.AsMemory(read, (int)data.Length - read), ct).ConfigureAwait(false)) > 0)
+                read += n;
             EncodeToUtf8(writer, buffer.AsSpan(..read), utf8LineLength);
         }
         finally

@@ -1,4 +1,6 @@
+using System.Buffers;
 using System.ComponentModel.DataAnnotations;
+using System.Text;
 using Backyard.Extensions;
 using Backyard.Extensions.Validation;
 using Xunit;
@@ -46,5 +48,22 @@ public class ExtensionsTests
     public void Pluralize_applies_exceptions_and_ending_rules(string singular, string plural)
     {
         Assert.Equal(plural, singular.Pluralize());
+    }
+
+    private class ChunkedStream(byte[] data) : MemoryStream(data)
+    {
+        public override ValueTask<int> ReadAsync(Memory<byte> buffer, CancellationToken cancellationToken = default)
+            => base.ReadAsync(buffer[..Math.Min(buffer.Length, 4)], cancellationToken);
+    }
+
+    [Fact]
+    public async Task Base64_encodes_a_stream_that_is_read_in_several_chunks()
+    {
+        var data = Encoding.ASCII.GetBytes("a stream read in chunks");
+        var writer = new ArrayBufferWriter<byte>();
+
+        await Base64Helper.EncodeToUtf8(writer, new ChunkedStream(data));
+
+        Assert.Equal(Convert.ToBase64String(data), Encoding.ASCII.GetString(writer.WrittenSpan));
     }
 }
