@@ -108,10 +108,22 @@ namespace Backyard.Extensions
             // "oolchild".
             ReadOnlySpan<char> lastCharacters = (source.Length > PluralExceptionMaxLength) ? source.AsSpan()[^PluralExceptionMaxLength..] : source;
 
-            // Only the earliest match in the tail is looked up, and it must run to the end of the
-            // word. "manager" matches "man" at 0, the lookup of "manager" fails, and the ending
-            // rules apply.
-            if ((firstPluralExceptionIndex = lastCharacters.IndexOfAny(PluralExceptionWords)) >= 0 && PluralExceptions.TryGetValue(lastCharacters[firstPluralExceptionIndex..], out string? plural))
+            // Every position from the earliest match in the tail is looked up, and the match must
+            // run to the end of the word. "manager" matches "man" at 0, no lookup succeeds, and
+            // the ending rules apply.
+            string? plural = null;
+            firstPluralExceptionIndex = -1;
+
+            for (int i = lastCharacters.IndexOfAny(PluralExceptionWords); i >= 0 && i < lastCharacters.Length; i++)
+            {
+                if (PluralExceptions.TryGetValue(lastCharacters[i..], out plural))
+                {
+                    firstPluralExceptionIndex = i;
+                    break;
+                }
+            }
+
+            if (firstPluralExceptionIndex >= 0 && plural is not null)
             {
                 // This is the number of characters kept before the matched word. For
                 // "schoolchild": 11 - (8 - 3) = 6 ("school"), which gives "schoolchildren".
