@@ -20,6 +20,7 @@ namespace Talk.Platform.EventBus.Api.Client
         private readonly Uri _webSocketUri;
         private ClientWebSocket? _webSocket;
         private CancellationTokenSource? _receiveCts;
+        private readonly SemaphoreSlim _sendLock = new SemaphoreSlim(1, 1);
         private Task? _receiveTask;
         private string? _subscriptionId;
 
@@ -111,12 +112,20 @@ namespace Talk.Platform.EventBus.Api.Client
             var json = message.Serialize();
             var bytes = Encoding.UTF8.GetBytes(json);
 
-            await _webSocket.SendAsync(
-                new ArraySegment<byte>(bytes),
-                WebSocketMessageType.Text,
-                endOfMessage: true,
-                cancellationToken
-            );
+            await _sendLock.WaitAsync(cancellationToken);
+            try
+            {
+                await _webSocket.SendAsync(
+                    new ArraySegment<byte>(bytes),
+                    WebSocketMessageType.Text,
+                    endOfMessage: true,
+                    cancellationToken
+                );
+            }
+            finally
+            {
+                _sendLock.Release();
+            }
         }
 
         private async Task<JsonElement> ReceiveAsync(CancellationToken cancellationToken)
@@ -193,7 +202,8 @@ namespace Talk.Platform.EventBus.Api.Client
                 }
                 catch (Exception)
                 {
-                    break;
+                    // The loop condition ends the loop once the socket is no longer open.
+                    continue;
                 }
             }
         }
