@@ -13,7 +13,7 @@ using StackExchange.Redis;
 namespace TelnoVik.Talk.DistributedCache.Cache;
 
 /// <summary>
-/// Only RedisException is converted to TalkDistributedCacheException, which is what triggers the
+/// Only RedisException (and, on reads, TimeoutException) is converted to TalkDistributedCacheException, which is what triggers the
 /// fallback; serialization errors propagate unchanged.
 /// </summary>
 internal class RedisCache : ITalkDistributedCache
@@ -51,7 +51,7 @@ internal class RedisCache : ITalkDistributedCache
             // Both a missing key and a stored JSON null come back as null.
             return default;
         }
-        catch (RedisException ex)
+        catch (Exception ex) when (ex is RedisException or TimeoutException)
         {
             _logger.LogError(ex, "Во время получения объекта по ключу '{key}' из распределенного кэша произошла непредвиденная ошибка", key);
             throw new TalkDistributedCacheException(ex.Message);
