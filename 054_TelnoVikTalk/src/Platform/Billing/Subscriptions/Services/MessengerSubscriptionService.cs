@@ -44,7 +44,7 @@ internal class MessengerSubscriptionService : IMessengerSubscriptionService
         var tariff = await _cachedTariffsService.GetTariffByNamedId(subscriptionModel.TariffName, DateTime.UtcNow);
 
         var subscriptionId = subscriptionModel.SubscriptionId != null
-            ? (await ValidateManualSubscription(domainId, subscriptionModel.SubscriptionId)).SubscriptionId
+            ? await ResolveExistingSubscriptionId(domainId, subscriptionModel.SubscriptionId, tariff.Id)
             : await ResolveNewSubscriptionId(domainId, tariff.Id);
 
         var subscription = new BillingSubscription(
@@ -159,6 +159,18 @@ internal class MessengerSubscriptionService : IMessengerSubscriptionService
                 $"Подписка {subscriptionId} заведена на тариф, недоступный для ручного управления");
 
         return subscription;
+    }
+
+    private async Task<string> ResolveExistingSubscriptionId(string domainId, string subscriptionId, string tariffId)
+    {
+        var subscription = await ValidateManualSubscription(domainId, subscriptionId);
+        var existingSubscription = await FindManualSubscriptionByTariff(domainId, tariffId);
+        if (existingSubscription is not null && existingSubscription.SubscriptionId != subscription.SubscriptionId)
+            throw new MessengerSubscriptionsUpdateException(
+                ErrorCodes.MessengerSupportAdmin.SubscriptionDuplicateTariffNames,
+                $"Для пространства {domainId} уже есть ручная подписка {existingSubscription.SubscriptionId} на этот тариф");
+
+        return subscription.SubscriptionId;
     }
 
     private async Task<string> ResolveNewSubscriptionId(string domainId, string tariffId)
