@@ -55,6 +55,7 @@ namespace Portal.Auth
             if (string.IsNullOrEmpty(sessionId))
                 throw new ArgumentException(nameof(sessionId));
 
+            Phone = unconfirmedPhone;
             UnconfirmedPhone = unconfirmedPhone;
             SmsTemplate = smsTemplate;
             UserId = userId;
@@ -62,7 +63,7 @@ namespace Portal.Auth
         }
 
         /// <summary>
-        /// Телефонный номер пользователя в случае аутентификации на существующий телефон.
+        /// Телефонный номер пользователя.
         /// </summary>
         public string Phone { get; }
         
