@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Portal.Auth
 {
@@ -24,7 +25,7 @@ namespace Portal.Auth
             ServiceUserId = serviceUserId;
             // The timestamp is kept as fixed day-first text with seconds, for example 05.03.2024
             // 14:07:09, so it always reads the same regardless of culture.
-            Timestamp = timestamp.ToString("dd.MM.yyyy HH:mm:ss");
+            Timestamp = timestamp.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             Sign = sign;
         }
 
