@@ -14,7 +14,9 @@ namespace Portal.DataModel.Cerberus
         protected bool Equals(ServiceModel other)
         {
             // Roles are compared as sets, so order and duplicates don't count; a null Roles list
-            // makes HashSet throw.
+            // only equals another null Roles list.
+            if (Roles == null || other.Roles == null)
+                return string.Equals(Name, other.Name) && Roles == other.Roles;
             var thisRoles = new HashSet<string>(Roles);
             var otherRoles = new HashSet<string>(other.Roles);
 
