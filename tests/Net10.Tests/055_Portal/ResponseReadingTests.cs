@@ -5,6 +5,7 @@ using System.Net;
 using Portal.BillingAccounts;
 using Portal.Common;
 using Portal.DataModel.Cerberus;
+using Permission = Portal.DataModel.CerberusV2.Permission;
 using Portal.DataModel.CerberusV2_2.Entities.Integrations;
 using Portal.DataModel.CerberusV2_2.Entities.Integrations.CerberusTarget;
 using Portal.DataModel.CerberusV2_2.Entities.Integrations.PandoraResource;
@@ -31,6 +32,15 @@ namespace Tests.PortalDataModel
 
             Assert.Equal(resourceId, Assert.IsType<PandoraResource>(integration.ExternalTarget).Id.Id);
             Assert.Equal(new[] { "a", "b" }, Assert.IsType<CerberusTargetRoles>(integration.CerberusTarget).Roles);
+        }
+
+        [Fact]
+        public void Permission_with_a_null_object_reads_no_object_rather_than_the_root()
+        {
+            var permission = PortalJson.Instance.Deserialize<Permission>("{\"Object\":null,\"AllowedOperations\":[\"read\"]}");
+
+            Assert.Null(permission.Object);
+            Assert.Equal(new[] { "read" }, permission.AllowedOperations);
         }
 
         [Fact]

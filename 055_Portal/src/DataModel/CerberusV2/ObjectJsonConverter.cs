@@ -27,6 +27,11 @@ namespace Portal.DataModel.CerberusV2
                 return existingValue;
             }
 
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
+
             return Object.FromString((string)reader.Value);
         }
 
