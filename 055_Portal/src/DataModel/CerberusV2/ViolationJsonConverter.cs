@@ -17,6 +17,11 @@ namespace Portal.DataModel.CerberusV2
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // The concrete violation is chosen by "Type" and then filled from the same JSON.
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
+
             var obj = JObject.Load(reader);
             if (obj == null)
             {
