@@ -33,7 +33,7 @@ namespace Portal.DataModel.Common.Serialization.Json
         {
             if (!jObject.TryGetValue(fieldName, StringComparison.OrdinalIgnoreCase, out var value))
             {
-                return false;
+                return null;
             }
             if (value.Type != JTokenType.Boolean)
             {
