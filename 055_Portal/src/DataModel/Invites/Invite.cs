@@ -39,6 +39,7 @@ namespace Portal.DataModel.Invites
             LinkBehavior = source.LinkBehavior;
             // An empty string becomes null, so both mean "not cancelled by a service".
             CancelledByService = string.IsNullOrEmpty(source.CancelledByService) ? null : source.CancelledByService;
+            CancelledByUser = source.CancelledByUser;
         }
 
         /// <summary>
