@@ -50,7 +50,9 @@ namespace Portal.Requisites
 					if(Content.Updates != null && Content.Updates.HasNotEmptyValue("base/name"))
 						Content.Updates.Remove("base/name");
 					// The key is not added twice when Deletes already holds it.
-					if(Content.Deletes != null && !Content.Deletes.Contains("base/name"))
+					if(Content.Deletes == null)
+						Content = new PatchContent(Content.Updates ?? new Requisites(), new List<string> {"base/name"});
+					else if(!Content.Deletes.Contains("base/name"))
 						Content.Deletes.Add("base/name");
 				}
 			}
