@@ -6,7 +6,9 @@ public class TalkSingleActiveConsumerDefinition<TConsumer> : TalkConsumerDefinit
 {
     protected override void ConfigureConsumer(IReceiveEndpointConfigurator endpointConfigurator, IConsumerConfigurator<TConsumer> consumerConfigurator, IRegistrationContext context)
     {
-        // On other transports this returns without configuring anything.
+        base.ConfigureConsumer(endpointConfigurator, consumerConfigurator, context);
+
+        // On other transports this returns after the base configuration only.
         if (endpointConfigurator is not IRabbitMqReceiveEndpointConfigurator rabbitConfigurator)
             return;
 
