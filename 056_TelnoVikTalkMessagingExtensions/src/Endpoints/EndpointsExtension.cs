@@ -229,7 +229,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
             {
                 // The inner definition must be registered before it is wrapped, so the decorator
                 // can receive it from DI.
-                collection.TryAddScoped(baseDefinitionType);
+                collection.TryAddSingleton(baseDefinitionType);
 
                 baseDefinitionType = baseConsumerDefinitionDecoratorType.GetGenericTypeDefinition().MakeGenericType(baseDefinitionType, versionConsumerType);
             }
