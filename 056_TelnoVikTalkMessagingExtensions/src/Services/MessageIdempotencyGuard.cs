@@ -58,13 +58,13 @@ internal class MessageIdempotencyGuard
         lock (lockObject)
         {
             // The check and the insert run under one lock, so two concurrent deliveries of the
-            // same id cannot both pass. Cache keys are the bare message id, shared by all enabled
-            // pairs.
-            if (_cache.TryGetValue(messageId, out _))
+            // same id cannot both pass. Cache keys combine the enabled pair and the message id.
+            var cacheKey = GetCacheKey(lockObject, messageId);
+            if (_cache.TryGetValue(cacheKey, out _))
                 return true;
 
             _cache.Set(
-                messageId,
+                cacheKey,
                 string.Empty,
                 new MemoryCacheEntryOptions
                 {
@@ -80,7 +80,13 @@ internal class MessageIdempotencyGuard
     /// </summary>
     public void ResetMessageProcessed(string messageId)
     {
-        _cache.Remove(messageId);
+        foreach (var pairKey in _idempotencyEnabledForMessageType)
+            _cache.Remove(GetCacheKey(pairKey, messageId));
+    }
+
+    private static string GetCacheKey(string pairKey, string messageId)
+    {
+        return $"{pairKey}|{messageId}";
     }
 
     private static string GetKey(Type consumerType, Type messageType)

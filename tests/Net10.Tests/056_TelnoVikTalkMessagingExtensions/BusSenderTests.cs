@@ -8,6 +8,7 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using TelnoVik.Talk.Messaging.Extensions.Attribute;
 using TelnoVik.Talk.Messaging.Extensions.Endpoints;
+using TelnoVik.Talk.Messaging.Extensions.Endpoints.Definition;
 using TelnoVik.Talk.Messaging.Extensions.Extensions;
 using TelnoVik.Talk.Messaging.Extensions.Services;
 using Xunit;
@@ -48,6 +49,90 @@ public class BusSenderTests
         {
             await host.StopAsync();
         }
+    }
+
+    [Fact]
+    public async Task Event_reaches_each_of_two_consumers_that_both_deduplicate_it()
+    {
+        var text = Guid.NewGuid().ToString();
+        using var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MassTransit:BusAddress"] = BusAddress,
+                ["MassTransit:Username"] = "guest",
+                ["MassTransit:Password"] = "guest",
+            }))
+            .ConfigureServices((context, services) => services
+                .AddMessaging(context.Configuration.GetMessagingSettings())
+                .Configure<MassTransitHostOptions>(o => o.WaitUntilStarted = true))
+            .UseBackyard<TwoVersionsModule>()
+            .Build();
+        using var startTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        await host.StartAsync(startTimeout.Token);
+        try
+        {
+            // One event with one id, delivered to the first consumer's endpoint and, once handled
+            // there, to the second's, as a publish reaches both.
+            var bus = host.Services.GetRequiredService<IBus>();
+            var messageId = NewId.NextGuid();
+            var first = await bus.GetSendEndpoint(new Uri("exchange:" + MassTransitExtensions.EndpointNameFormatter.Consumer<FirstAuditConsumer>()));
+            await first.Send(new AuditedEvent { Text = text }, x => x.MessageId = messageId);
+            Assert.Equal(text, await FirstAuditConsumer.Received.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+
+            var second = await bus.GetSendEndpoint(new Uri("exchange:" + MassTransitExtensions.EndpointNameFormatter.Consumer<SecondAuditConsumer>()));
+            await second.Send(new AuditedEvent { Text = text }, x => x.MessageId = messageId);
+            Assert.Equal(text, await SecondAuditConsumer.Received.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+
+    public class AuditedEvent
+    {
+        public string Text { get; set; }
+    }
+
+    private class TwoVersionsModule : IModule
+    {
+        public void ConfigureDependencies(IServiceCollection dependencies)
+        {
+            dependencies.AddRegularBroadcastingConsumer<FirstAuditConsumer>();
+            dependencies.AddRegularBroadcastingConsumer<SecondAuditConsumer>();
+        }
+    }
+
+    // Old and new versions both consumed, so the idempotency guard is on for each consumer.
+    [TalkConsumerVersion(NewVersion = "V2", OldConsumerDefinitionType = typeof(RegularBroadcastingConsumerDefinition<>))]
+    public class FirstAuditConsumer(ILogger<FirstAuditConsumer> logger) : AuditConsumer(logger)
+    {
+        public static readonly TaskCompletionSource<string> Received = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public override Task ConsumeAsync(AuditedEvent message, CancellationToken token)
+        {
+            Received.TrySetResult(message.Text);
+            return Task.CompletedTask;
+        }
+    }
+
+    [TalkConsumerVersion(NewVersion = "V2", OldConsumerDefinitionType = typeof(RegularBroadcastingConsumerDefinition<>))]
+    public class SecondAuditConsumer(ILogger<SecondAuditConsumer> logger) : AuditConsumer(logger)
+    {
+        public static readonly TaskCompletionSource<string> Received = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public override Task ConsumeAsync(AuditedEvent message, CancellationToken token)
+        {
+            Received.TrySetResult(message.Text);
+            return Task.CompletedTask;
+        }
+    }
+
+    public abstract class AuditConsumer(ILogger logger) : TalkConsumer<AuditedEvent>(logger)
+    {
+        protected override (string, object)[] GetLogProperties(AuditedEvent message) => [("text", message.Text)];
+
+        protected override (string, object[]) GetErrorLogInfo(AuditedEvent message, Exception exception) => ("Audit failed", []);
     }
 
     public class PingEvent
