@@ -599,11 +599,20 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.TariffPolicy
         public string[] RebuyTariffs { get; set; }
         /// <summary>
         /// The property must be present in the JSON, although an empty array still passes.
-        /// EnumDataType applied to an array property may not check each element, so do not rely on
-        /// it for per-item validation.
+        /// Each element of the array is checked against the defined ApiTariffClientType values.
         /// </summary>
-        [JsonProperty(Required = Newtonsoft.Json.Required.Always), EnumDataType(typeof(ApiTariffClientType), ErrorMessage = "Значение вне диапазона доступных значений")]
+        [JsonProperty(Required = Newtonsoft.Json.Required.Always), EnumArrayDataType(typeof(ApiTariffClientType), ErrorMessage = "Значение вне диапазона доступных значений")]
         public ApiTariffClientType[] AvailableClientTypes { get; set; }
+
+        private sealed class EnumArrayDataTypeAttribute : ValidationAttribute
+        {
+            private readonly EnumDataTypeAttribute _itemAttribute;
+
+            public EnumArrayDataTypeAttribute(Type enumType) => _itemAttribute = new EnumDataTypeAttribute(enumType);
+
+            public override bool IsValid(object value) =>
+                value is Array array ? array.Cast<object>().All(_itemAttribute.IsValid) : _itemAttribute.IsValid(value);
+        }
     }
 }
 
