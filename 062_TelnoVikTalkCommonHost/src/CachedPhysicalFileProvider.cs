@@ -70,6 +70,9 @@ public class CachedPhysicalFileProvider : IFileProvider, IDisposable
                 return;
             }
 
+            // A change token fires only once, so a new one is watched for the next change.
+            _disposableWatchers.Add(_physicalFileProvider.Watch(subPath).RegisterChangeCallback(FileChange, subPath));
+
             var fileBytes = await ReadBytes(file.CreateReadStream());
 
             var cache = new CachedFile(file.Name, file.Length, file.LastModified, fileBytes);
