@@ -26,5 +26,5 @@ internal class ExpirableEventsBuffer
     /// counts as actual.
     /// </summary>
     public bool IsExpiredAt(int ticksTimestamp, TimeSpan lifetimePeriod) =>
-        TimeSpan.FromTicks(ticksTimestamp - CreatedAtTicsTimestamp) > lifetimePeriod;
+        TimeSpan.FromMilliseconds(unchecked(ticksTimestamp - CreatedAtTicsTimestamp)) > lifetimePeriod;
 }
