@@ -55,6 +55,32 @@ namespace Tests.KonturMetrikaApiProducer
         }
 
         [Fact]
+        public void Batches_still_queued_are_sent_when_the_pipe_is_disposed()
+        {
+            using var metrika = new MetrikaStandIn { AnswerDelay = TimeSpan.FromMilliseconds(500) };
+            var client = MetrikaPipeClient.StartBuilder(new SilentLog())
+                .WithEndpoint(metrika.Url)
+                .WithTimeout(TimeSpan.FromSeconds(10))
+                .Build();
+            client.SetTopicSettings("talk", "metrics", new TopicSettings(100, TimeSpan.FromMilliseconds(50)));
+            var topic = client.Topic("talk", "metrics");
+
+            topic.Push(EventBuilder.New("poll", "first").Build());
+            Assert.NotNull(metrika.Next(TimeSpan.FromSeconds(10)));
+            // While the first batch waits for its answer, the second is queued behind it; the third
+            // is the one the dispose drains.
+            topic.Push(EventBuilder.New("poll", "second").Build());
+            Thread.Sleep(300);
+            topic.Push(EventBuilder.New("poll", "third").Build());
+            ((IDisposable)client).Dispose();
+
+            var actions = new List<string>();
+            while (metrika.Next(TimeSpan.FromMilliseconds(300)) is { } request)
+                actions.AddRange(JArray.Parse(request.Body).Select(e => (string)e["path"]["action"]));
+            Assert.Equal(new[] {"second", "third"}, actions);
+        }
+
+        [Fact]
         public async Task An_event_without_action_is_refused_before_anything_is_sent()
         {
             using var metrika = new MetrikaStandIn();

@@ -10,7 +10,7 @@ namespace Tests.KonturMetrikaApiProducer
 {
     /// <summary>
     /// Loopback stand-in for the Metrika pipe service: takes every request, keeps it for the test to read,
-    /// and answers with the status and JSON body the test set (200 and no body by default).
+    /// and answers with the status and JSON body the test set (200 and no body by default), after the delay it set.
     /// </summary>
     public sealed class MetrikaStandIn : IDisposable
     {
@@ -34,6 +34,8 @@ namespace Tests.KonturMetrikaApiProducer
         public Uri Url { get; }
         public int AnswerCode { get; set; } = 200;
         public string AnswerJson { get; set; }
+        /// <summary>How long each answer waits after its request is kept (none by default).</summary>
+        public TimeSpan AnswerDelay { get; set; }
 
         /// <summary>The next request that arrives within the time given, or null.</summary>
         public Received Next(TimeSpan wait) => received.TryTake(out var request, wait) ? request : null;
@@ -53,6 +55,8 @@ namespace Tests.KonturMetrikaApiProducer
                 }
                 var body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 received.Add(new Received(context.Request.HttpMethod, context.Request.Url.AbsolutePath, context.Request.ContentType, body));
+                if (AnswerDelay > TimeSpan.Zero)
+                    await Task.Delay(AnswerDelay);
                 context.Response.StatusCode = AnswerCode;
                 if (AnswerJson != null)
                 {

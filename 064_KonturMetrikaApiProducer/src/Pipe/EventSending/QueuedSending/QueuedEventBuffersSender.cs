@@ -80,6 +80,7 @@ internal class QueuedEventBuffersSender : IQueuedEventBuffersSender
     
     private void SendRoutine()
     {
+        var sendFailed = false;
         do
         {
             needSendEvent.WaitOne();
@@ -90,6 +91,7 @@ internal class QueuedEventBuffersSender : IQueuedEventBuffersSender
                 // Blocking is acceptable here because this is a dedicated thread, not a pool
                 // thread.
                 var sendResult = onlyActualBufferEventSender.TrySendBufferAsync(buffer).Result;
+                sendFailed = sendResult.SendStatus == BufferSendResult.BufferSendStatus.SendFailure;
                 ProcessSendResult(buffer, sendResult);
             }
 
@@ -98,7 +100,7 @@ internal class QueuedEventBuffersSender : IQueuedEventBuffersSender
                 if (sendConcurrentQueue.IsEmpty)
                     needSendEvent.Reset();
             }
-        } while (!isDisposed);
+        } while (!isDisposed || (!sendFailed && !sendConcurrentQueue.IsEmpty));
     }
 
     private void ProcessSendResult(ExpirableEventsBuffer eventsBuffer, BufferSendResult sendResult)
