@@ -37,7 +37,7 @@ internal class StandardHttpClientTransport : ITransport
         // ResponseHeadersRead makes this return once headers arrive; the body is read separately
         // on the next line.
         var response = await httpClient.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, cancellationTokenSource.Token).ConfigureAwait(false);
-        var content = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+        var content = await response.Content.ReadAsByteArrayAsync(cancellationTokenSource.Token).ConfigureAwait(false);
         return responseConverter.Convert(response, response.Content.Headers, content);
     }
 }
