@@ -66,9 +66,8 @@ public class ExtendedRepository<TEntity> : MongoRepository<TEntity, MongoContext
                 MongoClientSettingsConfigurator = settings =>
                                                   {
                                                       // This runs the original configurator first. If that
-                                                      // configurator is null, invoking it throws when the
-                                                      // client settings are built.
-                                                      _configuration.MongoClientSettingsConfigurator(settings);
+                                                      // configurator is null, it is skipped.
+                                                      _configuration.MongoClientSettingsConfigurator?.Invoke(settings);
                                                       settings.ReadPreference = readPreference;
                                                   }
             };
