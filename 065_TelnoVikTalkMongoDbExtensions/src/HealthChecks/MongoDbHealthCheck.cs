@@ -38,9 +38,9 @@ public abstract class MongoDbHealthCheck<TDbContext> : IHealthCheck
         }
         catch (OperationCanceledException)
         {
-            // A cancelled probe is reported as healthy, so a health request that times out or is
-            // aborted never marks the database as failing.
-            return HealthCheckResult.Healthy();
+            // A cancelled probe is reported with the registration's failure status, so a health
+            // request that times out or is aborted marks the database as failing.
+            return new HealthCheckResult(context.Registration.FailureStatus, "MongoDb ping was cancelled before it answered");
         }
         catch (Exception exception)
         {
