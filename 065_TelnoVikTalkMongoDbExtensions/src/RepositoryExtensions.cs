@@ -21,8 +21,7 @@ public static class RepositoryExtensions
         if (entity == null)
         {
             entity = creator();
-            await AddOrUpdate(repository, entity, getter, updater, cancellationToken);
-            return entity;
+            return await AddOrUpdate(repository, entity, getter, updater, cancellationToken);
         }
 
         entity = updater(entity);
