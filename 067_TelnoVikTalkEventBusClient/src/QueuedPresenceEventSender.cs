@@ -158,6 +158,13 @@ namespace TelnoVik.Talk.EventBus.Client
         {
             await _flushTimer.DisposeAsync();
 
+            // Wait for a flush started by an earlier tick to finish before the final one.
+            if (!_disposed)
+            {
+                await _flushLock.WaitAsync();
+                _flushLock.Release();
+            }
+
             // фоновый flush перед выходом
             await FlushAsync();
 

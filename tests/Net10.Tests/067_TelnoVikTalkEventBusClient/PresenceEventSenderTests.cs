@@ -5,9 +5,16 @@ using Backyard.Hosting.Microsoft;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging.Abstractions;
+using Talk.Platform.EventBus.Api.Client;
+using Talk.Platform.EventBus.Api.Models;
 using Talk.Platform.EventBus.Api.Models.Presence;
+using TelnoVik.Talk.Client.Common.Entities;
 using TelnoVik.Talk.EventBus.Client;
 using TelnoVik.Talk.EventBus.Client.Extensions;
+using TelnoVik.Talk.Experiments;
+using TelnoVik.Talk.Experiments.Models;
+using TelnoVik.Talk.Experiments.Services;
 using Xunit;
 
 namespace Tests.TelnoVikTalkEventBusClient;
@@ -62,5 +69,51 @@ public class PresenceEventSenderTests
         Assert.Equal((int)PresenceEvent.EnterMeeting, payload.GetProperty("event").GetInt32());
         Assert.Equal("device-1", payload.GetProperty("deviceId").GetString());
         Assert.Equal("room-1", payload.GetProperty("roomName").GetString());
+    }
+
+    [Fact]
+    public async Task Events_queued_while_a_flush_is_sending_are_sent_when_the_sender_is_disposed()
+    {
+        var eventBus = new HeldEventBus();
+        var sender = new QueuedPresenceEventSender(eventBus, new AllExperimentsOn(), NullLogger<QueuedPresenceEventSender>.Instance);
+
+        sender.EnqueueOnline("domain-1", "user-1", "device-1");
+        await eventBus.FirstPost.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        sender.EnqueueOffline("domain-1", "user-2", "device-2");
+        var disposing = sender.DisposeAsync().AsTask();
+        eventBus.Answer.SetResult();
+        await disposing.WaitAsync(TimeSpan.FromSeconds(10));
+
+        Assert.Equal(["user-1", "user-2"], eventBus.Posted);
+    }
+
+    /// <summary>The event bus holding its answer to the first post until the test lets it go.</summary>
+    private sealed class HeldEventBus : IEventBusApiClient
+    {
+        public TaskCompletionSource FirstPost { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+        public TaskCompletionSource Answer { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+        public List<string> Posted { get; } = [];
+
+        public async Task<TalkApiResponse> PostStateUpdate<TPayload>(List<StateUpdateRequest<TPayload>> requests)
+        {
+            lock (Posted)
+                Posted.AddRange(requests.Select(r => r.UserId));
+            if (FirstPost.TrySetResult())
+                await Answer.Task;
+            return new TalkApiResponse { IsSuccessful = true, StatusCode = HttpStatusCode.OK };
+        }
+
+        public Task<TalkApiResponse<TResponse>> GetState<TResponse>(EventType eventType, string domainId, string userId, params (string parameter, string value)[] queryParameters) => throw new NotSupportedException();
+        public Task<TalkApiResponse> PostEvent<TPayload>(EventType eventType, string domainId, TPayload payload) => throw new NotSupportedException();
+        public Task<IEventBusSubscription> Subscribe(string consumerId, EventType[] eventTypes, SubscribeFilters filters = null, CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    }
+
+    private sealed class AllExperimentsOn : IExperimentService
+    {
+        public Task<bool> IsExperimentEnabled(string experimentName, string userId, string domainAddress) => Task.FromResult(true);
+        public Task<bool> IsExperimentEnabled(string experimentName, ExperimentOptions options) => Task.FromResult(true);
+        public Task<UserExperiments> GetExperiments(string userId, string domainAddress) => throw new NotSupportedException();
+        public Task<UserExperiments> GetExperiments(ExperimentOptions options) => throw new NotSupportedException();
+        public Task<string> GetExperimentData(string experimentName) => throw new NotSupportedException();
     }
 }
