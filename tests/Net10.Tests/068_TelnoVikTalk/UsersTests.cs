@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using MongoDB.Bson;
+using MongoDB.Bson.Serialization;
 using TelnoVik.Talk.AuditLog.Extensions;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Extensions;
@@ -138,5 +139,16 @@ public class UsersTests : IClassFixture<MongoServerFixture>, IClassFixture<Elast
         });
 
         Assert.Equal(new[] { "a-" + _host.Run }, found.Select(u => u.Key).ToArray());
+    }
+
+    [Fact]
+    public void A_guest_with_an_empty_user_id_is_written_and_read_back_as_a_guest()
+    {
+        var guest = new UserInfo { UserId = "", AnonymousName = "Гость", AnonymousId = "guest-" + _host.Run };
+
+        var read = BsonSerializer.Deserialize<UserInfo>(guest.ToBsonDocument());
+
+        Assert.True(read.IsAnonymous);
+        Assert.Equal(("Гость", "guest-" + _host.Run), (read.AnonymousName, read.ParticipantId));
     }
 }
