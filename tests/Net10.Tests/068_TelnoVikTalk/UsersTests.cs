@@ -142,6 +142,22 @@ public class UsersTests : IClassFixture<MongoServerFixture>, IClassFixture<Elast
     }
 
     [Fact]
+    public async Task A_phone_contact_is_added_beside_the_contacts_kept()
+    {
+        var users = _host.Host.Services.GetRequiredService<IUsersService>();
+        var contacts = _host.Host.Services.GetRequiredService<IUserContactsService>();
+        var domain = _host.NewDomain();
+        var anna = User.Create(domain, "anna-" + _host.Run, null, "Анна", "Смирнова", null, null, null, null, null);
+        var boris = User.Create(domain, "boris-" + _host.Run, null, "Борис", "Кузнецов", null, null, null, null, null);
+        await users.CreateUsers([anna, boris]);
+
+        await contacts.AddContact(anna, "Борис", boris.Id, null, null);
+        await contacts.AddContact(anna, "Такси", null, "+79990000000", null);
+
+        Assert.Equal(["Борис", "Такси"], (await contacts.EnsureContactsByUserId(anna.Id)).Select(c => c.Title));
+    }
+
+    [Fact]
     public void A_guest_with_an_empty_user_id_is_written_and_read_back_as_a_guest()
     {
         var guest = new UserInfo { UserId = "", AnonymousName = "Гость", AnonymousId = "guest-" + _host.Run };

@@ -170,7 +170,8 @@ namespace TelnoVik.Talk.Platform.Users.Domain
         {
             // Removing by UserId first keeps one entry per contact user id, so a repeated add
             // replaces the old entry instead of duplicating it.
-            RemoveContact(contact.UserId);
+            if (contact.UserId != null)
+                RemoveContact(contact.UserId);
             var contacts = Contacts?.ToList() ?? new List<UserContact>();
             contacts.Add(contact);
             Contacts = contacts.ToArray();
