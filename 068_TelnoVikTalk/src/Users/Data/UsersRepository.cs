@@ -40,7 +40,12 @@ namespace TelnoVik.Talk.Users.Data
                         return update.Set(expression.Key, expression.Value);
                     }).ToList();
 
-            // Combining the sets sends one round trip; with no pairs the combined update is empty.
+            if (updateDefinitions.Count == 0)
+            {
+                return Task.CompletedTask;
+            }
+
+            // Combining the sets sends one round trip; with no pairs nothing is sent.
             return Entities.FindOneAndUpdateAsync(
                 filter,
                 update.Combine(updateDefinitions));
