@@ -181,9 +181,9 @@ internal sealed class CachedAsyncStream : Stream
             }
             case SeekOrigin.End:
             {
-                // Here the offset is subtracted from Length, so a positive offset moves back from
+                // Here the offset is added to Length, so a negative offset moves back from
                 // the end.
-                Position = Length - offset;
+                Position = Length + offset;
                 break;
             }
             default: throw new ArgumentOutOfRangeException(nameof(origin), origin, null);
