@@ -24,7 +24,7 @@ public static class RecordingExtensions
         if (!int.TryParse(aspectRatioArray[1], out var height))
             height = 0;
 
-        return MediaSize.Create(width * frameHeight / height, frameHeight);
+        return MediaSize.Create(height == 0 ? 0 : width * frameHeight / height, frameHeight);
     }
 
     /// <summary>
