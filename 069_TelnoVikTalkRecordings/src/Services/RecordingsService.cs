@@ -186,7 +186,7 @@ internal class RecordingsService : IRecordingsService, IDisposable
         // Aggregate throws on an empty list. BuildFilters always yields the IsRemoved filter last,
         // so the list holds at least one entry.
         var totalFilter = filters
-                          .Aggregate((totalFilter, currentFilter) => currentFilter.Or(totalFilter));
+                          .Aggregate((totalFilter, currentFilter) => currentFilter.And(totalFilter));
 
         var recordings = _recordingsRepository
                          .GetAll()
