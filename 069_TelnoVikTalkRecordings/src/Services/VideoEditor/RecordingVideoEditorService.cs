@@ -53,6 +53,7 @@ internal class RecordingVideoEditorService : IRecordingVideoEditorService
             throw new VideoEditorVersionChangedException(expectedVersion, current);
 
         var recording = state.Recording;
+        var storedVersion = recording.LastOverallVersion;
         var nextVersion = current + 1;
         // The original snapshot is taken before the first edit so RevertToOriginal has something
         // to restore; it runs on every call.
@@ -61,7 +62,13 @@ internal class RecordingVideoEditorService : IRecordingVideoEditorService
         // Publish of an older version fails its LastOverallVersion filter.
         recording.MoveToNewOverallVersion(nextVersion);
         recording.ModifiedDate = DateTime.UtcNow;
-        await _recordingsRepository.UpdateAsync(recording, token);
+        // The write only succeeds if the stored LastOverallVersion is still the one checked above,
+        // so of two concurrent edits with the same expected version only one creates the task.
+        if (!await _recordingsRepository.TryUpdateByFilter(recording, x => x.LastOverallVersion, storedVersion, token))
+        {
+            var latest = await GetState(domainId, recordingKey, token);
+            throw new VideoEditorVersionChangedException(expectedVersion, latest?.LastOverallVersion ?? current);
+        }
 
         var created = ConferenceRecordingTask.Create(recording.Id, recording.UniqueKey, nextVersion, timeRanges);
         // Queued or Running versions other than the new one are marked Replaced, so only the
