@@ -11,6 +11,6 @@ public static class BaseTaskExtensions
     {
         // A "sip" label key means SIP; any other task, even an unlabelled one, counts as a
         // recording.
-        return source.Labels.Any(i => i.Key == "sip") ? BroadcastingTasksMetricsTags.TaskTypes.Sip : BroadcastingTasksMetricsTags.TaskTypes.Recording;
+        return source.Labels?.Any(i => i.Key == "sip") == true ? BroadcastingTasksMetricsTags.TaskTypes.Sip : BroadcastingTasksMetricsTags.TaskTypes.Recording;
     }
 }

@@ -1,17 +1,20 @@
 using Backyard.Data.MongoDb;
 using Backyard.Hosting.Microsoft;
+using Backyard.Messaging;
 using Backyard.Modules;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using TelnoVik.Talk.Broadcasting.Domain;
 using TelnoVik.Talk.Broadcasting.Tasks;
+using TelnoVik.Talk.Broadcasting.Tasks.Domain;
 using TelnoVik.Talk.Broadcasting.Tasks.Domain.Enums;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings.Domain;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using Tests.TelnoVikTalk025;
 using Tests.TelnoVikTalkMongoDbExtensions;
 using Xunit;
 
@@ -55,4 +58,37 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
         Assert.Null(await tasks.ReserveTask([new("recording", "true")]));
         await host.StopAsync();
     }
+
+    [Fact]
+    public async Task A_frozen_task_without_labels_is_canceled()
+    {
+        using var host = await StartHost();
+        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-2", "https://talk.test", null, Options());
+
+        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: false);
+
+        Assert.Equal(BroadcastingTaskState.Canceled, await StateOf(host, task.Id));
+        await host.StopAsync();
+    }
+
+    private async Task<IHost> StartHost()
+    {
+        var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
+            }))
+            .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration)
+                                                              .AddSingleton<IMessageSender, PublishedMessages>())
+            .UseBackyard<BroadcastingTasksHostModule>()
+            .Build();
+        await host.StartAsync();
+        return host;
+    }
+
+    private static RecordingOptions Options() =>
+        new(null, TimeSpan.FromHours(1), DisplayResolutions.FullHd, false, null, null, null, "creator", default, null, "domain", null, false);
+
+    private static async Task<BroadcastingTaskState> StateOf(IHost host, string taskId) =>
+        (await host.Services.GetRequiredService<IBroadcastingTasksObserverRepository<BaseTask>>().GetByIds<BaseTask>([taskId])).Single().State;
 }
