@@ -243,8 +243,9 @@ public class BroadcastingTaskBooster : IBroadcastingTaskBooster
         var tags = new List<TelemetryTag>
             {
                 new("TaskId", task.Id),
-                new("HostId", task.Labels.FirstOrDefault(i => i.Key == "host.id").Value),
             };
+        if (task.Labels?.FirstOrDefault(i => i.Key == "host.id") is { } hostIdLabel)
+            tags.Add(new TelemetryTag("HostId", hostIdLabel.Value));
 
         _metricsService.Send(new[] { TelemetryMetric.Create("Broadcasting", metricName, 1, TelemetryMetricType.Increment, tags.ToArray()) });
     }

@@ -71,6 +71,18 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
         await host.StopAsync();
     }
 
+    [Fact]
+    public async Task A_frozen_task_without_labels_is_started_again()
+    {
+        using var host = await StartHost();
+        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-3", "https://talk.test", null, Options());
+
+        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: true);
+
+        Assert.Equal(BroadcastingTaskState.ToStart, await StateOf(host, task.Id));
+        await host.StopAsync();
+    }
+
     private async Task<IHost> StartHost()
     {
         var host = new HostBuilder()
