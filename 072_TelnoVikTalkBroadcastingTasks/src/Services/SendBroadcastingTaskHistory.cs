@@ -41,10 +41,15 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Services
 
             await db.SortedSetAddAsync(key, taskId, ttlScore).ConfigureAwait(false);
 
-            // The key's expiry is reset on every add with a ttl, so the whole set lives until the
-            // most recently added entry's ttl runs out, not the longest one.
-            if (ttl > TimeSpan.Zero)
-                await db.KeyExpireAsync(key, ttl).ConfigureAwait(false);
+            // The key's expiry follows the latest-expiring entry, so the whole set lives until the
+            // longest ttl runs out; an entry without a ttl keeps the key without expiry.
+            var longest = await db.SortedSetRangeByRankWithScoresAsync(key, 0, 0, Order.Descending).ConfigureAwait(false);
+            if (longest.Length == 0)
+                return;
+            if (longest[0].Score >= long.MaxValue)
+                await db.KeyPersistAsync(key).ConfigureAwait(false);
+            else
+                await db.KeyExpireAsync(key, TimeSpan.FromMilliseconds(longest[0].Score - _timeProvider.GetUtcNow().ToUnixTimeMilliseconds())).ConfigureAwait(false);
         }
 
         public async Task RemoveBroadcastingTask(string hostName, string taskId)

@@ -11,8 +11,10 @@ using TelnoVik.Talk.Broadcasting.Tasks.Domain;
 using TelnoVik.Talk.Broadcasting.Tasks.Domain.Enums;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings.Domain;
+using TelnoVik.Talk.Broadcasting.Tasks.Services;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Extensions;
+using TelnoVik.Talk.DistributedCache.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
 using Tests.TelnoVikTalk025;
 using Tests.TelnoVikTalkMongoDbExtensions;
@@ -83,14 +85,33 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
         await host.StopAsync();
     }
 
+    [Fact]
+    public async Task A_hosts_task_without_ttl_outlives_a_later_task_with_a_short_ttl()
+    {
+        using var host = await StartHost();
+        var history = host.Services.GetRequiredService<ISendBroadcastingTaskHistory>();
+        var hostName = "host-" + Guid.NewGuid().ToString("N");
+
+        await history.AddBroadcastingTask(hostName, "task-1");
+        await history.AddBroadcastingTask(hostName, "task-2", TimeSpan.FromSeconds(1));
+        await Task.Delay(TimeSpan.FromSeconds(1.5));
+
+        // The expired task-2 is pruned only by a removal, so both are still counted.
+        Assert.Equal(2, await history.GetBroadcastingTasksCount(hostName));
+        await host.StopAsync();
+    }
+
     private async Task<IHost> StartHost()
     {
         var host = new HostBuilder()
             .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
             {
                 ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
+                ["DistributedCache:ConnectionString"] = Environment.GetEnvironmentVariable("TALK_TEST_REDIS") ?? "localhost:6379",
             }))
             .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration)
+                                                              .AddCacheConfiguration(context.Configuration, context.HostingEnvironment)
+                                                              .AddSingleton(TimeProvider.System)
                                                               .AddSingleton<IMessageSender, PublishedMessages>())
             .UseBackyard<BroadcastingTasksHostModule>()
             .Build();
