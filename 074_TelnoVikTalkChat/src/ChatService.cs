@@ -309,7 +309,7 @@ internal partial class ChatService : IChatService, IDisposable
         // Session halls are rooms named roomName followed by "@", so "room@1" is included for
         // "room".
         query = includingSessionHalls ? query.Where(m => m.RoomName == roomName || m.RoomName.StartsWith(roomName + "@")) : query.Where(m => m.RoomName == roomName);
-        return await query.Skip(skip).Take(take).ToArrayAsync();
+        return await query.OrderBy(m => m.Created).ThenBy(m => m.Id).Skip(skip).Take(take).ToArrayAsync();
     }
 
     public async Task<ChatMessage[]> GetRecordingMessages(string domainId, string roomName, string channelId, DateTime? fromDate = null, DateTime? toDate = null, int pageSize = 0, bool ascendingOrder = false)
