@@ -28,9 +28,9 @@ public class PrivateChatRecipientsCache : IPrivateChatRecipientsCache
     /// </summary>
     public async Task<DlpUser?> GetPrivateChatRecipient(string domainId, string roomName, string channelId, string senderId)
     {
-        // The key omits roomName, so two rooms sharing a domain and channel id would share one
-        // cached recipient.
-        var key = $"private.receiver.{domainId}.{channelId}.{senderId}";
+        // The key includes roomName, so two rooms sharing a domain and channel id keep separate
+        // cached recipients.
+        var key = $"private.receiver.{domainId}.{roomName}.{channelId}.{senderId}";
 
         // Checked before touching the cache so a null sender never reaches the factory or the key
         // lookup.
@@ -45,7 +45,7 @@ public class PrivateChatRecipientsCache : IPrivateChatRecipientsCache
 
     private async Task<ChatChannelParticipant[]?> GetPrivateChatParticipants(string domainId, string roomName, string channelId)
     {
-        var key = $"private.participants.{domainId}.{channelId}";
+        var key = $"private.participants.{domainId}.{roomName}.{channelId}";
 
         return await cache.GetOrCreate(
             key,

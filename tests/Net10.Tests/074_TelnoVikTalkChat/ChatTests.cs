@@ -126,6 +126,23 @@ public class ChatTests : IClassFixture<MongoServerFixture>, IClassFixture<Elasti
         Assert.Single(await channels.Get(domainId, ["private-1"]));
     }
 
+    [Fact]
+    public async Task Private_channels_of_the_same_id_in_two_rooms_go_to_DLP_with_their_own_participants()
+    {
+        var domainId = await NewDomainObserving(DomainDlpEventType.RoomPrivateMessageSent);
+        var channels = _host.Services.GetRequiredService<IChatChannelService>();
+        var sender = _host.Services.GetRequiredService<IDlpChatEventsSender>();
+        await channels.GetOrCreate(new ChatChannel(null, domainId, "daily", "private-1", "anna-boris",
+            [new ChatChannelParticipant(null, "anon-anna", "Anna"), new ChatChannelParticipant(null, "anon-boris", "Boris")], DateTime.UtcNow));
+        await channels.GetOrCreate(new ChatChannel(null, domainId, "weekly", "private-1", "anna-vera",
+            [new ChatChannelParticipant(null, "anon-anna", "Anna"), new ChatChannelParticipant(null, "anon-vera", "Vera")], DateTime.UtcNow));
+
+        await sender.SendMessageEvent(ChatMessage.Create(domainId, "m1", "Hi Boris", "private-1", "daily", _anna, null, null, false, ChatMessageStatus.Unknown), "session-1", null);
+        await sender.SendMessageEvent(ChatMessage.Create(domainId, "m2", "Hi Vera", "private-1", "weekly", _anna, null, null, false, ChatMessageStatus.Unknown), "session-1", null);
+
+        Assert.Equal(["anon-boris", "anon-vera"], _published.Events.OfType<RoomPrivateMessageSentEvent>().Select(e => e.Recipient.UserId));
+    }
+
     private static ChatMessage Message(string domainId, string clientId, string text, string channelId, UserInfo author, ChatMessageStatus status) =>
         ChatMessage.Create(domainId, clientId, text, channelId, "daily", author, null, null, false, status);
 
