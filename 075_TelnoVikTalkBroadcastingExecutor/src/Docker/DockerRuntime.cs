@@ -148,6 +148,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Docker
                     // The caller's token is passed directly rather than through GetToken, so the
                     // wait has no 60-second limit.
                     returnValue = await client.Containers.WaitContainerAsync(containerId, cancellationToken);
+                    return returnValue;
                 }
                 catch (DockerContainerNotFoundException)
                 {
