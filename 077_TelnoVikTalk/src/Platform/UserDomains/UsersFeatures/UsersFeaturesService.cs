@@ -52,10 +52,9 @@ internal class UsersFeaturesService : IUsersFeaturesService
             return false;
         if (await IsFeatureForAllUsers(domain, featureType))
             return true;
-        // This lookup matches user and feature only, not the domain, unlike the other grant
-        // queries.
+        // This lookup matches domain, user and feature, like the other grant queries.
         return await _usersFeatures.GetAll()
-                                   .AnyAsync(x => x.UserId == user.Id && x.FeatureType == featureType);
+                                   .AnyAsync(x => x.DomainId == domain.Id && x.UserId == user.Id && x.FeatureType == featureType);
     }
 
     /// <summary>
