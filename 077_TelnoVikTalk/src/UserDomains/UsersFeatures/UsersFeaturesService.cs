@@ -132,7 +132,7 @@ namespace TelnoVik.Talk.UserDomains.UsersFeatures
             var domain = await _domainsService.EnsureDomainById(user.DomainId);
             var feature = FeatureIdentifier.FindInDomain(featureType, domain);
             if (!IsFeatureAvailable(feature))
-                throw new DomainFeatureForbiddenException(domain, feature.GetType().Name, "Feature not available");
+                throw new DomainFeatureForbiddenException(domain, feature?.GetType().Name ?? featureType.ToString(), "Feature not available");
             // Returns the domain settings themselves; callers must not change them.
             if (await IsFeatureForAllUsers(domain, featureType))
                 return feature;
