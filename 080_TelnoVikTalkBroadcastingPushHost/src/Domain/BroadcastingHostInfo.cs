@@ -120,7 +120,7 @@ namespace TelnoVik.Talk.Broadcasting.Push.HostPool.Domain
 
         public void UpdateStress(int stress)
         {
-            if (CurrentCpuUsage is < 0 or > 100)
+            if (stress is < 0 or > 100)
                 throw new ArgumentOutOfRangeException(nameof(stress));
 
             CurrentCpuUsage = stress;
