@@ -147,7 +147,7 @@ internal class WebSocketWebRtcSignalling
 
                     if (MessageReceived != null)
                     {
-                        _ = Task.Run(() => MessageReceived?.Invoke(signallingMessage));
+                        _messageProcessing = _messageProcessing.ContinueWith(_ => MessageReceived?.Invoke(signallingMessage), TaskScheduler.Default);
                     }
                 }
                 catch (OperationCanceledException)
@@ -178,6 +178,7 @@ internal class WebSocketWebRtcSignalling
     private volatile bool _isConnecting;
 
     private WebSocket? _webSocket;
+    private Task _messageProcessing = Task.CompletedTask;
     
     private readonly JsonSerializerOptions _jsonOptions = new()
                                                           {
