@@ -118,10 +118,10 @@ public static class OpenTelemetryExtensions
         var hostName = string.IsNullOrEmpty(config!.Instance) ? Environment.MachineName : config.Instance;
         var attributes = new Dictionary<string, object?>
                          {
-                             ["project"] = config.Otlp.Environment?.ProjectName ?? config.ProjectName,
-                             ["subproject"] = config.Otlp.Environment?.SubProjectName ?? config.SubProjectName,
-                             ["application"] = config.Otlp.Environment?.ServiceName ?? config.ServiceName,
-                             ["environment"] = config.Otlp.Environment?.Environment ?? config.Environment,
+                             ["project"] = config.Otlp?.Environment?.ProjectName ?? config.ProjectName,
+                             ["subproject"] = config.Otlp?.Environment?.SubProjectName ?? config.SubProjectName,
+                             ["application"] = config.Otlp?.Environment?.ServiceName ?? config.ServiceName,
+                             ["environment"] = config.Otlp?.Environment?.Environment ?? config.Environment,
                              ["instance"] = hostName
                          };
         if (extended == null) return attributes;
@@ -133,9 +133,9 @@ public static class OpenTelemetryExtensions
     private static string GetHeaders(OtlpExportProtocol protocol, string? apiKey)
     {
         // Header names are lowercased for gRPC, where metadata keys must be lowercase; the key
-        // value is lowercased as well.
+        // value is kept as given.
         if (protocol == OtlpExportProtocol.Grpc)
-            return $"X-Kontur-Apikey={apiKey}".ToLower();
+            return $"{"X-Kontur-Apikey".ToLower()}={apiKey}";
         return $"X-Kontur-Apikey={apiKey}";
     }
 
