@@ -129,12 +129,14 @@ public class AbonentsApiClient : IAbonentsApiClient
     }
 
     /// <summary>
-    /// Search first, create only when nothing is found. A failed search also falls through to
-    /// creation. Two or more matches throw rather than picking one.
+    /// Search first, create only when nothing is found. A failed search throws rather than
+    /// falling through to creation. Two or more matches throw rather than picking one.
     /// </summary>
     private async Task<Abonent> FindOrCreateAbonent(SearchForm searchForm, string requisiteTypeName)
     {
         var searchResult = await SearchAsync(searchForm);
+        if(!searchResult.Success)
+            throw new AbonentsApiClientException("Не удалось выполнить поиск абонентов по запросу: " + JsonConvert.SerializeObject(searchForm));
         if(searchResult.Success)
         {
             // Zero matches leave the switch and go on to creation.
