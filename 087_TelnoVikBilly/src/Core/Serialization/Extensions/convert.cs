@@ -129,13 +129,16 @@ namespace TelnoVik.Billy.Core.Serialization.Extensions
         }
 
         /// <summary>
-        /// A single Read may return fewer bytes than asked even before the end, so a short read
-        /// here throws although more data may still arrive.
+        /// A single Read may return fewer bytes than asked even before the end, so reads repeat
+        /// until the block is full; only the stream ending first throws.
         /// </summary>
         public static byte[] ReadBytes(this Stream stream, int dataSize)
         {
             var buffer = new byte[dataSize];
-            var actualSize = stream.Read(buffer, 0, dataSize);
+            var actualSize = 0;
+            int read;
+            while (actualSize < dataSize && (read = stream.Read(buffer, actualSize, dataSize - actualSize)) > 0)
+                actualSize += read;
             if (actualSize != dataSize)
                 throw new UnexpectedStreamEndException(string.Format("Unexpected stream end. expected read {0} bytes, but was {1} bytes", dataSize, actualSize));
             return buffer;
