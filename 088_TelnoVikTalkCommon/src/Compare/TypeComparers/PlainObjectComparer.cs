@@ -41,7 +41,9 @@ internal class PlainObjectComparer : TypeComparerBase
         {
             // Interface properties are checked against the excluded attributes here, since
             // SelectComparableProperties only filters the concrete types.
-            if (excludedAttributes.Any(attributeType => Attribute.IsDefined(property, attributeType)))
+            if (excludedAttributes.Any(attributeType => Attribute.IsDefined(property, attributeType))
+                || IsExcludedOnImplementation(before.GetType(), property, excludedAttributes)
+                || IsExcludedOnImplementation(after.GetType(), property, excludedAttributes))
                 continue;
                 
             var beforePropertyValue = property.GetValue(before);
@@ -106,6 +108,18 @@ internal class PlainObjectComparer : TypeComparerBase
                                     .ToDictionary(pi => pi.Name, pi => pi);
         
         return commonPropertyBeforeInterface;
+    }
+
+    private static bool IsExcludedOnImplementation(Type type, PropertyInfo interfaceProperty, Type[] excludedAttributes)
+    {
+        var map = type.GetInterfaceMap(interfaceProperty.DeclaringType!);
+        var index = Array.IndexOf(map.InterfaceMethods, interfaceProperty.GetMethod);
+        if (index < 0)
+            return false;
+        var targetMethod = map.TargetMethods[index];
+        return type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                   .Where(p => p.GetMethod == targetMethod)
+                   .Any(p => excludedAttributes.Any(attributeType => Attribute.IsDefined(p, attributeType)));
     }
 
     private IReadOnlyList<PropertyInfo> SelectComparableProperties(Type type, Type[] nonComparablePropertyAttributes)
