@@ -21,6 +21,16 @@ public class HtmlSanitizeTests
     }
 
     [Fact]
+    public void Html_mode_keeps_an_allowed_link_whose_path_has_a_dot()
+    {
+        var sanitizer = TalkHtmlSanitizer.Init(TalkHtmlSanitizeMode.KeepBaseHtml, new[] { "talk.example.ru" }, new[] { "a" });
+
+        var result = sanitizer.Sanitize("<a href=\"https://talk.example.ru/files/plan.pdf\">plan</a>");
+
+        Assert.Contains("href=\"https://talk.example.ru/files/plan.pdf\"", result);
+    }
+
+    [Fact]
     public void Plain_text_mode_strips_every_tag()
     {
         var sanitizer = TalkHtmlSanitizer.Init(TalkHtmlSanitizeMode.PlainText);

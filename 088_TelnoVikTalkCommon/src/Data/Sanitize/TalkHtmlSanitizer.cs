@@ -194,7 +194,7 @@ public class TalkHtmlSanitizer
         var wsCount = tag.InnerHtml.Length - text.Length;
         var ws = new string(' ', wsCount);
 
-        tag.InnerHtml = text + " " + href + ws;
+        tag.InnerHtml = text + " " + System.Net.WebUtility.HtmlEncode(href) + ws;
     }
 
     private void FilterUrls(object? _, FilterUrlEventArgs e)
@@ -226,6 +226,7 @@ public class TalkHtmlSanitizer
         if (string.IsNullOrWhiteSpace(text))
             return text!;
         var matchCollection = UrlRegex.Matches(text);
+        var tagSpans = HtmlTagRegex.Matches(text).Cast<Match>().ToList();
 
         if (matchCollection.Count == 0)
             return text;
@@ -242,7 +243,8 @@ public class TalkHtmlSanitizer
             // will contain html tags and will be not included in _allowedDomains, so to parse resulting url
             // here at first we need to determine and save all needed matched groups then run href finder
             // and form resulting string
-            if (AllowedUrl(match.Value))
+            if (AllowedUrl(match.Value)
+                || tagSpans.Any(t => match.Index >= t.Index && match.Index < t.Index + t.Length))
             {
                 stb.Append(match.Value);
                 currentIndex = match.Index + match.Length;
@@ -312,6 +314,11 @@ public class TalkHtmlSanitizer
     /// of 1 to 6 letters or digits.
     /// </summary>
     private static readonly Regex UrlRegex = new(@"((?:https?|mailto|ftp):)?(\/\/)?([-\p{L}\d@:%._\-\+~#=]+)(\.[\p{L}\d]{1,6})", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+
+    /// <summary>
+    /// Matches a whole markup tag, including quoted attribute values.
+    /// </summary>
+    private static readonly Regex HtmlTagRegex = new(@"<[^""'>]*(?:""[^""]*""[^""'>]*|'[^']*'[^""'>]*)*>", RegexOptions.Compiled);
 
     /// <summary>
     /// Empties the element so its text is not kept when child nodes are preserved.
