@@ -17,6 +17,7 @@ namespace TelnoVik.Talk.Common
         private readonly CancellationTokenSource _tokenSource = new CancellationTokenSource();
         public readonly TimeSpan UpdatePeriod;
         private volatile ConcurrentDictionary<string, TEntity> _entitiesToProcess = new ConcurrentDictionary<string, TEntity>();
+        private readonly object _swapLock = new object();
 
         public DbEntitiesBatchingProcessor(Func<ICollection<TEntity>, Task> processFunction, TimeSpan updatePeriod, bool autoClearAfterProcess, ILogger logger)
         {
@@ -29,7 +30,8 @@ namespace TelnoVik.Talk.Common
 
         public bool TryAddEntity(string key, TEntity entity)
         {
-            return _entitiesToProcess.TryAdd(key, entity);
+            lock (_swapLock)
+                return _entitiesToProcess.TryAdd(key, entity);
         }
 
         public bool TryRemoveEntity(string key)
@@ -49,7 +51,8 @@ namespace TelnoVik.Talk.Common
 
         public void AddOrUpdateEntity(string key, TEntity entity)
         {
-            _entitiesToProcess.AddOrUpdate(key, entity, (_, _) => entity);
+            lock (_swapLock)
+                _entitiesToProcess.AddOrUpdate(key, entity, (_, _) => entity);
         }
 
         public async Task FlushAsync()
@@ -71,10 +74,14 @@ namespace TelnoVik.Talk.Common
                 {
                     if (_entitiesToProcess.Count > 0)
                     {
-                        var entities = _entitiesToProcess;
-                        if (_autoClearAfterProcess)
-                            _entitiesToProcess = new ConcurrentDictionary<string, TEntity>();
-                        var values = entities.Values;
+                        ICollection<TEntity> values;
+                        lock (_swapLock)
+                        {
+                            var entities = _entitiesToProcess;
+                            if (_autoClearAfterProcess)
+                                _entitiesToProcess = new ConcurrentDictionary<string, TEntity>();
+                            values = entities.Values;
+                        }
                         await _processFunction(values);
                     }
                 }
