@@ -33,8 +33,8 @@ public static class ConcurrentExtensions
 
         foreach (var action in actions)
         {
-            // Finished tasks are only checked before starting the next action, so failures after
-            // the last start surface nowhere.
+            // Finished tasks are checked before starting the next action; failures after the last
+            // start are checked once all tasks have completed.
             if (captureExceptionAndBreak)
                 while (exceptions.TryDequeue(out var previewTask))
                 {
@@ -71,12 +71,20 @@ public static class ConcurrentExtensions
                          .ContinueWith(previewTask => exceptions.Enqueue(previewTask), token));
             else
                 tasks.Add(Task.Run(action, token)
-                              .ContinueWith(_ => semaphoreSlim.SafeRelease(), token));
+                              .ContinueWith(t => { semaphoreSlim.SafeRelease(); return t; }, token).Unwrap());
         }
 
         // Faults from the continuations surface here; cancellation of the token makes them throw
         // as canceled.
         await Task.WhenAll(tasks);
+
+        if (captureExceptionAndBreak)
+            while (exceptions.TryDequeue(out var previewTask))
+            {
+                var exception = await previewTask;
+                if (exception != null)
+                    throw exception;
+            }
     }
 
     public static async Task RunParallel(this IEnumerable<Func<Task>> actions, int maxDegreeOfParallelism, int initCapacityCount = -1, CancellationToken token = default)
@@ -92,7 +100,7 @@ public static class ConcurrentExtensions
         {
             await semaphoreSlim.WaitAsync(token);
             tasks.Add(Task.Run(action, token)
-                          .ContinueWith(_ => semaphoreSlim.SafeRelease(), token));
+                          .ContinueWith(t => { semaphoreSlim.SafeRelease(); return t; }, token).Unwrap());
         }
 
         await Task.WhenAll(tasks);
