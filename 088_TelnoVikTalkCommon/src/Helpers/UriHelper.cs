@@ -10,9 +10,9 @@ public static class UriHelper
     public static IEnumerable<(string url, Uri uri)> ExtractUrlsForDomains(string text, IEnumerable<string> domainAddresses)
     {
         // Domains are regex-escaped and alternated, e.g. "a.com" and "b.org" give
-        // "(a\.com|b\.org)/[^<>\"'\s]+".
+        // "(a\.com|b\.org)/[^<>\"'\s]+", which must start a token or follow its scheme.
         var urlParts = string.Join('|', domainAddresses.Select(Regex.Escape));
-        urlParts = '(' + urlParts + ')' + PathSuffix;
+        urlParts = @"(?<=(?:^|[\s<>""'(\[])(?:https?://)?)" + '(' + urlParts + ')' + PathSuffix;
         // Built per call because the domain list varies; not compiled or cached.
         var regex = new Regex(urlParts);
         var urlVariants = regex.Matches(text).Select(x => UrlSanitize(x.Value));
