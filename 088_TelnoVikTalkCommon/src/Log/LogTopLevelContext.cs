@@ -32,11 +32,14 @@ public class LogTopLevelContext : ILogEventEnricher
     {
         if (IsDummy)
             return;
-        foreach (var (key, value) in _properties!)
+        lock (_properties!)
         {
-            var logEventProperty = propertyFactory.CreateProperty(key, value);
-            // Properties already on the event take precedence over these.
-            logEvent.AddPropertyIfAbsent(logEventProperty);
+            foreach (var (key, value) in _properties)
+            {
+                var logEventProperty = propertyFactory.CreateProperty(key, value);
+                // Properties already on the event take precedence over these.
+                logEvent.AddPropertyIfAbsent(logEventProperty);
+            }
         }
     }
 
@@ -46,7 +49,8 @@ public class LogTopLevelContext : ILogEventEnricher
         if (IsDummy || value == null || value is string { Length: 0 })
             return this;
 
-        _properties![name] = value;
+        lock (_properties!)
+            _properties[name] = value;
         return this;
     }
 
@@ -73,8 +77,9 @@ public class LogTopLevelContext : ILogEventEnricher
     {
         if (IsDummy)
             return;
-        foreach (var name in names)
-            _properties!.Remove(name);
+        lock (_properties!)
+            foreach (var name in names)
+                _properties.Remove(name);
     }
 
     /// <summary>
