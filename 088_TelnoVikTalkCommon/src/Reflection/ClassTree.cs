@@ -34,7 +34,7 @@ namespace TelnoVik.Talk.Common.Reflection
             foreach (var prop in typeof(T).GetProperties(_bindingFlags))
             {
                 var featureValue = prop.GetValue(features);
-                if (featureValue != null && _typesToReveal.Any(x => featureValue.GetType().IsSubclassOf(x)))
+                if (featureValue != null && _typesToReveal.Any(x => x.IsAssignableFrom(featureValue.GetType())))
                 {
                     var props = FillRevealedProperties(featureValue.GetType().Name, featureValue);
                     foreach (var kvp in props)
@@ -86,12 +86,12 @@ namespace TelnoVik.Talk.Common.Reflection
 
         private bool NeedRevealType(object? featureValue)
         {
-            return featureValue != null && _typesToReveal.Any(x => featureValue.GetType().IsSubclassOf(x));
+            return featureValue != null && _typesToReveal.Any(x => x.IsAssignableFrom(featureValue.GetType()));
         }
 
         private bool TypeIsIgnored(object? featureValue)
         {
-            return featureValue != null && _typesToIgnore.Any(x => featureValue.GetType().IsSubclassOf(x));
+            return featureValue != null && _typesToIgnore.Any(x => x.IsAssignableFrom(featureValue.GetType()));
         }
 
         private void AddResult(ref Dictionary<string, List<string>> result, KeyValuePair<string, List<string>> kvp)
