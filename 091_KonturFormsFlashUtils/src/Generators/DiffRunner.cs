@@ -30,8 +30,8 @@ namespace Kontur.Forms.Flash.Utils.Generators
         }
         
         /// <summary>
-        /// The encoding is passed to the tool as EncodingForA and EncodingForB, so it must be a
-        /// name the tool accepts.
+        /// The encoding is passed to the tool (but not to plain diff or diff3) as EncodingForA and
+        /// EncodingForB, so it must be a name the tool accepts.
         /// </summary>
         public static DiffRunner Create(string diffPath, string encoding = "System")
         {
@@ -65,7 +65,11 @@ namespace Kontur.Forms.Flash.Utils.Generators
             using (var process = new Process())
             {
                 process.StartInfo.FileName = path;
-                process.StartInfo.Arguments = Quote(aFilePath) + " " + Quote(bFilePath) + " --cs EncodingForA=" + encoding + " --cs EncodingForB=" + encoding;
+                var toolName = Path.GetFileNameWithoutExtension(path);
+                var isPlainDiff = string.Equals(toolName, "diff", StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(toolName, "diff3", StringComparison.OrdinalIgnoreCase);
+                process.StartInfo.Arguments = Quote(aFilePath) + " " + Quote(bFilePath)
+                    + (isPlainDiff ? string.Empty : " --cs EncodingForA=" + encoding + " --cs EncodingForB=" + encoding);
                 process.Start();
                 process.WaitForExit();
             }
