@@ -170,7 +170,7 @@ namespace TelnoVik.Formats.Fns.PropertiesGetters
             // Added even when every lookup returned null.
             entries.Add(new PropEntry("BossName", representantOfOrganisation1));
             if (!string.IsNullOrEmpty(reader.Read("СвПред/НаимОргПред")))
-                entries.Add(new PropEntry("NaimOrgUpPred", fioRepresentative));
+                entries.Add(new PropEntry("NaimOrgUpPred", reader.Read("СвПред/НаимОргПред")));
         }
 
         protected virtual HashSet<PropEntry> GetAdditionalProperties()
