@@ -78,9 +78,9 @@ namespace TelnoVik.Formats.Fss
                         gfv, classificationProvider);
 
             var descriptionPeriodHelper = snapshot.DescriptionPeriodHelper;
-            // For quarterly forms the description is built without year and quarter; otherwise an
-            // unparsable year is passed as 0.
-            var desc = (snapshot.FormatProperties.GetTitleDescription(gfv).Period & Periodicity.Quarter) == Periodicity.Quarter
+            // For non-quarterly forms the description is built without year and quarter; otherwise
+            // an unparsable year is passed as 0.
+            var desc = (snapshot.FormatProperties.GetTitleDescription(gfv).Period & Periodicity.Quarter) != Periodicity.Quarter
                            ? descriptionPeriodHelper.GetPeriodDescription(gfv, null, null)
                            : descriptionPeriodHelper.GetPeriodDescription(gfv, int.TryParse(year, out var y) ? y : 0, quart);
             PeriodDescription = desc;

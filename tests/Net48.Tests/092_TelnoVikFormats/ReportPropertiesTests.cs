@@ -7,6 +7,7 @@ using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.Resolver;
 using TelnoVik.Formats;
 using TelnoVik.Formats.Fns;
+using TelnoVik.Formats.Fss;
 using TelnoVik.Formats.Stat;
 using TelnoVik.LIT.DOM.Documents.PFR;
 using Vostok.Logging.Abstractions;
@@ -149,6 +150,18 @@ namespace Tests.TelnoVikFormats
             }
         }
     
+        [Fact]
+        public void FssReport_QuarterlyFormDescribesItsPeriod()
+        {
+            using (var content = Windows1251("<F4REPORT><TITLE REG_NUM=\"7701000001\" INN=\"7701234567\" KPP=\"770101001\" " +
+                                             "NAME=\"ООО Ромашка\" YEAR_NUM=\"2024\" QUART_NUM=\"3\" NumCorr=\"0\" KPS_NUM=\"1\" /></F4REPORT>"))
+            {
+                var document = new FssDocumentsFactory(shippedClassification.Value).Create(content);
+
+                Assert.Equal("1 квартал 2024", document.PeriodDescription);
+            }
+        }
+
         [Fact]
         public void StatReport_PropertiesAndReportingPeriod()
         {
