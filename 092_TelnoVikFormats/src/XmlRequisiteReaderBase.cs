@@ -68,6 +68,8 @@ namespace TelnoVik.Formats
 					if (StopRead())
 					{
 						stop = true;
+						if (xmlReader.IsEmptyElement)
+							pathList.RemoveLast();
 						return;
 					}
 
