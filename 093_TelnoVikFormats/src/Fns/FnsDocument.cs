@@ -280,7 +280,7 @@ namespace TelnoVik.Formats.Fns
         public override int GetHashCode()
         {
             // Throws if AdditionalProperties is null, as after parameterless construction.
-            var hash = AdditionalProperties.GetHashCode();
+            var hash = AdditionalProperties.Distinct().Aggregate(0, (h, p) => h ^ (p != null ? p.GetHashCode() : 0));
             hash = 29 * hash + (FormName != null ? FormName.GetHashCode() : 0);
             hash = 29 * hash + (ShortFormName != null ? ShortFormName.GetHashCode() : 0);
             hash = 29 * hash + (Knd != null ? Knd.GetHashCode() : 0);
@@ -291,9 +291,6 @@ namespace TelnoVik.Formats.Fns
             hash = 29 * hash + (InfType != null ? InfType.GetHashCode() : 0);
             hash = 29 * hash + Gfv.GetHashCode();
             hash = 29 * hash + DocType.GetHashCode();
-            // KodNo is hashed but not compared in Equals, so two equal documents can still get
-            // different hash codes.
-            hash = 29 * hash + (KodNo != null ? KodNo.GetHashCode() : 0);
 
             return hash;
         }
