@@ -249,12 +249,13 @@ namespace TelnoVik.Formats.Fss
         }
 
         /// <summary>
-        /// Hashes the same fields that Equals compares, mixed with multiplier 29; overflow wraps.
+        /// Hashes the fields that Equals compares, except the property list, mixed with
+        /// multiplier 29; overflow wraps.
         /// </summary>
         public override int GetHashCode()
         {
-            // Throws if AdditionalProperties is null.
-            var hash = AdditionalProperties.GetHashCode();
+            // The property list is compared as a set, so it is left out of the hash.
+            var hash = 0;
             hash = 29 * hash + (FormName != null ? FormName.GetHashCode() : 0);
             hash = 29 * hash + (ShortFormName != null ? ShortFormName.GetHashCode() : 0);
             hash = 29 * hash + PeriodCode.GetHashCode();
