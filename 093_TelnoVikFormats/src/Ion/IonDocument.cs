@@ -214,9 +214,9 @@ namespace TelnoVik.Formats.Ion
         {
             unchecked
             {
-                // Like PfrDocument, the list hash is by reference while Equals compares by set
+                // The property list is left out of the hash because Equals compares it by set
                 // contents.
-                return (((((((IfnsCode != null ? IfnsCode.GetHashCode() : 0) * 397 ^ (TaxPayer != null ? TaxPayer.GetHashCode() : 0)) * 397 ^ (Sender != null ? Sender.GetHashCode() : 0)) * 397 ^ (Period != null ? Period.GetHashCode() : 0)) * 397 ^ Gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (InfType != null ? InfType.GetHashCode() : 0)) * 397 ^ (AdditionalProperties != null ? AdditionalProperties.GetHashCode() : 0);
+                return (((((((IfnsCode != null ? IfnsCode.GetHashCode() : 0) * 397 ^ (TaxPayer != null ? TaxPayer.GetHashCode() : 0)) * 397 ^ (Sender != null ? Sender.GetHashCode() : 0)) * 397 ^ (Period != null ? Period.GetHashCode() : 0)) * 397 ^ Gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (InfType != null ? InfType.GetHashCode() : 0));
             }
         }
         #endregion
@@ -404,22 +404,22 @@ namespace TelnoVik.Formats.Ion
         {
             unchecked
             {
-                // Each field is hashed without a null check, so any null reference field throws
-                // here, e.g. after the parameterless constructor.
+                // Null reference fields hash as 0; the property list is left out because Equals
+                // compares it by set contents.
                 int result = createDate.GetHashCode();
                 result = (result * 397) ^ fileId.GetHashCode();
-                result = (result * 397) ^ ifnsCode.GetHashCode();
-                result = (result * 397) ^ taxPayer.GetHashCode();
-                result = (result * 397) ^ sender.GetHashCode();
-                result = (result * 397) ^ period.GetHashCode();
-                result = (result * 397) ^ responseFormat.GetHashCode();
-                result = (result * 397) ^ serviceDescription.GetHashCode();
+                result = (result * 397) ^ (ifnsCode != null ? ifnsCode.GetHashCode() : 0);
+                result = (result * 397) ^ (taxPayer != null ? taxPayer.GetHashCode() : 0);
+                result = (result * 397) ^ (sender != null ? sender.GetHashCode() : 0);
+                result = (result * 397) ^ (period != null ? period.GetHashCode() : 0);
+                result = (result * 397) ^ (responseFormat != null ? responseFormat.GetHashCode() : 0);
+                result = (result * 397) ^ (serviceDescription != null ? serviceDescription.GetHashCode() : 0);
                 result = (result * 397) ^ serviceId;
                 result = (result * 397) ^ Gfv.GetHashCode();
                 result = (result * 397) ^ DocType.GetHashCode();
                 unchecked
                 {
-                    return (result * 397) ^ AdditionalProperties.GetHashCode();
+                    return result;
                 }
             }
         }
