@@ -146,13 +146,23 @@ namespace TelnoVik.Formats.Pfr
         }
 
         /// <summary>
-        /// The hash uses the list's own GetHashCode rather than its contents, so two equal
-        /// documents with distinct lists can hash differently.
+        /// The hash uses the distinct contents of the list regardless of order, so two equal
+        /// documents with distinct lists hash the same.
         /// </summary>
         public override int GetHashCode()
         {
             // ReSharper disable NonReadonlyMemberInGetHashCode
-            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ AdditionalProperties.GetHashCode()) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
+            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ GetPropertiesHashCode(AdditionalProperties)) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
+        }
+
+        private static int GetPropertiesHashCode(IEnumerable<PropEntry> properties)
+        {
+            var hash = 0;
+            foreach (var entry in new HashSet<PropEntry>(properties))
+            {
+                hash ^= entry != null ? entry.GetHashCode() : 0;
+            }
+            return hash;
         }
         #endregion
     }
