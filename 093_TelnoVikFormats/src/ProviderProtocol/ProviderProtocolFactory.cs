@@ -162,8 +162,8 @@ namespace TelnoVik.Formats.ProviderProtocol
         private static void ProcessTreeNodeErrorSourceElement(StringBuilder stringBuilder, XmlNode xmlNode)
         {
             // Text and other non-element nodes have no attributes collection, so attribute lookup
-            // relies on Maybe.Return to tolerate a missing attribute.
-            XmlAttribute attribute = xmlNode.Attributes["name"];
+            // tolerates a missing collection, and Maybe.Return tolerates a missing attribute.
+            XmlAttribute attribute = xmlNode.Attributes?["name"];
             bool print = !string.IsNullOrEmpty(Maybe.Return(attribute, a => a.Value));
             if (print)
             {
