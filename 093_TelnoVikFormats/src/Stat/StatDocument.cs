@@ -49,7 +49,7 @@ namespace TelnoVik.Formats.Stat
 
         /// <summary>
         /// Parameterless constructor for XML serialization; it leaves the property list null, so
-        /// Equals and GetHashCode throw until AdditionalProperties is set.
+        /// Equals throws until AdditionalProperties is set.
         /// </summary>
         [Obsolete("serialization")]
         public StatDocument()
@@ -156,8 +156,8 @@ namespace TelnoVik.Formats.Stat
 
         public override int GetHashCode()
         {
-            // Takes the list's own hash code, while Equals compares the lists as sets.
-            int result = AdditionalProperties.GetHashCode();
+            // The property list is left out of the hash, since Equals compares the lists as sets.
+            int result = 0;
             result = 29 * result + (FormName != null ? FormName.GetHashCode() : 0);
             result = 29 * result + (ShortFormName != null ? ShortFormName.GetHashCode() : 0);
             result = 29 * result + PeriodCode.GetHashCode();
