@@ -209,7 +209,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Auxiliary
             {
                 var container = varNameToFieldsContainer[name];
                 var filterMethods = container.FilterFunctionNames.Select(x => filterFunctionNameToMethodInfo[x]).ToList();
-                // When the filters fail, null is pushed instead of the field value.
+                // When the filters fail, null (or the default of a value type) is pushed instead of the field value.
                 il.EmitIfThenElse(_il =>
                     {
                         _il.EmitMethodAnds(filterMethods);
@@ -219,7 +219,20 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Auxiliary
                         il.Ldarg(0);
                         il.Ldfld(fieldInfo);
                     },
-                    _ => { il.Ldnull(); }
+                    _ =>
+                    {
+                        if (fieldInfo.FieldType.IsValueType)
+                        {
+                            var defaultLocal = il.DeclareLocal(fieldInfo.FieldType);
+                            il.Ldloca(defaultLocal);
+                            il.Initobj(fieldInfo.FieldType);
+                            il.Ldloc(defaultLocal);
+                        }
+                        else
+                        {
+                            il.Ldnull();
+                        }
+                    }
                 );
             }
             else
