@@ -30,9 +30,11 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.OperationsCompilers
             // The list is kept in a local because the loop reloads it for every element.
             il.Stloc(listVariable);
 
-            // A fresh int local starts at zero, so the loop begins at the first element without an
-            // explicit store.
+            // The counter is set to zero explicitly, so the loop begins at the first element each
+            // time this code runs.
             var i = il.DeclareLocal(typeof(int)); // переменная счетчика
+            il.Ldc_I4(0);
+            il.Stloc(i);
             var count = il.DeclareLocal(typeof(int)); // верхняя граница счетчика
 
             il.Ldloc(listVariable);
