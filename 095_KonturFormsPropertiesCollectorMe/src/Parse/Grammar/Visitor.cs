@@ -226,7 +226,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Parse.Grammar
                 // so comparison falls back to String.
                 return Dto.Auxiliary.ValueType.String;
             }
-            if (type1 == Dto.Auxiliary.ValueType.Var)
+            if (type1 == Dto.Auxiliary.ValueType.Var || type1 == Dto.Auxiliary.ValueType.Variable)
             {
                 return type2;
             }
