@@ -22,7 +22,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Sugar
             {
                 // The descendants are re-collected for each modifier, so every modifier sees the
                 // elements produced by earlier ones.
-                var reversedPreorderedElements = result.Descendants().ToList();
+                var reversedPreorderedElements = result.Descendants().Reverse().ToList();
                 foreach (var element in reversedPreorderedElements.Where(x => modifier.IsSuitable(x)))
                     modifier.Modify(root, element);
             }
