@@ -41,7 +41,7 @@ namespace KE.API.ExternDocflowServiceV2.TransportObjects
             {
                 var hashCode = Id?.GetHashCode() ?? 0;
                 hashCode = (hashCode * 397) ^ (Type?.GetHashCode() ?? 0);
-                hashCode = (hashCode * 397) ^ (Links?.GetHashCode() ?? 0);
+                hashCode = (hashCode * 397) ^ (Links?.Aggregate(0, (h, link) => (h * 397) ^ (link?.GetHashCode() ?? 0)) ?? 0);
                 return hashCode;
             }
         }
