@@ -52,7 +52,7 @@ namespace KE.API.Tools.Http
                 args = new Dictionary<string, string>();
             }
 
-            var formattedParams = args.Select(param => string.Format(paramTemplate, param.Key, param.Value)).ToArray();
+            var formattedParams = args.Select(param => string.Format(paramTemplate, param.Key, Uri.EscapeDataString(param.Value ?? string.Empty))).ToArray();
             var argsString = string.Join("&", formattedParams);
             var methodPathWithArgs = string.Format(methodTemplate, methodName ?? string.Empty, argsString);
             return new Uri(baseUri + methodPathWithArgs);
