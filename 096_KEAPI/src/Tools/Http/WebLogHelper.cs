@@ -127,7 +127,8 @@ namespace KE.API.Tools.Http
         {
             // Compares only the first 8 characters, so "text/xml; charset=..." still counts as
             // XML.
-            var str = response.ContentType.Substring(0, 8);
+            var contentType = response.ContentType ?? string.Empty;
+            var str = contentType.Length > 8 ? contentType.Substring(0, 8) : contentType;
             if (str != "text/xml")
             {
                 log.Error("Неправильный формат ответа сервера - " + str);
