@@ -51,6 +51,7 @@ namespace KE.API.Tools
                     // rethrow keeps the original stack.
                     if (countFailed <= maxCount && !doCancel(exception))
                         return Run(method);
+                    countFailed = 0;
                     throw;
                 }
                 // A non-retryable exception resets the counter before propagating.
