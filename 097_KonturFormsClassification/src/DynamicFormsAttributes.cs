@@ -24,10 +24,10 @@ namespace Kontur.FormsClassification
         {
             get
             {
-                if (ContainsKey(key))
-                    return base[key];
                 lock (lockObject)
                 {
+                    if (ContainsKey(key))
+                        return base[key];
                     // Runs producers one at a time until the key turns up, so producers after that
                     // one stay queued for later misses.
                     while (!ContainsKey(key) && getPropertiesFuncs.Any())
@@ -39,10 +39,10 @@ namespace Kontur.FormsClassification
                             foreach (var item in properties)
                                 Add(item.Key, item.Value);
                     }
+                    if (!ContainsKey(key))
+                        return null;
+                    return base[key];
                 }
-                if (!ContainsKey(key))
-                    return null;
-                return base[key];
             }
             set => base[key] = value;
         }
@@ -104,7 +104,8 @@ namespace Kontur.FormsClassification
 
         public void AddRangeLazy(Func<Dictionary<string, string>> getPropertiesFunc)
         {
-            getPropertiesFuncs.Enqueue(getPropertiesFunc);
+            lock (lockObject)
+                getPropertiesFuncs.Enqueue(getPropertiesFunc);
         }
 
         private static IEnumerable<string> GetExactKeys(string key, int version)
