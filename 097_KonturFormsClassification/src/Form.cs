@@ -19,7 +19,7 @@ namespace Kontur.FormsClassification
 
             // Match sets are built once here, so the lazily added Properties never take part in
             // format matching.
-            matchableFormatProperties = FormatProperties == null ? null : ConvertToMatchableProperties(FormatProperties);
+            matchableFormatProperties = FormatProperties == null ? new Dictionary<string, FormatPropertyValue>() : ConvertToMatchableProperties(FormatProperties);
         }
 
         public Form(int id, IReadOnlyDictionary<string, string> properties, IReadOnlyDictionary<string, string> formatProperties, List<int> variants = null, List<Form> attachments = null)
