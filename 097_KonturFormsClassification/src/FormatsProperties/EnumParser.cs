@@ -50,20 +50,20 @@ namespace Kontur.FormsClassification.FormatsProperties
         }
 
         /// <summary>
-        /// Enum.GetValues sorts by unsigned magnitude, so the last element is treated as the
-        /// largest declared value.
+        /// All declared values are combined with bitwise OR to give the largest accepted
+        /// flag combination.
         /// </summary>
         public static bool TryParseEnum<T>(int code, out T value, bool checkSingle = false)
         {
             value = default(T);
             var enums = Enum.GetValues(typeof(T));
-            var max = (int)enums.GetValue(enums.Length - 1);
+            var max = enums.Cast<int>().Aggregate(0, (acc, v) => acc | v);
 
             if (!CheckEnumValue(code, checkSingle))
                 return false;
 
-            // A code above the largest declared value still returns true but leaves value at
-            // default(T).
+            // A code above the combination of all declared values still returns true but leaves
+            // value at default(T).
             if (code <= max)
                 value = (T)(object)code;
 
