@@ -43,14 +43,18 @@ namespace Kontur.FormsClassification.FormatsProperties
             // Works on a local reference so that a concurrent ClearCache swap does not split this
             // call between two dictionaries.
             var cached = cachedBindings;
-            if (cached.TryGetValue(gfv, out var result))
-                return result;
+            lock (cached)
+            {
+                if (cached.TryGetValue(gfv, out var result))
+                    return result;
+            }
             
             // A null attributes value caches null for this gfv, and later calls return null even
             // if attributes are supplied.
             if (attributes == null)
             {
-                cached[gfv] = null;
+                lock (cached)
+                    cached[gfv] = null;
                 return null;
             }
 
@@ -79,7 +83,8 @@ namespace Kontur.FormsClassification.FormatsProperties
             }
 
             var xmlBindingResult = new FormatBindingResult(resultProperties);
-            cached[gfv] = xmlBindingResult;
+            lock (cached)
+                cached[gfv] = xmlBindingResult;
             return xmlBindingResult;
 
         }
