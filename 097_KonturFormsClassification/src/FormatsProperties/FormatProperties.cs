@@ -352,9 +352,13 @@ namespace Kontur.FormsClassification.FormatsProperties
             out string userFriendlyDescription, FormatPropertiesContainer container)
         {
             var binding = ResolveBinding(gfv, container);
-            // Unlike the other conversion lookups, this call takes no lock on the conversions set.
-            return container.Conversions.TryGetUserFriendlyDescriptionForPropertyValue(binding.ConversionsSetName, property, propertyValue,
-                out userFriendlyDescription);
+            // Like the other conversion lookups, this call locks the conversions set.
+            var conversions = container.Conversions;
+            lock (conversions)
+            {
+                return conversions.TryGetUserFriendlyDescriptionForPropertyValue(binding.ConversionsSetName, property, propertyValue,
+                    out userFriendlyDescription);
+            }
         }
 
         private string ReadFormatNameForProperty(PropertyEnum property,
