@@ -96,8 +96,14 @@ namespace Kontur.FormsClassification.FormatsProperties
             try
             {
                 var node = PrepareNode(document);
-                // A new text node is appended, so writing to an existing node with text adds to it
-                // rather than replacing it.
+                // The first text node is replaced, so Read returns the written value; a node
+                // without text gets a new text node.
+                foreach (var childNode in node.ChildNodes)
+                    if (childNode is XmlText xmlText)
+                    {
+                        xmlText.Value = value;
+                        return;
+                    }
                 node.AppendChild(document.CreateTextNode(value));
             }
             catch (Exception e)
