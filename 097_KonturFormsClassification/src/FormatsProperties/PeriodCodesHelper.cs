@@ -99,9 +99,9 @@ namespace Kontur.FormsClassification.FormatsProperties
 			normalizedInstance.Period &= titleDescription.Period; // use only available periods
 			normalizedInstance.PeriodModifiers &= titleDescription.PeriodModifiers; // use only available period modifiers
 			normalizedInstance.FormModifiers &= titleDescription.FormModifiers; // use only available form modifiers
-			// A cumulative form replaces all period modifiers with Cumulative alone.
+			// A cumulative form adds Cumulative to the other period modifiers.
 			if (titleDescription.IsCumulative)
-				normalizedInstance.PeriodModifiers = PeriodModifiersEnum.Cumulative;
+				normalizedInstance.PeriodModifiers |= PeriodModifiersEnum.Cumulative;
 			
 			return HardNormalizeTitleInstance(normalizedInstance);
 		}

@@ -107,6 +107,20 @@ namespace Tests.KonturFormsClassification
         }
 
         [Fact]
+        public void TitleResolver_KeepsLiquidationOnCumulativeForm()
+        {
+            var description = new TitleDescription
+            {
+                Period = PeriodsEnum.Quarter | PeriodsEnum.Year,
+                PeriodModifiers = PeriodModifiersEnum.Cumulative | PeriodModifiersEnum.LastPeriodForLikvidation
+            };
+            var normalized = Snapshot.PeriodCodesHelper.NormalizeTitleInstance(
+                new TitleInstance { Period = PeriodsEnum.Year, PeriodModifiers = PeriodModifiersEnum.LastPeriodForLikvidation, Year = 2024 }, description);
+
+            Assert.Equal(PeriodModifiersEnum.LastPeriodForLikvidation, normalized.PeriodModifiers & PeriodModifiersEnum.LastPeriodForLikvidation);
+        }
+
+        [Fact]
         public void FormatsSynonyms_MergeVariantNamesIntoFormat()
         {
             var format = Snapshot.FormatsSynonyms.GetFormatSynonyms(NdsFormat);
