@@ -181,10 +181,10 @@ namespace Kontur.FormsClassification.FormatsProperties
                 period |= variantTitle.Period;
                 periodModifiers |= variantTitle.PeriodModifiers;
                 formModifiers |= variantTitle.FormModifiers;
-                // The result is ignored: if this format has no month list of its own (null), the
-                // months from its variants are dropped.
-                RestrictionsHelper.ExtendRestrictions(monthsRestrictions, variantTitle.MonthsRestrictions);
-                RestrictionsHelper.ExtendRestrictions(quarterRestrictions, variantTitle.QuarterRestrictions);
+                // The result is kept: if this format has no month list of its own (null), the
+                // months from its variants are still taken.
+                monthsRestrictions = RestrictionsHelper.ExtendRestrictions(monthsRestrictions, variantTitle.MonthsRestrictions);
+                quarterRestrictions = RestrictionsHelper.ExtendRestrictions(quarterRestrictions, variantTitle.QuarterRestrictions);
             }
 
             return new TitleDescription
