@@ -348,7 +348,7 @@ public class TitleResolver : ITitleResolver
         previousPeriodCode = formatProperties.GetValueForPropertyCode(gfv, PropertyEnum.Period, previousTripleCode);
         // A previous code with no counterpart in this form's period values is treated as not
         // found.
-        if (previousPeriodCode == null)
+        if (previousPeriodCode == null || previousPeriodCode == previousTripleCode)
         {
             return false;
         }
