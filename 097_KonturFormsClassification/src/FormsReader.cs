@@ -92,9 +92,9 @@ namespace Kontur.FormsClassification
             //Получаем нужный нам родительский элемент
             while (element.LocalName != nodeName)
             {
-                if (element.ParentNode == null)
+                if (!(element.ParentNode is XmlElement parent))
                     return false;
-                element = (XmlElement)element.ParentNode;
+                element = parent;
             }
             foreach (XmlAttribute att in element.Attributes)
             {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.FormatsProperties;
 using Kontur.FormsClassification.Resolver;
@@ -118,6 +119,21 @@ namespace Tests.KonturFormsClassification
                 new TitleInstance { Period = PeriodsEnum.Year, PeriodModifiers = PeriodModifiersEnum.LastPeriodForLikvidation, Year = 2024 }, description);
 
             Assert.Equal(PeriodModifiersEnum.LastPeriodForLikvidation, normalized.PeriodModifiers & PeriodModifiersEnum.LastPeriodForLikvidation);
+        }
+
+        [Fact]
+        public void Builder_VariantOutsideAFormat_IsSkipped()
+        {
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            var classification = XDocument.Load(Path.Combine(data, "classification.xml"));
+            classification.Root.Add(new XElement("variant", new XAttribute("id", "9")));
+            IClassificationSnapshot built;
+            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
+                built = new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(
+                    new MemoryStream(Encoding.UTF8.GetBytes(classification.ToString())), formatsProperties);
+
+            using (var file = Declaration("1151001", "5.08", "21", "2024"))
+                Assert.Equal(Nds508, built.Resolver.Resolve(file).Id);
         }
 
         [Fact]
