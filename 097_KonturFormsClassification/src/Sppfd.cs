@@ -97,10 +97,9 @@ namespace Kontur.FormsClassification
             // and any later period passes.
             if (periodCopy.End == DateTime.MinValue)
                 periodCopy = new DatePeriod(periodCopy.Begin, DateTime.MaxValue);
-            // An unset begin becomes DateTime.MaxValue, not MinValue, so every checking period
-            // ends before it and inclusion fails.
+            // An unset begin stays at DateTime.MinValue, so any earlier period passes.
             if (periodCopy.Begin == DateTime.MinValue)
-                periodCopy = new DatePeriod(DateTime.MaxValue, periodCopy.End);
+                periodCopy = new DatePeriod(DateTime.MinValue, periodCopy.End);
 
             if (!CheckForInclusion(checkingDatePeriod, periodCopy, checkYearOnly))
                 return GetCheckError(item, externalErrorMessage);
