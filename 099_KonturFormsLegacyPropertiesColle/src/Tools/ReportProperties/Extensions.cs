@@ -102,9 +102,9 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             var names = new List<XPathNavigator>(input.Count);
             while (input.MoveNext())
             {
-                // The test is a substring test, not an equality test. After "items" is added, a
-                // later node named "item" is skipped.
-                if (!names.Any(x => x.GetAttribute("name", "").Contains(input.Current.LocalName)))
+                // The test is an exact equality test, so "item" and "items" each get their own
+                // element.
+                if (!names.Any(x => x.GetAttribute("name", "") == input.Current.LocalName))
                 {
                     var elementResult = doc.CreateElement("set");
                     elementResult.SetAttribute("name", input.Current.LocalName);
