@@ -53,6 +53,20 @@ namespace Tests.KonturFormsLegacyPropertiesColle
         }
 
         [Fact]
+        public void GetCollector_Format5PayerUnderSvedUl_CollectsItsKppAndName()
+        {
+            var declaration = Declaration.Replace("<НПЮЛ НаимОрг='ООО Ромашка' ИННЮЛ='7701234567' КПП='770101001' />",
+                "<СведЮЛ НаимОрг='ООО Ромашка' ИННЮЛ='7701234567' КПП='770101001' />");
+
+            var properties = new LegacyPropertiesCollectorFactory().GetCollector(Nds508, snapshot.Value)
+                .GetProperties(new MemoryStream(Encoding.UTF8.GetBytes(declaration)));
+
+            Assert.Equal("7701234567", properties["INN"]);
+            Assert.Equal("770101001", properties["KPP"]);
+            Assert.Equal("ООО Ромашка", properties["PayerName"]);
+        }
+
+        [Fact]
         public void GetCollector_DeclarationOfAFormReturningPayments_CollectsThePaymentOrder()
         {
             var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");

@@ -61,7 +61,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             else if ((inn = reader.Read("СвПрУчЦБ@ИННЮЛ")) != null)
                 AddUlPayerProperties(inn, reader.Read("СвПрУчЦБ@КПП"), reader.Read("СвПрУчЦБ@НаимОрг"));
             else if ((inn = reader.Read("СвНП/СведЮЛ@ИННЮЛ")) != null)
-                AddUlPayerProperties(inn, reader.Read("СвПрУчЦБ@КПП"), reader.Read("СвПрУчЦБ@НаимОрг"));
+                AddUlPayerProperties(inn, reader.Read("СвНП/СведЮЛ@КПП"), reader.Read("СвНП/СведЮЛ@НаимОрг"));
             else if ((inn = reader.Read("СвНП/СведИП@ИННИП")) != null)
                 AddFlPayerProperties(inn, reader.ReadFio("СведИП/ФИОИП", " "));
             else if ((inn = reader.Read("СвНП/СведИП@ИННФЛ")) != null)
@@ -180,9 +180,9 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
 
 
                 // Sources are tried in order: single date, then year with period code, then a
-                // begin/end pair. datePath is compared with string.Empty only, so a null datePath
+                // begin/end pair. datePath is checked with string.IsNullOrEmpty, so a null datePath
                 // goes on to the next checks.
-                if (datePath != string.Empty) AddReportProperties(nomkor, null, null, reader.Read(datePath), null, null);
+                if (!string.IsNullOrEmpty(datePath)) AddReportProperties(nomkor, null, null, reader.Read(datePath), null, null);
                 else if (!string.IsNullOrEmpty(repYearPath)) AddReportProperties(nomkor, reader.Read(repYearPath), reader.Read(cpPath), null, null, null);
                 else if (!string.IsNullOrEmpty(beginPath) && !string.IsNullOrEmpty(endPath)) AddReportProperties(nomkor, null, null, null, reader.Read(beginPath), reader.Read(endPath));
                 else // в неизвестном случае все равно, что-то записывать нужно
