@@ -13,7 +13,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
         {
             AddPropertiesFromIdFile(reader);
             // Only INN and KPP are taken; the payer name is always null here.
-            AddPayerProperties(reader.Read("ПЮЛ@ИННЮЛ"), reader.Read("ПФЛ@ИННЮЛ"), reader.Read("КПП"), null);
+            AddPayerProperties(reader.Read("ПЮЛ@ИННЮЛ"), reader.Read("ПФЛ@ИННФЛ"), reader.Read("КПП"), null);
             AddReportProperties(reader.Read("НомКорр"), reader.Read("ОтчетГод"), reader.Read("Период"), null, null, null);
         }
 
