@@ -233,11 +233,14 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
                         end = dateTime.AddDays(-1.0);
                         return;
                     case 1:
-                        // The month number is not range-checked here, so a value outside 1–12
-                        // makes the DateTime constructor throw.
-                        begin = new DateTime(year, periodOtch, 1);
-                        dateTime = begin.AddMonths(1);
-                        end = dateTime.AddDays(-1.0);
+                        // A month number outside 1–12 leaves begin and end on 1 January, as for
+                        // quarters.
+                        if (periodOtch >= 1 && periodOtch <= 12)
+                        {
+                            begin = new DateTime(year, periodOtch, 1);
+                            dateTime = begin.AddMonths(1);
+                            end = dateTime.AddDays(-1.0);
+                        }
                         return;
                     case 6:
                         begin = new DateTime(year, 1, 1);
