@@ -37,6 +37,7 @@ namespace Kontur.Forms.PropertiesCollector.Payments
                 // Without a "PaymentInfos" array, the dictionary is null and no grouped property
                 // is added. Invalid JSON makes JObject.Parse throw.
                 var dictionary = JObject.Parse(paymentOrderProperty.Value)["PaymentInfos"]?.Children()
+                    .Where(token => token["KBK"]?.Value<string>() != null)
                     .GroupBy(token => token["KBK"]?.Value<string>())
                     .ToDictionary(pair => pair.Key, pair => pair.Select(PeriodJson.Parse).Distinct());
                 if (dictionary == null) 
