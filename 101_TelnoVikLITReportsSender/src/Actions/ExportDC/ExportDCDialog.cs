@@ -57,7 +57,8 @@ namespace TelnoVik.LIT.ReportsSender.Actions.ExportDC
 
         public void Completed(CompletedState state)
         {
-            doneLabel.Visible = true;
+            // The progress bar reaches its maximum only when every command finished successfully.
+            doneLabel.Visible = progressBar.Value == progressBar.Maximum;
             openFolderButton.Visible = true;
             // After completion the same button closes the dialog. Its text now reads "done"
             // instead of "cancel".
