@@ -442,20 +442,23 @@ namespace TelnoVik.LIT.ReportsSender.Applications
             // Dispose throws.
             try
             {
-                // The core is null in a non-initial instance, and then nothing is disposed here.
+                automationCore?.Stop();
+                // The core is null in a non-initial instance, and then no core is disposed here.
                 var disposable = core as IDisposable;
                 if (disposable == null) return;
                 disposable.Dispose();
             }
             finally
             {
+                appMutex.Dispose();
+                GC.SuppressFinalize(this);
                 base.Dispose();
             }
         }
 
         /// <summary>
-        /// The automation core is stopped and the mutex released only from the finalizer, not from
-        /// Dispose. The null check covers instances where automationCore was never created.
+        /// The automation core is stopped and the mutex released here only when Dispose was not
+        /// called. The null check covers instances where automationCore was never created.
         /// </summary>
         ~ReportsSenderApplication()
         {
