@@ -67,9 +67,11 @@ namespace TelnoVik.LIT.ReportsSender.Automation.Settings
                 CorrectTimeouts(settings.KewebMassSendingAdAdjustmentSettings, launchDelayInMinutes: adjustmentsSettingUpdateLaunchDelay, attemptTimeoutInMinutes: adjustmentsSettingUpdateAttemptTimeout);
             }
 
-            // Unlike the other sections, DocumentsRequest is not recreated when null, so a file
-            // without it fails here.
-            CorrectTimeouts(settings.DocumentsRequest, launchDelayInMinutes: documentsRequestLaunchDelay, attemptTimeoutInMinutes: documentsRequestAttemptTimeout);
+            // Like the other sections, DocumentsRequest is recreated from defaults when null.
+            if (settings.DocumentsRequest == null)
+                settings.DocumentsRequest = GetDefault().DocumentsRequest;
+            else
+                CorrectTimeouts(settings.DocumentsRequest, launchDelayInMinutes: documentsRequestLaunchDelay, attemptTimeoutInMinutes: documentsRequestAttemptTimeout);
         }
 
         private static DCAdjustmentsUpdateAutomationSettings CreateDCAdjustmentsUpdateAutomationSettings()
