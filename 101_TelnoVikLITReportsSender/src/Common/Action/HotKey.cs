@@ -48,7 +48,7 @@ namespace TelnoVik.LIT.ReportsSender.Common.Action
             if (key == Keys.Insert)
             {
                 // With both Ctrl and Shift, Ctrl wins: Ctrl+Shift+Insert gives CtrlIns. Delete
-                // maps to Del whatever the modifiers.
+                // follows the same rule.
                 if (Control)
                     return Shortcut.CtrlIns;
                 if (Shift)
@@ -56,10 +56,18 @@ namespace TelnoVik.LIT.ReportsSender.Common.Action
                 return Shortcut.Ins;
             }
             if (key == Keys.Delete)
+            {
+                if (Control)
+                    return Shortcut.CtrlDel;
+                if (Shift)
+                    return Shortcut.ShiftDel;
                 return Shortcut.Del;
+            }
             // Names are joined in Ctrl, Alt, Shift order, for example Ctrl+Shift+S gives
             // "CtrlShiftS", which matches Shortcut.CtrlShiftS.
             var strShortcut = string.Join(string.Empty, ToStrings(this));
+            if (key >= Keys.D0 && key <= Keys.D9)
+                strShortcut = strShortcut.Substring(0, strShortcut.Length - 2) + (key - Keys.D0);
             foreach (var fieldInfo in shorcutValues)
                 if (fieldInfo.Name == strShortcut)
                     return (Shortcut)fieldInfo.GetRawConstantValue();
