@@ -106,10 +106,8 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts
                 int result = OrganizationId.GetHashCode();
                 result = (result * 397) ^ NeedsRegistration.GetHashCode();
                 result = (result * 397) ^ (WhyNeedsRegistration != null ? WhyNeedsRegistration.GetHashCode() : 0);
-                // The hash of the numbers array depends on the array reference, not its contents.
-                // Two instances that Equals treats as equal can therefore hash differently when
-                // they hold separate arrays.
-                result = (result * 397) ^ (RegNumbers != null ? RegNumbers.GetHashCode() : 0);
+                // The hash of the numbers array is built from its elements in order, as Equals compares them.
+                result = (result * 397) ^ (RegNumbers != null ? RegNumbers.Aggregate(0, (h, n) => unchecked((h * 397) ^ (n != null ? n.GetHashCode() : 0))) : 0);
                 result = (result * 397) ^ (UpfrCode != null ? UpfrCode.GetHashCode() : 0);
                 result = (result * 397) ^ (AgreementNumber != null ? AgreementNumber.GetHashCode() : 0);
                 result = (result * 397) ^ (AgreementDate.HasValue ? AgreementDate.Value.GetHashCode() : 0);
