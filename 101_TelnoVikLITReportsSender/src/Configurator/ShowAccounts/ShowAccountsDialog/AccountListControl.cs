@@ -139,7 +139,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialo
 		{
 			var changed = false;
 			AccountItemControl selectedItemControl = null;
-			if (item.HasValue && item != selectedItem)
+			if (item != selectedItem)
 			{
 				changed = true;
 				foreach (var control in layoutPanel.Controls)
@@ -178,6 +178,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialo
 			var controls = layoutPanel.Controls.Cast<AccountItemControl>()
 				.OrderBy(c => c.DisabledItem)
 				.ThenBy(c => c.AccountDisplayName).ToList();
+			var visible = controls.Select(c => IsItemControlVisible(c)).ToList();
 			layoutPanel.Controls.Clear();
 			for (var i = 0; i < controls.Count; i++)
 			{
@@ -185,6 +186,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.ShowAccounts.ShowAccountsDialo
 				// shown.
 				controls[i].TabIndex = i + 1;
 				layoutPanel.Controls.Add(controls[i], 0, i);
+				SetAccountItemControlVisibility(controls[i], visible[i]);
 			}
 		}
 
