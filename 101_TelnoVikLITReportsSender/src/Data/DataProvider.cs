@@ -52,7 +52,7 @@ namespace TelnoVik.LIT.ReportsSender.Data
                                   }
                               });
 
-            // Listeners receive the live dictionary, not a copy, so they see later changes too.
+            // Listeners receive a copy taken under the lock; each later change sends a new copy.
             FireArchiveChanged();
         }
 
@@ -92,7 +92,12 @@ namespace TelnoVik.LIT.ReportsSender.Data
         private void FireArchiveChanged()
         {
             // Send runs the handlers on the UI context, so screens may update controls directly.
-            uiContext.Send(() => ArchiveChanged(archivedCountDictionary));
+            Dictionary<DCType, long> snapshot;
+            lock(archivedCountDictionary)
+            {
+                snapshot = new Dictionary<DCType, long>(archivedCountDictionary);
+            }
+            uiContext.Send(() => ArchiveChanged(snapshot));
         }
 
         private static long GetArchivedDCsCount(DCType dcType)
