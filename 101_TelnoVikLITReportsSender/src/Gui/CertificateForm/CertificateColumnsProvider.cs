@@ -26,7 +26,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.CertificateForm
                     },
                     {
                         CertificateColumn.ColumnFssRegNumber,
-                        new CertificateColumn(CertificateColumn.ColumnInnKpp, "Рег. номер ФСС", cer => cer.FssRegnumber, CreateComparer(cert => cert.FssRegnumber))
+                        new CertificateColumn(CertificateColumn.ColumnFssRegNumber, "Рег. номер ФСС", cer => cer.FssRegnumber, CreateComparer(cert => cert.FssRegnumber))
                     },
                     {
                         CertificateColumn.ColumnValidTo,
