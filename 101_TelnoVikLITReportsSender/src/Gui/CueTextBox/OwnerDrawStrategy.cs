@@ -38,6 +38,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.CueTextBox
                                     surfaceRectangle.X,
                                     surfaceRectangle.Y,
                                     StringFormat.GenericTypographic);
+                graphics.Dispose();
             }
         }
 
