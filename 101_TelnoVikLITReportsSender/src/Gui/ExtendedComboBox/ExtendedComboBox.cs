@@ -324,7 +324,10 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ExtendedComboBox
                 autoCompleteList.Items = filteredItems;
                 autoCompleteList.Refresh();
                 if (TopLevelControl != null)
-                    TopLevelControl.LocationChanged += (sndr, args) => OnRegionChanged(args);
+                {
+                    TopLevelControl.LocationChanged -= TopLevelControl_LocationChanged;
+                    TopLevelControl.LocationChanged += TopLevelControl_LocationChanged;
+                }
                 if (!autoCompleteList.Visible)
                 {
                     // Showing the pop-up takes focus; focus and the caret position are then
@@ -370,6 +373,11 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ExtendedComboBox
         private void autoCompleteList_ReturnFocus()
         {
             Focus();
+        }
+
+        private void TopLevelControl_LocationChanged(object sender, EventArgs e)
+        {
+            OnRegionChanged(e);
         }
 
         private void autoCompleteList_ItemSelected(object item)
