@@ -184,10 +184,14 @@ namespace TelnoVik.LIT.ReportsSender.Gui
 				if(FocusedItem != null)
 				{
 					Rectangle rect = FocusedItem.GetBounds(ItemBoundsPortion.ItemOnly);
-					var pen = new Pen(Brushes.Black, 1);
-					pen.DashStyle = DashStyle.Dot;
-					CreateGraphics().DrawRectangle(new Pen(Color.White), rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
-					CreateGraphics().DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+					using(var pen = new Pen(Brushes.Black, 1))
+					using(var whitePen = new Pen(Color.White))
+					using(var graphics = CreateGraphics())
+					{
+						pen.DashStyle = DashStyle.Dot;
+						graphics.DrawRectangle(whitePen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+						graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+					}
 				}
 			}
 		}
