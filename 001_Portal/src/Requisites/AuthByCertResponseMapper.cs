@@ -35,8 +35,12 @@ namespace Portal.Requisites
                 return AuthByCertResult.CreateSuccessful(authResponse);
             }
 
-            // Every non-OK reply is expected to have an error body in JSON.
-            var errorAuthResponse = JsonSerializer.Instance.Deserialize<AuthByCertErrorResponse>(response.Content.ToString());
+            // Every non-OK reply is parsed as the error body in JSON; an empty body falls back to a
+            // default error body.
+            var errorAuthResponse =
+                (response.HasContent
+                    ? JsonSerializer.Instance.Deserialize<AuthByCertErrorResponse>(response.Content.ToString())
+                    : null) ?? new AuthByCertErrorResponse();
 
             List<string> messages = errorAuthResponse.Message == null ? new List<string>() : new List<string>
             {
