@@ -37,18 +37,21 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Extensions.ContainerParameters
                 $"SIGNIN_TOKEN={startParams.SignInToken}"
             };
 
-            // SIP account settings are passed only for audio-only calls. Video calls send no
-            // credentials here and use HD resolution.
+            // All calls get the SIP account and transport settings; audio-only calls use QVGA
+            // resolution, video calls HD.
+            envList.AddRange([
+                $"SIP_GW_NUMBER={startParams.SipNumber}",
+                $"SIP_GW_SERVER={startParams.SipServerAddress}",
+                $"SIP_GW_DOMAIN={startParams.SipDomain}",
+                $"SIP_GW_USER={startParams.SipUsername}",
+                $"SIP_GW_PASSWORD={startParams.SipPassword}",
+                $"SIP_NO_TCP={((startParams.DisableTcp) ? "1" : "0")}",
+                $"SIP_USE_SRTP={((startParams.DisableSrtp) ? "0" : "1")}"
+            ]);
+
             if (!startParams.IsVideoCall)
             {
                 envList.AddRange([
-                    $"SIP_GW_NUMBER={startParams.SipNumber}",
-                    $"SIP_GW_SERVER={startParams.SipServerAddress}",
-                    $"SIP_GW_DOMAIN={startParams.SipDomain}",
-                    $"SIP_GW_USER={startParams.SipUsername}",
-                    $"SIP_GW_PASSWORD={startParams.SipPassword}",
-                    $"SIP_NO_TCP={((startParams.DisableTcp) ? "1" : "0")}",
-                    $"SIP_USE_SRTP={((startParams.DisableSrtp) ? "0" : "1")}",
                     $"SCREEN_SIZE={DisplayResolutions.Qvga}",
                     $"SIP_ONLY_AUDIO=1"
                 ]);
