@@ -62,14 +62,18 @@ namespace TelnoVik.Talk.UserDomains.Configuration.Calendar
         public bool? EnableRetryLogging { get; set; }
 
         /// <summary>
-        /// Copies the photo flag and version, then lets the base class copy the user name, password
-        /// and URL. The tenant, client and retry values are not copied here.
+        /// Copies the photo flag, version, auth type, tenant and client, then lets the base class
+        /// copy the user name, password and URL. The retry values are not copied here.
         /// </summary>
         public override void SetIntegrationSettings(CalendarIntegrationSettings integrationSettings)
         {
             var ewsIntegrationSettings = (EwsCalendarIntegrationSettings)integrationSettings;
             EnableSyncPhoto = ewsIntegrationSettings.EnableSyncPhoto;
             Version = ewsIntegrationSettings.Version;
+            AuthenticateType = ewsIntegrationSettings.AuthenticateType;
+            TenantId = ewsIntegrationSettings.TenantId;
+            ClientId = ewsIntegrationSettings.ClientId;
+            ClientSecret = ewsIntegrationSettings.ClientSecret;
             base.SetIntegrationSettings(integrationSettings);
         }
 
