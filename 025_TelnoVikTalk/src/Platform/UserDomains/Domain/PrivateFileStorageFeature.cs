@@ -60,7 +60,7 @@ public class PrivateFileStorageFeatureSettings : FeatureSettings, IFeatureSettin
     }
 
     /// <summary>
-    /// Copies Host and ApiKey but not EnableFallback, so the fallback flag keeps its current value.
+    /// Copies Host, ApiKey and EnableFallback.
     /// </summary>
     public override void SystemModify(FeatureSettings settings)
     {
@@ -68,6 +68,7 @@ public class PrivateFileStorageFeatureSettings : FeatureSettings, IFeatureSettin
 
         Host = privateFileStorage.Host;
         ApiKey = privateFileStorage.ApiKey;
+        EnableFallback = privateFileStorage.EnableFallback;
         base.SystemModify(settings);
     }
 
