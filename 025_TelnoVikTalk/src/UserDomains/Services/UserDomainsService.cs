@@ -733,12 +733,12 @@ namespace TelnoVik.Talk.UserDomains.Services
                             : query.Where(x => x.Url.ToLower().Contains(searchParams.Url.ToLower()));
             }
 
+            query = query.OrderBy(x => x.Id);
+
             if (searchParams.Skip.HasValue)
             {
                 query = query.Skip(searchParams.Skip.Value);
             }
-
-            query = query.OrderBy(x => x.Id);
 
             return await query.Take(searchParams.Take).ToArrayAsync();
         }
