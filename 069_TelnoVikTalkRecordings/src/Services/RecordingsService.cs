@@ -210,7 +210,12 @@ internal class RecordingsService : IRecordingsService, IDisposable
 
     public async Task<ProtectedPage<ConferenceRecording>> GetDomainRecordings(RecordingsSearchRequestV2 request)
     {
-        var filters = await BuildFilters(request, invertDates: false).ToListAsync();
+        // The pagination ORs its filters, so the request's filters go to it combined into one.
+        var filters = new List<Expression<Func<ConferenceRecording, bool>>>
+        {
+            (await BuildFilters(request, invertDates: false).ToListAsync())
+                .Aggregate((totalFilter, currentFilter) => currentFilter.And(totalFilter))
+        };
 
         var recordingsQuery = _recordingsRepository
                               .GetAll();
