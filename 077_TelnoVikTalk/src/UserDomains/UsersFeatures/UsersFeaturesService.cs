@@ -48,10 +48,9 @@ namespace TelnoVik.Talk.UserDomains.UsersFeatures
             // when no per-user records exist.
             if (await IsFeatureForAllUsers(domain, featureType))
                 return true;
-            // This lookup does not filter by DomainId, unlike the others, so it relies on user ids
-            // being distinct across domains.
+            // This lookup matches domain, user and feature, like the other grant queries.
             return await _usersFeatures.GetAll()
-                                       .AnyAsync(x => x.UserId == user.Id && x.FeatureType == featureType);
+                                       .AnyAsync(x => x.DomainId == domain.Id && x.UserId == user.Id && x.FeatureType == featureType);
         }
 
         public async Task AddUsersToFeature(User admin, FeatureType featureType, User[] users)
