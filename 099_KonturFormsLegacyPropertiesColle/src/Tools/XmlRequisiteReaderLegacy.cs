@@ -112,8 +112,11 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools
                         if (StopRead())
                         {
                             // The stopping element is kept in pathList and its attributes are not
-                            // read, so the matching end element still pops it.
+                            // read, so the matching end element still pops it; an empty one has no
+                            // end element and is popped here.
                             this.stop = true;
+                            if (xmlReader.IsEmptyElement)
+                                pathList.RemoveLast();
                         }
                         else
                         {
