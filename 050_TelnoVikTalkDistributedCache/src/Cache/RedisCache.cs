@@ -13,7 +13,7 @@ using StackExchange.Redis;
 namespace TelnoVik.Talk.DistributedCache.Cache;
 
 /// <summary>
-/// Only RedisException (and, on reads, TimeoutException) is converted to TalkDistributedCacheException, which is what triggers the
+/// Only RedisException and TimeoutException are converted to TalkDistributedCacheException, which is what triggers the
 /// fallback; serialization errors propagate unchanged.
 /// </summary>
 internal class RedisCache : ITalkDistributedCache
@@ -81,7 +81,7 @@ internal class RedisCache : ITalkDistributedCache
                 await _distributedCache.SetAsync(key, bytes, options, token);
             }
         }
-        catch (RedisException ex)
+        catch (Exception ex) when (ex is RedisException or TimeoutException)
         {
             _logger.LogError(ex, "Во время сохранения объекта по ключу '{key}' в распределенный кэш произошла непредвиденная ошибка", key);
             throw new TalkDistributedCacheException(ex.Message);
@@ -94,7 +94,7 @@ internal class RedisCache : ITalkDistributedCache
         {
             await _distributedCache.RemoveAsync(key, token);
         }
-        catch (RedisException ex)
+        catch (Exception ex) when (ex is RedisException or TimeoutException)
         {
             _logger.LogError(ex, "Во время удаления объекта по ключу '{key}' из распределенного кэша произошла непредвиденная ошибка", key);
             throw new TalkDistributedCacheException(ex.Message);
