@@ -44,7 +44,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
                 var consumerDefinition = definition.MakeGenericType(typeof(TConsumerDefinition), typeof(T));
                 // The wrapper is built through DI, so the inner definition must also be
                 // resolvable. TryAdd keeps an existing registration of it.
-                collection.TryAddScoped<TConsumerDefinition>();
+                collection.TryAddSingleton<TConsumerDefinition>();
                 RegisterConsumer(collection, typeof(T), consumerDefinition, settings);
             }
 
@@ -116,7 +116,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
                 else
                 {
                     var consumerDefinition = baseDefinition.MakeGenericType(typeof(TConsumerDefinition), typeof(T));
-                    collection.TryAddScoped<TConsumerDefinition>();
+                    collection.TryAddSingleton<TConsumerDefinition>();
                     RegisterBroadcastingConsumer(collection, typeof(T), consumerDefinition, settings);
                 }
             }
@@ -166,7 +166,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
                         else
                         {
                             var anotherType = decoratorConsumerDefinitionType.MakeGenericType(consumer, typeof(T));
-                            collection.TryAddScoped(consumer);
+                            collection.TryAddSingleton(consumer);
                             RegisterBroadcastingConsumer(collection, typeof(T), anotherType, settings);
                         }
                     }
@@ -189,7 +189,7 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
                         else
                         {
                             var consumerDefinition = decoratorConsumerDefinitionType.MakeGenericType(typeof(TConsumerDefinition), typeof(T));
-                            collection.TryAddScoped<TConsumerDefinition>();
+                            collection.TryAddSingleton<TConsumerDefinition>();
                             RegisterBroadcastingConsumer(collection, typeof(T), consumerDefinition, settings);
                         }
                     }
