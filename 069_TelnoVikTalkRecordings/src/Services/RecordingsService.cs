@@ -186,7 +186,7 @@ internal class RecordingsService : IRecordingsService, IDisposable
         // Aggregate throws on an empty list. BuildFilters always yields the IsRemoved filter last,
         // so the list holds at least one entry.
         var totalFilter = filters
-                          .Aggregate((totalFilter, currentFilter) => currentFilter.Or(totalFilter));
+                          .Aggregate((totalFilter, currentFilter) => currentFilter.And(totalFilter));
 
         var recordings = _recordingsRepository
                          .GetAll()
@@ -210,7 +210,12 @@ internal class RecordingsService : IRecordingsService, IDisposable
 
     public async Task<ProtectedPage<ConferenceRecording>> GetDomainRecordings(RecordingsSearchRequestV2 request)
     {
-        var filters = await BuildFilters(request, invertDates: false).ToListAsync();
+        // The pagination ORs its filters, so the request's filters go to it combined into one.
+        var filters = new List<Expression<Func<ConferenceRecording, bool>>>
+        {
+            (await BuildFilters(request, invertDates: false).ToListAsync())
+                .Aggregate((totalFilter, currentFilter) => currentFilter.And(totalFilter))
+        };
 
         var recordingsQuery = _recordingsRepository
                               .GetAll();

@@ -1,17 +1,22 @@
 using Backyard.Data.MongoDb;
 using Backyard.Hosting.Microsoft;
+using Backyard.Messaging;
 using Backyard.Modules;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using TelnoVik.Talk.Broadcasting.Domain;
 using TelnoVik.Talk.Broadcasting.Tasks;
+using TelnoVik.Talk.Broadcasting.Tasks.Domain;
 using TelnoVik.Talk.Broadcasting.Tasks.Domain.Enums;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings;
 using TelnoVik.Talk.Broadcasting.Tasks.Recordings.Domain;
+using TelnoVik.Talk.Broadcasting.Tasks.Services;
 using TelnoVik.Talk.Common;
 using TelnoVik.Talk.Common.Extensions;
+using TelnoVik.Talk.DistributedCache.Extensions;
 using TelnoVik.Talk.MongoDb.Extensions.Extensions;
+using Tests.TelnoVikTalk025;
 using Tests.TelnoVikTalkMongoDbExtensions;
 using Xunit;
 
@@ -55,4 +60,68 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
         Assert.Null(await tasks.ReserveTask([new("recording", "true")]));
         await host.StopAsync();
     }
+
+    [Fact]
+    public async Task A_frozen_task_without_labels_is_canceled()
+    {
+        using var host = await StartHost();
+        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-2", "https://talk.test", null, Options());
+
+        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: false);
+
+        Assert.Equal(BroadcastingTaskState.Canceled, await StateOf(host, task.Id));
+        await host.StopAsync();
+    }
+
+    [Fact]
+    public async Task A_frozen_task_without_labels_is_started_again()
+    {
+        using var host = await StartHost();
+        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-3", "https://talk.test", null, Options());
+
+        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: true);
+
+        Assert.Equal(BroadcastingTaskState.ToStart, await StateOf(host, task.Id));
+        await host.StopAsync();
+    }
+
+    [Fact]
+    public async Task A_hosts_task_without_ttl_outlives_a_later_task_with_a_short_ttl()
+    {
+        using var host = await StartHost();
+        var history = host.Services.GetRequiredService<ISendBroadcastingTaskHistory>();
+        var hostName = "host-" + Guid.NewGuid().ToString("N");
+
+        await history.AddBroadcastingTask(hostName, "task-1");
+        await history.AddBroadcastingTask(hostName, "task-2", TimeSpan.FromSeconds(1));
+        await Task.Delay(TimeSpan.FromSeconds(1.5));
+
+        // The expired task-2 is pruned only by a removal, so both are still counted.
+        Assert.Equal(2, await history.GetBroadcastingTasksCount(hostName));
+        await host.StopAsync();
+    }
+
+    private async Task<IHost> StartHost()
+    {
+        var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
+                ["DistributedCache:ConnectionString"] = Environment.GetEnvironmentVariable("TALK_TEST_REDIS") ?? "localhost:6379",
+            }))
+            .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration)
+                                                              .AddCacheConfiguration(context.Configuration, context.HostingEnvironment)
+                                                              .AddSingleton(TimeProvider.System)
+                                                              .AddSingleton<IMessageSender, PublishedMessages>())
+            .UseBackyard<BroadcastingTasksHostModule>()
+            .Build();
+        await host.StartAsync();
+        return host;
+    }
+
+    private static RecordingOptions Options() =>
+        new(null, TimeSpan.FromHours(1), DisplayResolutions.FullHd, false, null, null, null, "creator", default, null, "domain", null, false);
+
+    private static async Task<BroadcastingTaskState> StateOf(IHost host, string taskId) =>
+        (await host.Services.GetRequiredService<IBroadcastingTasksObserverRepository<BaseTask>>().GetByIds<BaseTask>([taskId])).Single().State;
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Kontur.FormsClassification.Core;
 using Kontur.FormsClassification.FormatsProperties;
 using Kontur.FormsClassification.Resolver;
@@ -104,6 +105,35 @@ namespace Tests.KonturFormsClassification
             Assert.Equal(PeriodsEnum.Year, fourth.Period);
             Assert.Equal(0, fourth.PeriodNumber);
             Assert.Equal("34", Snapshot.FormatProperties.GetValueForPropertyCode(ProfitTax, PropertyEnum.Period, fourth.ToPeriodString()));
+        }
+
+        [Fact]
+        public void TitleResolver_KeepsLiquidationOnCumulativeForm()
+        {
+            var description = new TitleDescription
+            {
+                Period = PeriodsEnum.Quarter | PeriodsEnum.Year,
+                PeriodModifiers = PeriodModifiersEnum.Cumulative | PeriodModifiersEnum.LastPeriodForLikvidation
+            };
+            var normalized = Snapshot.PeriodCodesHelper.NormalizeTitleInstance(
+                new TitleInstance { Period = PeriodsEnum.Year, PeriodModifiers = PeriodModifiersEnum.LastPeriodForLikvidation, Year = 2024 }, description);
+
+            Assert.Equal(PeriodModifiersEnum.LastPeriodForLikvidation, normalized.PeriodModifiers & PeriodModifiersEnum.LastPeriodForLikvidation);
+        }
+
+        [Fact]
+        public void Builder_VariantOutsideAFormat_IsSkipped()
+        {
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            var classification = XDocument.Load(Path.Combine(data, "classification.xml"));
+            classification.Root.Add(new XElement("variant", new XAttribute("id", "9")));
+            IClassificationSnapshot built;
+            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
+                built = new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(
+                    new MemoryStream(Encoding.UTF8.GetBytes(classification.ToString())), formatsProperties);
+
+            using (var file = Declaration("1151001", "5.08", "21", "2024"))
+                Assert.Equal(Nds508, built.Resolver.Resolve(file).Id);
         }
 
         [Fact]

@@ -48,10 +48,9 @@ namespace TelnoVik.Talk.UserDomains.UsersFeatures
             // when no per-user records exist.
             if (await IsFeatureForAllUsers(domain, featureType))
                 return true;
-            // This lookup does not filter by DomainId, unlike the others, so it relies on user ids
-            // being distinct across domains.
+            // This lookup matches domain, user and feature, like the other grant queries.
             return await _usersFeatures.GetAll()
-                                       .AnyAsync(x => x.UserId == user.Id && x.FeatureType == featureType);
+                                       .AnyAsync(x => x.DomainId == domain.Id && x.UserId == user.Id && x.FeatureType == featureType);
         }
 
         public async Task AddUsersToFeature(User admin, FeatureType featureType, User[] users)
@@ -132,7 +131,7 @@ namespace TelnoVik.Talk.UserDomains.UsersFeatures
             var domain = await _domainsService.EnsureDomainById(user.DomainId);
             var feature = FeatureIdentifier.FindInDomain(featureType, domain);
             if (!IsFeatureAvailable(feature))
-                throw new DomainFeatureForbiddenException(domain, feature.GetType().Name, "Feature not available");
+                throw new DomainFeatureForbiddenException(domain, feature?.GetType().Name ?? featureType.ToString(), "Feature not available");
             // Returns the domain settings themselves; callers must not change them.
             if (await IsFeatureForAllUsers(domain, featureType))
                 return feature;
