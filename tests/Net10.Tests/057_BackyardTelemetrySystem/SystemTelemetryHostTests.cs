@@ -37,8 +37,10 @@ public class SystemTelemetryHostTests
         var deadline = DateTime.UtcNow.AddSeconds(20);
         var nextCollect = DateTime.MinValue;
         const string heapSize = "Test.Development.System.GC.HeapSize";
+        string[] laterFigures = ["Test.Development.System.Memory.AllocatedPhysicalMemory", "Test.Development.System.Threads.Pool.PoolSize"];
         while (DateTime.UtcNow < deadline
-               && !(figures.Keys.Any(k => k.EndsWith(".Induced.Generation-2.GC.Collect")) && figures.GetValueOrDefault(heapSize) > 0))
+               && !(figures.Keys.Any(k => k.EndsWith(".Induced.Generation-2.GC.Collect")) && figures.GetValueOrDefault(heapSize) > 0
+                    && laterFigures.All(figures.ContainsKey)))
         {
             if (DateTime.UtcNow > nextCollect)
             {
