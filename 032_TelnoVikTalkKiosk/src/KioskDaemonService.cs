@@ -357,13 +357,7 @@ namespace TelnoVik.Talk.Kiosk
 
         public async Task UpdateConferenceStatus(string domainId, string token, KioskConferenceStatus conferenceStatus)
         {
-            // The token lookup can fall back to a lookup by key across all spaces. The domain
-            // check below makes such a result count as not found.
-            var kioskDaemon = await EnsureByToken(domainId, token);
-
-
-            if (kioskDaemon.DomainId != domainId)
-                throw new KioskDaemonNotFoundException(token, $"Киоск с токеном {token} не принадлежит пространству");
+            var kioskDaemon = await EnsureByTokenInDomain(domainId, token);
             kioskDaemon.ModifyConferenceStatus(conferenceStatus);
             await UpdateKioskField(kioskDaemon.Id,
                                    k => k.ConferenceStatus,
@@ -372,9 +366,7 @@ namespace TelnoVik.Talk.Kiosk
 
         public async Task UpdateCheckStatus(string domainId, string token, KioskEquipmentCheckStatus equipmentCheckStatus)
         {
-            var kioskDaemon = await EnsureByToken(domainId, token);
-            if (kioskDaemon.DomainId != domainId)
-                throw new KioskDaemonNotFoundException(token, $"Киоск с токеном {token} не принадлежит пространству");
+            var kioskDaemon = await EnsureByTokenInDomain(domainId, token);
             kioskDaemon.ModifyEquipmentCheckStatus(equipmentCheckStatus);
             await UpdateKioskField(kioskDaemon.Id,
                                    k => k.KioskEquipmentCheckStatus,
@@ -740,9 +732,7 @@ namespace TelnoVik.Talk.Kiosk
         /// </summary>
         public async Task<bool> SaveKioskRecurrenceEventCancellation(string domainId, string kioskToken, string eventId, string recurrenceEventId)
         {
-            var kiosk = await EnsureByToken(domainId, kioskToken);
-            if (kiosk.DomainId != domainId)
-                throw new KioskDaemonNotFoundException(kioskToken, $"Киоск с токеном {kioskToken} не принадлежит пространству");
+            var kiosk = await EnsureByTokenInDomain(domainId, kioskToken);
             LogTopLevelContextScope.Context.Set("kioskId", kiosk.Id);
 
             if (kiosk.Configuration.CheckIn is {IsEnabled: true, RecurrenceEventRemoveEnabled: true})
@@ -806,15 +796,25 @@ namespace TelnoVik.Talk.Kiosk
 
         public async Task DeleteKioskRecurrenceEventCancellation(string domainId, string kioskToken, string recurrenceEventId)
         {
-            var kiosk = await EnsureByToken(domainId, kioskToken);
-            if (kiosk.DomainId != domainId)
-                throw new KioskDaemonNotFoundException(kioskToken, $"Киоск с токеном {kioskToken} не принадлежит пространству");
+            var kiosk = await EnsureByTokenInDomain(domainId, kioskToken);
             await DeleteKioskRecurrenceEventCancellation(kiosk.Id, recurrenceEventId);
         }
 
         public async Task<KioskDaemon> EnsureByToken(string domainId, string token)
         {
             return await GetByToken(domainId, token) ?? throw new KioskDaemonNotFoundException(token, $"Киоск с токеном {token} не найден");
+        }
+
+        /// <summary>
+        /// The token lookup can fall back to a lookup by key across all spaces. The domain check
+        /// makes such a result count as not found.
+        /// </summary>
+        private async Task<KioskDaemon> EnsureByTokenInDomain(string domainId, string token)
+        {
+            var kioskDaemon = await EnsureByToken(domainId, token);
+            if (kioskDaemon.DomainId != domainId)
+                throw new KioskDaemonNotFoundException(token, $"Киоск с токеном {token} не принадлежит пространству");
+            return kioskDaemon;
         }
 
         private async Task NotifyStatusUpdate(KioskDaemon kioskDaemon, KioskDaemonStatus oldStatus)

@@ -103,18 +103,9 @@ namespace TelnoVik.Talk.SignInTokens
                                              .Where(x => x.OneTimePassword != null
                                                          && x.OneTimePassword.Password == otp)
                                              .ToListAsync(CancellationToken.None);
-            var tokenWithOtp = tokensWithOtp.FirstOrDefault(x => !x.IsExpired
-                                                                 && !x.OneTimePassword!.IsExpired
-                                                                 && !x.OneTimePassword.IsUsed);
-            if (tokenWithOtp == null
-                || tokenWithOtp.IsExpired
-                || tokenWithOtp.OneTimePassword!.IsExpired
-                || tokenWithOtp.OneTimePassword.IsUsed)
-            {
-                return null;
-            }
-
-            return tokenWithOtp;
+            return tokensWithOtp.FirstOrDefault(x => !x.IsExpired
+                                                     && !x.OneTimePassword!.IsExpired
+                                                     && !x.OneTimePassword.IsUsed);
         }
 
         public async Task<EntrySignInToken> EmitEntryToken(EntrySignInToken token)

@@ -29,7 +29,7 @@ public class AudioMixerConfigurator
 
         // RTP duration of one frame in clock-rate units: at 48000 Hz, 48 * 20 = 960.
         _opusFrameSize = (clockRate / 1000) * _frameDurationMs;
-        _opusDurationRtpUnits = (uint)((clockRate / 1000) * _frameDurationMs);
+        _opusDurationRtpUnits = (uint)_opusFrameSize;
 
         Init();
     }
@@ -86,7 +86,7 @@ public class AudioMixerConfigurator
     /// <summary>
     /// Samples per channel in one 20 ms frame at the clock rate (48 * 20 at 48000 Hz).
     /// </summary>
-    private readonly int _opusFrameSize = 960;
+    private readonly int _opusFrameSize;
     private readonly Concentus.Structs.OpusEncoder _encoder;
     private readonly JitterBufferMixer _jitterBufferMixer;
     private readonly uint _opusDurationRtpUnits;

@@ -139,7 +139,6 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Docker
         {
             var client = GetOrCreateClient(hostAddress);
             _logger.LogDebug("Wait to stop container {containerId}", containerId);
-            ContainerWaitResponse returnValue = null;
 
             while (!cancellationToken.IsCancellationRequested)
             {
@@ -147,22 +146,20 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Docker
                 {
                     // The caller's token is passed directly rather than through GetToken, so the
                     // wait has no 60-second limit.
-                    returnValue = await client.Containers.WaitContainerAsync(containerId, cancellationToken);
-                    return returnValue;
+                    return await client.Containers.WaitContainerAsync(containerId, cancellationToken);
                 }
                 catch (DockerContainerNotFoundException)
                 {
                     _logger.LogDebug("Container {containerId} was stopped", containerId);
-                    // A container that is already gone is reported as stopped with exit code 0
-                    // when no earlier wait result exists.
-                    return returnValue ?? new ContainerWaitResponse {StatusCode = 0};
+                    // A container that is already gone is reported as stopped with exit code 0.
+                    return new ContainerWaitResponse {StatusCode = 0};
                 }
                 catch (DockerApiException exc)
                 {
                     if (exc.StatusCode == HttpStatusCode.NotFound)
                     {
                         _logger.LogDebug("Container {containerId} was stopped", containerId);
-                        return returnValue ?? new ContainerWaitResponse {StatusCode = 0};
+                        return new ContainerWaitResponse {StatusCode = 0};
                     }
 
                     _logger.LogWarning(exc, "При ожидании завершения остановки контейнера {containerId} возникла ошибка", containerId);
@@ -179,7 +176,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Docker
                 }
             }
 
-            return returnValue;
+            return null;
         }
 
         public async Task<ImagesListResponse[]> GetRecordingImages(string hostAddress, string defaultImage, CancellationToken token = default)

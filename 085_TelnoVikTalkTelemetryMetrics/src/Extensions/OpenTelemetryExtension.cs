@@ -135,7 +135,7 @@ public static class OpenTelemetryExtensions
         // Header names are lowercased for gRPC, where metadata keys must be lowercase; the key
         // value is kept as given.
         if (protocol == OtlpExportProtocol.Grpc)
-            return $"{"X-Kontur-Apikey".ToLower()}={apiKey}";
+            return $"x-kontur-apikey={apiKey}";
         return $"X-Kontur-Apikey={apiKey}";
     }
 

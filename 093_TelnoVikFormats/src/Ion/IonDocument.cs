@@ -417,10 +417,7 @@ namespace TelnoVik.Formats.Ion
                 result = (result * 397) ^ serviceId;
                 result = (result * 397) ^ Gfv.GetHashCode();
                 result = (result * 397) ^ DocType.GetHashCode();
-                unchecked
-                {
-                    return result;
-                }
+                return result;
             }
         }
         #endregion

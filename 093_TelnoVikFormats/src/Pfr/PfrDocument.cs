@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 using Kontur.FormsClassification;
@@ -152,17 +153,7 @@ namespace TelnoVik.Formats.Pfr
         public override int GetHashCode()
         {
             // ReSharper disable NonReadonlyMemberInGetHashCode
-            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ GetPropertiesHashCode(AdditionalProperties)) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
-        }
-
-        private static int GetPropertiesHashCode(IEnumerable<PropEntry> properties)
-        {
-            var hash = 0;
-            foreach (var entry in new HashSet<PropEntry>(properties))
-            {
-                hash ^= entry != null ? entry.GetHashCode() : 0;
-            }
-            return hash;
+            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ AdditionalProperties.Distinct().Aggregate(0, (h, p) => h ^ (p != null ? p.GetHashCode() : 0))) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
         }
         #endregion
     }

@@ -135,8 +135,6 @@ public class AbonentsApiClient : IAbonentsApiClient
     private async Task<Abonent> FindOrCreateAbonent(SearchForm searchForm, string requisiteTypeName)
     {
         var searchResult = await SearchAsync(searchForm);
-        if(!searchResult.Success)
-            throw new AbonentsApiClientException("Не удалось выполнить поиск абонентов по запросу: " + JsonConvert.SerializeObject(searchForm));
         if(searchResult.Success)
         {
             // Zero matches leave the switch and go on to creation.
@@ -149,6 +147,8 @@ public class AbonentsApiClient : IAbonentsApiClient
                 throw new AbonentsApiClientException("Нашли несколько абонентов по запросу: " + JsonConvert.SerializeObject(searchForm));
             }
         }
+        else
+            throw new AbonentsApiClientException("Не удалось выполнить поиск абонентов по запросу: " + JsonConvert.SerializeObject(searchForm));
 
         // The type id is looked up by name every time, so a type missing from the service list
         // throws here. EnsuredValue throws if the lookup call itself fails.
