@@ -149,7 +149,8 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting
             if (currentSortColumn != null)
             {
                 bool isAscending = currentSortColumn.SortOrder == SortOrder.Ascending;
-                var comparer = ColumnsProvider.Columns[currentSortColumn.Name].CreateComparer(isAscending);
+                var sortColumnUI = FindColumnUI(currentSortColumn.Name);
+                var comparer = sortColumnUI == null ? null : sortColumnUI.CreateComparer(isAscending);
                 if (comparer != null)
                 {
                     currentComparer = comparerFactory.Create(comparer, isAscending);
@@ -248,9 +249,12 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ListViewWithSorting
             var contextMenu = new ContextMenu();
             foreach (var column in ColumnsSettingsList.Columns)
             {
-                // Throws when a setting has no provider column, since FindColumnUI then returns
-                // null.
-                var item = new MenuItem(FindColumnUI(column).Caption, ColumnMenuItem_Clicked);
+                // Settings with no provider column get no menu item, since FindColumnUI then
+                // returns null.
+                var columnUI = FindColumnUI(column);
+                if (columnUI == null)
+                    continue;
+                var item = new MenuItem(columnUI.Caption, ColumnMenuItem_Clicked);
                 item.Tag = column.Name;
                 item.Checked = column.Visible;
                 contextMenu.MenuItems.Add(item);
