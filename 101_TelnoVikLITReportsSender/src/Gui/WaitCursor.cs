@@ -101,10 +101,11 @@ namespace TelnoVik.LIT.ReportsSender.Gui
                 var form = openForm;
 
                 // A form created on another thread is updated through Invoke. Dispose state is
-                // checked again there because the form may close before the delegate runs.
+                // checked again there because the form may close before the delegate runs; a
+                // delegate overtaken by a later change of the counter leaves the cursor to it.
                 Invoke(form, () =>
                 {
-                    if (form.IsDisposed)
+                    if (form.IsDisposed || (cursors == 0) != (cursor == Cursors.Default))
                         return;
                     form.Cursor = cursor;
                 });
@@ -115,7 +116,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui
         {
             if (form.InvokeRequired)
             {
-                form.Invoke(methodInvoker);
+                form.BeginInvoke(methodInvoker);
             }
             else if (form.IsHandleCreated)
             {
