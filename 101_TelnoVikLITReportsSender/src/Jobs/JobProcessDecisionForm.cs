@@ -430,7 +430,7 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
             // 
             this.AcceptButton = this.retryButton;
             this.AutoScaleBaseSize = new Size(5, 13);
-            this.CancelButton = this.retryButton;
+            this.CancelButton = this.stopButton;
             this.ClientSize = new Size(584, 561);
             this.Controls.Add(this.formPanel);
             this.MaximizeBox = false;
