@@ -27,8 +27,8 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
             {
                 if (string.IsNullOrEmpty(Text))
                     return;
-                Graphics graphics = CreateGraphics();
-                graphics.DrawString(Text, Font, SystemBrushes.ControlText, GetStartPoint(graphics));
+                using (Graphics graphics = CreateGraphics())
+                    graphics.DrawString(Text, Font, SystemBrushes.ControlText, GetStartPoint(graphics));
             }
         }
 
