@@ -25,10 +25,10 @@ namespace TelnoVik.LIT.ReportsSender.Print.Printers
         public void Print(string documentName, string content, short copies)
         {
             printDocument.DocumentName = documentName;
-            // Stored only as the loop count; each Print call produces one copy.
-            printDocument.PrinterSettings.Copies = copies;
+            // The driver is asked for one copy per Print call; the loop repeats it for each copy.
+            printDocument.PrinterSettings.Copies = 1;
 
-            for (var i = 0; i < printDocument.PrinterSettings.Copies; i++)
+            for (var i = 0; i < copies; i++)
                 for (var retryCount = 0; retryCount < MaxPrintRetryCount; retryCount++)
                 {
                     // Waits before every attempt, retries included.
