@@ -153,7 +153,7 @@ namespace TelnoVik.LIT.ReportsSender.Settings.DbSettings
         {
             var fileSystemEntry = ApplicationLocation.DataDefaultLocation.DatabaseFile.GetPath();
             var dbFile          = new File(fileSystemEntry);
-            var currentFile     = new File(dbFileTextBox.Text);
+            var currentFile     = IsValidPath(dbFileTextBox.Text) ? new File(dbFileTextBox.Text) : dbFile;
             // Browsing starts in the current file's folder if that file exists, otherwise in the
             // default database file's folder.
             return (currentFile.Exists ? currentFile : dbFile).Directory.FullPath;
