@@ -195,9 +195,9 @@ namespace TelnoVik.LIT.ReportsSender.Views.AlternativeViewInfo
             var name = certificateHelper.FindCommonName(cert);
             var orgName = certificateHelper.FindOrgName(cert);
             var orgINN = certificateHelper.FindInnKpp(cert);
-            // The expiration string is parsed with the Russian culture, which assumes the local
-            // machine formats it the same way.
-            var expirationDate = DateTime.Parse(x509Certificate.GetExpirationDateString(), RussianEncodings.CultureInfo);
+            // The expiration string is formatted with the current culture, so it is parsed with
+            // the same culture.
+            var expirationDate = DateTime.Parse(x509Certificate.GetExpirationDateString(), System.Globalization.CultureInfo.CurrentCulture);
 
             // The link text includes the colon, so it must match the link's text exactly,
             // "Установите сертификат:".
