@@ -129,7 +129,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.DCList
 
         protected override void OnParentDataProviderDCsChanged(IList<IDCViewDescriptor> dcsChanged, DCChangeInfo dcChangeInfo)
         {
-            // Unlike add and remove, a change keeps the current filter.
+            // Like add and remove, a change drops any active filter.
+            ResetFilterInternal();
             var dcsAccepted = GetAccepted(dcsChanged);
             if (!dcsAccepted.IsEmpty())
             {
