@@ -99,7 +99,13 @@ namespace TelnoVik.LIT.ReportsSender.Views
 
             // Clearing also detaches the certificate icon if it sat in this table.
             // SetCertificateIcon below re-parents it.
+            var oldLinks = GetSignatureLinks();
             signaturesTableLayoutPanel.Controls.Clear();
+            foreach(var oldLink in oldLinks)
+            {
+                oldLink.LinkClicked -= SignatureLinkLabel_LinkClicked;
+                oldLink.Dispose();
+            }
             signaturesTableLayoutPanel.RowStyles.Clear();
             signaturesTableLayoutPanel.RowCount = 0;
 
