@@ -35,8 +35,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.OrganizationFilter
                 organizationDCs[dcType][allHolder.Key] = new Dictionary<Guid, IDCViewDescriptor>();
             }
 
-            // Init works on selectedPanelType, which here is still the default DCType value. It
-            // also registers every "all" holder under its own type.
+            // Init resets the maps of every type. It also registers every "all" holder under its
+            // own type.
             Init(new IDCViewDescriptor[0]);
             leftPanelControl.OnViewSelected += leftPanelControl_OnViewSelected;
         }
@@ -173,7 +173,7 @@ namespace TelnoVik.LIT.ReportsSender.Views.OrganizationFilter
                 // stops after the first match.
                 foreach(var panelFilter in panelFilters)
                 {
-                    if(panelFilter.Value.Key == organizationHolder.Key)
+                    if(panelFilter.Key == organizationHolder.DCType && panelFilter.Value.Key == organizationHolder.Key)
                     {
                         panelFilters[panelFilter.Key] = organizationHolder;
                         // This return leaves AddDC entirely. It is safe only because it is the
@@ -204,13 +204,13 @@ namespace TelnoVik.LIT.ReportsSender.Views.OrganizationFilter
             // A holder is dropped only when its organization has no exchanges left.
             if(dcType2OrgHolders[organizationKey].Count != 0)
                 return;
-            if(!organizationHolders[selectedPanelType].ContainsKey(organizationKey))
+            if(!organizationHolders[dc.DCType].ContainsKey(organizationKey))
                 return;
 
-            var organizationHolder = organizationHolders[selectedPanelType][organizationKey];
+            var organizationHolder = organizationHolders[dc.DCType][organizationKey];
             RemoveHolder(organizationHolder);
-            if(panelFilters[selectedPanelType] == organizationHolder)
-                panelFilters[selectedPanelType] = allHolder;
+            if(panelFilters[dc.DCType] == organizationHolder)
+                panelFilters[dc.DCType] = allHolder;
         }
 
         private void UpdateDC(IDCViewDescriptor dc)
@@ -270,10 +270,12 @@ namespace TelnoVik.LIT.ReportsSender.Views.OrganizationFilter
 
         private void Init([NotNull]IList<IDCViewDescriptor> allDCs)
         {
-            organizationHolders[selectedPanelType].Clear();
-            organizationDCs[selectedPanelType].Clear();
-            var allHolder = GetAllHolder(selectedPanelType);
-            organizationDCs[selectedPanelType][allHolder.Key] = new Dictionary<Guid, IDCViewDescriptor>();
+            foreach(var typeHolder in allHolders)
+            {
+                organizationHolders[typeHolder.Key].Clear();
+                organizationDCs[typeHolder.Key].Clear();
+                organizationDCs[typeHolder.Key][typeHolder.Value.Key] = new Dictionary<Guid, IDCViewDescriptor>();
+            }
             foreach(var kvp in allHolders)
                 AddHolder(kvp.Value);
             foreach(var dcDescriptor in allDCs)
