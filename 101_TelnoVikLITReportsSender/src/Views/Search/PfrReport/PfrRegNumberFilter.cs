@@ -25,9 +25,11 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.PfrReport
         {
             IPFROrganization pfrOrganization = organizaton.FindSuitablePfrOrganization();
             // No pension counterpart means nothing can match, so the filter yields an always-false
-            // condition instead of failing.
+            // condition (always-true when negated) instead of failing.
             if (pfrOrganization == null)
-                return DbExpression.False;
+                return (sqlOperator != SqlOperator.NotLike && sqlOperator != SqlOperator.NotEqual)
+                           ? DbExpression.False
+                           : DbExpression.True;
             // Only NotLike and NotEqual negate the match; every other operator, including Like,
             // becomes an IN over the registration numbers.
             return (sqlOperator != SqlOperator.NotLike && sqlOperator != SqlOperator.NotEqual)
