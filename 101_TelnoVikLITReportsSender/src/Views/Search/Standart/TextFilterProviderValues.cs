@@ -38,6 +38,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Standart
         {
             ThreadPool.QueueUserWorkItem(delegate
                                              {
+                                               try
+                                               {
                                                  // The query runs on a pool thread so the UI does not
                                                  // block.
                                                  var values = searchDataProvider.GetDistinctValuesFor(fields);
@@ -49,6 +51,11 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Standart
                                                  {
                                                      Init(values);
                                                  });
+                                               }
+                                               catch (Exception)
+                                               {
+                                                   // The list keeps its current values when the query fails.
+                                               }
                                              }
                 );
         }
