@@ -109,8 +109,9 @@ namespace TelnoVik.LIT.DOM
 			switch (pe)
 			{
 				case "31.03":
-				case "31.12":
 					return pb == "01.01";
+				case "31.12":
+					return pb == "01.01" || pb == "01.10";
 				case "30.06":
 					return pb == "01.01" || pb == "01.04";
 				case "30.09":
