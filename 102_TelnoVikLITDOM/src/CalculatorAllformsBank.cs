@@ -177,7 +177,7 @@ namespace TelnoVik.LIT.DOM
 
         protected bool ControlKey(string bik, string accountNumber)
         {
-            if (!CheckAccountNumber(accountNumber))
+            if (accountNumber == string.Empty || !CheckAccountNumber(accountNumber))
                 return true;
             // Three BIK-derived digits plus 20 account digits give 23 positions, weighted 7,1,3 in
             // turn.
