@@ -6,8 +6,8 @@ namespace TelnoVik.LIT.DOM
 	{
 		/// <summary>
 		/// rows and cols use the Range syntax. The matrix width runs only to the highest column
-		/// with an existing node in any row, but is at least as large as the column 1 count; cells
-		/// that do not exist read as 0.
+		/// with an existing node in any row, but is at least one column; cells that do not exist
+		/// read as 0.
 		/// </summary>
 		public ValueMatrix GetValue(string rows, string cols)
 		{
@@ -15,7 +15,7 @@ namespace TelnoVik.LIT.DOM
 			var colsRange = new Range(cols);
 
 			// Вычислить число столбцов с записями
-			var colCount = 1;
+			var colCount = colsRange.Begin;
 			for(var row = rowsRange.Begin; row <= rowsRange.End; row++)
 			{
 				for(var col = colsRange.End; col >= colsRange.Begin; col--)
