@@ -78,8 +78,8 @@ namespace TelnoVik.LIT.DOM
 				return;
 			}
 			var category = schemaNode.Category;
-			// Nodes of category None stay; any other category must equal the target one.
-			if (category != Category.None && category != resultCategory)
+			// Nodes of category None or Common stay; any other category must equal the target one.
+			if (category != Category.None && category != Category.Common && category != resultCategory)
 			{
 				treeNode.Remove();
 				return;
