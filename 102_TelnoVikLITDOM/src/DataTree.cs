@@ -144,7 +144,7 @@ namespace TelnoVik.LIT.DOM
 		/// Copies the nodes matched by each XPath, with their ancestor chain, into a new tree
 		/// sharing this tree's schema. With withSiblingsAndView, same-named siblings of each
 		/// matched node and the nodes at the schema's view XPaths are copied as well, the siblings
-		/// without subtrees.
+		/// not matched themselves without subtrees.
 		/// </summary>
 		public DataTree Extract(bool withSiblingsAndView, params XPathInfo[] xpathInfoArray)
 		{
@@ -195,14 +195,20 @@ namespace TelnoVik.LIT.DOM
 						// Previous siblings are added before the node and next siblings after it,
 						// keeping their order around it.
 						if(transfer && withSiblingsAndView)
+						{
+							var previousSiblings = new Stack<DataTreeNode>();
 							for(
 								var siblingNode = node.GetPreviousSibling();
 								siblingNode != null && siblingNode.Name == nodeName;
 								siblingNode = siblingNode.GetPreviousSibling())
+								previousSiblings.Push(siblingNode);
+							while(previousSiblings.Count != 0)
 							{
-								currentParent.ImportAsChildNode(siblingNode, false);
+								var siblingNode = previousSiblings.Pop();
+								currentParent.ImportAsChildNode(siblingNode, xpathInfo.WithSubtree && nodes.Contains(siblingNode));
 								importedNodeSet.Add(siblingNode);
 							}
+						}
 						var importedNode = dataStack.Pop();
 						currentNode = currentNode.ImportAsChildNode(importedNode, transfer && xpathInfo.WithSubtree);
 						importedNodeSet.Add(importedNode);
@@ -212,7 +218,7 @@ namespace TelnoVik.LIT.DOM
 								siblingNode != null && siblingNode.Name == nodeName;
 								siblingNode = siblingNode.GetNextSibling())
 							{
-								currentParent.ImportAsChildNode(siblingNode, false);
+								currentParent.ImportAsChildNode(siblingNode, xpathInfo.WithSubtree && nodes.Contains(siblingNode));
 								importedNodeSet.Add(siblingNode);
 							}
 					}
