@@ -21,7 +21,7 @@ namespace TelnoVik.LIT.DOM
 
 		public override string Object2String(object value)
 		{
-			return Normalize(((DateTime)value).ToShortDateString());
+			return Normalize(((DateTime)value).ToString("dd.MM.yyyy", CultureInfo.InvariantCulture));
 		}
 
 		public override object String2Object(string value)
