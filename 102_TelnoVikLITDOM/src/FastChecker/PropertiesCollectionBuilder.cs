@@ -68,9 +68,9 @@ namespace TelnoVik.LIT.DOM.FastChecker
 
         private void SaveRequisite(string code, string value)
         {
-            // StringDictionary.Add throws on a duplicate key, so a requisite that repeats in the
-            // report causes an exception. Keys are also case-insensitive.
-            requisites.Add(code, value);
+            // A requisite that repeats in the report keeps its last value.
+            // Keys are also case-insensitive.
+            requisites[code] = value;
         }
 
         private bool IsNecessary(string code)
