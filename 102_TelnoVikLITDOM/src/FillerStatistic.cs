@@ -91,7 +91,7 @@ namespace TelnoVik.LIT.DOM
 				int indexDataTree = GetParentFormIndex(statisticNodeName);
 				// Each indicator is taken from the form its name points to; if that form is not
 				// given it stays empty.
-				if (dataTreeList[indexDataTree] == null)
+				if (indexDataTree >= 0 && indexDataTree < 6 && dataTreeList[indexDataTree] == null)
 				{
 					statisticNode.Value = "";
 					continue;
