@@ -25,8 +25,8 @@ namespace TelnoVik.LIT.DOM
 			var node = root.GetSingleNode("СлЧаст/ОтпрФайл/ИдОтпр/ЮЛ/ИННЮЛ");
 			if(node != null)
 				return node.Value;
-			// An individual's ИНН is read from the ФЛ branch under the same element name ИННЮЛ.
-			node = root.GetSingleNode("СлЧаст/ОтпрФайл/ИдОтпр/ФЛ/ИННЮЛ");
+			// An individual's ИНН is read from the ФЛ branch under the element name ИННФЛ.
+			node = root.GetSingleNode("СлЧаст/ОтпрФайл/ИдОтпр/ФЛ/ИННФЛ");
 			return node != null ? node.Value : string.Empty;
 		}
 
