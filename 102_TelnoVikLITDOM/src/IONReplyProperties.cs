@@ -69,6 +69,7 @@ namespace TelnoVik.LIT.DOM
 			{
 				// Content that reads as one XML element counts as Xml; any XML error marks it as
 				// Txt.
+				reader.MoveToContent();
 				reader.ReadOuterXml();
 				return Format.Xml;
 			}
