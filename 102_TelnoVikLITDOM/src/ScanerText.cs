@@ -121,8 +121,8 @@ namespace TelnoVik.LIT.DOM
 		}
 
 		/// <summary>
-		/// Accepts only LF or CRLF as line ends; a lone CR throws. Returns null both at end of
-		/// input and for an empty line, so the caller stops on either.
+		/// Accepts only LF or CRLF as line ends; a lone CR throws. Returns null only at end of
+		/// input; an empty line yields an empty string.
 		/// </summary>
 		private string ReadLine(TextReader reader)
 		{
@@ -130,6 +130,8 @@ namespace TelnoVik.LIT.DOM
 			while(true)
 			{
 				var ch = reader.Read();
+				if(-1 == ch && result.Length == 0)
+					return null;
 				if(-1 == ch || 0x0A == ch)
 					break;
 				if(0x0D == ch)
@@ -146,7 +148,7 @@ namespace TelnoVik.LIT.DOM
 				CheckEofDelimeter(result.ToString(), reader);
 			}
 
-			return result.ToString().Length > 0 ? result.ToString() : null;
+			return result.ToString();
 		}
 
 		private static void CheckEofDelimeter(string line, TextReader reader)
