@@ -79,7 +79,7 @@ namespace TelnoVik.LIT.DOM
                 }
                 else
                 {
-                    splittedData = splitFormula.CalculateValues(dataTreeNode);
+                    splittedData = splitFormula.CalculateValues(dataTreeNode) ?? new string[0];
                     for(var i = 0; i < splittedData.Length; i++)
                     {
                         var data = splittedData[i];
