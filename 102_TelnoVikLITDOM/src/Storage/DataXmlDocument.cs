@@ -132,7 +132,7 @@ namespace TelnoVik.LIT.DOM.Storage
 
 		private static void CreateCorrespondence_WalkOverData(DataXmlElement treeNode)
 		{
-			foreach (DataXmlElement element in treeNode.ChildNodes)
+			foreach (DataXmlElement element in treeNode.ChildNodes.OfType<DataXmlElement>())
 			{
 				// Throws CorrespondenceException when a child has no matching schema node,
 				// aborting the load.
