@@ -60,7 +60,10 @@ namespace TelnoVik.LIT.DOM
 				if(node.GetSingleNode("io/ambiguity") == null)
 					RemoveTokens(node);
 				else
+				{
+					CloseIfAmbiguityWasOpened(node);
 					ambiguities.Remove(node);
+				}
 		}
 
 		public SchemaTreeNode FindTreeNode(Token token)
@@ -82,7 +85,8 @@ namespace TelnoVik.LIT.DOM
 			// задача: фильтр может разобрать данные и построить контейнер до строки, не зная о том, какое определение использовать -
 			// DataFileName или ActivityStatistics; но, когда данные уже есть, можно разрешить неоднозначность, вычислив специфицированную
 			// в схеме формулу
-			foreach(var item in ambiguities)
+			var opened = false;
+			foreach(var item in ambiguities.ToList())
 			{
 				var keySchemaTreeNode = item.Key;
 				var ambiguity = item.Value;
@@ -96,10 +100,11 @@ namespace TelnoVik.LIT.DOM
 				{
 					if((bool)conditionResult)
 					{
-						// Here the collection is changed while it is being enumerated: adding
-						// nested ambiguities would throw during the foreach.
+						// The loop runs over a snapshot; nested ambiguities added here are
+						// evaluated by the repeated call below.
 						AddTokens(keySchemaTreeNode);
 						ambiguity.IsOpen = true;
+						opened = true;
 					}
 				}
 				catch(InvalidCastException ex)
@@ -111,6 +116,8 @@ namespace TelnoVik.LIT.DOM
 						"\n Узел схемы: " +sb, ex);
 				}
 			}
+			if(opened)
+				ResolveAmbiguity(tokenBuffer, settings, calculator);
 		}
 
 		public bool CanResolve(SchemaTreeNode keySchemaTreeNode, TokenBuffer tokenBuffer)
