@@ -237,24 +237,26 @@ namespace TelnoVik.LIT.DOM
         private static bool CheckValuePresenceInternal(string tableName, string columnName, string value, FetchDelegate fetchDelegate)
         {
             value = value.TrimEnd(' ');
+            Dictionary<string, HashSet<string>> table;
             lock (referenceTables)
             {
                 if (!referenceTables.ContainsKey(tableName))
                     referenceTables[tableName] = new Dictionary<string, HashSet<string>>(ciStringComparer);
+                table = referenceTables[tableName];
             }
             // Locks on the per-table dictionary so fetches for different tables can run in
-            // parallel; the final read below runs outside the lock.
-            lock (referenceTables[tableName])
+            // parallel; the final read below also runs under this lock.
+            lock (table)
             {
-                if (!referenceTables[tableName].ContainsKey(columnName))
+                if (!table.ContainsKey(columnName))
                 {
                     // Interning makes the stored key share one instance with equal names from
                     // other callers.
                     columnName = string.Intern(columnName);
-                    referenceTables[tableName][columnName] = fetchDelegate(tableName, columnName);
+                    table[columnName] = fetchDelegate(tableName, columnName);
                 }
+                return table[columnName].Contains(value);
             }
-            return referenceTables[tableName][columnName].Contains(value);
         }
 
         private static bool CheckNaspunktPresenceTrimmed(string code, string town, string name)
