@@ -13,7 +13,7 @@ namespace TelnoVik.LIT.DOM.Types.System
         /// </summary>
         protected override CheckResult CheckValue(string value)
         {
-            if (MatchRegExp(value, @"^(\d{10}\*{2}\d{9})|(\d{12}\*{9})\d{12}$"))
+            if (MatchRegExp(value, @"^(?:(\d{10}\*{2}\d{9})|(\d{12}\*{9}))\d{12}$"))
                 return new CheckResult();
             return new CheckResult("ИдДок " + value + " не соответствует формату", ErrorLevel.Error);
         }
