@@ -13,7 +13,7 @@ namespace TelnoVik.LIT.DOM.Types.System
         /// </summary>
         protected override CheckResult CheckValue(string value)
 		{
-			if (MatchRegExp(value, @"^(\d{10}\*{2}\d{9})|(\d{12}\*{9})\d{14}$"))
+			if (MatchRegExp(value, @"^(?:(\d{10}\*{2}\d{9})|(\d{12}\*{9}))\d{14}$"))
 				return new CheckResult();
 
 			return new CheckResult("ИдФайл " + value + " не соответствует формату", ErrorLevel.Error);
