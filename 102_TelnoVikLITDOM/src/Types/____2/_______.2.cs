@@ -33,8 +33,8 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         private void CheckAddresses(List<CheckResult> checkResults)
         {
             string status = GetValueIfExists(dataTreeNode, "Статус");
-            bool RFIsFilled = IsNotEmpty(GetChildNode("АдрРФ"));
-            bool otherCountryIsFilled = IsNotEmpty(GetChildNode("АдрИно"));
+            bool RFIsFilled = GetChildNode("АдрРФ") != null && IsNotEmpty(GetChildNode("АдрРФ"));
+            bool otherCountryIsFilled = GetChildNode("АдрИно") != null && IsNotEmpty(GetChildNode("АдрИно"));
             string grazhdanstvo = GetValueIfExists(dataTreeNode, "Гражданство");
 
 
