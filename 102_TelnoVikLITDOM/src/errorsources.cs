@@ -82,12 +82,12 @@ namespace TelnoVik.LIT.DOM
                 return false;
             if (ReferenceEquals(this, other))
                 return true;
-            return Equals(other.Description, Description) && Equals(other.EditorPath, EditorPath) && Equals(other.UsedArguments, UsedArguments);
+            return Equals(other.Description, Description) && Equals(other.EditorPath, EditorPath) && (UsedArguments == null ? other.UsedArguments == null : other.UsedArguments != null && UsedArguments.SetEquals(other.UsedArguments));
 		}
 
 		public override int GetHashCode()
 		{
-            return (Description != null ? Description.GetHashCode() : 0) + (EditorPath != null ? EditorPath.GetHashCode() : 0) + (UsedArguments != null ? UsedArguments.GetHashCode() : 0);
+            return (Description != null ? Description.GetHashCode() : 0) + (EditorPath != null ? EditorPath.GetHashCode() : 0) + (UsedArguments != null ? 1 : 0);
 		}
 	}
 
