@@ -172,7 +172,9 @@ namespace TelnoVik.LIT.ReportsSender.Gui.Letters
             if(index >= 0)
             {
                 var organization = (ContactHolder)contactsListBox.Items[index];
-                var itemWidth = contactsListBox.CreateGraphics().MeasureString(organization.ToString(), contactsListBox.Font).Width;
+                float itemWidth;
+                using(var graphics = contactsListBox.CreateGraphics())
+                    itemWidth = graphics.MeasureString(organization.ToString(), contactsListBox.Font).Width;
                 // A tooltip appears only when the name measured in the list font is at least as
                 // wide as the client area.
                 if(itemWidth >= contactsListBox.ClientSize.Width)
