@@ -31,7 +31,8 @@ namespace TelnoVik.LIT.ReportsSender.Gui.CueTextBox
                     surfaceRectangle.Width -= 2;
                 if (surfaceRectangle.Height > 1)
                     surfaceRectangle.Height -= 2;
-                graphics.FillRectangle(new SolidBrush(textBoxWithCue.BackColor), surfaceRectangle);
+                using (var brush = new SolidBrush(textBoxWithCue.BackColor))
+                    graphics.FillRectangle(brush, surfaceRectangle);
                 graphics.DrawString(textBoxWithCue.Cue,
                                     textBoxWithCue.Font,
                                     SystemBrushes.GrayText,
