@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using TelnoVik.LIT.ReportsSender.AddReports.CommandHolder;
 using TelnoVik.LIT.ReportsSender.Gui;
+using TelnoVik.LIT.ReportsSender.Gui.CertificateForm;
 using TelnoVik.LIT.ReportsSender.Gui.CommandListBox;
 using TelnoVik.LIT.ReportsSender.Gui.TextBoxes;
+using TelnoVik.LIT.ReportsSender.Settings.ViewSettings;
 using Xunit;
 
 namespace Tests.ReportsSender
@@ -88,6 +92,44 @@ namespace Tests.ReportsSender
 
                 listBox.ClickAt(new Point(first.Left + 12, first.Bottom - 3 - listBox.Font.Height / 2));
                 Assert.Equal(new[] {withLink.ActionLink}, clicked);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ListIsBuiltFromSavedColumnsWhoseSortColumnTheListNoLongerHas()
+        {
+            using (var listView = new CertificateListView {ColumnsProvider = new CertificateColumnsProvider()})
+            {
+                listView.InitItemsModel(certificate => certificate.FIO);
+                var saved = new ColumnsSettingsList("Сертификаты", new[]
+                    {
+                        ColumnSettings.CreateVisibleWithAscendingSortOrder("Удаленный", 100),
+                        ColumnSettings.CreateVisible(CertificateColumn.ColumnName, 120)
+                    });
+
+                listView.RebuildColumns(saved, true);
+
+                Assert.Equal(new[] {"ФИО"}, listView.Columns.Cast<ColumnHeader>().Select(header => header.Text));
+            }
+        }
+
+        [Fact]
+        public void WaitCursorOnAWorkerDoesNotWaitForTheWindowsThread()
+        {
+            using (var form = new Form())
+            {
+                form.Show();
+                // This thread owns the window and pumps nothing meanwhile, as when it waits for the cursor's lock itself.
+                var worker = new Thread(() => { using (new WaitCursor()) { } }) {IsBackground = true};
+                worker.Start();
+                var finished = worker.Join(TimeSpan.FromSeconds(10));
+                while (!worker.Join(10))
+                    Application.DoEvents();
+                Application.DoEvents();
+
+                Assert.True(finished);
+                Assert.Equal(Cursors.Default, form.Cursor);
                 form.Close();
             }
         }
