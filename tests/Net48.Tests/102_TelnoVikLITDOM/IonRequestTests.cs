@@ -59,5 +59,16 @@ namespace Tests.TelnoVikLITDOM
                 Assert.Equal("NP_NO_7701_7701234567770101001_25032024_000001.xml", request.OriginalFileName);
             }
         }
+
+        [Fact]
+        public void IndividualsRequest_HasTheInnOfTheIndividual()
+        {
+            var form = new XmlDocument();
+            form.LoadXml("<form><req name='ИНН' value='770123456789'/><req name='НО' value='7701'/></form>");
+
+            var tree = new IONLoader(form.DocumentElement, new Dictionary<string, string> {{"ИНН", "ИННФЛ"}}).GetDataTree(new Settings());
+
+            Assert.Equal("770123456789", new IONPropertiesCollector().GetProperties(tree.RootNode)["INN"]);
+        }
     }
 }
