@@ -49,5 +49,13 @@ namespace Tests.TelnoVikLITDOM
             Assert.Equal(ErrorLevel.Error, error.Level);
             Assert.Contains("77012345", error.Description);
         }
+
+        [Fact]
+        public void ReportWithAComment_IsLoadedAndChecked()
+        {
+            var log = LoadAndCheck("<Отчет><!-- выгружено --><ИНН value='7701234567'/><КПП value='770101001'/></Отчет>");
+
+            Assert.Empty(log);
+        }
     }
 }
