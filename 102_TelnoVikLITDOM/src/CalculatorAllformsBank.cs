@@ -111,8 +111,7 @@ namespace TelnoVik.LIT.DOM
 
         private static bool CheckInnNP(string innNp)
         {
-            // The alternation is not grouped, so any string that contains five digits matches.
-            var regex = new Regex("^\\d{5}|\\d{10}|\\d{12}$");
+            var regex = new Regex("^(?:\\d{5}|\\d{10}|\\d{12})$");
             return regex.IsMatch(innNp);
         }
 
