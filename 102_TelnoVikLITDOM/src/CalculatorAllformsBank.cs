@@ -111,8 +111,7 @@ namespace TelnoVik.LIT.DOM
 
         private static bool CheckInnNP(string innNp)
         {
-            // The alternation is not grouped, so any string that contains five digits matches.
-            var regex = new Regex("^\\d{5}|\\d{10}|\\d{12}$");
+            var regex = new Regex("^(?:\\d{5}|\\d{10}|\\d{12})$");
             return regex.IsMatch(innNp);
         }
 
@@ -177,7 +176,7 @@ namespace TelnoVik.LIT.DOM
 
         protected bool ControlKey(string bik, string accountNumber)
         {
-            if (!CheckAccountNumber(accountNumber))
+            if (accountNumber == string.Empty || !CheckAccountNumber(accountNumber))
                 return true;
             // Three BIK-derived digits plus 20 account digits give 23 positions, weighted 7,1,3 in
             // turn.
