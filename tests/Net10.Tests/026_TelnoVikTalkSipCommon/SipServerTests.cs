@@ -139,10 +139,27 @@ public class SipServerTests
         return Encoding.UTF8.GetString(result.Buffer);
     }
 
+    // The server binds UDP and TCP on a port, so the port must be free for both.
     private static int FreePort()
     {
-        using var udp = new UdpClient(new IPEndPoint(IPAddress.Any, 0));
-        return ((IPEndPoint)udp.Client.LocalEndPoint!).Port;
+        while (true)
+        {
+            var tcp = new TcpListener(IPAddress.Any, 0);
+            tcp.Start();
+            var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+            try
+            {
+                using var udp = new UdpClient(new IPEndPoint(IPAddress.Any, port));
+                return port;
+            }
+            catch (SocketException)
+            {
+            }
+            finally
+            {
+                tcp.Stop();
+            }
+        }
     }
 
     private class TestSipServer : SipServerBase<SipConfiguration>

@@ -159,10 +159,27 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
             await Platform.DisposeAsync();
         }
 
+        // The SIP server binds UDP and TCP on a port, so the port must be free for both.
         private static int FreePort()
         {
-            using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-            return ((IPEndPoint)udp.Client.LocalEndPoint!).Port;
+            while (true)
+            {
+                var tcp = new TcpListener(IPAddress.Loopback, 0);
+                tcp.Start();
+                var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+                try
+                {
+                    using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    tcp.Stop();
+                }
+            }
         }
 
         private static string RepositoryRoot()
