@@ -33,8 +33,8 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         private void CheckAddresses(List<CheckResult> checkResults)
         {
             string status = GetValueIfExists(dataTreeNode, "Статус");
-            bool RFIsFilled = GetChildNode("АдрРФ") != null && IsNotEmpty(GetChildNode("АдрРФ"));
-            bool otherCountryIsFilled = GetChildNode("АдрИно") != null && IsNotEmpty(GetChildNode("АдрИно"));
+            bool RFIsFilled = IsNotEmpty(GetChildNode("АдрРФ"));
+            bool otherCountryIsFilled = IsNotEmpty(GetChildNode("АдрИно"));
             string grazhdanstvo = GetValueIfExists(dataTreeNode, "Гражданство");
 
 
@@ -57,12 +57,12 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
 
         /// <summary>
         /// A node counts as filled if it has a value itself or if any descendant does. For example,
-        /// an address element whose children are all empty counts as empty. The node must not be
-        /// null.
+        /// an address element whose children are all empty counts as empty, as does a missing
+        /// (null) node.
         /// </summary>
         private static bool IsNotEmpty(DataTreeNode dataTreeNode)
         {
-            return !(String.IsNullOrEmpty(dataTreeNode.Value) && dataTreeNode.GetNodeList("./*").All(node => !IsNotEmpty(node)));
+            return dataTreeNode != null && !(String.IsNullOrEmpty(dataTreeNode.Value) && dataTreeNode.GetNodeList("./*").All(node => !IsNotEmpty(node)));
         }
         
         private DataTreeNode GetChildNode(string nodeName)
