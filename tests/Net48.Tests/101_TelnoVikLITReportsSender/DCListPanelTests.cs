@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,10 +6,8 @@ using System.Windows.Forms;
 using TelnoVik.LIT.KELite.Core.Data.Subjects;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
 using TelnoVik.LIT.KELite.Core.Service.Notification;
-using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.Stat;
 using TelnoVik.LIT.KELite.Tools;
-using TelnoVik.LIT.ReportsSender.Data;
 using TelnoVik.LIT.ReportsSender.Presentation;
 using TelnoVik.LIT.ReportsSender.Presentation.StatReportDCPresentation;
 using TelnoVik.LIT.ReportsSender.Settings.ViewSettings;
@@ -77,21 +74,6 @@ namespace Tests.ReportsSender
             protected override void Correct(ViewSettings viewSettings)
             {
             }
-        }
-
-        /// <summary>A page of the left panel that holds the docflows given.</summary>
-        private sealed class Page : DCDataProvider
-        {
-            private readonly IList<IDCViewDescriptor> dcs;
-
-            public Page(ISynchronizationContext uiContext, params IDCViewDescriptor[] dcs) : base(uiContext)
-            {
-                this.dcs = dcs;
-            }
-
-            public override IList<IDCViewDescriptor> GetDCDescriptors() => dcs;
-
-            public void Change(IDCViewDescriptor dc) => FireChanged(dc, DCChangeInfo.All);
         }
     }
 }

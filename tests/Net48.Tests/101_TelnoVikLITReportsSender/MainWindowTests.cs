@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.StatReport;
+using TelnoVik.LIT.KELite.Core.Service.Notification;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.Stat;
 using TelnoVik.LIT.KELite.Tools;
@@ -68,18 +69,26 @@ namespace Tests.ReportsSender
             dc.AddDocument(new StatReportDocument {BeginPeriod = begin, EndPeriod = end});
             return dc;
         }
+    }
 
-        /// <summary>A page of the left panel that holds the docflows given.</summary>
-        private sealed class Page : DCDataProvider
+    /// <summary>A page of the left panel that holds the docflows given, and tells of one changed or removed.</summary>
+    internal sealed class Page : DCDataProvider
+    {
+        private readonly List<IDCViewDescriptor> dcs;
+
+        public Page(ISynchronizationContext uiContext, params IDCViewDescriptor[] dcs) : base(uiContext)
         {
-            private readonly IList<IDCViewDescriptor> dcs;
+            this.dcs = dcs.ToList();
+        }
 
-            public Page(ISynchronizationContext uiContext, params IDCViewDescriptor[] dcs) : base(uiContext)
-            {
-                this.dcs = dcs;
-            }
+        public override IList<IDCViewDescriptor> GetDCDescriptors() => dcs;
 
-            public override IList<IDCViewDescriptor> GetDCDescriptors() => dcs;
+        public void Change(IDCViewDescriptor dc) => FireChanged(dc, DCChangeInfo.All);
+
+        public void Remove(IDCViewDescriptor dc)
+        {
+            dcs.Remove(dc);
+            FireDCsRemoved(new[] {dc});
         }
     }
 }

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Threading;
 using TelnoVik.LIT.KELite.Core.Data.DocumentCirculations.ION;
 using TelnoVik.LIT.KELite.Core.Data.MNSReport;
-using TelnoVik.LIT.KELite.Core.ViewDescriptors;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsIon;
 using TelnoVik.LIT.KELite.Core.ViewDescriptors.FnsReport;
 using TelnoVik.LIT.KELite.Tools;
-using TelnoVik.LIT.ReportsSender.Data;
 using TelnoVik.LIT.ReportsSender.Presentation;
 using TelnoVik.LIT.ReportsSender.Views;
 using TelnoVik.LIT.ReportsSender.Views.OrganizationFilter;
@@ -47,7 +45,7 @@ namespace Tests.ReportsSender
                 var provider = new OrganizationFilterDataProvider(leftPanel, core.Container.Get<IDCPresentationFactory>(), uiContext);
                 var shown = new List<OrganizationFilterDataProvider.OrganizationHolder>();
                 provider.OrganizationHolderAdded += shown.Add;
-                var root = new Root(uiContext, report, request);
+                var root = new Page(uiContext, report, request);
                 provider.SetParentDataProvider(root);
                 root.Rebuild();
                 provider.SelectOrganization(shown.Single(holder => holder.Key == "7701234567-770101001"));
@@ -57,25 +55,5 @@ namespace Tests.ReportsSender
                 // The page of the tax reports still shows the organization's report.
                 Assert.Equal(new[] {report.Id}, provider.GetDCDescriptors().Select(dc => dc.Id));
             }
-        }
-
-        /// <summary>The top of the providers' chain, holding the docflows given.</summary>
-        private sealed class Root : DCDataProvider
-        {
-            private readonly List<IDCViewDescriptor> dcs;
-
-            public Root(ISynchronizationContext uiContext, params IDCViewDescriptor[] dcs) : base(uiContext)
-            {
-                this.dcs = dcs.ToList();
-            }
-
-            public override IList<IDCViewDescriptor> GetDCDescriptors() => dcs;
-
-            public void Remove(IDCViewDescriptor dc)
-            {
-                dcs.Remove(dc);
-                FireDCsRemoved(new[] {dc});
-            }
-        }
-    }
+        }    }
 }

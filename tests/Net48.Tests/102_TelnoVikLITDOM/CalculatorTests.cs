@@ -1,6 +1,4 @@
-using System.Xml;
 using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -18,14 +16,8 @@ namespace Tests.TelnoVikLITDOM
             public bool ПериодЧетвертогоКвартала() => IsCorrectPeriods("01.10.2024", "31.12.2024");
         }
 
-        private static DataTreeNode Report()
-        {
-            var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml("<schema xmlns='http://www.kontur-extern.ru/schema/dom/data'><node lexeme='Отчет' name='Отчет'/></schema>");
-            var tree = new DataTree(new Schema(schemaDocument.DocumentElement, "test"));
-            tree.LoadXml("<Отчет/>");
-            return tree.RootNode;
-        }
+        private static DataTreeNode Report() =>
+            DomCheckTests.LoadTree("<schema xmlns='http://www.kontur-extern.ru/schema/dom/data'><node lexeme='Отчет' name='Отчет'/></schema>", "<Отчет/>").RootNode;
 
         [Fact]
         public void StatisticsColumnsFromTheThird_WithNoRows_ReadAsZeros()

@@ -1,6 +1,4 @@
-using System.Xml;
 using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -23,10 +21,7 @@ namespace Tests.TelnoVikLITDOM
         [Fact]
         public void SwitchToSyntax_KeepsTheCommonNodes()
         {
-            var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml(SchemaXml);
-            var tree = new DataTree(new Schema(schemaDocument.DocumentElement, "test"));
-            tree.LoadXml("<Отчет><ИНН value='7701234567'/><Примечание value='за март'/><Итог value='5'/></Отчет>");
+            var tree = DomCheckTests.LoadTree(SchemaXml, "<Отчет><ИНН value='7701234567'/><Примечание value='за март'/><Итог value='5'/></Отчет>");
 
             new CategoryTransformer().TransformCategory(tree.RootNode, Category.Syntax);
 

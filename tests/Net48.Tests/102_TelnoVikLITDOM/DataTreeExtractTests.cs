@@ -1,7 +1,5 @@
 using System.Linq;
-using System.Xml;
 using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -24,10 +22,7 @@ namespace Tests.TelnoVikLITDOM
         [Fact]
         public void ExtractWithSiblings_CopiesEveryMatchedNodeWithItsSubtree()
         {
-            var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml(SchemaXml);
-            var tree = new DataTree(new Schema(schemaDocument.DocumentElement, "test"));
-            tree.LoadXml("<Отчет><Строка><Сумма value='1'/></Строка><Строка><Сумма value='2'/></Строка></Отчет>");
+            var tree = DomCheckTests.LoadTree(SchemaXml, "<Отчет><Строка><Сумма value='1'/></Строка><Строка><Сумма value='2'/></Строка></Отчет>");
 
             var extracted = tree.Extract(true, new XPathInfo("Строка"));
 

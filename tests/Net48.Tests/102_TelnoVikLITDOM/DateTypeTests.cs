@@ -1,9 +1,7 @@
 using System;
 using System.Globalization;
 using System.Threading;
-using System.Xml;
 using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -17,9 +15,7 @@ namespace Tests.TelnoVikLITDOM
         [Fact]
         public void Date_IsWrittenAsDayMonthYear_WhateverTheCulture()
         {
-            var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml("<schema><types_base/></schema>");
-            var date = new TypesBase(new Schema(schemaDocument.DocumentElement, "test").RootNode.GetSingleNode("types_base")).GetType("date");
+            var date = new TypesBase(DomCheckTests.LoadSchema("<schema><types_base/></schema>").RootNode.GetSingleNode("types_base")).GetType("date");
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             try

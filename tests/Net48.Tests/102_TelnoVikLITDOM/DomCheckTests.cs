@@ -20,17 +20,29 @@ namespace Tests.TelnoVikLITDOM
             "  </node>" +
             "</schema>";
 
-        private static ErrorLog LoadAndCheck(string reportXml)
+        internal static Schema LoadSchema(string schemaXml)
         {
             var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml(SchemaXml);
-            var tree = new DataTree(new Schema(schemaDocument.DocumentElement, "test"));
+            schemaDocument.LoadXml(schemaXml);
+            return new Schema(schemaDocument.DocumentElement, "test");
+        }
+
+        internal static DataTree LoadTree(string schemaXml, string reportXml)
+        {
+            var tree = new DataTree(LoadSchema(schemaXml));
             tree.LoadXml(reportXml);
+            return tree;
+        }
+
+        internal static ErrorLog CheckSyntax(DataTree tree)
+        {
             var log = tree.StartErrorLog();
             new Checker().Check(tree.RootNode, Category.Syntax, true);
             tree.StopErrorLog(log);
             return log;
         }
+
+        private static ErrorLog LoadAndCheck(string reportXml) => CheckSyntax(LoadTree(SchemaXml, reportXml));
 
         [Fact]
         public void GoodReport_HasNoErrors()

@@ -1,6 +1,3 @@
-using System.Xml;
-using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -27,14 +24,9 @@ namespace Tests.TelnoVikLITDOM
         [Fact]
         public void ResidentCitizenWithForeignAddressOnly_GetsTheRussianAddressError()
         {
-            var schemaDocument = new XmlDocument();
-            schemaDocument.LoadXml(SchemaXml);
-            var tree = new DataTree(new Schema(schemaDocument.DocumentElement, "test"));
-            tree.LoadXml("<ФизЛицо><Статус value='1'/><Гражданство value='643'/><АдрИно><АдрТекст value='Minsk'/></АдрИно></ФизЛицо>");
-            var log = tree.StartErrorLog();
+            var tree = DomCheckTests.LoadTree(SchemaXml, "<ФизЛицо><Статус value='1'/><Гражданство value='643'/><АдрИно><АдрТекст value='Minsk'/></АдрИно></ФизЛицо>");
 
-            new Checker().Check(tree.RootNode, Category.Syntax, true);
-            tree.StopErrorLog(log);
+            var log = DomCheckTests.CheckSyntax(tree);
 
             var error = Assert.Single(log);
             Assert.Contains("Адрес в РФ", error.Description);

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Xml;
 using TelnoVik.LIT.DOM;
-using TelnoVik.LIT.DOM.Storage.Schema;
 using Xunit;
 
 namespace Tests.TelnoVikLITDOM
@@ -46,13 +44,6 @@ namespace Tests.TelnoVikLITDOM
             }
         }
 
-        private static Schema LoadSchema()
-        {
-            var document = new XmlDocument();
-            document.LoadXml(SchemaXml);
-            return new Schema(document.DocumentElement, "test");
-        }
-
         private static TokenBuffer BufferTokens()
         {
             var buffer = new TokenBuffer(new ListScaner(new Token("ВидФайла", "1"), new Token("Строка", "x")));
@@ -65,7 +56,7 @@ namespace Tests.TelnoVikLITDOM
         public void OpeningAmbiguity_ResolvesNestedAmbiguityInTheSameCall()
         {
             var tokensTable = new TokensTable(Category.Syntax);
-            tokensTable.AddTokens(LoadSchema().RootNode);
+            tokensTable.AddTokens(DomCheckTests.LoadSchema(SchemaXml).RootNode);
 
             tokensTable.ResolveAmbiguity(BufferTokens(), null, new SectionCalculator());
 
@@ -75,7 +66,7 @@ namespace Tests.TelnoVikLITDOM
         [Fact]
         public void ClosedAmbiguity_OpensAgainWithItsNestedAmbiguity()
         {
-            var schema = LoadSchema();
+            var schema = DomCheckTests.LoadSchema(SchemaXml);
             var tokensTable = new TokensTable(Category.Syntax);
             tokensTable.AddTokens(schema.RootNode);
             var buffer = BufferTokens();
