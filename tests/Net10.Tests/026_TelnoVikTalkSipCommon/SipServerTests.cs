@@ -101,8 +101,8 @@ public class SipServerTests
 
     private static TestSipServer StartServer(SipDdosProtectionConfiguration ddos, out int sipPort)
     {
-        sipPort = FreePort();
-        var configuration = new SipConfiguration { SipPort = sipPort, SecureSipPort = FreePort() };
+        sipPort = Ports.Free();
+        var configuration = new SipConfiguration { SipPort = sipPort, SecureSipPort = Ports.Free() };
         var telemetry = new SipTelemetryService(new NoMetrics(), new TestMeterFactory());
         var protection = new DdosProtection(NullLogger<DdosProtection>.Instance, telemetry, ddos);
         var server = new TestSipServer(configuration, new SelfSignedCertificate(), telemetry, protection);
@@ -137,29 +137,6 @@ public class SipServerTests
     {
         var result = await client.ReceiveAsync().WaitAsync(timeout ?? TimeSpan.FromSeconds(5));
         return Encoding.UTF8.GetString(result.Buffer);
-    }
-
-    // The server binds UDP and TCP on a port, so the port must be free for both.
-    private static int FreePort()
-    {
-        while (true)
-        {
-            var tcp = new TcpListener(IPAddress.Any, 0);
-            tcp.Start();
-            var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            try
-            {
-                using var udp = new UdpClient(new IPEndPoint(IPAddress.Any, port));
-                return port;
-            }
-            catch (SocketException)
-            {
-            }
-            finally
-            {
-                tcp.Stop();
-            }
-        }
     }
 
     private class TestSipServer : SipServerBase<SipConfiguration>

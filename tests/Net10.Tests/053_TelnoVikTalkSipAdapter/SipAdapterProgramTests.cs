@@ -101,19 +101,19 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
         public const string ApiKey = "test-internal-key";
         private IHost _host = null!;
 
-        public int SipPort { get; } = FreePort();
+        public int SipPort { get; } = Ports.Free();
         public string ApiUrl { get; private set; } = null!;
         public TalkPlatform Platform { get; private set; } = null!;
 
         public async Task InitializeAsync()
         {
             Platform = await TalkPlatform.StartAsync("--TalkPlatform:HttpPort=0", "--TalkPlatform:ConferencePort=0", "--Logging:LogLevel:Default=Warning");
-            var httpsPort = FreePort();
+            var httpsPort = Ports.Free();
             ApiUrl = $"https://127.0.0.1:{httpsPort}";
             var certificate = Path.Combine(RepositoryRoot(), "053_TelnoVikTalkSipAdapter", "Certificate", "sipadapter.pfx");
             string[] args =
             [
-                $"--SipAdapter:SipPort={SipPort}", $"--SipAdapter:SecureSipPort={FreePort()}", $"--SipAdapter:HttpsPort={httpsPort}",
+                $"--SipAdapter:SipPort={SipPort}", $"--SipAdapter:SecureSipPort={Ports.Free()}", $"--SipAdapter:HttpsPort={httpsPort}",
                 $"--SipAdapter:CertificateName={certificate}", "--SipAdapter:CertificatePassword=sipadapter", "--SipAdapter:HostName=localhost",
                 "--SipAdapter:WaitParticipantsOnJoinTimeoutInSeconds=10", "--SipAdapter:RegistrationIntervalInSeconds=60",
                 $"--TalkInternalApiKey={ApiKey}", $"--TalkClient:TalkInternalApiKey={ApiKey}",
@@ -157,29 +157,6 @@ public class SipAdapterProgramTests : IClassFixture<SipAdapterProgramTests.Adapt
             await _host.StopAsync();
             _host.Dispose();
             await Platform.DisposeAsync();
-        }
-
-        // The SIP server binds UDP and TCP on a port, so the port must be free for both.
-        private static int FreePort()
-        {
-            while (true)
-            {
-                var tcp = new TcpListener(IPAddress.Loopback, 0);
-                tcp.Start();
-                var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-                try
-                {
-                    using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    tcp.Stop();
-                }
-            }
         }
 
         private static string RepositoryRoot()

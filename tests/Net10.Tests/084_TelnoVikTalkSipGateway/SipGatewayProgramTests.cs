@@ -71,7 +71,7 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
         private const string ApiKey = "test-internal-key";
         private IHost _host = null!;
 
-        public int SipPort { get; } = FreePort();
+        public int SipPort { get; } = Ports.Free();
         public string ApiUrl { get; private set; } = null!;
         public TalkPlatform Platform { get; private set; } = null!;
 
@@ -79,14 +79,14 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
         {
             Platform = await TalkPlatform.StartAsync("--TalkPlatform:HttpPort=0", "--TalkPlatform:ConferencePort=0", "--Logging:LogLevel:Default=Warning");
 
-            var apiPort = FreePort();
+            var apiPort = Ports.Free();
             ApiUrl = $"https://127.0.0.1:{apiPort}";
             var certificate = CertificateShippedWithTheGateway();
             // The HTTP API builds its own host from the process settings; the key it checks comes from there.
             Environment.SetEnvironmentVariable("TalkClient__TalkInternalApiKey", ApiKey);
             string[] args =
             [
-                $"--SipGateway:SipPort={SipPort}", $"--SipGateway:SecureSipPort={FreePort()}", $"--SipGateway:WebSocketPort={FreePort()}",
+                $"--SipGateway:SipPort={SipPort}", $"--SipGateway:SecureSipPort={Ports.Free()}", $"--SipGateway:WebSocketPort={Ports.Free()}",
                 $"--SipGateway:CertificateName={certificate}", "--SipGateway:CertificatePassword=sipgateway",
                 $"--HttpApi:HttpsPort={apiPort}", $"--TalkClient:TalkUrl={Platform.TalkApiUrl}", $"--TalkClient:TalkInternalApiKey={ApiKey}",
                 "--Telemetry:ServiceName=sip-gateway-tests", "--Interface:UseSameRtpInterfaceAsSip=true", "--SipGateway:SipHostName=localhost",
@@ -128,29 +128,6 @@ public class SipGatewayProgramTests : IClassFixture<SipGatewayProgramTests.Gatew
             await _host.StopAsync();
             _host.Dispose();
             await Platform.DisposeAsync();
-        }
-
-        // The SIP server binds UDP and TCP on a port, so the port must be free for both.
-        private static int FreePort()
-        {
-            while (true)
-            {
-                var tcp = new TcpListener(IPAddress.Loopback, 0);
-                tcp.Start();
-                var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-                try
-                {
-                    using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    tcp.Stop();
-                }
-            }
         }
 
         private static string CertificateShippedWithTheGateway()
