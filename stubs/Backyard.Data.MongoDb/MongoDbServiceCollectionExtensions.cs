@@ -41,11 +41,14 @@ public static class MongoDbServiceCollectionExtensions
         return services;
     }
 
-    /// <summary>Registers the entity's class map with the driver (once a process; the driver refuses a second one).</summary>
+    /// <summary>
+    /// Registers the entity's class map with the driver (once a process; the driver refuses a second one). The map is
+    /// made under the driver's lock and only when none is registered, as a map's constructor may register serializers.
+    /// </summary>
     public static IServiceCollection RegisterMongoMap<TEntity, TEntityConfiguration>(this IServiceCollection services)
         where TEntityConfiguration : MongoClassMap<TEntity>, new()
     {
-        BsonClassMap.TryRegisterClassMap(new TEntityConfiguration());
+        BsonClassMap.TryRegisterClassMap<TEntity>(() => new TEntityConfiguration());
         return services;
     }
 }
