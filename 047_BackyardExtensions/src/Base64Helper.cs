@@ -22,9 +22,7 @@ public static class Base64Helper
         var buffer = ArrayPool<byte>.Shared.Rent((int)data.Length);
         try
         {
-            int read = 0, n;
-            while (read < data.Length && (n = await data.ReadAsync(buffer.AsMemory(read, (int)data.Length - read), ct).ConfigureAwait(false)) > 0)
-                read += n;
+            var read = await data.ReadAtLeastAsync(buffer.AsMemory(0, (int)data.Length), (int)data.Length, throwOnEndOfStream: false, ct).ConfigureAwait(false);
             EncodeToUtf8(writer, buffer.AsSpan(..read), utf8LineLength);
         }
         finally

@@ -69,6 +69,10 @@ namespace TelnoVik.Formats
             return pairs.SetEquals(other.Select(e => new KeyValuePair<string, string>(e.Key, e.Value)));
         }
 
+        /// <summary>A hash that agrees with SetEquals: order and repeats do not change it.</summary>
+        public static int GetSetHashCode(this IEnumerable<PropEntry> entries) =>
+            entries.Distinct().Aggregate(0, (h, p) => h ^ (p != null ? p.GetHashCode() : 0));
+
         /// <summary>Null when there is no entry of the key.</summary>
         public static string GetValueOrDefault(this IEnumerable<PropEntry> entries, string key) => entries.FirstOrDefault(e => e.Key == key)?.Value;
     }

@@ -98,8 +98,6 @@ namespace Kontur.FormsClassification
             if (periodCopy.End == DateTime.MinValue)
                 periodCopy = new DatePeriod(periodCopy.Begin, DateTime.MaxValue);
             // An unset begin stays at DateTime.MinValue, so any earlier period passes.
-            if (periodCopy.Begin == DateTime.MinValue)
-                periodCopy = new DatePeriod(DateTime.MinValue, periodCopy.End);
 
             if (!CheckForInclusion(checkingDatePeriod, periodCopy, checkYearOnly))
                 return GetCheckError(item, externalErrorMessage);

@@ -63,16 +63,10 @@ namespace TelnoVik.Talk.Sip.Common.Sip
         /// <summary>
         /// OnHangup and OnConnected are declared with new, so they hide the base class events. A
         /// subscriber that holds this object through a ChannelBase reference attaches to the base
-        /// events, and these handlers never raise those. OnDisconnected passes its handlers on to
-        /// the base event, which ChannelBase raises.
+        /// events, and these handlers never raise those.
         /// </summary>
         public new event Hangup? OnHangup;
         public new event Connected? OnConnected;
-        public new event OnDisconnected? OnDisconnected
-        {
-            add => base.OnDisconnected += value;
-            remove => base.OnDisconnected -= value;
-        }
         public event Action? OnRejected;
         public event Action<string?>? OnRingingFailed;
         public event Connected? OnRinging;

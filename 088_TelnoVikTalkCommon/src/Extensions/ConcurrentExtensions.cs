@@ -36,12 +36,7 @@ public static class ConcurrentExtensions
             // Finished tasks are checked before starting the next action; failures after the last
             // start are checked once all tasks have completed.
             if (captureExceptionAndBreak)
-                while (exceptions.TryDequeue(out var previewTask))
-                {
-                    var exception = await previewTask;
-                    if (exception != null)
-                        throw exception;
-                }
+                await ThrowFirstCaptured();
 
             // Blocks starting new work until a running action releases a slot.
             await semaphoreSlim.WaitAsync(token);
@@ -79,12 +74,17 @@ public static class ConcurrentExtensions
         await Task.WhenAll(tasks);
 
         if (captureExceptionAndBreak)
+            await ThrowFirstCaptured();
+
+        async Task ThrowFirstCaptured()
+        {
             while (exceptions.TryDequeue(out var previewTask))
             {
                 var exception = await previewTask;
                 if (exception != null)
                     throw exception;
             }
+        }
     }
 
     public static async Task RunParallel(this IEnumerable<Func<Task>> actions, int maxDegreeOfParallelism, int initCapacityCount = -1, CancellationToken token = default)

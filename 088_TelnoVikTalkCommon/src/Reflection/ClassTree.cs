@@ -34,7 +34,7 @@ namespace TelnoVik.Talk.Common.Reflection
             foreach (var prop in typeof(T).GetProperties(_bindingFlags))
             {
                 var featureValue = prop.GetValue(features);
-                if (featureValue != null && _typesToReveal.Any(x => x.IsAssignableFrom(featureValue.GetType())))
+                if (NeedRevealType(featureValue))
                 {
                     var props = FillRevealedProperties(featureValue.GetType().Name, featureValue);
                     foreach (var kvp in props)

@@ -280,7 +280,7 @@ namespace TelnoVik.Formats.Fns
         public override int GetHashCode()
         {
             // Throws if AdditionalProperties is null, as after parameterless construction.
-            var hash = AdditionalProperties.Distinct().Aggregate(0, (h, p) => h ^ (p != null ? p.GetHashCode() : 0));
+            var hash = AdditionalProperties.GetSetHashCode();
             hash = 29 * hash + (FormName != null ? FormName.GetHashCode() : 0);
             hash = 29 * hash + (ShortFormName != null ? ShortFormName.GetHashCode() : 0);
             hash = 29 * hash + (Knd != null ? Knd.GetHashCode() : 0);

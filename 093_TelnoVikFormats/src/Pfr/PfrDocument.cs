@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Serialization;
 
 using Kontur.FormsClassification;
@@ -153,7 +152,7 @@ namespace TelnoVik.Formats.Pfr
         public override int GetHashCode()
         {
             // ReSharper disable NonReadonlyMemberInGetHashCode
-            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ AdditionalProperties.Distinct().Aggregate(0, (h, p) => h ^ (p != null ? p.GetHashCode() : 0))) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
+            return ((((((((((((FormName != null ? FormName.GetHashCode() : 0) * 397 ^ (FileName != null ? FileName.GetHashCode() : 0)) * 397 ^ BunchNumber) * 397 ^ (ReportingPeriod != null ? ReportingPeriod.GetHashCode() : 0)) * 397 ^ (RegNumber != null ? RegNumber.GetHashCode() : 0)) * 397 ^ (CorrectionType != null ? CorrectionType.GetHashCode() : 0)) * 397 ^ (FormType != null ? FormType.GetHashCode() : 0)) * 397 ^ AdditionalProperties.GetSetHashCode()) * 397 ^ gfv.GetHashCode()) * 397 ^ DocType.GetHashCode()) * 397 ^ (OrgName != null ? OrgName.GetHashCode() : 0)) * 397 ^ (Inn != null ? Inn.GetHashCode() : 0)) * 397 ^ (Kpp != null ? Kpp.GetHashCode() : 0);
         }
         #endregion
     }

@@ -51,10 +51,9 @@ namespace KE.API.Tools
                     // rethrow keeps the original stack.
                     if (countFailed <= maxCount && !doCancel(exception))
                         return Run(method);
-                    countFailed = 0;
-                    throw;
                 }
-                // A non-retryable exception resets the counter before propagating.
+                // A non-retryable exception, or the last failed retry, resets the counter before
+                // propagating.
                 countFailed = 0;
                 throw;
             }

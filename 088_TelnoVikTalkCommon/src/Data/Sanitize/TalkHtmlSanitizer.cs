@@ -226,10 +226,10 @@ public class TalkHtmlSanitizer
         if (string.IsNullOrWhiteSpace(text))
             return text!;
         var matchCollection = UrlRegex.Matches(text);
-        var tagSpans = HtmlTagRegex.Matches(text).Cast<Match>().ToList();
 
         if (matchCollection.Count == 0)
             return text;
+        var tagSpans = HtmlTagRegex.Matches(text).Cast<Match>().ToList();
 
         var currentIndex = 0;
         var stb = new StringBuilder();

@@ -69,7 +69,6 @@ namespace Portal.ClientEx.Common.Extensions
             // may span several streams.
             while (totalBytesRead < count)
             {
-                var bytesNeeds = count - totalBytesRead;
                 var bytesRead = currentStream.Read(buffer, offset + totalBytesRead, count - totalBytesRead);
                 totalBytesRead += bytesRead;
                 // A read of zero bytes is taken as the end of the current stream, and reading moves on to
@@ -96,7 +95,6 @@ namespace Portal.ClientEx.Common.Extensions
             // Same loop as Read, but awaiting each part with the caller's cancellation token.
             while (bytesRead < count)
             {
-                var bytesNeeds = count - bytesRead;
                 var bytesReadPerIterarion = await currentStream.ReadAsync(buffer, offset + bytesRead, count - bytesRead, cancellationToken)
                     .ConfigureAwait(false);
                 bytesRead += bytesReadPerIterarion;

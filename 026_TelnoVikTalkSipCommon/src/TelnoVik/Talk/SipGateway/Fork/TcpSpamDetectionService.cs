@@ -57,7 +57,6 @@ internal class TcpSpamDetectionService
         _newConnections.TryRemove(endPoint.Address, out _);
     }
 
-    private static object    _object = new();
     private readonly ILogger   _logger;
     private readonly TimeSpan  _banPeriod;
     private        ConcurrentDictionary<IPAddress, object>   _newConnections = new();
