@@ -135,17 +135,6 @@ public class UserDomainsTests : IClassFixture<MongoServerFixture>, IClassFixture
     }
 
     [Fact]
-    public void The_presentations_total_is_written_when_a_webinar_has_no_presentations_section()
-    {
-        var features = new DomainFeatures();
-        features.Stream.Webinar!.Presentations = null!;
-
-        PresentationsStorageSizeDomainEnricher.UpdateTotalPresentationsSize(features);
-
-        Assert.Equal(0, features.Presentations.TotalStorageSizeMb);
-    }
-
-    [Fact]
     public async Task A_domain_address_read_alone_and_in_a_batch_through_the_cache_is_its_primary_address()
     {
         var domain = NewDomain();
@@ -167,5 +156,20 @@ public class UserDomainsTests : IClassFixture<MongoServerFixture>, IClassFixture
 
         var page = await _service.SearchDomains(new AdminDomainSearchParams($"page-{_run}", null, false, false, Skip: 1, Take: 2));
         Assert.Equal(ids[1..], page.Select(d => d.Id));
+    }
+}
+
+// Needs no host: the enricher works on the features alone.
+public class PresentationsStorageSizeTests
+{
+    [Fact]
+    public void The_presentations_total_is_written_when_a_webinar_has_no_presentations_section()
+    {
+        var features = new DomainFeatures();
+        features.Stream.Webinar!.Presentations = null!;
+
+        PresentationsStorageSizeDomainEnricher.UpdateTotalPresentationsSize(features);
+
+        Assert.Equal(0, features.Presentations.TotalStorageSizeMb);
     }
 }

@@ -24,20 +24,7 @@ public class BusSenderTests
     public async Task Published_event_reaches_broadcasting_consumer_on_the_broker()
     {
         var text = Guid.NewGuid().ToString();
-        using var host = new HostBuilder()
-            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
-            {
-                ["MassTransit:BusAddress"] = BusAddress,
-                ["MassTransit:Username"] = "guest",
-                ["MassTransit:Password"] = "guest",
-            }))
-            .ConfigureServices((context, services) => services
-                .AddMessaging(context.Configuration.GetMessagingSettings())
-                .Configure<MassTransitHostOptions>(o => o.WaitUntilStarted = true))
-            .UseBackyard<PingModule>()
-            .Build();
-        using var startTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
-        await host.StartAsync(startTimeout.Token);
+        using var host = await StartBus<PingModule>();
         try
         {
             await host.Services.GetRequiredService<IMessageSender>().PublishEventAsync(new PingEvent { Text = text });
@@ -55,20 +42,7 @@ public class BusSenderTests
     public async Task Event_reaches_each_of_two_consumers_that_both_deduplicate_it()
     {
         var text = Guid.NewGuid().ToString();
-        using var host = new HostBuilder()
-            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
-            {
-                ["MassTransit:BusAddress"] = BusAddress,
-                ["MassTransit:Username"] = "guest",
-                ["MassTransit:Password"] = "guest",
-            }))
-            .ConfigureServices((context, services) => services
-                .AddMessaging(context.Configuration.GetMessagingSettings())
-                .Configure<MassTransitHostOptions>(o => o.WaitUntilStarted = true))
-            .UseBackyard<TwoVersionsModule>()
-            .Build();
-        using var startTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
-        await host.StartAsync(startTimeout.Token);
+        using var host = await StartBus<TwoVersionsModule>();
         try
         {
             // One event with one id, delivered to the first consumer's endpoint and, once handled
@@ -87,6 +61,26 @@ public class BusSenderTests
         {
             await host.StopAsync();
         }
+    }
+
+    // A host with the messaging of the given module on the broker, started once its bus is.
+    private static async Task<IHost> StartBus<TModule>() where TModule : IModule
+    {
+        var host = new HostBuilder()
+            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["MassTransit:BusAddress"] = BusAddress,
+                ["MassTransit:Username"] = "guest",
+                ["MassTransit:Password"] = "guest",
+            }))
+            .ConfigureServices((context, services) => services
+                .AddMessaging(context.Configuration.GetMessagingSettings())
+                .Configure<MassTransitHostOptions>(o => o.WaitUntilStarted = true))
+            .UseBackyard<TModule>()
+            .Build();
+        using var startTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        await host.StartAsync(startTimeout.Token);
+        return host;
     }
 
     public class AuditedEvent

@@ -38,11 +38,7 @@ namespace Tests.KonturMetrikaApiProducer
         public void Topic_pipe_sends_pushed_events_in_the_background()
         {
             using var metrika = new MetrikaStandIn();
-            var client = MetrikaPipeClient.StartBuilder(new SilentLog())
-                .WithEndpoint(metrika.Url)
-                .WithTimeout(TimeSpan.FromSeconds(10))
-                .Build();
-            client.SetTopicSettings("talk", "metrics", new TopicSettings(100, TimeSpan.FromMilliseconds(50)));
+            var client = StartPipe(metrika);
 
             client.Topic("talk", "metrics").Push(EventBuilder.New("poll", "addVote").Build());
 
@@ -58,11 +54,7 @@ namespace Tests.KonturMetrikaApiProducer
         public void Batches_still_queued_are_sent_when_the_pipe_is_disposed()
         {
             using var metrika = new MetrikaStandIn { AnswerDelay = TimeSpan.FromMilliseconds(500) };
-            var client = MetrikaPipeClient.StartBuilder(new SilentLog())
-                .WithEndpoint(metrika.Url)
-                .WithTimeout(TimeSpan.FromSeconds(10))
-                .Build();
-            client.SetTopicSettings("talk", "metrics", new TopicSettings(100, TimeSpan.FromMilliseconds(50)));
+            var client = StartPipe(metrika);
             var topic = client.Topic("talk", "metrics");
 
             topic.Push(EventBuilder.New("poll", "first").Build());
@@ -93,5 +85,13 @@ namespace Tests.KonturMetrikaApiProducer
             Assert.Equal("events", Assert.IsType<InvalidArgumentsFailure>(result.Failure).ArgumentName);
             Assert.Null(metrika.Next(TimeSpan.FromMilliseconds(300)));
         }
+
+        // A pipe client on the stand-in whose talk/metrics topic sends what it holds every 50 ms.
+        private static IMetrikaPipeClient StartPipe(MetrikaStandIn metrika) =>
+            MetrikaPipeClient.StartBuilder(new SilentLog())
+                .WithEndpoint(metrika.Url)
+                .WithTimeout(TimeSpan.FromSeconds(10))
+                .Build()
+                .SetTopicSettings("talk", "metrics", new TopicSettings(100, TimeSpan.FromMilliseconds(50)));
     }
 }

@@ -39,15 +39,7 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
     [Fact]
     public async Task Recording_task_is_reserved_once_by_an_executor_then_started()
     {
-        using var host = new HostBuilder()
-            .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
-            {
-                ["MongoDb:CommonConnectionString"] = _mongo.ConnectionString,
-            }))
-            .ConfigureServices((context, services) => services.AddMongoDbContext(context.Configuration))
-            .UseBackyard<BroadcastingTasksHostModule>()
-            .Build();
-        await host.StartAsync();
+        using var host = await StartHost();
         var tasks = host.Services.GetRequiredService<IRecordingTasksRepository>();
         KeyValuePair<string, string>[] labels = [new("recording", "true"), new("pull", "true")];
         var options = new RecordingOptions("key", TimeSpan.FromHours(1), DisplayResolutions.FullHd, false, null, null, null,
@@ -61,27 +53,17 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
         await host.StopAsync();
     }
 
-    [Fact]
-    public async Task A_frozen_task_without_labels_is_canceled()
+    [Theory]
+    [InlineData(false, BroadcastingTaskState.Canceled)]
+    [InlineData(true, BroadcastingTaskState.ToStart)]
+    public async Task A_frozen_task_without_labels_is_canceled_or_started_again(bool canBeRestart, BroadcastingTaskState expected)
     {
         using var host = await StartHost();
-        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-2", "https://talk.test", null, Options());
+        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-frozen-" + canBeRestart, "https://talk.test", null, Options());
 
-        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: false);
+        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: canBeRestart);
 
-        Assert.Equal(BroadcastingTaskState.Canceled, await StateOf(host, task.Id));
-        await host.StopAsync();
-    }
-
-    [Fact]
-    public async Task A_frozen_task_without_labels_is_started_again()
-    {
-        using var host = await StartHost();
-        var task = await host.Services.GetRequiredService<IRecordingTasksRepository>().CreateRecordingTask("rec-3", "https://talk.test", null, Options());
-
-        await host.Services.GetRequiredService<IBroadcastingTaskBooster>().BoostTask(task.Id, isFrozenTask: true, canBeRestart: true);
-
-        Assert.Equal(BroadcastingTaskState.ToStart, await StateOf(host, task.Id));
+        Assert.Equal(expected, await StateOf(host, task.Id));
         await host.StopAsync();
     }
 

@@ -22,13 +22,20 @@ namespace Tests.KonturFormsClassification
         private const int Nds508 = 115102;
         private const int ProfitTax = 110601;
 
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+
         private static readonly Lazy<IClassificationSnapshot> snapshot = new Lazy<IClassificationSnapshot>(() =>
         {
-            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
-            using (var classification = File.OpenRead(Path.Combine(data, "classification.xml")))
-            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
-                return new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(classification, formatsProperties);
+            using (var classification = File.OpenRead(Path.Combine(Data, "classification.xml")))
+                return Build(classification);
         });
+
+        // A snapshot of the given classification with the shipped formats-properties.xml.
+        private static IClassificationSnapshot Build(Stream classification)
+        {
+            using (var formatsProperties = File.OpenRead(Path.Combine(Data, "formats-properties.xml")))
+                return new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(classification, formatsProperties);
+        }
 
         private static IClassificationSnapshot Snapshot => snapshot.Value;
 
@@ -124,13 +131,9 @@ namespace Tests.KonturFormsClassification
         [Fact]
         public void Builder_VariantOutsideAFormat_IsSkipped()
         {
-            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
-            var classification = XDocument.Load(Path.Combine(data, "classification.xml"));
+            var classification = XDocument.Load(Path.Combine(Data, "classification.xml"));
             classification.Root.Add(new XElement("variant", new XAttribute("id", "9")));
-            IClassificationSnapshot built;
-            using (var formatsProperties = File.OpenRead(Path.Combine(data, "formats-properties.xml")))
-                built = new ClassificationSnapshotBuilder(new SilentLog()).BuildFromServerBundleStreams(
-                    new MemoryStream(Encoding.UTF8.GetBytes(classification.ToString())), formatsProperties);
+            var built = Build(new MemoryStream(Encoding.UTF8.GetBytes(classification.ToString())));
 
             using (var file = Declaration("1151001", "5.08", "21", "2024"))
                 Assert.Equal(Nds508, built.Resolver.Resolve(file).Id);
