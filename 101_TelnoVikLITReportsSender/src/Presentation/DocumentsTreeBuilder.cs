@@ -148,10 +148,10 @@ namespace TelnoVik.LIT.ReportsSender.Presentation
 
         protected TreeNode AddNode(string text, Image image)
         {
-            var num = imageCollection.GetImageIndex(image);
-            var item = new TreeNode(text, num, num);
-            nodes.Add(item);
-            return item;
+            var imageIndex = imageCollection.GetImageIndex(image);
+            var node = new TreeNode(text, imageIndex, imageIndex);
+            nodes.Add(node);
+            return node;
         }
 
         private static UnreceivedDocument FindUnknownUnreceivedDocumentOrDefault(IDC dc)
