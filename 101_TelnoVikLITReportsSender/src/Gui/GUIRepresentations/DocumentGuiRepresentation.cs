@@ -21,7 +21,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
                                          [NotNull]IDocumentViewInfoFactory documentViewInfoFactory,
                                          [NotNull]IPrintPossibilityDetector printPossibilityDetector)
         {
-            tf = document;
+            representedDocument = document;
             this.documentViewInfoFactory = documentViewInfoFactory;
             this.printPossibilityDetector = printPossibilityDetector;
         }
@@ -39,7 +39,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
             return null;
         }
 
-        public DCType DCType { get { return tf.DC.DCType; } }
+        public DCType DCType { get { return representedDocument.DC.DCType; } }
 
         public virtual bool CanDisplay
         {
@@ -53,14 +53,14 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
         /// Open and save depend only on having content, not on whether the content can be shown
         /// inline.
         /// </summary>
-        public virtual bool CanOpen { get { return tf.HasContent(); } }
-        public virtual bool CanSave { get { return tf.HasContent(); } }
+        public virtual bool CanOpen { get { return representedDocument.HasContent(); } }
+        public virtual bool CanSave { get { return representedDocument.HasContent(); } }
 
         public virtual bool CanPrint
         {
             get
             {
-                return printPossibilityDetector.CanPrint(tf, GetDocumentViewInfo().ContentType);
+                return printPossibilityDetector.CanPrint(representedDocument, GetDocumentViewInfo().ContentType);
             }
         }
 
@@ -72,19 +72,19 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
             }
         }
 
-        public IList<ISignature> Signatures { get { return tf.Signatures; } }
+        public IList<ISignature> Signatures { get { return representedDocument.Signatures; } }
 
         public virtual FilenameInfo FilenameInfo
         {
-            get { return new FilenameInfo(tf.Description); }
+            get { return new FilenameInfo(representedDocument.Description); }
         }
 
         protected virtual IDocumentViewInfo GetDocumentViewInfoInternal()
         {
-            return documentViewInfoFactory.Create(tf, null);
+            return documentViewInfoFactory.Create(representedDocument, null);
         }
 
-        protected readonly IDocument tf;
+        protected readonly IDocument representedDocument;
         protected readonly IDocumentViewInfoFactory documentViewInfoFactory;
         private readonly IPrintPossibilityDetector printPossibilityDetector;
         private IDocumentViewInfo documentViewInfo;

@@ -22,8 +22,8 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations
         }
 
         /// <summary>
-        /// A new FilenameInfo is built from tf.FileName on each access, so no name is cached here.
+        /// A new FilenameInfo is built from representedDocument.FileName on each access, so no name is cached here.
         /// </summary>
-        public override FilenameInfo FilenameInfo { get { return new FilenameInfo(tf.FileName); } }
+        public override FilenameInfo FilenameInfo { get { return new FilenameInfo(representedDocument.FileName); } }
     }
 }

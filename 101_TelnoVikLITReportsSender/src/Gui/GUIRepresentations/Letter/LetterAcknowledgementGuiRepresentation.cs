@@ -22,7 +22,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations.Letter
         {
             // These casts throw if the document or its DC has any other type. The attribute above
             // binds this class to PfrLetterAcknowledgementDocument.
-            var acknowledgementDocument = (PfrLetterAcknowledgementDocument)tf;
+            var acknowledgementDocument = (PfrLetterAcknowledgementDocument)representedDocument;
             var letterDC = (IPfrLetterDC)acknowledgementDocument.DC;
 
             // ReceiveDateTime goes through default formatting, so its text follows the current

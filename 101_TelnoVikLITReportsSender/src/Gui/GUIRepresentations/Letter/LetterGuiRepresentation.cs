@@ -23,7 +23,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.GUIRepresentations.Letter
         {
             // A PFR letter without content is shown as deleted; other letters fall back to the
             // normal view.
-            if(!tf.HasContent() && (tf.DC is IPfrLetterDC))
+            if(!representedDocument.HasContent() && (representedDocument.DC is IPfrLetterDC))
                 return PfrDeletedViewInfoFactory.Create();
             return null;
         }
