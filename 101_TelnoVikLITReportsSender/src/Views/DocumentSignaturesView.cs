@@ -223,10 +223,10 @@ namespace TelnoVik.LIT.ReportsSender.Views
         private static string GetSignatureText(Certificate certificate, List<string> roles, out int linkAreaLength)
         {
             var helper = new CertificateHelper();
-            var text = new CertificateText(helper);
+            var certificateText = new CertificateText(helper);
             var name = helper.FindFIO(certificate);
             var roleText = string.Join(", ", roles.ToArray());
-            var orgInfo = text.GetOrganizationInfo(certificate);
+            var orgInfo = certificateText.GetOrganizationInfo(certificate);
             // Several roles are already joined by commas, so a semicolon separates them from the
             // organisation, as in "name (Org; R1, R2)".
             var delimeter = roles.Count == 1
@@ -270,8 +270,8 @@ namespace TelnoVik.LIT.ReportsSender.Views
             var certificate = ((LinkLabel)sender).Tag as Certificate;
             if(certificate != null)
             {
-                var text = new CertificateText(new CertificateHelper());
-                certificateViewer.Show(certificate, this, text.GetOrganizationInfo(certificate));
+                var certificateText = new CertificateText(new CertificateHelper());
+                certificateViewer.Show(certificate, this, certificateText.GetOrganizationInfo(certificate));
             }
         }
 

@@ -332,11 +332,11 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ExtendedComboBox
                 {
                     // Showing the pop-up takes focus; focus and the caret position are then
                     // restored so typing continues without the text getting selected.
-                    var tmp = SelectionStart;
+                    var selectionStart = SelectionStart;
                     autoCompleteList.Show(this);
                     Focus();
                     SelectionLength = 0;
-                    SelectionStart = tmp;
+                    SelectionStart = selectionStart;
                 }
             }
             needFilter = false;

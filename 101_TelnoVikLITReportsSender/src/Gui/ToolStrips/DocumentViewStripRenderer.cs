@@ -13,25 +13,25 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ToolStrips
         protected override void OnRenderButtonBackground(
             ToolStripItemRenderEventArgs e)
         {
-            var bt = e.Item as ToolStripButton;
+            var button = e.Item as ToolStripButton;
 
-            if (bt == null) return;
+            if (button == null) return;
 
             // Looks for a button directly to the right; if one is there, the right edge is skipped
             // so neighbours share one border line.
-            var obj = bt.Owner.GetItemAt(
-                bt.Bounds.Right + 1, bt.Bounds.Y) as ToolStripButton;
+            var rightNeighbour = button.Owner.GetItemAt(
+                button.Bounds.Right + 1, button.Bounds.Y) as ToolStripButton;
 
             var begin = regularGradientBegin;
             var end = regularGradientEnd;
 
             // Pressed or checked takes priority over hover.
-            if (bt.Pressed || bt.Checked)
+            if (button.Pressed || button.Checked)
             {
                 begin = pressedGradientBegin;
                 end = pressedGradientEnd;
             }
-            else if (bt.Selected)
+            else if (button.Selected)
             {
                 begin = selectedGradientBegin;
                 end = selectedGradientEnd;
@@ -58,7 +58,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ToolStrips
             g.DrawLine(pen, x, y, x, bottom);
             g.DrawLine(pen, x, bottom, right, bottom);
 
-            if (obj == null)
+            if (rightNeighbour == null)
                 g.DrawLine(pen, right, y, right, bottom);
         }
 

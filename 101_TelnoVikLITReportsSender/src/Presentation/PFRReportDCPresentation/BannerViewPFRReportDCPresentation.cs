@@ -18,20 +18,20 @@ namespace TelnoVik.LIT.ReportsSender.Presentation.PFRReportDCPresentation
         {
             helplink = null;
             // Throws InvalidCastException if the circulation is not an IPFRReportDC.
-            var pr = (IPFRReportDC)dc;
-            if(pr.StatusEnum == PFRReportDCStatus.Error)
+            var pfrReportDC = (IPFRReportDC)dc;
+            if(pfrReportDC.StatusEnum == PFRReportDCStatus.Error)
             {
                 text = "При отправке произошла ошибка. Подробная информация содержится в документе «Сообщение об ошибке».\n"
                        + "Исправьте ошибки, добавьте сведения заново и повторите отправку, либо обратитесь в техподдержку.\n"
                        + "Эти сведения можно перенести в Архив – меню «Файл / Архивировать».";
                 style = BannerView.Style.ErrorStyle;
             }
-            else if(pr.StatusEnum == PFRReportDCStatus.Refused)
+            else if(pfrReportDC.StatusEnum == PFRReportDCStatus.Refused)
             {
                 text = "Сведения ПФР не приняты";
                 style = BannerView.Style.ErrorStyle;
             }
-            else if(pr.StatusEnum == PFRReportDCStatus.Confirmed)
+            else if(pfrReportDC.StatusEnum == PFRReportDCStatus.Confirmed)
             {
                 text = "Сведения ПФР приняты";
                 style = BannerView.Style.OKStyle;
@@ -39,7 +39,7 @@ namespace TelnoVik.LIT.ReportsSender.Presentation.PFRReportDCPresentation
             else
             {
                 // Statuses with no branch here still show text through their enum description.
-                text = EnumDescriptor.GetEnumDescription(pr.StatusEnum);
+                text = EnumDescriptor.GetEnumDescription(pfrReportDC.StatusEnum);
                 style = BannerView.Style.NeutralStyle;
             }
         }

@@ -45,8 +45,8 @@ namespace TelnoVik.LIT.ReportsSender.Presentation.PFRReportDCPresentation
 			// "a.xml" give "Отчет a.xml".
 			if (tag is IPFRBunchDocument)
 			{
-				var bp = (IPFRBunchDocument)tag;
-				return bp.Description + " " + bp.FileName;
+				var bunch = (IPFRBunchDocument)tag;
+				return bunch.Description + " " + bunch.FileName;
 			}
 
 			// Attachment hints repeat the node text.

@@ -23,7 +23,7 @@ namespace TelnoVik.LIT.ReportsSender.Print.Printers
         {
             // Copy counter starting at 1; the do-while prints at least one copy even when copies
             // is zero or negative.
-            var n = 1;
+            var copyNumber = 1;
             log.Info($"Start printing {copies} copies of document '{documentName}'");
             using (var wb = CreatePrintingWebBrowser())
             {
@@ -37,12 +37,12 @@ namespace TelnoVik.LIT.ReportsSender.Print.Printers
                     wb.Document.Title = documentName;
                 do
                 {
-                    log.Info($"Start printing copy number {n} of '{documentName}'");
+                    log.Info($"Start printing copy number {copyNumber} of '{documentName}'");
                     // Up to three tries per copy; after three failures the copy is only logged and
                     // the next copy starts.
                     for (var retryCount = 0; retryCount < MaxPrintRetryCount; retryCount++)
                     {
-                        log.Info($"Start printing copy number {n} of '{documentName}' try number {retryCount}");
+                        log.Info($"Start printing copy number {copyNumber} of '{documentName}' try number {retryCount}");
                         SingleThreadResponsiveSleep(interPrintingInterval);
                         try
                         {
@@ -62,8 +62,8 @@ namespace TelnoVik.LIT.ReportsSender.Print.Printers
                     }
                     // Post-increment: with copies = 2, the check sees 1 < 2 and then 2 < 2, so
                     // exactly two copies.
-                    log.Info($"End printing copy number {n} of '{documentName}'");
-                } while (n++ < copies);
+                    log.Info($"End printing copy number {copyNumber} of '{documentName}'");
+                } while (copyNumber++ < copies);
                 // Waits before the browser is disposed after the last Print call.
                 SingleThreadResponsiveSleep(beforeDisposingInterval);
             }

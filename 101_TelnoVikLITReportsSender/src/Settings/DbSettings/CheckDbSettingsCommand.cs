@@ -44,8 +44,8 @@ namespace TelnoVik.LIT.ReportsSender.Settings.DbSettings
             KELiteCoreSettingsProvider settings = KELiteCoreSettingsProvider.Instance;
             var coreSettings = settings.Settings;
             // The lambda tells the provider whether the database is still absent.
-            string s = new FileStorageLocationProvider().Get(dbSettings, () => !sqlService.HasDatabase());
-            coreSettings.FileStorageSettings.Location = s;
+            string location = new FileStorageLocationProvider().Get(dbSettings, () => !sqlService.HasDatabase());
+            coreSettings.FileStorageSettings.Location = location;
             // Saved straight away, so the location is kept even if creation is declined or fails.
             settings.Save();
         }
