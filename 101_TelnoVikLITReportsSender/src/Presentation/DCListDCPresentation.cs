@@ -60,13 +60,13 @@ namespace TelnoVik.LIT.ReportsSender.Presentation
         [NotNull]
         protected static IComparable GetSendDateTimeToLocal(IDCViewDescriptor dc)
         {
-            return (IComparable)GetSendDateTimeInternal(dc, true);
+            return GetSendDateTimeInternal(dc, true);
         }
 
         [NotNull]
         protected static IComparable GetSendDateTime(IDCViewDescriptor dc)
         {
-            return (IComparable)GetSendDateTimeInternal(dc, false);
+            return GetSendDateTimeInternal(dc, false);
         }
 
         [NotNull]
@@ -88,7 +88,7 @@ namespace TelnoVik.LIT.ReportsSender.Presentation
         [NotNull]
         protected static IComparable GetDateTimeComparer(DateTime? dateTime)
         {
-            return (IComparable)(dateTime ?? DateTime.MaxValue);
+            return dateTime ?? DateTime.MaxValue;
         }
 
         [NotNull]

@@ -364,7 +364,7 @@ namespace TelnoVik.LIT.ReportsSender.Gui.ExtendedComboBox
             if (autoCompleteList == null || !autoCompleteList.Visible)
                 return false;
             if (m.Msg == CommonWinMessages.WM_MOUSEWHEEL)
-                Funcs.SendMessage(autoCompleteList.ListBox.Handle, m.Msg, (IntPtr)m.WParam, (IntPtr)m.LParam);
+                Funcs.SendMessage(autoCompleteList.ListBox.Handle, m.Msg, m.WParam, m.LParam);
             else
                 return false;
             return true;
