@@ -69,9 +69,9 @@ namespace TelnoVik.LIT.ReportsSender.Presentation
                     // or not in the group, the child attaches to the outer parent instead.
                     if (document.ParentDocument != null)
                     {
-                        var parentNode2 = FindDocumentNode(groupedTreeNodes, document.ParentDocument.Id);
-                        if (parentNode2 != null)
-                            addedNode = AddNode(parentNode2, document);
+                        var groupedParentNode = FindDocumentNode(groupedTreeNodes, document.ParentDocument.Id);
+                        if (groupedParentNode != null)
+                            addedNode = AddNode(groupedParentNode, document);
                         else
                             addedNode = AddNode(parentNode, document);
                     }

@@ -82,8 +82,8 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Advanced
 			// Labels sit 4 pixels below their control's top so text lines up; row 2 gives label Y
 			// 84 and control Y 80.
 			var labelPosY = 36 + 24 * count;
-			var labelText2 = caption;
-			var newLabel2 = new Label
+			var leadingLabelText = caption;
+			var trailingLabel = new Label
 				{
 					Anchor = AnchorStyles.Top | AnchorStyles.Right
 				};
@@ -91,12 +91,12 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Advanced
 			// gets the default caption.
 			if(labelAlignment == LeftRightAlignment.Right)
 			{
-				SetText(caption, newLabel2);
-				labelText2 = valueText;
+				SetText(caption, trailingLabel);
+				leadingLabelText = valueText;
 			}
-			var newLabel1 = new Label();
-			SetText(labelText2, newLabel1);
-			newLabel1.Location = new Point(0, labelPosY);
+			var leadingLabel = new Label();
+			SetText(leadingLabelText, leadingLabel);
+			leadingLabel.Location = new Point(0, labelPosY);
 			var point = new Point(93, 32 + 24 * count);
 			control.Location = point;
 			control.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -104,12 +104,12 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Advanced
 			// trailing label plus a 5-pixel gap when that label is used.
 			control.Width = Width - control.Location.X;
 			if(labelAlignment == LeftRightAlignment.Right)
-				control.Width -= newLabel2.Width + 5;
-			newLabel2.Location = new Point(control.Width + control.Location.X + 5, labelPosY);
-			Controls.Add(newLabel1);
+				control.Width -= trailingLabel.Width + 5;
+			trailingLabel.Location = new Point(control.Width + control.Location.X + 5, labelPosY);
+			Controls.Add(leadingLabel);
 
 			Controls.Add(control);
-			Controls.Add(newLabel2);
+			Controls.Add(trailingLabel);
 			count++;
 			RefreshSize();
 		}

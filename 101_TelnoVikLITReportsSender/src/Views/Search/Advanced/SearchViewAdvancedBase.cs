@@ -337,13 +337,13 @@ namespace TelnoVik.LIT.ReportsSender.Views.Search.Advanced
 
 			// Equality-type conditions are grouped apart and combined by the generator; the others
 			// are ANDed as they stand.
-			var expressionInfos = dbExpressions.Where(info => !info.IsEqualToType);
-			var expressionInfos2 = dbExpressions.Where(info => info.IsEqualToType);
+			var otherExpressionInfos = dbExpressions.Where(info => !info.IsEqualToType);
+			var equalityExpressionInfos = dbExpressions.Where(info => info.IsEqualToType);
 
-			var list = new List<DbExpression>(expressionInfos.Select(info => info.DbExpression));
+			var list = new List<DbExpression>(otherExpressionInfos.Select(info => info.DbExpression));
 			// The True term keeps the AND valid when no other conditions are present.
 			list.Add(DbExpression.True);
-			list.AddRange(DbExpressionAdvancedGenerator.GetDbExpressions(expressionInfos2.ToList()));
+			list.AddRange(DbExpressionAdvancedGenerator.GetDbExpressions(equalityExpressionInfos.ToList()));
 			searchDataProvider.Find(DbExpression.LogicExpression(LogicOperator.And, list.ToArray()));
 
 			buttonSearch.Enabled = true;
