@@ -154,8 +154,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports.Commands
             var pfrDCCreator = new PfrDCCreator(pfrDCCore, bunchGroupChecker, addedFilesRemover, addDocumentExceptionHandler, pfrDCCreationExceptionHandler);
             // Deferred LINQ: commands are built when the caller enumerates, and enumerating twice
             // builds new command objects each time.
-            var pfrDCAdditionCommands = groups.Select(x => new AddPfrReportDCCommand(x, pfrDCCreator, bunchGroupDescriptionFactory, bunchGroupFormNamesExtractor, bunchGroupFileNamesExtractor));
-            return pfrDCAdditionCommands;
+            return groups.Select(x => new AddPfrReportDCCommand(x, pfrDCCreator, bunchGroupDescriptionFactory, bunchGroupFormNamesExtractor, bunchGroupFileNamesExtractor));
         }
 
         public IEnumerable<IAddDCCommand> CreateFns534SubmissionDCAddCommands(IKELiteCore core, MainForm mainForm, IDictionary<PossibleDCType, List<IFileProperties>> map)

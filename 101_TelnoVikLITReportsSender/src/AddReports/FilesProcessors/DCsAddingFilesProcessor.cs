@@ -83,8 +83,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors
             var waitForm = new WaitForm<IDictionary<IFile, IFileProperties>>(new AnalyzeFilesCommand(paths, pathsProcessor, filesAnalyzer));
             if (waitForm.ShowDialog(mainForm) != DialogResult.OK)
             {
-                ICollection<IFileProperties> emptyCollection = new List<IFileProperties>();
-                return emptyCollection;
+                return new List<IFileProperties>();
             }
             return waitForm.CommandResult.Values;
         }
@@ -122,8 +121,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports.FilesProcessors
             protected override IDictionary<IFile, IFileProperties> ExecuteInternal()
             {
                 var files = pathsProcessor.GetFilesFrom(paths);
-                var list = filesAnalyzer.Analyze(files);
-                return list;
+                return filesAnalyzer.Analyze(files);
             }
         }
     }

@@ -31,8 +31,7 @@ namespace TelnoVik.LIT.ReportsSender.Configurator.EditOrganization
             {
                 var organization = sessionContainer.Get<IOrganizationsManager>()
                                                    .GetOrganization(orgId);
-                WarrantDBCacheItem warrantDBCacheItem = sessionContainer.Get<IWarrantManager>().FindWarrantInfoLocal(organization);
-                return warrantDBCacheItem;
+                return sessionContainer.Get<IWarrantManager>().FindWarrantInfoLocal(organization);
             }
         }
 

@@ -86,8 +86,7 @@ namespace TelnoVik.LIT.ReportsSender.AddReports.Tools.Pfr
             // Only the bunch file of each item becomes a document; the second argument to
             // CreateDCFromFiles is always an empty list.
             var docProxies = bunchGroup.Items.Select(item => DocumentProxyFactory.Create(item.BunchDescriptorWithFile.File)).Cast<IDocumentProxy>();
-            var dc = pfrCore.CreateDCFromFiles(docProxies, new IFileDocumentProxy[0]);
-            return dc;
+            return pfrCore.CreateDCFromFiles(docProxies, new IFileDocumentProxy[0]);
         }
 
         private void ReassignDC(IPFRReportDC dc)
