@@ -135,8 +135,8 @@ namespace TelnoVik.LIT.ReportsSender.Jobs
         public event Action<WorkCompletionEventArgs> WorkCompleted = arg => { };
         public event Action CancellationRequested = () => { };
         public event Action<ProgressChangedEventArgs> ProgressChanged = arg => { };
-        public event Action<IJob, object> JobCompleted = (arg1, arg2) => { };
-        public event Action<IJob, Exception> JobFailed = (arg1, arg2) => { };
+        public event Action<IJob, object> JobCompleted = (job, result) => { };
+        public event Action<IJob, Exception> JobFailed = (job, exception) => { };
         public event Action<IJobErrorWithDecision> JobFailedAndUserMadeDecision = arg => { };
 
         public event Action<IList<IJob>> JobsChanged = arg => { };
