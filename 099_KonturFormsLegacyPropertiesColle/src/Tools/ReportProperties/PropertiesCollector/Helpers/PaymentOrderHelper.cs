@@ -22,7 +22,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             string str = classificationSnapshot.Classification.GetForm(gfv).Properties["returnPaymentProperties"];
             // Paths are loaded only when the form's returnPaymentProperties flag is exactly "1".
             // Otherwise paths stays null, NeedCollect returns false and CollectProperty throws.
-            this.paths = !(str == "1") ? (Paths) null : PaymentOrderPathsByGfv.FindByGfv(gfv);
+            this.paths = !(str == "1") ? null : PaymentOrderPathsByGfv.FindByGfv(gfv);
         }
 
         public bool NeedCollect(NameValueCollection properties)
@@ -42,7 +42,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             // A null document gives a null property, not an exception, and this check is done
             // before the paths check.
             if (document == null)
-                return (string) null;
+                return null;
             if (this.paths == null)
                 throw new InvalidOperationException("Can't collect if no paths for this");
             // A null period or sign date is serialised as an empty string, while year and
@@ -61,7 +61,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
                         paymentOrder.AddPaymentInfos(data.ToList<PaymentOrderData>());
                 }
             }
-            return JsonConvert.SerializeObject((object) paymentOrder);
+            return JsonConvert.SerializeObject(paymentOrder);
         }
 
         private IEnumerable<PaymentOrderData> ReadData(
@@ -103,11 +103,11 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             // The handlers capture current by reference, so each value stays set until its element
             // closes and is then cleared, which lets an outer KBK carry over into several inner
             // records.
-            PaymentOrderHelper.Add(locator, path, reader, (val => current.KBK = val), (() => current.KBK = (string) null));
+            PaymentOrderHelper.Add(locator, path, reader, (val => current.KBK = val), (() => current.KBK = null));
             path = PaymentOrderHelper.ReplaceFirstTokenOnElement(paymentOrderPaths.GeneralMultipleElement, paymentOrderPaths.Oktmo.Path);
-            PaymentOrderHelper.Add(locator, path, reader, (val => current.OKTMO = val), (() => current.OKTMO = (string) null));
+            PaymentOrderHelper.Add(locator, path, reader, (val => current.OKTMO = val), (() => current.OKTMO = null));
             path = PaymentOrderHelper.ReplaceFirstTokenOnElement(paymentOrderPaths.GeneralMultipleElement, paymentOrderPaths.Amount.Path);
-            PaymentOrderHelper.Add(locator, path, reader, (val => current.Sum = val), (() => current.Sum = (string) null));
+            PaymentOrderHelper.Add(locator, path, reader, (val => current.Sum = val), (() => current.Sum = null));
             while (reader.Read())
             {
                 switch (reader.NodeType)
@@ -154,7 +154,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
         {
             string pathToElement = PathHelper.GetPathToElement(path);
             string attributeName = PathHelper.GetAttributeName(path);
-            locator.AddOnStart(pathToElement, (Action) (() =>
+            locator.AddOnStart(pathToElement, (() =>
             {
                 if (reader.MoveToAttribute(attributeName))
                     set(reader.Value);
@@ -172,7 +172,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
         paymentOrderPaths.Amount.Path,
         paymentOrderPaths.Kbk.Path,
         paymentOrderPaths.Oktmo.Path
-            }.OrderByDescending<string, int>((Func<string, int>)(x => x.Length)).First<string>()));
+            }.OrderByDescending<string, int>((x => x.Length)).First<string>()));
         }
 
         private IEnumerable<PaymentOrderData> ReadByOktmo(
@@ -184,12 +184,12 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             IEnumerable<string> amounts = this.ReadValueOrEvaluatePathForAttributesOrElements(element, paymentOrderPaths.Amount);
             // Both lists are materialised so that the index-based ElementAtOrDefault below does
             // not re-run XPath or walk a lazy sequence.
-            int kbksIsList = (object) kbks is IList<string> ? 1 : 0;
-            IList<string> enumerableKbks = !(kbksIsList != 0) ? (IList<string>) kbks.ToList<string>() : (IList<string>) kbks;
-            IList<string> enumerableAmounts = (object) amounts as IList<string> ?? (IList<string>) amounts.ToList<string>();
+            int kbksIsList = kbks is IList<string> ? 1 : 0;
+            IList<string> enumerableKbks = !(kbksIsList != 0) ? kbks.ToList<string>() : (IList<string>) kbks;
+            IList<string> enumerableAmounts = amounts as IList<string> ?? amounts.ToList<string>();
             // One record is built for each KBK, and amounts are paired with KBKs by position. A
             // missing amount leaves Sum null, and extra amounts are dropped.
-            return enumerableKbks.Select<string, PaymentOrderData>((Func<string, int, PaymentOrderData>) ((kbk, i) => new PaymentOrderData()
+            return enumerableKbks.Select<string, PaymentOrderData>(((kbk, i) => new PaymentOrderData()
             {
                 Sum = enumerableAmounts.ElementAtOrDefault<string>(i),
                 OKTMO = oktmo ?? string.Empty,
@@ -204,12 +204,12 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             string kbk = this.ReadValueOrEvaluatePathForAttributeOrElement(element, paymentOrderPaths.Kbk);
             IEnumerable<string> oktmos = this.ReadValueOrEvaluatePathForAttributesOrElements(element, paymentOrderPaths.Oktmo);
             IEnumerable<string> amounts = this.ReadValueOrEvaluatePathForAttributesOrElements(element, paymentOrderPaths.Amount);
-            int oktmosIsList = (object) oktmos is IList<string> ? 1 : 0;
-            IList<string> enumerableOktmos = !(oktmosIsList != 0) ? (IList<string>) oktmos.ToList<string>() : (IList<string>) oktmos;
-            IList<string> enumerableAmounts = (object) amounts as IList<string> ?? (IList<string>) amounts.ToList<string>();
+            int oktmosIsList = oktmos is IList<string> ? 1 : 0;
+            IList<string> enumerableOktmos = !(oktmosIsList != 0) ? oktmos.ToList<string>() : (IList<string>) oktmos;
+            IList<string> enumerableAmounts = amounts as IList<string> ?? amounts.ToList<string>();
             // This mirrors ReadByOktmo with the roles swapped: one KBK for the element, with
             // OKTMOs and amounts paired by index.
-            return enumerableOktmos.Select<string, PaymentOrderData>((Func<string, int, PaymentOrderData>) ((oktmo, i) => new PaymentOrderData()
+            return enumerableOktmos.Select<string, PaymentOrderData>(((oktmo, i) => new PaymentOrderData()
             {
                 Sum = enumerableAmounts.ElementAtOrDefault<string>(i),
                 OKTMO = oktmo ?? string.Empty,
@@ -226,12 +226,12 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             IEnumerable<string> amounts = this.ReadValueOrEvaluatePathForAttributesOrElements(element, paymentOrderPaths.Amount);
             // Every amount gives one record with the same OKTMO and KBK. When there are no
             // amounts, nothing is produced for the element.
-            return !((object) amounts is IList<string>) ? amounts.ToList<string>().Select<string, PaymentOrderData>((Func<string, int, PaymentOrderData>) ((amount, _) => new PaymentOrderData()
+            return !(amounts is IList<string>) ? amounts.ToList<string>().Select<string, PaymentOrderData>(((amount, _) => new PaymentOrderData()
             {
                 Sum = amount,
                 OKTMO = oktmo ?? string.Empty,
                 KBK = kbk
-            })) : amounts.Select<string, PaymentOrderData>((Func<string, int, PaymentOrderData>) ((amount, _) => new PaymentOrderData()
+            })) : amounts.Select<string, PaymentOrderData>(((amount, _) => new PaymentOrderData()
             {
                 Sum = amount,
                 OKTMO = oktmo ?? string.Empty,
@@ -244,7 +244,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
           PathOrValue pathOrValue)
         {
             if (pathOrValue == null)
-                return (string) null;
+                return null;
             // A null Path means the setting holds a fixed value, which is returned without
             // touching the XML.
             if (pathOrValue.Path == null)
@@ -265,15 +265,15 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
         {
             // A missing setting gives an empty list, not null, so callers can count and index it.
             if (pathOrValue?.Path == null)
-                return (IEnumerable<string>) new List<string>();
+                return new List<string>();
             // Here a constant value is never returned; without a Path the result is empty.
             if (pathOrValue.Path.Contains("@"))
-                return (IEnumerable<string>) ((IEnumerable) element.XPathEvaluate(pathOrValue.Path)).Cast<XAttribute>().Select<XAttribute, string>((Func<XAttribute, string>) (a => a.Value)).ToList<string>();
+                return ((IEnumerable) element.XPathEvaluate(pathOrValue.Path)).Cast<XAttribute>().Select<XAttribute, string>((a => a.Value)).ToList<string>();
             object obj = element.XPathEvaluate(pathOrValue.Path);
-            return obj is string ? (IEnumerable<string>) new List<string>()
+            return obj is string ? new List<string>()
             {
                 (string) obj
-            } : (IEnumerable<string>) ((IEnumerable) obj).Cast<XElement>().Select<XElement, string>((Func<XElement, string>) (a => a.Value)).ToList<string>();
+            } : ((IEnumerable) obj).Cast<XElement>().Select<XElement, string>((a => a.Value)).ToList<string>();
         }
     }
 }
