@@ -164,7 +164,7 @@ namespace TelnoVik.LIT.DOM
 		private Step CreateWalk(Step.ActionFunc enterFunc, bool notifyNodeProcessed)
 		{
 			return !notifyNodeProcessed
-					? ((Step)new RecursiveStep("*", enterFunc, null))
+					? new RecursiveStep("*", enterFunc, null)
 					: new RecursiveStep("*", enterFunc, OnLeaveDataNode_NodeProcessed);
 		}
 

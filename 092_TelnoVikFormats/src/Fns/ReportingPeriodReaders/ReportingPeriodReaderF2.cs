@@ -45,7 +45,7 @@ namespace TelnoVik.Formats.Fns.ReportingPeriodReaders
             case 1:
                 if(начПериодОтч.Month != конПериодОтч.Month)
                     return 99;
-                return (int)начПериодОтч.Month;
+                return начПериодОтч.Month;
             case 2:
                 // The code is set only when the dates span exactly one quarter; otherwise it is
                 // 99.

@@ -54,7 +54,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
 					break;
 			}
 			if (годПериодОтч != null)
-				str.AppendFormat("год {0}", (object)годПериодОтч);
+				str.AppendFormat("год {0}", годПериодОтч);
 			return str.ToString();
 		}
 
