@@ -110,9 +110,9 @@ namespace TelnoVik.Formats
                 // Замена всех возможных сепараторов строк на пробелы
                 if (value is string stringValue)
                     value = Replace(stringValue);
-                var v = value as TaxPayer;
-                if (v != null)
-                    value = new TaxPayer(Replace(v.FullName), v.Inn, v.Kpp, Replace(v.Fio));
+                var taxPayer = value as TaxPayer;
+                if (taxPayer != null)
+                    value = new TaxPayer(Replace(taxPayer.FullName), taxPayer.Inn, taxPayer.Kpp, Replace(taxPayer.Fio));
 
                 return new PropertyAccessResult(false, value);
             }

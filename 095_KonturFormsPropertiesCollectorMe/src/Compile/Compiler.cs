@@ -165,9 +165,7 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile
             // for a visit.
             var forcedExecute = !paths.Any();
             
-            var football = EmitStatelessTreeNodes(module, contextTypeInfo, visitedTreeNodeType, node, forcedExecute, namespacePrefix); 
-
-            return football;
+            return EmitStatelessTreeNodes(module, contextTypeInfo, visitedTreeNodeType, node, forcedExecute, namespacePrefix);
         }
 
         private Type EmitStatelessTreeNodes(

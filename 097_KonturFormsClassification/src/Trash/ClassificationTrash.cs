@@ -1349,11 +1349,11 @@ namespace Kontur.FormsClassification.Trash
         public IEnumerable<int> GetGFByFileNameWithPrefix(string fileName)
         {
             //Ищем все формы по префиксу
-            var f1 = GetFormsByFileNameWithPrefix(fileName);
+            var forms = GetFormsByFileNameWithPrefix(fileName);
 
             // Matching forms are reduced to their GF and duplicates are removed, so several
             // variants of one format give one id.
-            var result = f1.Select(f => IdHelperCore.GetGF(f.Id)).Distinct();
+            var result = forms.Select(f => IdHelperCore.GetGF(f.Id)).Distinct();
             return result;
         }
 

@@ -1020,10 +1020,10 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters
                 typeof(void), Type.EmptyTypes);
             using (var il = new GroboIL(funcBuilder))
             {
-                var f = pathPrefixToFilterCache.ContainsKey(multipleInfo.PathPrefix)
+                var filterFields = pathPrefixToFilterCache.ContainsKey(multipleInfo.PathPrefix)
                     ? pathPrefixToFilterCache[multipleInfo.PathPrefix]
                     : new List<FieldInfo>();
-                foreach (var fieldInfo in f)
+                foreach (var fieldInfo in filterFields)
                 {
                     il.Ldarg(0);
                     var local = il.DeclareLocal(typeof(bool?));

@@ -55,12 +55,12 @@ namespace Kontur.FormsClassification.Core.Periods
             var variants = classification.GetFormat(gf).Variants
                            ?? throw new InvalidOperationException($"Variants not found for: '{gf}'");
 
-            var f = variants
+            var suitableCodes = variants
                 .Select(classification.GetForm)
                 .SelectMany(form => formatProperties.GetAllCodesWithDescriptorSuitableFor(form.Id)
                     .Where(codeWithDescriptor => codeWithDescriptor.Descriptor.IsSuitableFor(simplePeriod)));
 
-            foreach (var codeWithDescriptor in f)
+            foreach (var codeWithDescriptor in suitableCodes)
             {
                 yield return codeWithDescriptor;
             }
