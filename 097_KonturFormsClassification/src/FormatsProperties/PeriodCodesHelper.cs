@@ -379,8 +379,8 @@ namespace Kontur.FormsClassification.FormatsProperties
 			var tiPeriodCode = formatProperties.GetCodeForPropertyValue(gfv, PropertyEnum.Period, period);
 			PeriodsEnum tiPeriod;
 			PeriodModifiersEnum modifier;
-			int num;
-			ParsePeriodsString(tiPeriodCode, out tiPeriod, out modifier, out num);
+			int periodNumber;
+			ParsePeriodsString(tiPeriodCode, out tiPeriod, out modifier, out periodNumber);
 
 			// A cumulative form also accepts yearly codes.
 			return ((td.IsCumulative ? (td.Period | PeriodsEnum.Year) : td.Period) & tiPeriod) != 0;
@@ -391,8 +391,8 @@ namespace Kontur.FormsClassification.FormatsProperties
 			var tiPeriodCode = formatProperties.GetCodeForPropertyValue(gfv, PropertyEnum.Period, period);
 			PeriodModifiersEnum modifier;
 			PeriodsEnum tiPeriod;
-			int num;
-			this.ParsePeriodsString(tiPeriodCode, out tiPeriod, out modifier, out num);
+			int periodNumber;
+			this.ParsePeriodsString(tiPeriodCode, out tiPeriod, out modifier, out periodNumber);
 
 			return (modifier & PeriodModifiersEnum.Reorganization) != 0 ||
 				   (modifier & PeriodModifiersEnum.LastPeriodForLikvidation) != 0 ||

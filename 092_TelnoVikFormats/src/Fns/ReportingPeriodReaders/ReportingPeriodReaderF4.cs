@@ -102,18 +102,18 @@ namespace TelnoVik.Formats.Fns.ReportingPeriodReaders
         /// </summary>
         public override int? GetYear(IRequisitesReader reader, IClassificationSnapshot classificationSnapshot, int gfv)
         {
-            var res1 = reader.Read(YearAttributeName);
-            if (!string.IsNullOrEmpty(res1))
+            var yearValue = reader.Read(YearAttributeName);
+            if (!string.IsNullOrEmpty(yearValue))
             {
                 int result;
-                if (!int.TryParse(res1, out result)) return null;
+                if (!int.TryParse(yearValue, out result)) return null;
                 return result;
             }
-            var res2 = reader.Read("УведПравОсв@ДатаНачОсв");
-            if (!string.IsNullOrEmpty(res2))
+            var exemptionStartDate = reader.Read("УведПравОсв@ДатаНачОсв");
+            if (!string.IsNullOrEmpty(exemptionStartDate))
             {
                 DateTime result;
-                if (!DateTime.TryParse(res2, CultureRu, DateTimeStyles.None, out result)) return null;
+                if (!DateTime.TryParse(exemptionStartDate, CultureRu, DateTimeStyles.None, out result)) return null;
                 return result.Year;
             }
             return null;

@@ -25,16 +25,16 @@ namespace TelnoVik.Formats.Fns.ReportingPeriodReaders
         /// </summary>
         public override int? GetYear(IRequisitesReader reader, IClassificationSnapshot classificationSnapshot, int gfv)
         {
-            var res1 = reader.Read("Документ@ОтчетГод");
-            if (!string.IsNullOrEmpty(res1))
+            var reportYear = reader.Read("Документ@ОтчетГод");
+            if (!string.IsNullOrEmpty(reportYear))
             {
                 int result;
-                if (!int.TryParse(res1, out result)) return null;
+                if (!int.TryParse(reportYear, out result)) return null;
                 return result;
             }
 
-            var res2 = reader.Read("Документ@ДатаРасч");
-            if (!string.IsNullOrEmpty(res2))
+            var calculationDate = reader.Read("Документ@ДатаРасч");
+            if (!string.IsNullOrEmpty(calculationDate))
             {
                 // For these two form groups the year is the text after the first six characters,
                 // e.g. "31.12.2020" gives 2020. Other groups skip to the next source.
@@ -42,24 +42,24 @@ namespace TelnoVik.Formats.Fns.ReportingPeriodReaders
                     gf == 116000)
                 {
                     int result;
-                    if (!int.TryParse(res2.Length > 6 ? res2.Substring(6) : null, out result)) return null;
+                    if (!int.TryParse(calculationDate.Length > 6 ? calculationDate.Substring(6) : null, out result)) return null;
                     return result;
                 }
             }
 
-            var res3 = reader.Read("СодПерСвед@ДатаСредСпЧисл");
-            if (!string.IsNullOrEmpty(res3))
+            var averageHeadcountDate = reader.Read("СодПерСвед@ДатаСредСпЧисл");
+            if (!string.IsNullOrEmpty(averageHeadcountDate))
             {
                 DateTime result;
-                if (!DateTime.TryParse(res3, CultureRu, System.Globalization.DateTimeStyles.None, out result)) return null;
+                if (!DateTime.TryParse(averageHeadcountDate, CultureRu, System.Globalization.DateTimeStyles.None, out result)) return null;
                 return result.Year;
             }
 
-            var res4 = reader.Read("УведПравОсв@ДатаНачОсв");
-            if (!string.IsNullOrEmpty(res4))
+            var exemptionStartDate = reader.Read("УведПравОсв@ДатаНачОсв");
+            if (!string.IsNullOrEmpty(exemptionStartDate))
             {
                 DateTime result;
-                if (!DateTime.TryParse(res4, CultureRu, System.Globalization.DateTimeStyles.None, out result)) return null;
+                if (!DateTime.TryParse(exemptionStartDate, CultureRu, System.Globalization.DateTimeStyles.None, out result)) return null;
                 return result.Year;
             }
             

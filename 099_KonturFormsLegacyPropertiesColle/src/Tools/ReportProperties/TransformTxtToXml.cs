@@ -33,19 +33,19 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
                 {
                     if (line == "@@@" || line == "===" || line == "###")
                     {
-                        var xListItem1 = new XElement("ending");
-                        xListItem1.SetAttributeValue("value", line);
-                        xDocument.Add(xListItem1);
+                        var endingElement = new XElement("ending");
+                        endingElement.SetAttributeValue("value", line);
+                        xDocument.Add(endingElement);
                     }
                     else
                     {
                         // Only the first two colon-separated parts are kept, so with "A:B:C" the
                         // value becomes "B". A line without a colon gets an empty value.
                         var lineParts = line.Contains(":") ? line.Split(':') : new[] { line, "" };
-                        var xListItem1 = new XElement("node");
-                        xListItem1.SetAttributeValue("lexeme", lineParts[0]);
-                        xListItem1.SetAttributeValue("value", lineParts[1]);
-                        xDocument.Add(xListItem1);
+                        var nodeElement = new XElement("node");
+                        nodeElement.SetAttributeValue("lexeme", lineParts[0]);
+                        nodeElement.SetAttributeValue("value", lineParts[1]);
+                        xDocument.Add(nodeElement);
                     }
                 }
                 return declaration + xDocument;

@@ -220,8 +220,8 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
                         {
                             // Quarter n starts at month 3n−2. Example: quarter 3 runs from July 1
                             // to September 30.
-                            int num = 3 * periodOtch - 2;
-                            begin = new DateTime(year, num, 1);
+                            int quarterFirstMonth = 3 * periodOtch - 2;
+                            begin = new DateTime(year, quarterFirstMonth, 1);
                             dateTime = begin.AddMonths(3);
                             end = dateTime.AddDays(-1.0);
                             return;

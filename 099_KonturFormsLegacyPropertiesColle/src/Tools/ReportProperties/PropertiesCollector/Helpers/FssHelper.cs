@@ -63,7 +63,7 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             DateTime dateTime;
             // Unlike the FNS helper, year 0 passes this check, and new DateTime(0, ...) then
             // throws.
-            if (!int.TryParse(годПериодОтч, out int num) || num > 9999 || num < 0)
+            if (!int.TryParse(годПериодОтч, out int year) || year > 9999 || year < 0)
             {
                 end = (dateTime = DateTime.MinValue);
                 begin = dateTime;
@@ -82,25 +82,25 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             switch (NormalizeQuart(периодОтч))
             {
                 case "03":
-                begin = new DateTime(num, 1, 1);
+                begin = new DateTime(year, 1, 1);
                 dateTime = begin.AddMonths(3);
                 end = dateTime.AddDays(-1.0);
                 periodCode = 3;
                 return;
                 case "06":
-                begin = new DateTime(num, 1, 1);
+                begin = new DateTime(year, 1, 1);
                 dateTime = begin.AddMonths(6);
                 end = dateTime.AddDays(-1.0);
                 periodCode = 6;
                 return;
                 case "09":
-                begin = new DateTime(num, 1, 1);
+                begin = new DateTime(year, 1, 1);
                 dateTime = begin.AddMonths(9);
                 end = dateTime.AddDays(-1.0);
                 periodCode = 9;
                 return;
                 case "12":
-                begin = new DateTime(num, 1, 1);
+                begin = new DateTime(year, 1, 1);
                 dateTime = begin.AddYears(1);
                 end = dateTime.AddDays(-1.0);
                 periodCode = 12;

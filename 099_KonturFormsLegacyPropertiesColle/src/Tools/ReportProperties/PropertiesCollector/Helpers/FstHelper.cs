@@ -67,12 +67,12 @@ namespace Kontur.Forms.LegacyPropertiesCollectors.Highlander.BL.Tools.ReportProp
             {
                 if (периодОтч != "0")
                 {
-                    if (!int.TryParse(периодОтч, out int num) || num > 12 || num < 1)
+                    if (!int.TryParse(периодОтч, out int month) || month > 12 || month < 1)
                     {
                         end = (begin = DateTime.MinValue);
                         return;
                     }
-                    begin = new DateTime(year, num, 1);
+                    begin = new DateTime(year, month, 1);
                     dateTime = begin.AddMonths(1);
                     end = dateTime.AddDays(-1.0);
                 }
