@@ -23,7 +23,7 @@ namespace TelnoVik.Formats
                 return false;
 
             var globalIgnoredProperties = GetIgnoredProperties(firstType);
-            var ignoredPropertiesEmptyNull = GetIgnoredProperties1(firstType);
+            var ignoredPropertiesEmptyNull = GetEmptyNullTolerantProperties(firstType);
 
             var properties = secondType.GetProperties();
             foreach (var property in properties.Where(p => !globalIgnoredProperties.Contains(p.Name)))
@@ -89,11 +89,11 @@ namespace TelnoVik.Formats
             return ignoredProperties[docType];
         }
 
-        private static HashSet<string> GetIgnoredProperties1(Type docType)
+        private static HashSet<string> GetEmptyNullTolerantProperties(Type docType)
         {
-            if (!ignoredProperties1.ContainsKey(docType))
+            if (!emptyNullTolerantProperties.ContainsKey(docType))
                 return new HashSet<string>();
-            return ignoredProperties1[docType];
+            return emptyNullTolerantProperties[docType];
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace TelnoVik.Formats
             };
 
         // Свойства, значение которых не определяется внутри старых форматов
-        private static readonly Dictionary<Type, HashSet<string>> ignoredProperties1 = new Dictionary<Type, HashSet<string>>
+        private static readonly Dictionary<Type, HashSet<string>> emptyNullTolerantProperties = new Dictionary<Type, HashSet<string>>
             {
                 {
                     typeof(FnsDocument), new HashSet<string>

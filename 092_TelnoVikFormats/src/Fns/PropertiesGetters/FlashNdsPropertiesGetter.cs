@@ -14,7 +14,7 @@ namespace TelnoVik.Formats.Fns.PropertiesGetters
         /// <summary>
         /// Excluded from pass-through so each one appears only once, under its typed key below.
         /// </summary>
-        private readonly string[] blackList2 = new[]
+        private readonly string[] specificBlackList = new[]
                                                {
                                                    "Attachments/НаимКнПок", "Attachments/НаимКнПокДЛ",
                                                    "Attachments/НаимКнПрод", "Attachments/НаимКнПродДЛ",
@@ -23,7 +23,7 @@ namespace TelnoVik.Formats.Fns.PropertiesGetters
                                                };
         protected override string[] BlackListSpecific()
         {
-            return blackList2;
+            return specificBlackList;
         }
 
         protected override List<PropEntry> GetAdditionalProperties(int gfv, NameValueCollection properties)

@@ -15,7 +15,7 @@ namespace TelnoVik.Formats.Fns.PropertiesGetters
         /// <summary>
         /// These raw keys are excluded so that the renamed entries below are not duplicated.
         /// </summary>
-        private readonly string[] blackList2 = new[]
+        private readonly string[] specificBlackList = new[]
                                                {
                                                    "additionalPropertiesNames", "upPredFio", "svPredstInn", "svPredstFio",
                                                    "/Файл/Документ/СвУпПред/СвПред/СведФизЛ/@ИННФЛ",
@@ -23,7 +23,7 @@ namespace TelnoVik.Formats.Fns.PropertiesGetters
                                                };
         protected override string[] BlackListSpecific()
         {
-            return blackList2;
+            return specificBlackList;
         }
 
         protected override List<PropEntry> GetAdditionalProperties(int gfv, NameValueCollection properties)
