@@ -19,7 +19,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         {
             get
             {
-                return GetDecimalValueIfExists(dq, "СГДНалПер/СГДСумм");
+                return GetDecimalValueIfExists(rateNode, "СГДНалПер/СГДСумм");
             }
         }
 
@@ -27,7 +27,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         {
             get
             {
-                return GetIntValueIfExists(dq, "СГДНалПер/НИОблСумм");
+                return GetIntValueIfExists(rateNode, "СГДНалПер/НИОблСумм");
             }
         }
 
@@ -35,7 +35,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         {
             get
             {
-                return GetDecimalValueIfExists(dq, "СГДНалПер/ОблСумм");
+                return GetDecimalValueIfExists(rateNode, "СГДНалПер/ОблСумм");
             }
         }
 
@@ -43,9 +43,9 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
 
         public override List<CheckResult> Check(DataTreeNode dataTreeNode)
         {
-            // dq and calculator must be set before base.Check and the checks below, since the
+            // rateNode and calculator must be set before base.Check and the checks below, since the
             // properties and subclasses read them.
-            dq = dataTreeNode;
+            rateNode = dataTreeNode;
             calculator = new Ndfl2MainNodeCalculator(dataTreeNode);
             var checkResults = base.Check(dataTreeNode);
             CheckСумДоход(checkResults);
@@ -60,7 +60,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
             // Exact decimal equality, so any rounding difference in the stored total fails.
             if(СГДСумм != calculator.СГДСумм)
                 checkResults.Add(new CheckResult("Нарушено контрольное соотношение: \"Общая сумма дохода\" должна быть равна сумме доходов из раздела 3", ErrorLevel.Error));
-            if(dq.GetNodeList("Доходы/ДохВыч/СумДоход").Any(сумДоход => сумДоход.DecimalValue == 0))
+            if(rateNode.GetNodeList("Доходы/ДохВыч/СумДоход").Any(сумДоход => сумДоход.DecimalValue == 0))
                 checkResults.Add(new CheckResult("СумДоход не должно иметь значения 0", ErrorLevel.Warning));
         }
 
@@ -81,7 +81,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         {
             // Sums every transfer, with an empty list giving 0, and compares the result with the
             // withheld amount, which is 0 when missing.
-            if(dq.GetNodeList("ПерНалБюдж/СумПерНал").Sum(сумПерНал => сумПерНал.DecimalValue) > GetDecimalValueIfExists(dq, "СГДНалПер/НУОблСумм"))
+            if(rateNode.GetNodeList("ПерНалБюдж/СумПерНал").Sum(сумПерНал => сумПерНал.DecimalValue) > GetDecimalValueIfExists(rateNode, "СГДНалПер/НУОблСумм"))
                 checkResults.Add(new CheckResult("Сумма перечисленного налога не должна быть больше суммы удержанного налога", ErrorLevel.Warning));
         }
 
@@ -98,7 +98,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         /// <summary>
         /// Set by Check and read by subclasses after base.Check returns.
         /// </summary>
-        protected DataTreeNode dq;
+        protected DataTreeNode rateNode;
         private Ndfl2MainNodeCalculator calculator;
     }
 }

@@ -22,7 +22,7 @@ namespace TelnoVik.LIT.DOM.Types.НДФЛ2
         private void CheckПерНалБюдж(List<CheckResult> checkResults)
         {
             // A section with any non-zero total must have at least one ПерНалБюдж.
-            if(NodeIsSignificantlyNotEmpty(dq) && dq.GetNodeList("ПерНалБюдж").Count == 0)
+            if(NodeIsSignificantlyNotEmpty(rateNode) && rateNode.GetNodeList("ПерНалБюдж").Count == 0)
                 checkResults.Add(new CheckResult("Необходимо создать хотя бы одну запись о перечислении налога в бюджет (ПерНалБюдж)", ErrorLevel.Error));
         }
     }
