@@ -35,7 +35,7 @@ namespace KE.API.Drive
             // "WinHttp" logger.
             var downloadService = new HttpDownloadService(connector, apiKeyProvider, log);
             // 4194304 = 4 × 1024 × 1024, i.e. 4 MiB, is passed to DownloadContent.
-            return downloadService.DownloadContent(link, 4194304);
+            return downloadService.DownloadContent(link, HttpDownloadService.DefaultChunkSize);
         }
 
         /// <summary>

@@ -34,9 +34,9 @@ namespace KE.API.ExternApiService
             try
             {
                 if (chunkedDownload)
-                    return new HttpDownloadService(httpConnector, apiKeyProvider, log).DownloadContent(dataLink.HRef, 4 * 1024 * 1024);
+                    return new HttpDownloadService(httpConnector, apiKeyProvider, log).DownloadContent(dataLink.HRef, HttpDownloadService.DefaultChunkSize);
                 else
-                    return new HttpDownloadService(httpConnector, apiKeyProvider, log).DownloadContent(dataLink.HRef, -1);
+                    return new HttpDownloadService(httpConnector, apiKeyProvider, log).DownloadContent(dataLink.HRef, HttpDownloadService.NoChunks);
             }
             catch (Exception ex)
             {
