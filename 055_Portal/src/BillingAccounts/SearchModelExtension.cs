@@ -37,7 +37,7 @@ namespace Portal.BillingAccounts
             {
                 Filter = searchRequest.Filter,
                 Skip = skip,
-                Take = (int?) searchRequest.Size,
+                Take = searchRequest.Size,
             };
         }
         /// <summary>

@@ -160,13 +160,13 @@ namespace Portal.Common
 		public int? GetIntOrNull(string name)
 		{
 			return TryGetValue(name, out var value) && int.TryParse(value, out int result)
-				? (int?) result
+				? result
 				: null;
 		}
 
 		public Guid? GetGuidOrNull(string name)
 		{
-			return TryGetValue(name, out var value) && Guid.TryParse(value, out var result) ? (Guid?) result : null;
+			return TryGetValue(name, out var value) && Guid.TryParse(value, out var result) ? result : null;
 		}
 
 		/// <summary>
@@ -180,7 +180,7 @@ namespace Portal.Common
 				DateTimeFormatInfo.InvariantInfo,
 				DateTimeStyles.RoundtripKind,
 				out var result)
-				? (DateTime?)result
+				? result
 				: null;
 		}
 

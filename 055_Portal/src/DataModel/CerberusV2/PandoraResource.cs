@@ -33,7 +33,7 @@ namespace Portal.DataModel.CerberusV2
         {
             // The lists are compared as sets, so order and duplicates do not matter. For example,
             // [a, b, a] equals [b, a].
-            return Id.Equals((IExternalTargetId)other.Id) &&
+            return Id.Equals(other.Id) &&
                    !AllowedOperations.Except(other.AllowedOperations).Any() &&
                    !other.AllowedOperations.Except(AllowedOperations).Any() &&
                    !AllowedOperationsGroups.Except(other.AllowedOperationsGroups).Any() &&
