@@ -69,7 +69,7 @@ namespace Portal.BillingAccounts
             BillingAccountsEventRequest newsRequest,
             TimeSpan? timeout = null,
             string sessionId = null)
-            => Events.GetNewsAsync(newsRequest, timeout, (string)null);
+            => Events.GetNewsAsync(newsRequest, timeout, null);
 
         public Task<OperationResult<EventsResponse<BillingAccountsDetailedEvent>>> GetDetailedNewsAsync(
             BillingAccountsEventRequest newsRequest,
@@ -78,7 +78,7 @@ namespace Portal.BillingAccounts
             => Events.GetDetailedNewsAsync(newsRequest, timeout, null);
 
         public Task<OperationResult<EventsResponse<BillingAccountsEvent>>> GetNewsAsync(Guid accountId, BillingAccountsEventRequest newsRequest, TimeSpan? timeout = null, string sessionId = null)
-            => Events.GetNewsAsync(accountId, newsRequest, timeout, (string)null);
+            => Events.GetNewsAsync(accountId, newsRequest, timeout, null);
 
         [Obsolete("Use new method with BillingAccountsEvent")]
         public Task<OperationResult<NewsResponse>> GetNewsAsync([NotNull] NewsRequest newsRequest, TimeSpan? timeout = null, string sessionId = null)
