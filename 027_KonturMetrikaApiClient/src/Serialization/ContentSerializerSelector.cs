@@ -69,10 +69,10 @@ namespace Kontur.Metrika.ApiClient.Serialization
         private static void AddValue<TKey, TVal>(IDictionary<TKey, List<TVal>> dictionary, TKey key, TVal val)
         {
             // Duplicates are ignored, so re-adding keeps the original position.
-            if (dictionary.TryGetValue(key, out var val1))
+            if (dictionary.TryGetValue(key, out var values))
             {
-                if (!val1.Contains(val))
-                    val1.Add(val);
+                if (!values.Contains(val))
+                    values.Add(val);
             }
             else
                 dictionary[key] = new List<TVal> {val};
