@@ -32,11 +32,11 @@ namespace Kontur.Metrika.Api.Producer.ApiClient
 			var request = ApiRequest.Post(uri, Strategy.Sequential3);
 
 			var apiResult = await this.apiClient.SendRequestAsync(request).ConfigureAwait(false);
-			var rpr = apiResult.DeserializePayloadTo<ProducerIdResponse>();
+			var producerIdResult = apiResult.DeserializePayloadTo<ProducerIdResponse>();
 
 			// A successful response holding an empty Guid counts as failed, because that means the
 			// id was missing from the payload.
-			return rpr.ConvertValue(x => x.ProducerId).ToFailureWhenValue(producerId => producerId == Guid.Empty,
+			return producerIdResult.ConvertValue(x => x.ProducerId).ToFailureWhenValue(producerId => producerId == Guid.Empty,
 				_ => new ResponseDeserializationFailure("Response doesn't contain producer id"));
 		}
 

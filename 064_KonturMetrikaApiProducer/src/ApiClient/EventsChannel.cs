@@ -48,11 +48,11 @@ namespace Kontur.Metrika.Api.Producer.ApiClient
 				enumerableEvents,
 				Strategy.Sequential3);
 			var apiResult = await this.apiClient.SendRequestAsync(request).ConfigureAwait(false);
-			var rpr = apiResult.DeserializePayloadTo<ProducerIdResponse>();
+			var producerIdResult = apiResult.DeserializePayloadTo<ProducerIdResponse>();
 
 			// An empty producer id in the response is turned into a failure, the same as in
 			// EventProducers.
-			return rpr.ConvertValue(x => x.ProducerId)
+			return producerIdResult.ConvertValue(x => x.ProducerId)
 				.ToFailureWhenValue(
 					pid => pid == Guid.Empty,
 					_ => new ResponseDeserializationFailure("Response doesn't contain producer id"));
