@@ -168,8 +168,7 @@ namespace Portal.BillingAccounts
             // This also mutates the caller's dictionary, and it happens after scope validation.
             fields["extend/createdby"] = parameters.WrittenBy;
             var patchContent = new PatchContent(fields);
-            var result = await WriteFieldsAsync(parameters.AccountId, patchContent, timeout, sessionId).ConfigureAwait(false);
-            return result;
+            return await WriteFieldsAsync(parameters.AccountId, patchContent, timeout, sessionId).ConfigureAwait(false);
         }
 
         /// <summary>
