@@ -40,14 +40,10 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Abonents
         /// </summary>
         public void Deconstruct(out string inn, out string kpp, out string name, out ClientType clientType)
         {
-            var inn1 = Inn;
-            var kpp1 = this.kpp;
-            var name1 = Name;
-            var clientType1 = ClientType;
-            inn = inn1;
-            kpp = kpp1;
-            name = name1;
-            clientType = clientType1;
+            inn = Inn;
+            kpp = this.kpp;
+            name = Name;
+            clientType = ClientType;
         }
     }
 }

@@ -18,10 +18,8 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Abonents
 
         public void Deconstruct(out string productId, out Guid accountId)
         {
-            var productId1 = ProductId;
-            var accountId1 = AccountId;
-            productId = productId1;
-            accountId = accountId1;
+            productId = ProductId;
+            accountId = AccountId;
         }
     }
 }

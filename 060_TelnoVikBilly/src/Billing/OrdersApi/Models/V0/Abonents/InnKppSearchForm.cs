@@ -23,10 +23,8 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Abonents
 
         public void Deconstruct(out string inn, out string kpp)
         {
-            var inn1 = Inn;
-            var kpp1 = this.kpp;
-            inn = inn1;
-            kpp = kpp1;
+            inn = Inn;
+            kpp = this.kpp;
         }
     }
 }

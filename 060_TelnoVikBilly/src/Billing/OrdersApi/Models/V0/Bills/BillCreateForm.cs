@@ -33,12 +33,9 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Bills
         /// </summary>
         public void Deconstruct(out AbonentForm abonent, out PositionForm[] positions, out PromotionForm[] promotions)
         {
-            var abonent1 = Payer;
-            var positions1 = Positions;
-            var promotions1 = Promotions;
-            abonent = abonent1;
-            positions = positions1;
-            promotions = promotions1;
+            abonent = Payer;
+            positions = Positions;
+            promotions = Promotions;
         }
     }
 }

@@ -22,10 +22,8 @@ namespace TelnoVik.Billy.Billing.OrdersApi.Models.V0.Bills
         /// </summary>
         public void Deconstruct(out Guid billId, out Guid orderId)
         {
-            var billId1 = BillId;
-            var orderId1 = OrderId;
-            billId = billId1;
-            orderId = orderId1;
+            billId = BillId;
+            orderId = OrderId;
         }
     }
 }
