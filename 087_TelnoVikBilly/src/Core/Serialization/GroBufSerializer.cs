@@ -51,8 +51,7 @@ namespace TelnoVik.Billy.Core.Serialization
         public string Stringify(object obj, Type objType)
         {
             var serializedObj = Serialize(obj, objType);
-            var stringObj = Encoding.UTF8.GetString(serializedObj);
-            return stringObj;
+            return Encoding.UTF8.GetString(serializedObj);
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace TelnoVik.Billy.Core.Serialization
         public string Stringify(object obj, Type objType)
         {
             var serializedObj = Serialize(obj, objType);
-            var stringObj = Encoding.UTF8.GetString(serializedObj);
-            return stringObj;
+            return Encoding.UTF8.GetString(serializedObj);
         }
 
         public object Deserialize(Stream stream, Type objectType)

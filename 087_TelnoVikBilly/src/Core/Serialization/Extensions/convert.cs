@@ -181,8 +181,7 @@ namespace TelnoVik.Billy.Core.Serialization.Extensions
         public static long Split(this Stream source, int bufferSize, long bytesToCopy, [NotNull] Action<byte[], int> action)
         {
             var buffer = new byte[bufferSize];
-            var actualCount = Split(source, bytesToCopy, buffer, action);
-            return actualCount;
+            return Split(source, bytesToCopy, buffer, action);
         }
 
         /// <summary>
