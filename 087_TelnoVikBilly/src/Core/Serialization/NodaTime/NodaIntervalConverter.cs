@@ -73,8 +73,8 @@ namespace TelnoVik.Billy.Core.Serialization.NodaTime
         private Instant CreateFromDuration(Duration duration)
         {
             var invoke = fromUntrustedDurationMethod.Invoke(null, new object[] {duration});
-            if (invoke is Instant instant1)
-                return instant1;
+            if (invoke is Instant instant)
+                return instant;
             throw new InvalidOperationException("Can't create instant");
         }
 
@@ -90,8 +90,8 @@ namespace TelnoVik.Billy.Core.Serialization.NodaTime
                 throw new ArgumentException("Serialized value contains a 'nanosecond-of-day' value which is out of range");
 
             var invoke = durationContructor.Invoke(new object[]{days, nanoOfDay});
-            if (invoke is Duration instant1)
-                return instant1;
+            if (invoke is Duration duration)
+                return duration;
             throw new InvalidOperationException("Can't create Duration");
         }
 
