@@ -70,16 +70,16 @@ namespace TelnoVik.Talk.Notes.Services
 
         public async Task<Note> EnsureNoteByKey(string domainId, string key, bool includeRemoved = false)
         {
-            var n = await GetNoteByKey(domainId, key, includeRemoved);
+            var note = await GetNoteByKey(domainId, key, includeRemoved);
             // This throws NotFoundException at Trace log level, with the domain id and key
             // attached as details.
-            if (n == null)
+            if (note == null)
                 throw new NotFoundException(ErrorCodes.Common.EntityNotFound, new Dictionary<string, object?>
                 {
                     {nameof(domainId), domainId},
                     {nameof(key), key}
                 }, $"Заметка с ключом {key} не найдена", LogLevel.Trace, "Заметка с ключом {key} не найдена", key);
-            return n;
+            return note;
         }
 
         public async Task<Note?> GetNote(string id)
