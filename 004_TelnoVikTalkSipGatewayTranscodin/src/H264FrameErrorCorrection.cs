@@ -168,7 +168,7 @@ namespace TelnoVik.Talk.SipGateway.Transcoding
         private ushort GetNextSeqNum()
         {
             int snapshot = this.m_seqNum;
-            int num      = 0;
+            int seqNum   = 0;
             int retries  = 0;
 
             do
@@ -176,7 +176,7 @@ namespace TelnoVik.Talk.SipGateway.Transcoding
                 if((++retries) > 10)
                     throw new ApplicationException("GetNextSeqNum did not return an the next SeqNum due to concurrent updates from other threads within 10 attempts.");
 
-                num = snapshot;
+                seqNum = snapshot;
                 int newValue;
                 if (snapshot < ushort.MaxValue)
                 {
@@ -189,13 +189,13 @@ namespace TelnoVik.Talk.SipGateway.Transcoding
                 // The swap only succeeds if no other thread changed the counter since the
                 // snapshot; otherwise the loop retries with the fresh value, and after 10 lost
                 // races it throws.
-                snapshot = Interlocked.CompareExchange(ref m_seqNum, newValue, num);
+                snapshot = Interlocked.CompareExchange(ref m_seqNum, newValue, seqNum);
             }
-            while (num != snapshot);
+            while (seqNum != snapshot);
 
             // Returns the value before the increment, so the first packet uses the random start
             // value.
-            return (ushort)num;
+            return (ushort)seqNum;
         }
     }
 }
