@@ -102,7 +102,7 @@ public class H264ProfileLevelId
         // This is the fallback if no entry in ProfilePatterns matches the profile_idc and
         // profile-iop pair.
         Profile = H264Profile.PredictiveHigh444;
-        Level   = (H264Level)(int)level;
+        Level   = (H264Level)level;
 
         switch (Level)
         {
@@ -171,9 +171,7 @@ public class H264ProfileLevelId
 
         // Writes profile_idc with a zero profile-iop, for example High becomes "6400". Any
         // constraint flags that were parsed are not written back.
-        var profileIop = ProfilePatterns.FirstOrDefault(x => x.Item3 == Profile).Item1.ToString("X2").PadRight(4, '0');
-
-        return profileIop;
+        return ProfilePatterns.FirstOrDefault(x => x.Item3 == Profile).Item1.ToString("X2").PadRight(4, '0');
     }
 
     public static H264ProfileLevelId Parse(string profileString) => new(profileString);
@@ -205,20 +203,20 @@ public class H264ProfileLevelId
             masked_value = CreateMask('1', bitMask);
         }
 
-        private static byte CreateMask(char c, string str)
+        private static byte CreateMask(char c, string bitMask)
         {
-            int num = 0;
+            int mask = 0;
          
             // A pattern that is not exactly 8 characters yields 0. The mask then checks every bit,
             // and the pattern matches only a zero byte.
-            if (8 != str.Length)
-                return (byte)num;
+            if (8 != bitMask.Length)
+                return (byte)mask;
             for (int index = 0; index < 8; ++index)
             {
-                if ((int)str[index] == (int)c)
-                    num += Convert.ToInt32(Math.Pow(2.0, (double)(8 - index - 1)));
+                if (bitMask[index] == c)
+                    mask += Convert.ToInt32(Math.Pow(2.0, 8 - index - 1));
             }
-            return (byte)num;
+            return (byte)mask;
         }
 
         public bool IsMatch(byte value) => masked_value == (value & (uint)mask);
