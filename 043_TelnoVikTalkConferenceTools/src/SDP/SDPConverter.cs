@@ -43,9 +43,8 @@ public static class SDPConverter
 
         var contentsStr = BuildContentSdp(jingle);
         sb.Append(contentsStr);
-        var result = sb.ToString();
 
-        return result;
+        return sb.ToString();
     }
 
     /// <summary>

@@ -143,7 +143,7 @@ public class AudioProxy : IDisposable
     private void OnPcOnOnRtpPacketReceived(IPEndPoint ipEndPoint, SDPMediaTypesEnum mediaType, RTPPacket rtpPacket)
     {
         string type = "";
-        switch ((int)rtpPacket.Header.PayloadType)
+        switch (rtpPacket.Header.PayloadType)
         {
             case 111:
                 type = "audio";

@@ -35,8 +35,7 @@ public class JitterBufferMixer : IDisposable
             // The track's clock rate comes from the caller, but the decoder format is always Opus
             // stereo at that rate.
             var decoder = _decoderFactory.Create(new AudioFormat(AudioCodecsEnum.OPUS, 0, clockRate, 2));
-            var trackKey = new AudioTrack(clockRate, _clockRate, _defaultJitterBuffer, _minJitterBuffer, decoder, _logger);
-            return trackKey;
+            return new AudioTrack(clockRate, _clockRate, _defaultJitterBuffer, _minJitterBuffer, decoder, _logger);
         });
         track.AddRtpPacket(rtpPacket);
     }
@@ -46,8 +45,7 @@ public class JitterBufferMixer : IDisposable
         var track = _buffers.GetOrAdd(rtpPacket.Header.SyncSource, _ =>
         {
             var decoder = _decoderFactory.Create(audioFormat);
-            var trackKey = new AudioTrack(audioFormat.ClockRate, _clockRate, _defaultJitterBuffer, _minJitterBuffer, decoder, _logger);
-            return trackKey;
+            return new AudioTrack(audioFormat.ClockRate, _clockRate, _defaultJitterBuffer, _minJitterBuffer, decoder, _logger);
         });
         // After more than three silent packets in a row the track is reset and further silent
         // packets are dropped, so long silences do not fill the buffer; the first non-silent
@@ -94,14 +92,14 @@ public class JitterBufferMixer : IDisposable
             // The next deadline is advanced from the previous one, not from now, so a late tick
             // does not shift later ticks.
             nextGeneratedDate = nextGeneratedDate.Add(Period);
-            var previewTimeStamp = _generatedTimeStamp;
+            var previousTimeStamp = _generatedTimeStamp;
             _generatedTimeStamp += currentClockRange;
 
             // Tracks that return null are still listed, with a null payload under their SSRC.
             var media = _buffers.ToList().Select(x => new
             {
                 SyncSource = x.Key,
-                MediaData = x.Value.GetTrackOpusBytes(previewTimeStamp, _generatedTimeStamp)
+                MediaData = x.Value.GetTrackOpusBytes(previousTimeStamp, _generatedTimeStamp)
             }).Select(x => (x.SyncSource, x.MediaData!)).ToList();
             try
             {
@@ -154,10 +152,10 @@ public class JitterBufferMixer : IDisposable
         }
 
         /// <summary>
-        /// Returns the decoded audio for the mixer interval [previewTimeStamp, nextTimestamp),
+        /// Returns the decoded audio for the mixer interval [previousTimeStamp, nextTimestamp),
         /// mapped onto this track's RTP timestamps, or null when there is nothing to play yet.
         /// </summary>
-        public byte[]? GetTrackOpusBytes(long previewTimeStamp, long nextTimestamp)
+        public byte[]? GetTrackOpusBytes(long previousTimeStamp, long nextTimestamp)
         {
             try
             {
@@ -178,7 +176,7 @@ public class JitterBufferMixer : IDisposable
                 {
                     if (_jitterBufferTimestampRange > currentRange)
                         return null;
-                    _trackOffset = previewTimeStamp;
+                    _trackOffset = previousTimeStamp;
                     _firstOffset = orderedList.First().Header.Timestamp;
                 }
 
@@ -203,10 +201,10 @@ public class JitterBufferMixer : IDisposable
                     return null;
                 }
 
-                // Example: firstOffset 1000, trackOffset 9600, preview 10560, multiplier 1 gives a
+                // Example: firstOffset 1000, trackOffset 9600, previous 10560, multiplier 1 gives a
                 // start of 1960 and an end of 2920 for one 960-tick slice.
-                var localStartTimeStamp = _firstOffset + (previewTimeStamp - _trackOffset) * _clockRateMultiplier;
-                var localEndTimestamp = localStartTimeStamp + (nextTimestamp - previewTimeStamp) * _clockRateMultiplier;
+                var localStartTimeStamp = _firstOffset + (previousTimeStamp - _trackOffset) * _clockRateMultiplier;
+                var localEndTimestamp = localStartTimeStamp + (nextTimestamp - previousTimeStamp) * _clockRateMultiplier;
 
                 // Синхронизация для случаев, когда разница стала недопустимо большой
                 if (currentRange > _jitterBufferTimestampRange * 3)
@@ -216,11 +214,11 @@ public class JitterBufferMixer : IDisposable
                     // Перехлест последнего пакета с предпоследним не учитываем.
                     // 2 8 14 -  [10] - castingTimestamp
                     // 2 8 24 -  [10]
-                    ForceRecalculateOffsetForJitterBuffer(orderedList, previewTimeStamp);
+                    ForceRecalculateOffsetForJitterBuffer(orderedList, previousTimeStamp);
 
                     // The offsets changed, so the window must be recomputed before reading.
-                    localStartTimeStamp = _firstOffset + (previewTimeStamp - _trackOffset) * _clockRateMultiplier;
-                    localEndTimestamp = localStartTimeStamp + (nextTimestamp - previewTimeStamp) * _clockRateMultiplier;
+                    localStartTimeStamp = _firstOffset + (previousTimeStamp - _trackOffset) * _clockRateMultiplier;
+                    localEndTimestamp = localStartTimeStamp + (nextTimestamp - previousTimeStamp) * _clockRateMultiplier;
                     _logger.LogTrace("ForceRecalculateOffsetForJitterBuffer {range}", currentRange);
                     return GetTrackOpusBytes(orderedList, localStartTimeStamp, localEndTimestamp, out _lastLevel);
                 }
@@ -235,9 +233,9 @@ public class JitterBufferMixer : IDisposable
                         return decodedArray;
 
                     // декодируем, но выбрасываем для того, чтобы подобрать рассинхронизацию по тишине.
-                    _firstOffset += (long)((nextTimestamp - previewTimeStamp) * _clockRateMultiplier);
-                    localStartTimeStamp = _firstOffset + (previewTimeStamp - _trackOffset) * _clockRateMultiplier;
-                    localEndTimestamp = localStartTimeStamp + (nextTimestamp - previewTimeStamp) * _clockRateMultiplier;
+                    _firstOffset += (long)((nextTimestamp - previousTimeStamp) * _clockRateMultiplier);
+                    localStartTimeStamp = _firstOffset + (previousTimeStamp - _trackOffset) * _clockRateMultiplier;
+                    localEndTimestamp = localStartTimeStamp + (nextTimestamp - previousTimeStamp) * _clockRateMultiplier;
                     orderedList = _buffer
                                   .Keys
                                   .OrderBy(x => x.Header.Timestamp)
