@@ -9,10 +9,10 @@ internal static class ExperimentHelpers
     {
         // The version is mixed into the hash, so the same user falls into different buckets in
         // different versions.
-        var v = GetStableHashCode(str + "_" + version);
+        var hash = GetStableHashCode(str + "_" + version);
         // The remainder can be negative, and Abs maps it into 0..99; for example, -237 % 100 is
         // -37, which becomes 37.
-        return Math.Abs(v % 100);
+        return Math.Abs(hash % 100);
     }
 
     /// <summary>
