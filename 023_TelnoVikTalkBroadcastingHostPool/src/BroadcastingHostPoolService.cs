@@ -98,15 +98,15 @@ internal class BroadcastingHostPoolService : IBroadcastingHostPoolService
     {
         // A host is usable only when it is active and its lockout has passed. Times are compared
         // in UTC.
-        var dw = hosts.GetAll()
-                      .Where(x => x.Active && (x.LockoutDate == null || x.LockoutDate <= DateTime.UtcNow));
+        var query = hosts.GetAll()
+                         .Where(x => x.Active && (x.LockoutDate == null || x.LockoutDate <= DateTime.UtcNow));
 
         // Pull hosts are dropped by their "pull" tag. This default is false here, while
         // FindHostToRecord filters pull hosts by default itself.
         if (onlyPushCommunication)
-            dw = dw.Where(h => h.Tags == null || !h.Tags.Contains("pull"));
+            query = query.Where(h => h.Tags == null || !h.Tags.Contains("pull"));
 
-        return await dw.ToArrayAsync();
+        return await query.ToArrayAsync();
     }
 
     public async Task<BroadcastingHostInfo[]> GetAllHosts()
