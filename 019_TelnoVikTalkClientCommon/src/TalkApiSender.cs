@@ -475,8 +475,7 @@ namespace TelnoVik.Talk.Client.Common
 
             // The factory pools handlers, so disposing the returned HttpClient after each call
             // does not close the underlying connections.
-            var createClient = string.IsNullOrEmpty(clientName) ? _httpClientFactory.CreateClient() : _httpClientFactory.CreateClient(clientName);
-            return createClient;
+            return string.IsNullOrEmpty(clientName) ? _httpClientFactory.CreateClient() : _httpClientFactory.CreateClient(clientName);
         }
 
         private readonly IHttpClientFactory _httpClientFactory;
