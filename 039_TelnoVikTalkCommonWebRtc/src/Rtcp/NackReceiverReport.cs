@@ -14,24 +14,24 @@ public class NackReceiverReport : ReceiverReportBase
     public NackReceiverReport(uint senderSrc, uint mediaSsrc, ushort seqNumber, int countPackets)
     {
         var blp = countPackets.CreateBLPMask();
-        var tmp = new byte[8];
+        var payload = new byte[8];
         // On little-endian hosts each field is reversed to network byte order before copying.
         if (BitConverter.IsLittleEndian)
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(senderSrc)), 0, tmp, 0, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(mediaSsrc)), 0, tmp, 2, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(seqNumber)), 0, tmp, 4, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(blp)), 0, tmp, 6, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(senderSrc)), 0, payload, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(mediaSsrc)), 0, payload, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(seqNumber)), 0, payload, 4, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(blp)), 0, payload, 6, 2);
         }
         else
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(senderSrc), 0, tmp, 0, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(mediaSsrc), 0, tmp, 2, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(seqNumber), 0, tmp, 4, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(blp), 0, tmp, 6, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(senderSrc), 0, payload, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(mediaSsrc), 0, payload, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(seqNumber), 0, payload, 4, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(blp), 0, payload, 6, 2);
         }
 
-        Payload = tmp;
+        Payload = payload;
         Header = new RTCPHeader(RTCPFeedbackTypesEnum.NACK);
     }
 }

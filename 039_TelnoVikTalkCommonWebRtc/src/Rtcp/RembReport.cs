@@ -19,7 +19,7 @@ public class RembReport : IReport
         _ssrcs = ssrcs;
         _brBps = brBps;
         // Identifier 4 + count 1 + bitrate 3 bytes, plus 4 bytes per SSRC.
-        rembSize = 8 + (_ssrcs.Count * RembSizeInByes);
+        rembSize = 8 + (_ssrcs.Count * SsrcSizeInBytes);
     }
 
     public byte[] GetBytes()
@@ -109,7 +109,7 @@ public class RembReport : IReport
         buffer[offset] = (byte)_ssrcs.Count;
     }
 
-    private const int RembSizeInByes = 4;
+    private const int SsrcSizeInBytes = 4;
     private const int NumSsrcInBytes = 1;
     private const int BrSizeInBytes = 3;
 

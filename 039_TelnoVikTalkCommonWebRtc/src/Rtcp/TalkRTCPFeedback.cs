@@ -32,19 +32,19 @@ public class TalkRTCPFeedback : RTCPFeedback, IReport
     /// </summary>
     public static TalkRTCPFeedback CreateTMMBR(uint senderSrc, uint remoteSsrc, uint fci)
     {
-        var tmp = new byte[8];
+        var payload = new byte[8];
         if (BitConverter.IsLittleEndian)
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(remoteSsrc)), 0, tmp, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(fci)), 0, tmp, 4, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(remoteSsrc)), 0, payload, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(fci)), 0, payload, 4, 4);
         }
         else
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(remoteSsrc), 0, tmp, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(fci), 0, tmp, 4, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(remoteSsrc), 0, payload, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(fci), 0, payload, 4, 4);
         }
 
-        return new(senderSrc, 0, RTCPFeedbackTypesEnum.TMMBR, tmp);
+        return new(senderSrc, 0, RTCPFeedbackTypesEnum.TMMBR, payload);
     }
 
     /// <summary>
@@ -53,19 +53,19 @@ public class TalkRTCPFeedback : RTCPFeedback, IReport
     /// </summary>
     public static TalkRTCPFeedback CreateNACK(uint senderSrc, uint mediaSsrc, ushort pid, ushort blp)
     {
-        var tmp = new byte[4];
+        var payload = new byte[4];
         if (BitConverter.IsLittleEndian)
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(pid)), 0, tmp, 0, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(blp)), 0, tmp, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(pid)), 0, payload, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(NetConvert.DoReverseEndian(blp)), 0, payload, 2, 2);
         }
         else
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(pid), 0, tmp, 0, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(blp), 0, tmp, 2, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(pid), 0, payload, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(blp), 0, payload, 2, 2);
         }
 
-        return new(senderSrc, mediaSsrc, RTCPFeedbackTypesEnum.NACK, tmp);
+        return new(senderSrc, mediaSsrc, RTCPFeedbackTypesEnum.NACK, payload);
     }
 
     public new byte[] GetBytes()
