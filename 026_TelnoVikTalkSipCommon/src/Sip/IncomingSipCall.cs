@@ -398,7 +398,7 @@ public class IncomingSipCall : ChannelBase, IIncomingSipCall
         OnHangup?.Invoke();
     }
 
-    private void MediaSessionOnMediaClosed(string obj)
+    private void MediaSessionOnMediaClosed(string reason)
     {
         RaiseDisconnectedEvent();
     }

@@ -485,7 +485,7 @@ namespace TelnoVik.Talk.Sip.Common.Sip
 
         #region Обработка внутренних событий
 
-        private void MediaSessionOnMediaClosed(string obj)
+        private void MediaSessionOnMediaClosed(string reason)
         {
             RaiseDisconnectedEvent();
         }
