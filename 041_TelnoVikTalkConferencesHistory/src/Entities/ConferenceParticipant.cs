@@ -36,7 +36,7 @@ public class ConferenceParticipant
 
     public override bool Equals(object? obj)
     {
-        return obj is ConferenceParticipant conference && Equals(conference);
+        return obj is ConferenceParticipant participant && Equals(participant);
     }
 
     public override int GetHashCode()
@@ -73,7 +73,7 @@ public class ConferenceParticipantConnection
 
     public override bool Equals(object? obj)
     {
-        return obj is ConferenceParticipantConnection conference && Equals(conference);
+        return obj is ConferenceParticipantConnection connection && Equals(connection);
     }
 
     public override int GetHashCode()
