@@ -57,9 +57,9 @@ namespace TelnoVik.Talk.ConferenceTools.Jingle
                 // array.
                 if (videoSsrcsJson != null && videoSsrcsJson.Value.ValueKind==JsonValueKind.Array)
                 {
-                    foreach (var json1 in videoSsrcsJson.Value.EnumerateArray().ToArray())
+                    foreach (var sourceJson in videoSsrcsJson.Value.EnumerateArray().ToArray())
                     {
-                        var jsonSourceItem = GetJingleSourceItem(json1,"video");
+                        var jsonSourceItem = GetJingleSourceItem(sourceJson,"video");
                         ssrcs.Add(jsonSourceItem.S);
                         jingleSource.JingleSourceItems.Add(jsonSourceItem);
                     }
@@ -73,9 +73,9 @@ namespace TelnoVik.Talk.ConferenceTools.Jingle
 
                 if (audioSsrcsJson != null && audioSsrcsJson.Value.ValueKind==JsonValueKind.Array)
                 {
-                    foreach (var json1 in audioSsrcsJson.Value.EnumerateArray().ToArray())
+                    foreach (var sourceJson in audioSsrcsJson.Value.EnumerateArray().ToArray())
                     {
-                        var jsonSourceItem = GetJingleSourceItem(json1,"audio");
+                        var jsonSourceItem = GetJingleSourceItem(sourceJson,"audio");
                         ssrcs.Add(jsonSourceItem.S);
                         jingleSource.JingleSourceItems.Add(jsonSourceItem);
                     }

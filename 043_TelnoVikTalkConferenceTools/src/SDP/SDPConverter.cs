@@ -210,18 +210,18 @@ public static class SDPConverter
                             {
                                 var ssrcGroup = new XElement(JingleNames.SsrcGroup, new XAttribute(JingleNames.Semantics, semantics));
                                 description.Add(ssrcGroup);
-                                foreach (var ssrc1 in ssrcs)
+                                foreach (var groupSsrc in ssrcs)
                                 {
-                                    var source1 = new XElement(JingleNames.Source, new XAttribute(JingleNames.SSRC, ssrc1));
-                                    ssrcGroup.Add(source1);
+                                    var groupSource = new XElement(JingleNames.Source, new XAttribute(JingleNames.SSRC, groupSsrc));
+                                    ssrcGroup.Add(groupSource);
                                 }
                             }
                         }
                     }
 
-                    var rtcpMusTag = FindLine(media, "a=rtcp-mux");
+                    var rtcpMuxTag = FindLine(media, "a=rtcp-mux");
                     // Only the presence of the a=rtcp-mux line matters.
-                    if (rtcpMusTag != null && rtcpMusTag.Any())
+                    if (rtcpMuxTag != null && rtcpMuxTag.Any())
                     {
                         description.Add(new XElement(JingleNames.RtcpMux));
                     }
@@ -419,10 +419,10 @@ public static class SDPConverter
             {
                 // If an owner appears in several messages, its SSRC lists are merged without
                 // duplicates instead of being replaced.
-                if (sourcesByOwnerMap.TryGetValue(ownerJid, out var mediaSsrc1))
+                if (sourcesByOwnerMap.TryGetValue(ownerJid, out var knownMediaSsrc))
                 {
-                    mediaSsrc1.AudioSsrcs = mediaSsrc1.AudioSsrcs.Concat(mediaSsrc.AudioSsrcs).Distinct().ToArray();
-                    mediaSsrc1.VideoSsrcs = mediaSsrc1.VideoSsrcs.Concat(mediaSsrc.VideoSsrcs).Distinct().ToArray();
+                    knownMediaSsrc.AudioSsrcs = knownMediaSsrc.AudioSsrcs.Concat(mediaSsrc.AudioSsrcs).Distinct().ToArray();
+                    knownMediaSsrc.VideoSsrcs = knownMediaSsrc.VideoSsrcs.Concat(mediaSsrc.VideoSsrcs).Distinct().ToArray();
                 }
                 else
                 {
@@ -551,10 +551,10 @@ public static class SDPConverter
 
         if (msid != null)
         {
-            var source1 = new XElement(jitsiNamespace + "parameter");
-            source1.SetAttributeValue(JingleNames.Name, "msid");
-            source1.SetAttributeValue(JingleNames.Value, msid);
-            source.Add(source1);
+            var msidParameter = new XElement(jitsiNamespace + "parameter");
+            msidParameter.SetAttributeValue(JingleNames.Name, "msid");
+            msidParameter.SetAttributeValue(JingleNames.Value, msid);
+            source.Add(msidParameter);
         }
 
         return source;
@@ -979,8 +979,8 @@ public static class SDPConverter
     //Добавление Transport блока
     private static void SetTransportToJingle(XElement contentNode, string media, string session)
     {
-        var trasportEl = new XElement(JingleNames.Transport);
-        contentNode.Add(trasportEl);
+        var transportEl = new XElement(JingleNames.Transport);
+        contentNode.Add(transportEl);
         // sctp-port takes precedence over the older sctpmap form. With sctp-port, the streams
         // count is fixed at 0.
         var sctpPort = FindLine(media, "a=sctp-port:", session);
@@ -994,18 +994,18 @@ public static class SDPConverter
                 , new XAttribute(JingleNames.Protocol, "webrtc-datachannel")
                 , new XAttribute(JingleNames.Streams, 0)
             );
-            trasportEl.Add(sctpEl);
+            transportEl.Add(sctpEl);
         }
         else if (sctpMap != null)
         {
             var (sctpMapNumber, sctpMapProtocol, streams) = ParseSCTPMap(sctpMap);
-            var sctpEl1 = new XElement(JingleNames.SctpMap
+            var sctpEl = new XElement(JingleNames.SctpMap
                 , new XAttribute(JingleNames.Number, sctpMapNumber)
                 , new XAttribute(JingleNames.Protocol, sctpMapProtocol)
                 , new XAttribute(JingleNames.Streams, streams ?? "0")
             );
 
-            trasportEl.Add(sctpEl1);
+            transportEl.Add(sctpEl);
         }
 
         var fingerprintTags = SDPUtils.FindLines(media, "a=fingerprint:", session);
@@ -1014,7 +1014,7 @@ public static class SDPConverter
             var (hash, fingerprint) = ParseFingerprint(fingerprintTag);
             var fingerprintEl = new XElement(JingleNames.Fingerprint, new XAttribute(JingleNames.Hash, hash));
             fingerprintEl.SetValue(fingerprint);
-            trasportEl.Add(fingerprintEl);
+            transportEl.Add(fingerprintEl);
             // The same setup line, searched in the media section and then the session part, is
             // attached to every fingerprint.
             var setupTag = FindLine(media, "a=setup:", session);
@@ -1029,12 +1029,12 @@ public static class SDPConverter
         // Candidates are copied only when both the ufrag and the pwd are found.
         if (ufrag != null && pwd != null)
         {
-            trasportEl.SetAttributeValue("ufrag", ufrag);
-            trasportEl.SetAttributeValue("pwd", pwd);
+            transportEl.SetAttributeValue("ufrag", ufrag);
+            transportEl.SetAttributeValue("pwd", pwd);
             foreach (var candidate in SDPUtils.FindLines(media, "a=candidate:", session))
             {
                 var candidateEl = CandidateToJingle(candidate);
-                trasportEl.Add(candidateEl);
+                transportEl.Add(candidateEl);
             }
         }
     }
