@@ -282,14 +282,14 @@ namespace TelnoVik.Talk.Client.Common
                             clientConfiguration, requestSerializerOptions);
                         _logger.LogDebug("Отправлен запрос {requestRef}", requestRef);
                         var httpCompletionOption = asStream ? HttpCompletionOption.ResponseHeadersRead : HttpCompletionOption.ResponseContentRead;
-                        var sendAsync = await client
+                        var attemptResponse = await client
                             .SendAsync(message, httpCompletionOption);
                         // Retriable statuses are logged at every attempt, before the policy
                         // decides whether to retry.
-                        if ((int) sendAsync.StatusCode >= 500 || sendAsync.StatusCode is HttpStatusCode.RequestTimeout)
+                        if ((int) attemptResponse.StatusCode >= 500 || attemptResponse.StatusCode is HttpStatusCode.RequestTimeout)
                             _logger.LogWarning("Ошибка запроса {requestRef} - {statusCode} {statusMessage}", requestRef,
-                                (int) sendAsync.StatusCode, sendAsync.ReasonPhrase);
-                        return sendAsync;
+                                (int) attemptResponse.StatusCode, attemptResponse.ReasonPhrase);
+                        return attemptResponse;
                     }
                     catch (Exception e)
                     {
