@@ -94,10 +94,10 @@ public class TalkSIPUserAgent : SIPUserAgent, IDisposable
             if (sendRequestResult == SocketError.Success)
             {
                 var timeOutTask = Task.Delay(_sipResponseTimeout);
-                var any = await Task.WhenAny(timeOutTask, taskCompletionSource.Task);
+                var completedTask = await Task.WhenAny(timeOutTask, taskCompletionSource.Task);
                 // On timeout the entry is removed, then control falls through to the warning below
                 // and null is returned.
-                if (any == timeOutTask)
+                if (completedTask == timeOutTask)
                     _responses.TryRemove(request.Header.CSeq, out _);
                 else
                     return await taskCompletionSource.Task;
