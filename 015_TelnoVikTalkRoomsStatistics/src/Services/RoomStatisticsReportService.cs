@@ -280,7 +280,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
 
         // Loads rows in batches of 10 000 with up to 15 running at once, while the user and room
         // lookups below query the same filter in parallel.
-        var statisticsTask = rjsQueryable.ToListByBatchAsync(BatchCount, StatistGettingParallelism, token);
+        var statisticsTask = rjsQueryable.ToListByBatchAsync(BatchCount, StatisticsGettingParallelism, token);
 
         var usersTask = Task.Run(async () =>
         {
@@ -478,7 +478,7 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
     }
 
     private const int BatchCount = 10_000;
-    private const int StatistGettingParallelism = 15;
+    private const int StatisticsGettingParallelism = 15;
     private const int UserExitDetectionThresholdInSeconds = 90;
     private const int StatisticsRowsLimit = 1_000_000;
 
