@@ -1,16 +1,10 @@
+using JetBrains.Annotations;
+
 using TelnoVik.Talk.Common.Exceptions;
 
 namespace TelnoVik.Talk.Common.ErrorCodes;
 
+[UsedImplicitly(ImplicitUseTargetFlags.WithMembers)]
 public partial class ErrorCodes
 {
-    public static class Presentations
-    {
-        /// <summary>
-        /// Presentation codes are nested under ErrorCodes so callers write
-        /// ErrorCodes.Presentations.X.
-        /// </summary>
-        public static readonly ErrorCode TooManyPresentationsInRoom = "TooManyPresentationsInRoom";
-        public static readonly ErrorCode StorageSizeExceeded = "StorageSizeExceeded";
-    }
 }
