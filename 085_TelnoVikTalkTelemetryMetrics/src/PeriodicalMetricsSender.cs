@@ -1,59 +1,46 @@
-using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace TelnoVik.Talk.TelemetryMetrics;
 
-/// <summary>
-/// Hosted service that pulls metrics from a delegate every interval (one minute by default) and
-/// passes them to the metrics service; T only selects the logger category.
-/// </summary>
-public class PeriodicalMetricsSender<T> : BackgroundService
+public class PeriodicalMetricsSender
 {
-    public PeriodicalMetricsSender(ITelemetryMetricsService metricsService, ILogger<T> logger, Func<TelemetryMetric[]> getMetrics, TimeSpan? sendInterval = null)
+    private readonly ITelemetryMetricsService _metricsService;
+    private readonly ILogger<PeriodicalMetricsSender> _logger;
+    private readonly Func<TelemetryMetric[]> _getMetrics;
+    private Timer? _timer;
+
+    public PeriodicalMetricsSender(ITelemetryMetricsService metricsService,
+                                   ILogger<PeriodicalMetricsSender> logger,
+                                   Func<TelemetryMetric[]> getMetrics)
     {
         _metricsService = metricsService;
         _logger = logger;
         _getMetrics = getMetrics;
-        _sendTimer = new PeriodicTimer(sendInterval ?? _defaultSendInterval);
     }
 
-    protected override async Task ExecuteAsync(CancellationToken stoppingToken)
+    public void Start(TimeSpan? period = null)
+    {
+        // Due time zero fires the first send immediately, then every period (one minute when none
+        // is given). Calling Start again replaces the timer without disposing the previous one.
+        _timer = new Timer(SendMetrics, null, TimeSpan.Zero, period ?? TimeSpan.FromMinutes(1));
+    }
+
+    public async Task StopAsync()
+    {
+        await _timer!.DisposeAsync();
+    }
+
+    private void SendMetrics(object? state)
     {
         try
         {
-            while (!stoppingToken.IsCancellationRequested)
-            {
-                // The first send happens one full interval after start, not at startup.
-                await _sendTimer.WaitForNextTickAsync(stoppingToken);
-                SendMetrics();
-            }
-        }
-        catch (OperationCanceledException)
-        {
-        }
-    }
-
-    private void SendMetrics()
-    {
-        try
-        {
-            _metricsService.Send(_getMetrics());
+            // Exceptions are caught and logged because an exception escaping a timer callback
+            // would end the process.
+            _metricsService.Send(_getMetrics.Invoke());
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, ex.Message);
         }
     }
-
-    public override void Dispose()
-    {
-        _sendTimer.Dispose();
-        base.Dispose();
-    }
-
-    private readonly ITelemetryMetricsService _metricsService;
-    private readonly ILogger<T> _logger;
-    private readonly Func<TelemetryMetric[]> _getMetrics;
-    private readonly PeriodicTimer _sendTimer;
-    private readonly TimeSpan _defaultSendInterval = TimeSpan.FromMinutes(1);
 }
