@@ -11,10 +11,10 @@ internal static class ThreadPoolUtility
         if (multiplier <= 0)
             return;
 
-        var maximumThreads = processorCount ?? Environment.ProcessorCount;
+        var processors = processorCount ?? Environment.ProcessorCount;
         // Example: 8 processors × 32 = 256 minimum threads. The result is capped at 32767, and
         // rounding only matters for a fractional processorCount.
-        var value = (int)Math.Round((double)Math.Min(maximumThreads * multiplier, MaximumThreads), MidpointRounding.AwayFromZero);
+        var value = (int)Math.Round(Math.Min(processors * multiplier, MaximumThreads), MidpointRounding.AwayFromZero);
         ThreadPool.SetMaxThreads(MaximumThreads, MaximumThreads);
         ThreadPool.SetMinThreads(value, value);
     }
