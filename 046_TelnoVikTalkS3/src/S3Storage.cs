@@ -213,8 +213,7 @@ public class S3Storage : IS3Storage, IDisposable
     {
         try
         {
-            var ms = await _transferUtility.OpenStreamAsync(bucketName, key, token);
-            return ms;
+            return await _transferUtility.OpenStreamAsync(bucketName, key, token);
         }
         catch (AmazonS3Exception e)
         {

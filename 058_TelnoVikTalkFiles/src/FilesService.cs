@@ -82,8 +82,7 @@ namespace TelnoVik.Talk.Files
             // storage used at upload is reached again.
             var stream = await _uploaderFactory.Resolve(meta.ContentType)
                                                .Download(domain, meta.FilePath, meta.Size, downloadParams);
-            var result = DownloadResult.CreateFileResult(stream, meta.ContentType, meta.FileName);
-            return result;
+            return DownloadResult.CreateFileResult(stream, meta.ContentType, meta.FileName);
         }
 
         /// <summary>

@@ -358,8 +358,7 @@ public class BroadcastingTaskRepository<TBroadcastingTask>
         // A missing task counts as active. Otherwise the task is active when its last activity
         // falls within activeTimeout of the current UTC time; for example, activity at 12:00:00
         // with a 30-second timeout stays active until 12:00:30.
-        var result = broadcastingTask is null || broadcastingTask.LastActivityDate.Add(activeTimeout) > DateTime.UtcNow;
-        return result;
+        return broadcastingTask is null || broadcastingTask.LastActivityDate.Add(activeTimeout) > DateTime.UtcNow;
     }
 
     private bool ContainsNewLabels(IReadOnlyCollection<KeyValuePair<string, string>> labels,

@@ -44,8 +44,7 @@ internal class RedisCache : ITalkDistributedCache
 
             if (resultBytes is not null)
             {
-                var value = JsonSerializer.Deserialize<T>(Encoding.UTF8.GetString(resultBytes));
-                return value;
+                return JsonSerializer.Deserialize<T>(Encoding.UTF8.GetString(resultBytes));
             }
 
             // Both a missing key and a stored JSON null come back as null.

@@ -101,8 +101,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Docker
             var client = GetOrCreateClient(hostAddress);
             try
             {
-                var returnValue = await client.Volumes.InspectAsync(volumeName, GetToken(token));
-                return returnValue;
+                return await client.Volumes.InspectAsync(volumeName, GetToken(token));
             }
             catch (DockerApiException exc)
             {

@@ -46,8 +46,7 @@ namespace TelnoVik.Talk.Common.Extensions
             IAsyncPolicy<HttpResponseMessage> httpRetryPolicy = HttpPolicyExtensions
                                                                 .HandleTransientHttpError()
                                                                 .RetryAsync(retryCount ?? 3);
-            var response = await httpRetryPolicy.ExecuteAsync(action);
-            return response;
+            return await httpRetryPolicy.ExecuteAsync(action);
         }
     }
 }

@@ -33,8 +33,7 @@ namespace TelnoVik.Talk.Files.Containers.Image
             var fileInfo = await GetStorage(domain).UploadFileAsync(uploadParams.Stream, filePath, meta, false);
             var imageResolution = fileInfo.GetImageResolution();
 
-            var file = Domain.Image.Create(domain.Id, uploadParams.UserId, uploadParams.FileName, uploadParams.ContentType, fileKey, filePath, fileInfo.CreatedDate, fileInfo.Size, imageResolution.Width, imageResolution.Height);
-            return file;
+            return Domain.Image.Create(domain.Id, uploadParams.UserId, uploadParams.FileName, uploadParams.ContentType, fileKey, filePath, fileInfo.CreatedDate, fileInfo.Size, imageResolution.Width, imageResolution.Height);
         }
 
         public async Task<Stream> Download(UserDomain domain, string filePath, long fileSize, FileDownloadParams fileDownloadParams)
