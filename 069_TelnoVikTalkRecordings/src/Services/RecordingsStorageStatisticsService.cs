@@ -77,7 +77,7 @@ namespace TelnoVik.Talk.Recordings.Services
             var tariff = await _userDomainsService.GetDomainTariff(domain, TalkProduct.Base);
             var isTariffUnlimited = tariff?.NamedId == "prof";
             if (!isTariffUnlimited)
-                return null; //костыль №1353402
+                return null; //костыль
 
             // A missing statistic means nothing has been counted yet, so the whole limit is free.
             var statistic = await _domainStatisticsService.GetDomainStatistics(domain.Id, "recordingsSize");

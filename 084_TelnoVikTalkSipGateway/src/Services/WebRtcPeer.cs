@@ -275,7 +275,7 @@ internal class WebRtcPeer : ChannelBase, IWebRtcPeer
             var audioTrack = new MediaStreamTrack([sipCodecsInformation.AudioFormat!.Value], MediaStreamStatusEnum.SendRecv);
             if (!sipCodecsInformation.IsOnlyAudio)
             {
-                //BSTCA-19, choose 0 idx - as main camera video
+                //choose 0 idx - as main camera video
                 var videoTrack = new MediaStreamTrack([sipCodecsInformation.VideoFormat!.Value.VideoFormat], MediaStreamStatusEnum.SendRecv, isScreenSharing: true);
                 _peerMediaConnection.addTrack(videoTrack);
 
