@@ -572,9 +572,9 @@ internal class RecordingsService : IRecordingsService, IDisposable
                     continue;
                 // If the file is missing, the size stays null. Download refuses qualities without
                 // a size.
-                var file2 = await storage.GetFileAsync(quality.FilePath);
-                if (file2 is not null)
-                    quality.SetSize(file2.Size);
+                var qualityFile = await storage.GetFileAsync(quality.FilePath);
+                if (qualityFile is not null)
+                    quality.SetSize(qualityFile.Size);
             }
             isCompleted = processingInfo.IsCompleteStatus() || processingInfo.IsNoVideoStreamError();
         }
@@ -1143,19 +1143,19 @@ internal class RecordingsService : IRecordingsService, IDisposable
 
         // "unknown" is returned for a URL that cannot be parsed, so a bad URL never fails the
         // start.
-        var url2 = "unknown";
+        var host = "unknown";
 
         try
         {
             var uri = new Uri(url);
-            url2 = uri.Host;
+            host = uri.Host;
         }
         catch
         {
             // ignored
         }
 
-        return url2;
+        return host;
     }
 
     private async Task<string?> ToDomainUrl(string domainId)
