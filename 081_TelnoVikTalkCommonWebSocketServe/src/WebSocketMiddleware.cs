@@ -22,7 +22,7 @@ namespace TelnoVik.Talk.Common.WebSocketServer
             Interlocked.Increment(ref TotalProcessedConnections);
             if (!context.WebSockets.IsWebSocketRequest || await _acceptWebSocketCallback(context) == false)
             {
-                context.Response.StatusCode = 404;
+                context.Response.StatusCode = StatusCodes.Status404NotFound;
                 if (_next != null)
                     await _next(context);
             }
