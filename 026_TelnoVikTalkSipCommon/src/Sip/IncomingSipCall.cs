@@ -414,7 +414,8 @@ public class IncomingSipCall : ChannelBase, IIncomingSipCall
                                              RTPPacket packet
     )
     {
-        AdjustRemoteAddress(remoteEndPoint.Address);
+        if (remoteEndPoint.Address.Equals(RemoteIpAddress))
+            AdjustRemoteAddress(remoteEndPoint.Address);
         base.OnPacketReceived(index, remoteEndPoint, mediaTypes, packet);
     }
 

@@ -156,7 +156,8 @@ namespace TelnoVik.Talk.Sip.Common.Sip
                                        : RtpSecureMediaOptionEnum.Off;
                 var talkRTPSession = new TalkRTPSession(false, false, protocol, _logger, null, 0, RtpPortRangeConfiguration.DynamicPortRange, null);
                 // This accepts RTP from any source address. OnPacketReceived then redirects
-                // outgoing media to whatever address actually sent it.
+                // outgoing media to the address that sent it, when that is the exchange's
+                // signalling address.
                 talkRTPSession.AcceptRtpFromAny = true;
                 var mediaStreamTrack = new MediaStreamTrack(_localAudioFormats, MediaStreamStatusEnum.SendRecv)
                 {
@@ -450,8 +451,10 @@ namespace TelnoVik.Talk.Sip.Common.Sip
         protected override void OnPacketReceived(int index, IPEndPoint remoteEndPoint, SDPMediaTypesEnum mediaTypes, RTPPacket packet)
         {
             // The destination is updated before the packet is handed on, so any reply is sent to
-            // the address the packet came from.
-            AdjustRemoteAddress(remoteEndPoint.Address);
+            // the address the packet came from, when that is the exchange's signalling address:
+            // a packet from any other host leaves the destination as it is.
+            if (remoteEndPoint.Address.Equals(RemoteIpAddress))
+                AdjustRemoteAddress(remoteEndPoint.Address);
             base.OnPacketReceived(index, remoteEndPoint, mediaTypes, packet);
         }
 

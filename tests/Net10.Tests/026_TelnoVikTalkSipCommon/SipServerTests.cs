@@ -55,6 +55,15 @@ public class SipServerTests
         await phoneRtp.SendAsync(rtp, new IPEndPoint(IPAddress.Loopback, serverRtpPort));
         Assert.Equal(new byte[] { 0xff, 0xfe, 0xfd }, await received.Task.WaitAsync(TimeSpan.FromSeconds(5)));
 
+        // RTP from another host leaves the call's audio going to the phone.
+        using var stranger = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 0));
+        var strangerHeard = new TaskCompletionSource();
+        call.OnRtpPacketReceived += (_, _, packet) => { if (packet.Header.SyncSource == 0x5151) strangerHeard.TrySetResult(); };
+        await stranger.SendAsync(new byte[] { 0x80, 0x00, 0x00, 0x02, 0, 0, 1, 64, 0, 0, 0x51, 0x51, 0xff }, new IPEndPoint(IPAddress.Loopback, serverRtpPort));
+        await strangerHeard.Task.WaitAsync(TimeSpan.FromSeconds(5));
+        await call.SendAudio(160, new byte[160]);
+        Assert.Equal(172, (await phoneRtp.ReceiveAsync().WaitAsync(TimeSpan.FromSeconds(5))).Buffer.Length);
+
         var hungUp = new TaskCompletionSource();
         call.OnHangup += () => { hungUp.TrySetResult(); return Task.CompletedTask; };
         await Send(phone, sipPort, Request("BYE", sipPort, phonePort, "2 BYE", toTag, null, null));
