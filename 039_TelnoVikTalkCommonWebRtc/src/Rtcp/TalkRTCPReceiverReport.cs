@@ -31,8 +31,8 @@ public class TalkRTCPReceiverReport
             reportList.Add(bytes);
         }
 
-        // The header and SSRC take 8 bytes. One 12-byte NACK report gives 20 bytes and a length
-        // field of 4.
+        // The header and SSRC take 8 bytes. One 16-byte NACK report gives 24 bytes and a length
+        // field of 5.
         var output = new byte[8 + reportList.Sum(x => x.Length)];
         Header.SetLength((ushort)((output.Length / 4) - 1));
         Buffer.BlockCopy(Header.GetBytes(), 0, output, 0, 4);

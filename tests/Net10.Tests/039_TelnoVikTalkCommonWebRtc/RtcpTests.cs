@@ -24,6 +24,16 @@ public class RtcpTests
     }
 
     [Fact]
+    public void Nack_reception_report_carries_both_ssrcs_whole()
+    {
+        var bytes = new NackReceiverReport(0x01020304, 0x0A0B0C0D, 1000, 3).GetBytes();
+
+        Assert.Equal(new byte[] { 0x81, 205, 0, 3, 1, 2, 3, 4, 0x0A, 0x0B, 0x0C, 0x0D, 0x03, 0xE8, 0x00, 0x07 }, bytes);
+        var parsed = new RTCPFeedback(bytes);
+        Assert.Equal((0x01020304u, 0x0A0B0C0Du, 1000, 7), (parsed.SenderSSRC, parsed.MediaSSRC, (int)parsed.PID, (int)parsed.BLP));
+    }
+
+    [Fact]
     public void Remb_report_carries_the_bitrate_as_exponent_and_mantissa()
     {
         var bytes = new RembReport(0x11223344, new List<long> { 0xAABBCCDD }, 1_800_000).GetBytes();
