@@ -48,21 +48,27 @@ public class SipAdapterRegistrationProcess : ISipAdapterRegistrationProcess
 
     private async Task RegistrationLoop()
     {
-        // The endpoint is resolved once when the loop starts; if the address changes later, it is
-        // not picked up until restart.
-        var endpointUrl = await _endpointResolver.ResolveIpOrHostNameEndpoint(_sipAdapterConfiguration.HostName);
-        var endPoint = _sipAdapterConfiguration.EndPoint(endpointUrl);
-        var request = new RegisterSipAdapterRequest
-        {
-            ExternalId = _serviceId,
-            EndPoint = endPoint,
-        };
+        // The endpoint is resolved once, in the first round whose resolution does not fail; if the
+        // address changes later, it is not picked up until restart.
+        string? endPoint = null;
+        RegisterSipAdapterRequest? request = null;
         // Registration is repeated, not sent once, so the registration service keeps seeing this
         // instance as alive; a failed round is retried in the next one.
         while (!_cancellationTokenSource.IsCancellationRequested)
         {
             try
             {
+                if (request is null)
+                {
+                    var endpointUrl = await _endpointResolver.ResolveIpOrHostNameEndpoint(_sipAdapterConfiguration.HostName);
+                    endPoint = _sipAdapterConfiguration.EndPoint(endpointUrl);
+                    request = new RegisterSipAdapterRequest
+                    {
+                        ExternalId = _serviceId,
+                        EndPoint = endPoint,
+                    };
+                }
+
                 var result = await _registrationServiceClient.RegisterSipAdapter(request);
                 if (result.IsSuccessful)
                 {
