@@ -19,8 +19,11 @@ namespace Backyard.Extensions.Validation
         /// <param name="validationContext">The validation context.</param>
         protected override ValidationResult? IsValid(object? value, ValidationContext validationContext)
         {
-            // A null value throws ArgumentNullException instead of producing a validation result.
-            ArgumentNullException.ThrowIfNull(value);
+            // A null nested object is valid here; whether it may be null is left to Required.
+            if (value is null)
+            {
+                return ValidationResult.Success;
+            }
 
             // A new context rooted at the nested value validates its members against that value
             // rather than against the parent.

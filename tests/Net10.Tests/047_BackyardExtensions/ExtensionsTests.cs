@@ -40,6 +40,14 @@ public class ExtensionsTests
         Assert.True(Validator.TryValidateObject(validOrder, new ValidationContext(validOrder), [], true));
     }
 
+    [Fact]
+    public void ValidateObject_passes_a_missing_nested_object()
+    {
+        var order = new Order { Delivery = null };
+
+        Assert.True(Validator.TryValidateObject(order, new ValidationContext(order), [], validateAllProperties: true));
+    }
+
     [Theory]
     [InlineData("schoolchild", "schoolchildren")]
     [InlineData("manager", "managers")]
