@@ -234,9 +234,9 @@ namespace TelnoVik.Talk.Messaging.Extensions.Endpoints
                 baseDefinitionType = baseConsumerDefinitionDecoratorType.GetGenericTypeDefinition().MakeGenericType(baseDefinitionType, versionConsumerType);
             }
 
-            // Old wrappers are also routed through NewVersionBroadcastingConsumerDefinition, which
-            // names the endpoint with NewVersion.
-            var consumerDefinitionType = typeof(NewVersionBroadcastingConsumerDefinition<,>).MakeGenericType(baseDefinitionType, versionConsumerType);
+            // Old wrappers go through OldVersionBroadcastingConsumerDefinition, which names the
+            // endpoint with OldVersion (or OldEndpointName); new ones are named with NewVersion.
+            var consumerDefinitionType = (isOldVersion ? typeof(OldVersionBroadcastingConsumerDefinition<,>) : typeof(NewVersionBroadcastingConsumerDefinition<,>)).MakeGenericType(baseDefinitionType, versionConsumerType);
 
             RegisterBroadcastingConsumer(collection, versionConsumerType, consumerDefinitionType, settings);
             // The wrappers need the real consumer T from DI.

@@ -63,6 +63,17 @@ public class BusSenderTests
         }
     }
 
+    [Fact]
+    public void Old_version_of_a_consumer_gets_its_own_versioned_endpoint()
+    {
+        using var provider = new ServiceCollection().AddOptions().AddRegularBroadcastingConsumer<LegacyAuditConsumer>().BuildServiceProvider();
+        var formatter = MassTransitExtensions.EndpointNameFormatter;
+        var name = formatter.Consumer<LegacyAuditConsumer>();
+
+        Assert.Equal(name + "_V1", provider.GetRequiredService<IConsumerDefinition<OldVersionConsumer<LegacyAuditConsumer, AuditedEvent>>>().GetEndpointName(formatter));
+        Assert.Equal(name + "_V2", provider.GetRequiredService<IConsumerDefinition<NewVersionConsumer<LegacyAuditConsumer, AuditedEvent>>>().GetEndpointName(formatter));
+    }
+
     // A host with the messaging of the given module on the broker, started once its bus is.
     private static async Task<IHost> StartBus<TModule>() where TModule : IModule
     {
@@ -120,6 +131,12 @@ public class BusSenderTests
             Received.TrySetResult(message.Text);
             return Task.CompletedTask;
         }
+    }
+
+    [TalkConsumerVersion(OldVersion = "V1", NewVersion = "V2", OldConsumerDefinitionType = typeof(RegularBroadcastingConsumerDefinition<>))]
+    public class LegacyAuditConsumer(ILogger<LegacyAuditConsumer> logger) : AuditConsumer(logger)
+    {
+        public override Task ConsumeAsync(AuditedEvent message, CancellationToken token) => Task.CompletedTask;
     }
 
     public abstract class AuditConsumer(ILogger logger) : TalkConsumer<AuditedEvent>(logger)
