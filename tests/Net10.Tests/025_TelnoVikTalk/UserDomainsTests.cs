@@ -173,3 +173,19 @@ public class PresentationsStorageSizeTests
         Assert.Equal(0, features.Presentations.TotalStorageSizeMb);
     }
 }
+
+public class TranscribingFeatureSettingsTests
+{
+    [Fact]
+    public void Changing_the_summarization_of_a_system_copy_leaves_the_source_as_it_was()
+    {
+        var source = global::TelnoVik.Talk.UserDomains.Domain.TranscribingFeatureSettings.Create(available: true, enabled: true);
+        var copy = global::TelnoVik.Talk.UserDomains.Domain.TranscribingFeatureSettings.CreateDefault();
+
+        copy.SystemModify(source);
+        copy.Modify(enabled: true, summarization: false);
+
+        Assert.True(source.Summarization.Enabled);
+        Assert.False(copy.Summarization.Enabled);
+    }
+}

@@ -27,8 +27,8 @@ namespace TelnoVik.Talk.UserDomains.Domain
             => new(available, enabled, canEdit, summarization, encryptionKey);
 
         /// <summary>
-        /// Summarization is shared by reference after a system copy, so this call also changes the
-        /// source object's summarization settings.
+        /// Changes this object's own summarization settings; a system copy does not share them with
+        /// its source.
         /// </summary>
         public void Modify(bool enabled, bool summarization)
         {
@@ -41,7 +41,7 @@ namespace TelnoVik.Talk.UserDomains.Domain
             // A source of any other type throws InvalidCastException.
             var transcribingSettings = (TranscribingFeatureSettings)settings;
             CanEdit = transcribingSettings.CanEdit;
-            Summarization = transcribingSettings.Summarization;
+            Summarization = new FeatureSettings(transcribingSettings.Summarization.Available, transcribingSettings.Summarization.Enabled);
             EncryptionKey = transcribingSettings.EncryptionKey;
             base.SystemModify(settings);
         }
