@@ -399,13 +399,13 @@ internal class RoomStatisticsReportService : IRoomStatisticsReportService
     {
         var streamViewers = await _roomOnlineViewerRepository
             .GetAll()
-            .Where(x => x.DomainId == domain.Id && x.RoomName == roomName && x.EntryDate >= from.UtcDateTime && x.EntryDate < to.UtcDateTime)
+            .Where(x => x.DomainId == domain.Id && x.RoomName == roomName
+                        && ((x.EntryDate >= from.UtcDateTime && x.EntryDate < to.UtcDateTime) || (x.LastSeenDate >= from.UtcDateTime && x.LastSeenDate < to.UtcDateTime)))
             .OrderBy(x => x.EntryDate)
             .ToArrayAsync();
 
-        // Falls back to last-seen time when no viewer entered within the range, which catches
-        // viewers who joined earlier and were still watching. The fallback runs only when the
-        // first query returns nothing at all.
+        // The query above already holds every viewer last seen within the range, those who joined
+        // earlier and were still watching included, so this last-seen fallback adds none.
         if (!streamViewers.Any())
         {
             streamViewers = await _roomOnlineViewerRepository

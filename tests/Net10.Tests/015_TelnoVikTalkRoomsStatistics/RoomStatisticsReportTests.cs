@@ -136,6 +136,24 @@ public class RoomStatisticsReportTests : IClassFixture<MongoServerFixture>, ICla
     }
 
     [Fact]
+    public async Task A_viewer_who_joined_before_the_range_and_watched_into_it_is_listed_beside_one_who_joined_within_it()
+    {
+        var domain = NewDomain();
+        var viewers = Get<IExtendedRepository<RoomOnlineViewer>>();
+        foreach (var (name, enteredMinutesAgo, lastSeenMinutesAgo) in new[] { ("Иван", 90, 30), ("Мария", 20, 10) })
+        {
+            var viewer = RoomOnlineViewer.Create(domain.Id, "daily", UserInfo.CreateAnonymous(name, "viewer-" + name), new UserGeoInfo(), "session-" + name, "stream-1");
+            await viewers.AddAsync(viewer);
+            await viewers.TryUpdateOne(viewer.Id, x => x.EntryDate, () => _now.AddMinutes(-enteredMinutesAgo));
+            await viewers.TryUpdateOne(viewer.Id, x => x.LastSeenDate, () => _now.AddMinutes(-lastSeenMinutesAgo));
+        }
+
+        var report = await Get<IRoomStatisticsReportService>().GetRoomReportAsync(domain, "daily", new DateTimeOffset(_now.AddHours(-1)), new DateTimeOffset(_now));
+
+        Assert.Equal(new[] { "Иван", "Мария" }, report.StreamViewers.Select(x => x.ViewerName));
+    }
+
+    [Fact]
     public async Task A_participants_total_time_over_a_multi_day_range_keeps_the_hours_past_a_day()
     {
         var domain = NewDomain();
