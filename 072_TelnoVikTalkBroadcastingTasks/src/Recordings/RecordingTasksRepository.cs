@@ -38,14 +38,14 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
         }
 
         /// <summary>
-        /// Looks only at the root task of a recording, the one with no ParentTaskId, so retries
-        /// cloned from it do not affect the answer.
+        /// Looks at every task of a recording, its root and the retries cloned from it, so a
+        /// running retry of a failed root counts.
         /// </summary>
         public async Task<bool> IsTaskRunning(string recordingId)
         {
             var task = await ExtendedRepository
                       .GetAll()
-                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.ParentTaskId == null).ConfigureAwait(false);
+                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.State == BroadcastingTaskState.InProgress).ConfigureAwait(false);
 
             // A missing task yields false, the same as a task in any other state.
             return task?.State == BroadcastingTaskState.InProgress;
@@ -55,7 +55,7 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
         {
             var task = await ExtendedRepository
                       .GetAll()
-                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.ParentTaskId == null).ConfigureAwait(false);
+                      .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.State == BroadcastingTaskState.Canceled).ConfigureAwait(false);
 
             return task?.State == BroadcastingTaskState.Canceled;
         }

@@ -68,6 +68,21 @@ public class BroadcastingTasksTests : IClassFixture<MongoServerFixture>
     }
 
     [Fact]
+    public async Task A_recording_whose_retried_task_runs_and_then_is_canceled_is_seen_running_then_canceled()
+    {
+        using var host = await StartHost();
+        var tasks = host.Services.GetRequiredService<IRecordingTasksRepository>();
+        var root = await tasks.CreateRecordingTask("rec-retried", "https://talk.test", [new("recording", "true")], Options());
+        var retry = await tasks.RetryTask(root.Id);
+
+        await tasks.UpdateTaskState(retry!.SessionToken, BroadcastingTaskState.InProgress, []);
+        Assert.True(await tasks.IsTaskRunning("rec-retried"));
+        await tasks.CancelTask(retry.Id);
+        Assert.True(await tasks.IsTaskCancelled("rec-retried"));
+        await host.StopAsync();
+    }
+
+    [Fact]
     public async Task A_hosts_task_without_ttl_outlives_a_later_task_with_a_short_ttl()
     {
         using var host = await StartHost();
