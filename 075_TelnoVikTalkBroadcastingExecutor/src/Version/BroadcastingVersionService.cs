@@ -57,7 +57,7 @@ namespace TelnoVik.Talk.Broadcasting.Executors.Version
         public async Task<bool> RollbackVersion()
         {
             var versionInfo = await GetVersionInfo();
-            if (versionInfo.PreviousVersion == null)
+            if (versionInfo.PreviousVersion?.Version == null)
                 return false;
 
             await CreateOrUpdateVersion(CurrentVersionFeatureFlagName, versionInfo.PreviousVersion);

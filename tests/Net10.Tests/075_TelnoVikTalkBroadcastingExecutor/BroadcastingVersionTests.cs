@@ -41,7 +41,7 @@ public class BroadcastingVersionTests : IClassFixture<MongoServerFixture>, IClas
     }
 
     [Fact]
-    public async Task New_version_keeps_the_old_one_as_previous_and_rollback_brings_it_back()
+    public async Task New_version_keeps_the_old_one_as_previous_and_rollback_brings_it_back_once()
     {
         using var host = new HostBuilder()
             .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
@@ -67,6 +67,8 @@ public class BroadcastingVersionTests : IClassFixture<MongoServerFixture>, IClas
         Assert.Equal("1.0", info.PreviousVersion.Version);
         Assert.Equal("2.0", info.CurrentVersion.Version);
         Assert.True(await versions.RollbackVersion());
+        Assert.Equal("1.0", (await versions.GetVersionInfo()).CurrentVersion.Version);
+        Assert.False(await versions.RollbackVersion());
         Assert.Equal("1.0", (await versions.GetVersionInfo()).CurrentVersion.Version);
         await host.StopAsync();
     }
