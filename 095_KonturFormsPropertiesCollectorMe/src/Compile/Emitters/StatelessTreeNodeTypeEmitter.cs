@@ -384,12 +384,12 @@ namespace Kontur.Forms.PropertiesCollector.Mechanics.Compile.Emitters
                             i.Ldarg(2);
                             i.Stfld(field);
                         });
-
-                    // For a leaf, the execution check is emitted after each path, so Execute can
-                    // be reached once per path.
-                    if (!node.Children.Any())
-                        EmitExecutionCall(contextType, _il);
                 }
+
+                // For a leaf, the execution check is emitted once, after every path is stored, so
+                // Execute sees all the fields the text fills.
+                if (!node.Children.Any())
+                    EmitExecutionCall(contextType, _il);
 
                 _il.Ret();
             }
