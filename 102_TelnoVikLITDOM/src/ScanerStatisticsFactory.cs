@@ -26,13 +26,13 @@ namespace TelnoVik.LIT.DOM
 			{
 				switch(allformsFormName)
 				{
-					case "stat_P1_0610013_2_00":
 					case "stat_P1_0901001_2_00_r74":
 					case "stat_P2_0902001_2_00_r74":
 					case "stat_P3_0903001_2_00_r74":
 					case "stat_P4_0904001_2_00_r74":
 					case "stat_P5_0610001_2_00_r74":
 						return "74";
+					case "stat_P1_0610013_2_00":
 					case "stat_P1_0610020_2_00":
 					case "stat_P2_0617004_2_00":
 					case "stat_P3_0608003_2_00":
