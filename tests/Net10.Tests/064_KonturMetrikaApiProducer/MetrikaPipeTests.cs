@@ -86,6 +86,21 @@ namespace Tests.KonturMetrikaApiProducer
             Assert.Null(metrika.Next(TimeSpan.FromMilliseconds(300)));
         }
 
+        [Fact]
+        public async Task Messages_go_as_one_json_object_a_line()
+        {
+            using var metrika = new MetrikaStandIn();
+            var client = Kontur.Metrika.Api.Producer.ApiClient.EventsPipeApiClient.CreateByEndPoint(metrika.Url, TimeSpan.FromSeconds(10), new SilentLog());
+
+            var result = await client.MessagesChannel.SendMessagesAsync("talk", "metrics", new[] {new {Room = "blue"}, new {Room = "red"}});
+
+            Assert.True(result.IsSuccessful);
+            var request = metrika.Next(TimeSpan.FromSeconds(5));
+            Assert.Equal("POST /v1/sources/talk/topics/metrics/messages application/x-ndjson",
+                $"{request.Method} {request.Path} {request.ContentType}");
+            Assert.Equal("{\"Room\":\"blue\"}\n{\"Room\":\"red\"}\n", request.Body);
+        }
+
         // A pipe client on the stand-in whose talk/metrics topic sends what it holds every 50 ms.
         private static IMetrikaPipeClient StartPipe(MetrikaStandIn metrika) =>
             MetrikaPipeClient.StartBuilder(new SilentLog())

@@ -10,7 +10,8 @@ using Kontur.Metrika.Results;
 namespace Kontur.Metrika.ApiClient.Serialization.Serializers
 {
     /// <summary>
-    /// Serializes the payload as one JSON value; property names keep their declared casing.
+    /// Serializes a collection as one JSON value a line, any other payload as one JSON value;
+    /// property names keep their declared casing.
     /// </summary>
     public class NdJsonContentSerializer : IGenericContentSerializer
     {
@@ -45,9 +46,16 @@ namespace Kontur.Metrika.ApiClient.Serialization.Serializers
             {
                 try
                 {
-                    // The whole object goes through one Serialize call; no per-line splitting is
-                    // done here.
-                    jsonSerializer.Serialize(jsonTextWriter, obj);
+                    // A collection (other than a string) is written one item a line, each line ending
+                    // with "\n"; any other object is written as one JSON value.
+                    if (obj is System.Collections.IEnumerable items && !(obj is string))
+                        foreach (var item in items)
+                        {
+                            jsonSerializer.Serialize(jsonTextWriter, item);
+                            jsonTextWriter.WriteRaw("\n");
+                        }
+                    else
+                        jsonSerializer.Serialize(jsonTextWriter, obj);
                     jsonTextWriter.Flush();
                 }
                 catch (Exception e)
