@@ -45,13 +45,12 @@ namespace TelnoVik.Billy.Core.Serialization
         }
 
         /// <summary>
-        /// The result is GroBuf binary read as UTF-8, so bytes that are not valid UTF-8 become
-        /// replacement characters and cannot be read back.
+        /// The result is the GroBuf binary in Base64, so every byte reads back.
         /// </summary>
         public string Stringify(object obj, Type objType)
         {
             var serializedObj = Serialize(obj, objType);
-            return Encoding.UTF8.GetString(serializedObj);
+            return Convert.ToBase64String(serializedObj);
         }
 
         /// <summary>
@@ -101,11 +100,11 @@ namespace TelnoVik.Billy.Core.Serialization
         }
 
         /// <summary>
-        /// Works only for strings that hold valid UTF-8 of the original bytes.
+        /// Reads the Base64 form that Stringify gives.
         /// </summary>
         public T Deserialize<T>(string serializedObj)
         {
-            var bytes = Encoding.UTF8.GetBytes(serializedObj);
+            var bytes = Convert.FromBase64String(serializedObj);
             return Deserialize<T>(bytes);
         }
 

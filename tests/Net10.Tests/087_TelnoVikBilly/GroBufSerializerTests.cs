@@ -1,0 +1,28 @@
+using TelnoVik.Billy.Core.Serialization;
+using Xunit;
+
+namespace Tests.TelnoVikBillySerialization
+{
+    /// <summary>
+    /// The string form of GroBuf's binary output (part 087).
+    /// </summary>
+    public class GroBufSerializerTests
+    {
+        public class Note
+        {
+            public string Text { get; set; }
+        }
+
+        [Fact]
+        public void A_stringified_object_reads_back()
+        {
+            // A 200-character text makes the binary form hold bytes that are not UTF-8.
+            var note = new Note {Text = new string('a', 200)};
+            var serializer = new GroBufSerializer();
+            var registry = new SerializerRegistry(new ITypedSerializer[] {serializer});
+
+            Assert.Equal(note.Text, serializer.Deserialize<Note>(serializer.Stringify(note, typeof(Note))).Text);
+            Assert.Equal(note.Text, registry.Deserialize<Note>(SerializationType.Grobuf, registry.Stringify(SerializationType.Grobuf, note)).Text);
+        }
+    }
+}
