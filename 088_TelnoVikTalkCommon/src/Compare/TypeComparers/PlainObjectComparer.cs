@@ -34,7 +34,7 @@ internal class PlainObjectComparer : TypeComparerBase
 
         var propertyDiffs = new List<PropertyDiff>();
         
-        // ToDictionary throws if two shared interfaces declare properties of the same name.
+        // Where two shared interfaces declare properties of the same name, the first one is compared.
         var commonInterfaceProperties = SelectCommonInterfaceProperties(before, after);
         
         foreach (var (propertyName, property) in commonInterfaceProperties)
@@ -105,6 +105,7 @@ internal class PlainObjectComparer : TypeComparerBase
         
         var commonPropertyBeforeInterface = typeFromInterfacesBefore.Intersect(typeFromInterfacesAfter)
                                     .SelectMany(t => t.GetProperties())
+                                    .DistinctBy(pi => pi.Name)
                                     .ToDictionary(pi => pi.Name, pi => pi);
         
         return commonPropertyBeforeInterface;
