@@ -24,4 +24,11 @@ public class WebErrorTests
         Assert.Equal(500, otherStatus);
         Assert.DoesNotContain("secret", otherError.ErrorMessage);
     }
+
+    [Fact]
+    public void Both_federation_code_groups_can_be_used()
+    {
+        Assert.Equal("FederationsAcceptOnlyAccess", (string)ErrorCode.Federations.AcceptOnlyAccess);
+        Assert.Equal("FederationsAcceptOnlyAccess", (string)ErrorCodes.Federations.AcceptOnlyAccess);
+    }
 }
