@@ -9,6 +9,6 @@ public partial class ErrorCodes
         /// <summary>
         /// The only chat code.
         /// </summary>
-        public static readonly ErrorCode ArchiveDisabled = "ArchiveDisabled";
+        public static readonly ErrorCode ArchiveDisabled = ErrorCode.Chat.ArchiveDisabled;
     }
 }

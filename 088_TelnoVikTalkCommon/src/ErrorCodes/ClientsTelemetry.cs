@@ -9,6 +9,6 @@ public partial class ErrorCodes
         /// <summary>
         /// Same text as Common.InvalidPageToken, so the two cannot be told apart by value.
         /// </summary>
-        public static readonly ErrorCode InvalidPageToken = "InvalidPageToken";
+        public static readonly ErrorCode InvalidPageToken = ErrorCode.ClientsTelemetry.InvalidPageToken;
     }
 }

@@ -10,20 +10,20 @@ public partial class ErrorCodes
         /// Codes here are plain strings, so the same text in two groups cannot be told apart by its
         /// value; InvalidPageToken also appears under ClientsTelemetry.
         /// </summary>
-        public static readonly ErrorCode EntityNotFound = "EntityNotFound";
-        public static readonly ErrorCode UserNotFound = "UserNotFound";
-        public static readonly ErrorCode UserTypeNotSupported = "UserTypeNotSupported";
-        public static readonly ErrorCode FeatureNotSupported = "FeatureNotSupported";
-        public static readonly ErrorCode FeatureDisabled = "FeatureDisabled";
-        public static readonly ErrorCode UserIsNotModeratorOfTheRoom = "UserIsNotModeratorOfTheRoom";
-        public static readonly ErrorCode AccessNotAllowed = "AccessNotAllowed";
-        public static readonly ErrorCode ValidationError = "ValidationError";
+        public static readonly ErrorCode EntityNotFound = ErrorCode.Common.EntityNotFound;
+        public static readonly ErrorCode UserNotFound = ErrorCode.Common.UserNotFound;
+        public static readonly ErrorCode UserTypeNotSupported = ErrorCode.Common.UserTypeNotSupported;
+        public static readonly ErrorCode FeatureNotSupported = ErrorCode.Common.FeatureNotSupported;
+        public static readonly ErrorCode FeatureDisabled = ErrorCode.Common.FeatureDisabled;
+        public static readonly ErrorCode UserIsNotModeratorOfTheRoom = ErrorCode.Common.UserIsNotModeratorOfTheRoom;
+        public static readonly ErrorCode AccessNotAllowed = ErrorCode.Common.AccessNotAllowed;
+        public static readonly ErrorCode ValidationError = ErrorCode.Common.ValidationError;
 
         /// <summary>
         /// FetchingCriteriaError and InvalidPageToken are kept apart from the entity and access
         /// codes above.
         /// </summary>
-        public static readonly ErrorCode FetchingCriteriaError = "FetchingCriteriaError";
-        public static readonly ErrorCode InvalidPageToken = "InvalidPageToken";
+        public static readonly ErrorCode FetchingCriteriaError = ErrorCode.Common.FetchingCriteriaError;
+        public static readonly ErrorCode InvalidPageToken = ErrorCode.ClientsTelemetry.InvalidPageToken;
     }
 }

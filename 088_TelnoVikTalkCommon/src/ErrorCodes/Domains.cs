@@ -9,9 +9,9 @@ public partial class ErrorCodes
         /// <summary>
         /// Domain codes are unprefixed strings; keep their text distinct from other groups.
         /// </summary>
-        public static readonly ErrorCode DuplicateDomainAddress = "DuplicateDomainAddress";
-        public static readonly ErrorCode DuplicateFriendlyName = "DuplicateFriendlyName";
-        public static readonly ErrorCode DomainNotFound = "DomainNotFound";
-        public static readonly ErrorCode DomainDeleted = "DomainDeleted";
+        public static readonly ErrorCode DuplicateDomainAddress = ErrorCode.Domains.DuplicateDomainAddress;
+        public static readonly ErrorCode DuplicateFriendlyName = ErrorCode.Domains.DuplicateFriendlyName;
+        public static readonly ErrorCode DomainNotFound = ErrorCode.Domains.DomainNotFound;
+        public static readonly ErrorCode DomainDeleted = ErrorCode.Domains.DomainDeleted;
     }
 }

@@ -9,9 +9,9 @@ public partial class ErrorCodes
         /// <summary>
         /// Note codes carry a "Notes" prefix in their text, unlike the property names.
         /// </summary>
-        public static readonly ErrorCode InvalidLinkTargetType = "NotesInvalidLinkTargetType";
-        public static readonly ErrorCode LinkNotExists = "NotesLinkNotExists";
+        public static readonly ErrorCode InvalidLinkTargetType = ErrorCode.Notes.InvalidLinkTargetType;
+        public static readonly ErrorCode LinkNotExists = ErrorCode.Notes.LinkNotExists;
         public static readonly ErrorCode InvalidLinkTargetKey = "NotesInvalidLinkTargetKey";
-        public static readonly ErrorCode IsNotOwner = "NotesIsNotOwner";
+        public static readonly ErrorCode IsNotOwner = ErrorCode.Notes.IsNotOwner;
     }
 }

@@ -10,7 +10,7 @@ public partial class ErrorCodes
         /// Presentation codes are nested under ErrorCodes so callers write
         /// ErrorCodes.Presentations.X.
         /// </summary>
-        public static readonly ErrorCode TooManyPresentationsInRoom = "TooManyPresentationsInRoom";
+        public static readonly ErrorCode TooManyPresentationsInRoom = ErrorCode.Presentations.TooManyPresentationsInRoom;
         public static readonly ErrorCode StorageSizeExceeded = "StorageSizeExceeded";
     }
 }

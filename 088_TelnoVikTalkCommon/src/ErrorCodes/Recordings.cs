@@ -10,7 +10,7 @@ public partial class ErrorCodes
         /// Recording codes carry no feature prefix, so UploadError must stay distinct from codes
         /// with the same text elsewhere.
         /// </summary>
-        public static readonly ErrorCode ActiveRecordingExists = "ActiveRecordingExists";
-        public static readonly ErrorCode UploadError = "UploadError";
+        public static readonly ErrorCode ActiveRecordingExists = ErrorCode.Recordings.ActiveRecordingExists;
+        public static readonly ErrorCode UploadError = ErrorCode.Recordings.UploadError;
     }
 }

@@ -26,9 +26,13 @@ public class WebErrorTests
     }
 
     [Fact]
-    public void Both_federation_code_groups_can_be_used()
+    public void Both_code_groups_of_a_name_can_be_used()
     {
         Assert.Equal("FederationsAcceptOnlyAccess", (string)ErrorCode.Federations.AcceptOnlyAccess);
         Assert.Equal("FederationsAcceptOnlyAccess", (string)ErrorCodes.Federations.AcceptOnlyAccess);
+        Assert.Equal("EntityNotFound", (string)ErrorCode.Common.EntityNotFound);
+        Assert.Equal("EntityNotFound", (string)ErrorCodes.Common.EntityNotFound);
+        Assert.Equal("InvalidPageToken", (string)ErrorCodes.ClientsTelemetry.InvalidPageToken);
+        Assert.Equal("InvalidPageToken", (string)ErrorCodes.Common.InvalidPageToken);
     }
 }
