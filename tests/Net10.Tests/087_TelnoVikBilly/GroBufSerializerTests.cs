@@ -4,12 +4,14 @@ using Xunit;
 namespace Tests.TelnoVikBillySerialization
 {
     /// <summary>
-    /// The string form of GroBuf's binary output (part 087).
+    /// The string form of GroBuf's and protobuf's binary output (part 087).
     /// </summary>
     public class GroBufSerializerTests
     {
+        [System.Runtime.Serialization.DataContract]
         public class Note
         {
+            [System.Runtime.Serialization.DataMember(Order = 1)]
             public string Text { get; set; }
         }
 
@@ -23,6 +25,8 @@ namespace Tests.TelnoVikBillySerialization
 
             Assert.Equal(note.Text, serializer.Deserialize<Note>(serializer.Stringify(note, typeof(Note))).Text);
             Assert.Equal(note.Text, registry.Deserialize<Note>(SerializationType.Grobuf, registry.Stringify(SerializationType.Grobuf, note)).Text);
+            var protobuf = new ProtobufSerializer();
+            Assert.Equal(note.Text, protobuf.Deserialize<Note>(protobuf.Stringify(note, typeof(Note))).Text);
         }
     }
 }

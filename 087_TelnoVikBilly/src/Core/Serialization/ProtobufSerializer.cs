@@ -26,7 +26,7 @@ namespace TelnoVik.Billy.Core.Serialization
         public string Stringify(object obj, Type objType)
         {
             var serializedObj = Serialize(obj, objType);
-            return Encoding.UTF8.GetString(serializedObj);
+            return Convert.ToBase64String(serializedObj);
         }
 
         public void Serialize(Stream stream, object obj, Type objType)
@@ -80,11 +80,11 @@ namespace TelnoVik.Billy.Core.Serialization
         }
 
         /// <summary>
-        /// Works only if the string is the UTF-8 reading of valid protobuf bytes.
+        /// Reads the Base64 form that Stringify gives.
         /// </summary>
         public T Deserialize<T>(string serializedObj)
         {
-            return Deserialize<T>(Encoding.UTF8.GetBytes(serializedObj));
+            return Deserialize<T>(Convert.FromBase64String(serializedObj));
         }
 
         private static readonly ILog log = LogManager.GetLogger(typeof(ProtobufSerializer));

@@ -32,9 +32,9 @@ namespace TelnoVik.Billy.Core.Serialization
         public static T Deserialize<T>([NotNull] this IMultiSerializer serializer, SerializationType serializationType, [NotNull] string data)
         {
             // An empty string is passed on as null bytes, and each serializer handles null in its
-            // own way. A GroBuf string is the Base64 form its Stringify gives.
+            // own way. A GroBuf or protobuf string is the Base64 form its Stringify gives.
             return serializer.Deserialize<T>(serializationType, string.IsNullOrEmpty(data) ? null
-                : serializationType == SerializationType.Grobuf ? System.Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data));
+                : serializationType == SerializationType.Grobuf || serializationType == SerializationType.Protobuf ? System.Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data));
         }
     }
 }
