@@ -187,5 +187,13 @@ public class TranscribingFeatureSettingsTests
 
         Assert.True(source.Summarization.Enabled);
         Assert.False(copy.Summarization.Enabled);
+
+        var platformSource = TranscribingFeatureSettings.Create(available: true, enabled: true);
+        var platformCopy = TranscribingFeatureSettings.CreateDefault();
+        platformCopy.SystemModify(platformSource);
+        platformCopy.Modify(enabled: true, shortSummary: false, protocol: true);
+
+        Assert.True(platformSource.Summarization!.Enabled);
+        Assert.False(platformCopy.Summarization!.Enabled);
     }
 }

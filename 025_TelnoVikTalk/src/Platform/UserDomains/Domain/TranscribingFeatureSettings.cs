@@ -107,15 +107,16 @@ namespace TelnoVik.Talk.Platform.UserDomains.Domain
 
         /// <summary>
         /// Throws InvalidCastException for another settings type. Every field, including a null
-        /// key, overwrites the current one before the base part is applied.
+        /// key, overwrites the current one before the base part is applied; the sub-features are
+        /// copied, not shared with the source.
         /// </summary>
         public override void SystemModify(FeatureSettings settings)
         {
             var transcribingSettings = (TranscribingFeatureSettings)settings;
             CanEdit = transcribingSettings.CanEdit;
-            Summarization = transcribingSettings.Summarization;
-            Protocol = transcribingSettings.Protocol;
-            Diarization = transcribingSettings.Diarization;
+            Summarization = transcribingSettings.Summarization is { } summarization ? new FeatureSettings(summarization.Available, summarization.Enabled) : null;
+            Protocol = transcribingSettings.Protocol is { } protocol ? new FeatureSettings(protocol.Available, protocol.Enabled) : null;
+            Diarization = transcribingSettings.Diarization is { } diarization ? new FeatureSettings(diarization.Available, diarization.Enabled) : null;
             EncryptionKey = transcribingSettings.EncryptionKey;
             base.SystemModify(settings);
         }
