@@ -50,7 +50,6 @@ public class SipAdapterRegistrationProcess : ISipAdapterRegistrationProcess
     {
         // The endpoint is resolved once, in the first round whose resolution does not fail; if the
         // address changes later, it is not picked up until restart.
-        string? endPoint = null;
         RegisterSipAdapterRequest? request = null;
         // Registration is repeated, not sent once, so the registration service keeps seeing this
         // instance as alive; a failed round is retried in the next one.
@@ -61,11 +60,10 @@ public class SipAdapterRegistrationProcess : ISipAdapterRegistrationProcess
                 if (request is null)
                 {
                     var endpointUrl = await _endpointResolver.ResolveIpOrHostNameEndpoint(_sipAdapterConfiguration.HostName);
-                    endPoint = _sipAdapterConfiguration.EndPoint(endpointUrl);
                     request = new RegisterSipAdapterRequest
                     {
                         ExternalId = _serviceId,
-                        EndPoint = endPoint,
+                        EndPoint = _sipAdapterConfiguration.EndPoint(endpointUrl),
                     };
                 }
 
@@ -73,13 +71,13 @@ public class SipAdapterRegistrationProcess : ISipAdapterRegistrationProcess
                 if (result.IsSuccessful)
                 {
                     // ReSharper disable once MethodHasAsyncOverload
-                    _logger.LogInformation("Сервис зарегистрирован с идентификатором {externalId} и адресом {endPoint}", request.ExternalId, endPoint);
+                    _logger.LogInformation("Сервис зарегистрирован с идентификатором {externalId} и адресом {endPoint}", request.ExternalId, request.EndPoint);
                 }
                 else
                 {
                     var message = result.Error?.ErrorMessage ?? result.StatusMessage;
                     // ReSharper disable once MethodHasAsyncOverload
-                    _logger.LogError("Возникла ошибка при регистрации сервиса {externalId} c адресом  {endPoint}. Ошибка: {errorMessage}", request.ExternalId, endPoint, message);
+                    _logger.LogError("Возникла ошибка при регистрации сервиса {externalId} c адресом  {endPoint}. Ошибка: {errorMessage}", request.ExternalId, request.EndPoint, message);
                 }
             }
             catch (Exception ex)
