@@ -47,8 +47,8 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
                       .GetAll()
                       .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.State == BroadcastingTaskState.InProgress).ConfigureAwait(false);
 
-            // A missing task yields false, the same as a task in any other state.
-            return task?.State == BroadcastingTaskState.InProgress;
+            // Only a task in progress is found; none yields false.
+            return task != null;
         }
 
         public async Task<bool> IsTaskCancelled(string recordingId)
@@ -57,7 +57,7 @@ namespace TelnoVik.Talk.Broadcasting.Tasks.Recordings
                       .GetAll()
                       .FirstOrDefaultAsync(x => x.RecorderId == recordingId && x.State == BroadcastingTaskState.Canceled).ConfigureAwait(false);
 
-            return task?.State == BroadcastingTaskState.Canceled;
+            return task != null;
         }
 
         /// <summary>
