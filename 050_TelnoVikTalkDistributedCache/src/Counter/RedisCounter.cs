@@ -40,8 +40,7 @@ internal class RedisCounter : ITalkDistributedCounter, IAsyncDisposable
     }
 
     /// <summary>
-    /// The count is unsigned, so this can only raise the counter. With SetExpireAtStart, a first
-    /// call with count 5 gives 5, not 1, so no lifetime is set.
+    /// The count is unsigned, so this can only raise the counter.
     /// </summary>
     public async Task<int> IncrementBy(string key, uint count, TimeSpan? expirationTime = null, TalkDistributedCounterMode expirationMode = TalkDistributedCounterMode.SetExpireAtStart)
     {
@@ -134,27 +133,28 @@ internal class RedisCounter : ITalkDistributedCounter, IAsyncDisposable
 
     /// <summary>
     /// Each mode picks how the script handles the lifetime: NoExpiration never touches it,
-    /// SetExpireAtStart sets it only when the new value is exactly 1, and SetExpireEveryInc resets
-    /// it after every change. Each script runs atomically on the server, so no other instance can
-    /// change the counter between INCRBY and EXPIRE.
+    /// SetExpireAtStart sets it only when the key has none yet, as after the call that creates it
+    /// whatever its step, and SetExpireEveryInc resets it after every change. Each script runs
+    /// atomically on the server, so no other instance can change the counter between INCRBY and
+    /// EXPIRE.
     /// </summary>
     private readonly Dictionary<TalkDistributedCounterMode, LuaScript> _incrementByScripts =
         new()
             {
                 {TalkDistributedCounterMode.NoExpiration, LuaScript.Prepare("local v = redis.call('INCRBY', @key, @value) return v")},
-                {TalkDistributedCounterMode.SetExpireAtStart, LuaScript.Prepare("local v = redis.call('INCRBY', @key, @value) if v == 1 then redis.call('EXPIRE', @key, @expire) end return v")},
+                {TalkDistributedCounterMode.SetExpireAtStart, LuaScript.Prepare("local v = redis.call('INCRBY', @key, @value) if redis.call('TTL', @key) == -1 then redis.call('EXPIRE', @key, @expire) end return v")},
                 {TalkDistributedCounterMode.SetExpireEveryInc, LuaScript.Prepare("local v = redis.call('INCRBY', @key, @value) redis.call('EXPIRE', @key, @expire) return v")},
             };
 
     /// <summary>
-    /// Decrements reuse the increment modes. Under SetExpireAtStart the lifetime is set only when a
-    /// decrement lands on exactly 1, not when the counter is first created by a decrement.
+    /// Decrements reuse the increment modes, so a counter first created by a decrement also gets its
+    /// lifetime under SetExpireAtStart.
     /// </summary>
     private readonly Dictionary<TalkDistributedCounterMode, LuaScript> _decrementByScripts =
         new()
             {
                 {TalkDistributedCounterMode.NoExpiration, LuaScript.Prepare("local v = redis.call('DECRBY', @key, @value) return v")},
-                {TalkDistributedCounterMode.SetExpireAtStart, LuaScript.Prepare("local v = redis.call('DECRBY', @key, @value) if v == 1 then redis.call('EXPIRE', @key, @expire) end return v")},
+                {TalkDistributedCounterMode.SetExpireAtStart, LuaScript.Prepare("local v = redis.call('DECRBY', @key, @value) if redis.call('TTL', @key) == -1 then redis.call('EXPIRE', @key, @expire) end return v")},
                 {TalkDistributedCounterMode.SetExpireEveryInc, LuaScript.Prepare("local v = redis.call('DECRBY', @key, @value) redis.call('EXPIRE', @key, @expire) return v")},
             };
 

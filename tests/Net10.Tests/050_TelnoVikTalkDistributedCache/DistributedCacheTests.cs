@@ -49,13 +49,19 @@ public class DistributedCacheTests
         using var first = StartHost();
         using var second = StartHost();
         var key = "test-counter-" + Guid.NewGuid();
+        var startedByAStep = key + "-step";
+        var startedByADecrement = key + "-down";
 
         Assert.Equal(1, await first.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(3)));
         Assert.Equal(3, await second.Services.GetRequiredService<ITalkDistributedCounter>().IncrementBy(key, 2, TimeSpan.FromSeconds(3)));
         Assert.Equal(2, await first.Services.GetRequiredService<ITalkDistributedCounter>().Decrement(key, TimeSpan.FromSeconds(3)));
+        Assert.Equal(5, await first.Services.GetRequiredService<ITalkDistributedCounter>().IncrementBy(startedByAStep, 5, TimeSpan.FromSeconds(3)));
+        Assert.Equal(-1, await first.Services.GetRequiredService<ITalkDistributedCounter>().Decrement(startedByADecrement, TimeSpan.FromSeconds(3)));
 
         await Task.Delay(TimeSpan.FromSeconds(3.5));
         Assert.Equal(1, await second.Services.GetRequiredService<ITalkDistributedCounter>().Increment(key, TimeSpan.FromSeconds(3)));
+        Assert.Equal(1, await second.Services.GetRequiredService<ITalkDistributedCounter>().Increment(startedByAStep, TimeSpan.FromSeconds(3)));
+        Assert.Equal(1, await second.Services.GetRequiredService<ITalkDistributedCounter>().Increment(startedByADecrement, TimeSpan.FromSeconds(3)));
     }
 
     [Fact]
