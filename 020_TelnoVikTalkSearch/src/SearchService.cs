@@ -42,7 +42,8 @@ namespace TelnoVik.Talk.Search
 
             // Plain SearchRequest passes null options, leaving limit, skip and sort unset.
             var options = request is OrderableAndSkipableSearchRequest orderableAndSkipableRequest ? orderableAndSkipableRequest.ToFindOptions<TItem>() : null;
-            var items = await Repository.Find(resultFilter, options);
+            // Take 0 asks for the count alone: a find limit of 0 would mean no limit, so no find runs.
+            var items = options?.Limit == 0 ? [] : await Repository.Find(resultFilter, options);
             return new SearchResult<TItem>
                 {
                     Items = items.ToArray(),

@@ -49,5 +49,9 @@ public class SearchTests : IClassFixture<MongoServerFixture>
 
         Assert.Equal(3, result.TotalCount);
         Assert.Equal(new[] { $"Carol-{run}", $"alice-{run}" }, result.Items.Select(x => x.Name));
+
+        var countOnly = await search.Get(new SubscriberSearchRequest { SearchTerm = run, Take = 0 });
+        Assert.Equal(4, countOnly.TotalCount);
+        Assert.Empty(countOnly.Items);
     }
 }
