@@ -24,9 +24,9 @@ namespace Portal.ClientEx.Common.Extensions
                 throw new ArgumentException(nameof(streams));
             }
             
-            // Length is the sum of the parts only when every part reports a positive length; if
-            // any part has length zero or less, Length stays 0.
-            if (!streams.Any(x => x.Length <= 0))
+            // Length is the sum of the parts only when every part can seek and reports a positive
+            // length; if any part cannot seek or has length zero or less, Length stays 0.
+            if (streams.All(x => x.CanSeek) && !streams.Any(x => x.Length <= 0))
             {
                 Length = streams.Sum(x => x.Length);
             }
