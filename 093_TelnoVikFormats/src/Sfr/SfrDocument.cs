@@ -33,9 +33,8 @@ namespace TelnoVik.Formats.Sfr
             {
                 return true;
             }
-            // Static object.Equals treats two null lists as equal, and List<T> compares by
-            // reference, so documents match only when they share one list instance.
-            return Gfv == other.Gfv && DocType == other.DocType && Equals(AdditionalProperties, other.AdditionalProperties);
+            // The property lists are compared as sets of key and value pairs, as the other documents do.
+            return Gfv == other.Gfv && DocType == other.DocType && AdditionalProperties.SetEquals(other.AdditionalProperties);
         }
 
         public override bool Equals(object obj)
@@ -58,8 +57,8 @@ namespace TelnoVik.Formats.Sfr
 
         public override int GetHashCode()
         {
-            // A null AdditionalProperties makes hashing throw, though Equals accepts it.
-            return ((Gfv * 397 ^ (int)DocType) * 397) ^ AdditionalProperties.GetHashCode();
+            // A null AdditionalProperties makes hashing throw, as it does Equals.
+            return ((Gfv * 397 ^ (int)DocType) * 397) ^ AdditionalProperties.GetSetHashCode();
         }
 
         #endregion

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using TelnoVik.Formats;
 using TelnoVik.Formats.Fns.Tools;
 using TelnoVik.Formats.Pfr;
 using TelnoVik.Formats.Serialization;
+using TelnoVik.Formats.Sfr;
 using TelnoVik.Formats.Stat;
 using Xunit;
 
@@ -42,6 +44,15 @@ namespace Tests.TelnoVikFormats
             Assert.Equal(StatDocumentType.Bunch, readBack.ReportType);
             Assert.Equal(document.ReportingPeriod, readBack.ReportingPeriod);
             Assert.Equal("0601012", readBack.Okud);
+        }
+
+        [Fact]
+        public void SfrDocuments_ReadFromTheSameProperties_AreEqual()
+        {
+            SfrDocument Read() => new SfrDocument(1800101, new List<PropEntry> { new PropEntry("Gfv", "1800101"), new PropEntry("RegNumber", "087-101-000001") });
+
+            Assert.Equal(Read(), Read());
+            Assert.Equal(Read().GetHashCode(), Read().GetHashCode());
         }
 
         [Fact]
