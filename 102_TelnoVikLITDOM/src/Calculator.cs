@@ -191,7 +191,7 @@ namespace TelnoVik.LIT.DOM
 
 		/// <summary>
 		/// Builds a format string with one placeholder per '1' in pattern, keyed by its position:
-		/// "1011" gives "{0},{2},{3}". No comma precedes index 0.
+		/// "1011" gives "{0},{2},{3}" and "0110" gives "{1},{2}". No comma precedes the first placeholder.
 		/// </summary>
 		protected string UnSplitSenderInfo(string pattern)
 		{
@@ -199,7 +199,7 @@ namespace TelnoVik.LIT.DOM
 			for (int i = 0; i < pattern.Length; i++)
 			{
 				if (pattern[i] == '1')
-					sb.AppendFormat("{1}{{{0}}}", i, i == 0 ? "" : ",");
+					sb.AppendFormat("{1}{{{0}}}", i, sb.Length == 0 ? "" : ",");
 			}
 			return sb.ToString();
 		}

@@ -14,6 +14,8 @@ namespace Tests.TelnoVikLITDOM
             public ValueMatrix Раздел2() => GetValue("1-2", "3-4");
 
             public bool ПериодЧетвертогоКвартала() => IsCorrectPeriods("01.10.2024", "31.12.2024");
+
+            public string ОтправительБезПервогоПоля() => UnSplitSenderInfo("0110");
         }
 
         private static DataTreeNode Report() =>
@@ -31,6 +33,12 @@ namespace Tests.TelnoVikLITDOM
         public void FourthQuarterPeriod_IsCorrect()
         {
             Assert.True((bool)new Form().Calculate(Report(), null, null, "ПериодЧетвертогоКвартала"));
+        }
+
+        [Fact]
+        public void SenderInfoPattern_WithoutTheFirstField_HasNoLeadingComma()
+        {
+            Assert.Equal("{1},{2}", new Form().Calculate(Report(), null, null, "ОтправительБезПервогоПоля"));
         }
     }
 }
